@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Data.Sql;
+using System.Data.SqlClient;
+using System.Data.OleDb;
+using JALSALIA.Members;
+using JALSALIA.Dictionary;
+
+namespace Applications.Examine
+{
+    //本部门负责人
+    public class Member5 : Member
+    {
+        public override string Name
+        {
+            get { return "本部门负责人"; }
+        }
+
+        /// <summary>
+        /// 获取某个组成员中的用户
+        /// </summary>
+        /// <param name="MemberId">组的ID</param>
+        /// <returns></returns>
+        public override List<Guid> GetUsers(Guid MemberId)
+        {
+            MemberCommon Member = JALSALIA.Members.Instance.GetMember(MemberId);
+
+            switch (Member.Type)
+            {
+                case MemberType.Diathesis:
+                    Personnel[] ps = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+
+                    for (int i = 0; i < ps.Length; i++)
+                    {
+                        Personnel pl = ps[i];
+                        
+                        if (!users.Contains(pl.ID))
+                        {
+                            users.Add(pl.ID);
+                        }
+                    }
+                    break;
+                case MemberType.Group:
+                    Dept dep = Member.GetParentDepts().FirstOrDefault();
+                    
+                    ps = dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+
+                    for (int i = 0; i < ps.Length; i++)
+                    {
+                        Personnel pl = ps[i];
+                        
+                        if (!users.Contains(pl.ID))
+                        {
+                            users.Add(pl.ID);
+                        }
+                    }
+                    break;
+                case MemberType.Personnel:
+                    Dept[] deps = Member.GetParentDepts();
+                    
+                    for (int j = 0; j < deps.Length; j++)
+                    {
+                        Dept d = deps[j];
+
+                        ps = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+
+                        for (int i = 0; i < ps.Length; i++)
+                        {
+                            Personnel pl = ps[i];
+                            
+                            if (!users.Contains(pl.ID))
+                            {
+                                users.Add(pl.ID);
+                            }
+                        }
+                    }
+                    
+                    break;
+            }
+
+            return users;
+        }
+    }
+}

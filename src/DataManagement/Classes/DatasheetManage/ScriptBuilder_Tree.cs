@@ -1,0 +1,621 @@
+using System;
+using System.Text;
+using System.Data;
+using System.Data.OleDb;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Xml;
+using DatasheetManage;
+namespace DatasheetManage
+{
+	/// <summary>生成脚本的类</summary>
+	public static partial class ScriptBuilder
+	{
+		/// <summary>生成可建立树结构的脚本</summary>
+		public static void Create_Tree_Script(XmlNodeList tablesNodeList,XmlNode tableNode,XmlNodeList fieldsNodeList)
+		{
+			StringBuilder sbTags = new StringBuilder();
+			StringBuilder sbTags1 = new StringBuilder();
+			//构造排序
+			string order_by = ScriptSegment.CreateDefaultOrderby(tableNode);
+			//构造SQL语句
+			string sSql_where = "";
+			string tblName = tableNode.Attributes["TblName"].Value;
+			//生成记录行
+			foreach(XmlNode fieldNode in fieldsNodeList)
+			{
+				string fldname = fieldNode.Attributes["FldName"].Value;
+				if(BaseFuncLib.GetAttributeValue(fieldNode,"FldList").Equals("1"))
+				{
+					if(BaseFuncLib.GetAttributeValue(tableNode,"TblTreeNexusTbl").Equals(tblName))
+					{
+						if(!fldname.Equals(tableNode.SelectSingleNode("./Field[@FldName='" + BaseFuncLib.GetAttributeValue(tableNode,"TblTreeNexusChildTextFld") + "']").Attributes["FldName"].Value) && !fldname.Equals(tableNode.SelectSingleNode("./Field[@FldName='" + BaseFuncLib.GetAttributeValue(tableNode,"TblTreeNexusParentTextFld") + "']").Attributes["FldName"].Value))
+						{
+							if(fldname.Equals(BaseFuncLib.GetAttributeValue(tableNode,"TblTreeChildFld")))
+							{
+								sbTags.Append(ScriptSegment.GetTreeNView(tableNode,fieldNode,4));
+								sbTags1.Append("				<td nowrap><%=" + tblName + "_" + fldname + "_str%></td>\r\n");
+							}
+							if(fldname.Equals(BaseFuncLib.GetAttributeValue(tableNode,"TblTreeParentFld")))
+							{
+								sbTags.Append(ScriptSegment.GetFieldView(tablesNodeList,tableNode,fieldsNodeList,fieldNode,4,"list"));
+							}
+						}
+					}
+					else
+					{
+						if(fldname.Equals(BaseFuncLib.GetAttributeValue(tableNode,"TblTreeChildFld")))
+						{
+							//显示字段
+							sbTags.Append(ScriptSegment.GetTreeNView(tableNode,fieldNode,4));
+							sbTags1.Append("				<td nowrap><%=" + tblName + "_" + fldname + "_str%></td>\r\n");
+						}
+						if(fldname.Equals(BaseFuncLib.GetAttributeValue(tableNode,"TblTreeParentFld")))
+						{
+							//不显示字段
+							sbTags.Append(ScriptSegment.GetFieldView(tablesNodeList,tableNode,fieldsNodeList,fieldNode,4,"list"));
+						}
+					}
+				}
+			}
+			sSql_where = " where (" + string.Format("{0} not in (select {1} from {2})",BaseFuncLib.GetAttributeValue(tableNode,"TblTreeParentFld"),BaseFuncLib.GetAttributeValue(tableNode,"TblTreeChildFld"),tblName) + ")";
+			//根据配置中是否有SQL语句（过滤条件）决定是否关联起来
+			if(!BaseFuncLib.GetAttributeValue(tableNode,"TblSQL").Equals(""))
+			{
+				sSql_where = sSql_where + " and (" + BaseFuncLib.GetAttributeValue(tableNode,"TblSQL") + ")";
+			}
+			//开始写入字符
+			StringBuilder sb = new StringBuilder();
+			sb.Append(ScriptSegment.CreateAspxFileHeader());
+			sb.Append("<%\r\n");//ASPX文件头部结束
+			//添加变量定义部分
+			sb.Append(ScriptSegment.CreateVarDef(tableNode,fieldsNodeList,0));
+			sb.Append(ScriptSegment.CreateVarControlDef(tableNode,fieldsNodeList,0));
+			
+			sb.Append("//构造SQL语句\r\n");
+			sb.Append("string strSQL = \"select * from " + tblName + "\";\r\n");
+			sb.Append("string sSql_where = \"" + sSql_where + "\";\r\n");
+			//根据是否有查询条件处理
+			sb.Append("if (!string.IsNullOrEmpty(Request[\"" + tblName + "_where\"]))\r\n");
+			sb.Append("{\r\n");
+			sb.Append("  if (string.IsNullOrEmpty(sSql_where))\r\n");
+			sb.Append("      sSql_where = \" where (\" + Request[\"" + tblName + "_where\"] + \")\";\r\n");
+			sb.Append("  else\r\n");
+			sb.Append("      sSql_where += \" and (\" + Request[\"" + tblName + "_where\"] + \")\";\r\n");
+			sb.Append("}\r\n");
+			sb.Append("strSQL += \" \" + sSql_where;\r\n");
+			//根据排序参数进行处理
+			sb.Append("if (!string.IsNullOrEmpty(Request[\"" + tblName + "_orderby\"]))\r\n");
+			sb.Append("  strSQL += \" order by \" + Request[\"" + tblName + "_orderby\"];\r\n");
+			sb.Append("else\r\n");
+			sb.Append("  strSQL += \" order by " + order_by + "\";\r\n");
+			sb.Append("//构造记录集\r\n");
+			sb.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL);\r\n",tblName));
+			sb.Append("%>\r\n");
+			sb.Append("<html>\r\n");//HTML文件头部开始
+			sb.Append("<head>\r\n");
+			sb.Append("<meta http-equiv=\"content-type\" content=\"text/html; charset=utf-8\" charset=\"utf-8\">\r\n");
+			sb.Append("<link rel=\"stylesheet\" type=\"text/css\" href=\"<%=Session[\"ThemePath\"]%>/css/share.css\">\r\n");
+			sb.Append("<script type=\"text/javascript\" src=\"/PublicFunction/JALSALIALibrary/JALSALIA.js\"></script>\r\n");
+			sb.Append("<title>" + tableNode.Attributes["TblCaption"].Value + "列表</title>\r\n");
+			sb.Append("<script>\r\n");//HTML文件Script开始
+			sb.Append("<!--\r\n");
+			sb.Append("function MoveClass(src,clrName) {\r\n");
+			sb.Append("	src.className = clrName;\r\n");
+			sb.Append("}\r\n");
+			//创建展开折叠脚本
+			sb.Append(ScriptSegment.CreateTreeBaseClientScript(tableNode.Attributes["TblName"].Value + "_tree_expand.ashx",tableNode,0));
+			sb.Append("//动态增加节点\r\n");
+			sb.Append("function dynamic_addnew(parent_id,parent_field_map,child_id,child_field_map,display,script)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	var parentFire = document.getElementById(\"fire_\" + parent_id);\r\n");
+			sb.Append("	if (parentFire == null) return;\r\n");
+			sb.Append("	//得到父节点的行(TR)\r\n");
+			sb.Append("	var parentRow = parentFire.parentElement.parentElement;\r\n");
+			sb.Append("	//得到父节点的单元格(TD)\r\n");
+			sb.Append("	var parentCell = parentRow.firstChild;\r\n");
+			sb.Append("	var newF = parentFire.nextSibling;\r\n");
+			sb.Append("	if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"folder.gif\" && (parentRow.status == undefined || parentRow.status == \"none\")) return;\r\n");
+			sb.Append("	parentRow.curr = parent_id;\r\n");
+			sb.Append("	parentRow.status = \"expanded\";\r\n");
+			sb.Append("	//创建新节点并设置其属性\r\n");
+			sb.Append("	var newRow = " + tblName + "_con.insertRow(parentRow.rowIndex + 1);\r\n");
+			sb.Append("	var newCell = newRow.insertCell();\r\n");
+			sb.Append("	newCell.noWrap = true;\r\n");
+			sb.Append("	newRow.curr = child_id;\r\n");
+			sb.Append("	newRow.parent = parent_id;\r\n");
+			sb.Append("	newRow.status = \"none\";\r\n");
+			sb.Append("	newRow.className = \"List\";\r\n");
+			sb.Append("	newRow.onmouseover = function() {MoveClass(this,'Move');};\r\n");
+			sb.Append("	newRow.onmouseout = function() {MoveClass(this,'List');};\r\n");
+			sb.Append("	//插入继承于父节点的联接图片\r\n");
+			sb.Append("	var p = parentCell.lastChild.previousSibling.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("	for (;p != null;)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		newCell.insertAdjacentElement(\"afterBegin\",p.cloneNode(true));\r\n");
+			sb.Append("		p = p.previousSibling;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	//插入父节点下面的联接图片\r\n");
+			sb.Append("	var newImg = document.createElement(\"img\");\r\n");
+			sb.Append("	newImg.border = \"0\";\r\n");
+			sb.Append("	newImg.align = \"absmiddle\";\r\n");
+			sb.Append("	newImg.src = \"../images/blank.gif\";\r\n");
+			sb.Append("	switch (parentFire.src.substr(parentFire.src.lastIndexOf(\"/\") + 1,parentFire.src.length).toLowerCase())\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		case \"beginplus.gif\":\r\n");
+			sb.Append("			newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"beginminus.gif\":\r\n");
+			sb.Append("			newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"dots.gif\":\r\n");
+			sb.Append("			newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"minus.gif\":\r\n");
+			sb.Append("			newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"plus.gif\":\r\n");
+			sb.Append("			newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	newCell.appendChild(newImg);\r\n");
+			sb.Append("	//\r\n");
+			sb.Append("	newImg = document.createElement(\"img\");\r\n");
+			sb.Append("	newImg.id = \"fire_\" + child_id;\r\n");
+			sb.Append("	newImg.name = \"fire_\" + child_id;\r\n");
+			sb.Append("	newImg.border = \"0\";\r\n");
+			sb.Append("	newImg.align = \"absmiddle\";\r\n");
+			sb.Append("	if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"folder.gif\" || newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"folderopen.gif\")\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		newImg.src = \"../images/dots.gif\";\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	else\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		newImg.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	newCell.appendChild(newImg);\r\n");
+			sb.Append("	//\r\n");
+			sb.Append("	newImg = document.createElement(\"img\");\r\n");
+			sb.Append("	newImg.border = \"0\";\r\n");
+			sb.Append("	newImg.align = \"absmiddle\";\r\n");
+			sb.Append("	newImg.src = \"../images/file.gif\";\r\n");
+			sb.Append("	newCell.appendChild(newImg);\r\n");
+			sb.Append("	//\r\n");
+			sb.Append("	var newSpl = document.createElement(\"font\");\r\n");
+			sb.Append("	newSpl.innerText = \" \";\r\n");
+			sb.Append("	newCell.appendChild(newSpl);\r\n");
+			sb.Append("	//\r\n");
+			sb.Append("	var newDisplay = document.createElement(\"a\");\r\n");
+			sb.Append("	newDisplay.href = \"#\";\r\n");
+			sb.Append("	newDisplay.innerText = display;\r\n");
+			sb.Append("	var url = \"parent.__main.location.href = '\" + script + \"?\" + parent_field_map + \"=\" + parent_id + \"&amp;\" + child_field_map + \"=\" + child_id + \"'\";\r\n");
+			sb.Append("	newDisplay.onclick = function() {eval(url);return false;};\r\n");
+			sb.Append("	newCell.appendChild(newDisplay);\r\n");
+			sb.Append("	//设置父节点的属性\r\n");
+			sb.Append("	switch (parentFire.src.substr(parentFire.src.lastIndexOf(\"/\") + 1,parentFire.src.length).toLowerCase())\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		case \"begindots.gif\":\r\n");
+			sb.Append("			parentFire.src = \"../images/beginminus.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"dots.gif\":\r\n");
+			sb.Append("			parentFire.src = \"../images/minus.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		case \"lastdots.gif\":\r\n");
+			sb.Append("			parentFire.src = \"../images/lastminus.gif\";\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	parentFire.onclick = function() {collapse(this);};\r\n");
+			sb.Append("	parentFire.onmouseover = function() {this.style.cursor = 'hand';};\r\n");
+			sb.Append("	parentFire.onmouseout = function() {this.style.cursor = 'default';};\r\n");
+			sb.Append("	if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"file.gif\")\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		newF.src = \"../images/folderopen.gif\";\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("}\r\n");
+			sb.Append("//动态修改和移动节点\r\n");
+			sb.Append("function dynamic_edit(parent_id,parent_field_map,child_id,child_field_map,display,script)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	var parentFire = document.getElementById(\"fire_\" + parent_id);\r\n");
+			sb.Append("	if (parentFire == null) return;\r\n");
+			sb.Append("	var currFire = document.getElementById(\"fire_\" + child_id);\r\n");
+			sb.Append("	if (currFire == null) return;\r\n");
+			sb.Append("	//得到父节点的行(TR)\r\n");
+			sb.Append("	var parentRow = parentFire.parentElement.parentElement;\r\n");
+			sb.Append("	//得到父节点的单元格(TD)\r\n");
+			sb.Append("	var parentCell = parentRow.firstChild;\r\n");
+			sb.Append("	//得到子节点的行(TR)\r\n");
+			sb.Append("	var currRow = currFire.parentElement.parentElement;\r\n");
+			sb.Append("	//得到子节点的单元格(TD)\r\n");
+			sb.Append("	var currCell = currRow.firstChild;\r\n");
+			sb.Append("	var currDisplay = currCell.getElementsByTagName(\"a\")[0];\r\n");
+			sb.Append("	currDisplay.innerText = display;\r\n");
+			sb.Append("	//子节点需要移动到新的父节点下面去\r\n");
+			sb.Append("	if (currRow.parent != parentRow.curr)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		var newF = parentFire.nextSibling;\r\n");
+			sb.Append("		if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"folder.gif\" && (parentRow.status == undefined || parentRow.status == \"none\")) return;\r\n");
+			sb.Append("		var rows = new Array();\r\n");
+			sb.Append("		//将要移动的节点复制到数组中\r\n");
+			sb.Append("		copyNodes(currRow,rows);\r\n");
+			sb.Append("		//删除行\r\n");
+			sb.Append("		dynamic_delete(child_id);\r\n");
+			sb.Append("		var originalLength = rows[0].firstChild.childNodes.length - 5;\r\n");
+			sb.Append("		for (i in rows)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			var cell = rows[i].firstChild;\r\n");
+			sb.Append("			//删除过时的联接图片\r\n");
+			sb.Append("			for (var j = 0; j <= originalLength; j++)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				cell.removeChild(cell.firstChild);\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			//插入继承于新父节点的联接图片\r\n");
+			sb.Append("			var appendLength = 0;\r\n");
+			sb.Append("			var p = parentCell.lastChild.previousSibling.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("			for (;p != null;)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				cell.insertAdjacentElement(\"afterBegin\",p.cloneNode(true));\r\n");
+			sb.Append("				p = p.previousSibling;\r\n");
+			sb.Append("				appendLength++;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			//插入新父节点下面的联接图片\r\n");
+			sb.Append("			var newImg = document.createElement(\"img\");\r\n");
+			sb.Append("			newImg.border = \"0\";\r\n");
+			sb.Append("			newImg.align = \"absmiddle\";\r\n");
+			sb.Append("			newImg.src = \"../images/blank.gif\";\r\n");
+			sb.Append("			switch (parentFire.src.substr(parentFire.src.lastIndexOf(\"/\") + 1,parentFire.src.length).toLowerCase())\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				case \"beginplus.gif\":\r\n");
+			sb.Append("					newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"beginminus.gif\":\r\n");
+			sb.Append("					newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"dots.gif\":\r\n");
+			sb.Append("					newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"minus.gif\":\r\n");
+			sb.Append("					newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"plus.gif\":\r\n");
+			sb.Append("					newImg.src = \"../images/blankdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				default:\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			p = cell.firstChild;\r\n");
+			sb.Append("			for (;p != null && appendLength > 0;)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				p = p.nextSibling;\r\n");
+			sb.Append("				appendLength--;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			p.insertAdjacentElement(\"beforeBegin\",newImg);\r\n");
+			sb.Append("			//重新设置节点的展开或折叠事件\r\n");
+			sb.Append("			p = cell.lastChild.previousSibling.previousSibling;\r\n");
+			sb.Append("			if (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase() == \"folder.gif\")\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				p = cell.lastChild.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("				p.onclick = function() {expand(this);};\r\n");
+			sb.Append("				p.onmouseover = function() {this.style.cursor = 'hand';};\r\n");
+			sb.Append("				p.onmouseout = function() {this.style.cursor = 'default';};\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			if (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase() == \"folderopen.gif\")\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				p = cell.lastChild.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("				p.onclick = function() {collapse(this);};\r\n");
+			sb.Append("				p.onmouseover = function() {this.style.cursor = 'hand';};\r\n");
+			sb.Append("				p.onmouseout = function() {this.style.cursor = 'default';};\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		//将数组中的行插入到新的父节点下面\r\n");
+			sb.Append("		for (;rows.length != 0;)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			currRow = parentRow.insertAdjacentElement(\"afterEnd\",rows.pop());\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		currRow.parent = parent_id;\r\n");
+			sb.Append("		currCell = currRow.firstChild;\r\n");
+			sb.Append("		//设置子节点的onclick事件\r\n");
+			sb.Append("		var currDisplay = currCell.getElementsByTagName(\"a\")[0];\r\n");
+			sb.Append("		var url = \"parent.__main.location.href = '\" + script + \"?\" + parent_field_map + \"=\" + parent_id + \"&amp;\" + child_field_map + \"=\" + child_id + \"'\";\r\n");
+			sb.Append("		currDisplay.onclick = function() {eval(url);return false;};\r\n");
+			sb.Append("		//\r\n");
+			sb.Append("		p = currCell.lastChild.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("		if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"file.gif\")\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			switch (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase())\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				case \"beginminus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/singleminus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"beginplus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/singleplus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"dots.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"minus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastminus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"plus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastplus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			setBlankdots(currRow,4,\"blank.gif\");\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"folderopen.gif\")\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			switch (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase())\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				case \"singleminus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/beginminus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"singleplus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/beginplus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"lastdots.gif\":\r\n");
+			sb.Append("					p.src = \"../images/dots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"lastminus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/minus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"lastplus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/plus.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			setBlankdots(currRow,4,\"blankdots.gif\");\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		//修改父节点属性\r\n");
+			sb.Append("		switch (parentFire.src.substr(parentFire.src.lastIndexOf(\"/\") + 1,parentFire.src.length).toLowerCase())\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			case \"begindots.gif\":\r\n");
+			sb.Append("				parentFire.src = \"../images/beginminus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"dots.gif\":\r\n");
+			sb.Append("				parentFire.src = \"../images/minus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"lastdots.gif\":\r\n");
+			sb.Append("				parentFire.src = \"../images/lastminus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		parentRow.curr = parent_id;\r\n");
+			sb.Append("		parentRow.status = \"expanded\";\r\n");
+			sb.Append("		parentFire.onclick = function() {collapse(this);};\r\n");
+			sb.Append("		parentFire.onmouseover = function() {this.style.cursor = 'hand';};\r\n");
+			sb.Append("		parentFire.onmouseout = function() {this.style.cursor = 'default';};\r\n");
+			sb.Append("		if (newF.src.substr(newF.src.lastIndexOf(\"/\") + 1,newF.src.length).toLowerCase() == \"file.gif\")\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			newF.src = \"../images/folderopen.gif\";\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("}\r\n");
+			sb.Append("//动态删除节点\r\n");
+			sb.Append("function dynamic_delete(child_id)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	var currFire = document.getElementById(\"fire_\" + child_id);\r\n");
+			sb.Append("	if (currFire == null) return;\r\n");
+			sb.Append("	//得到子节点的行(TR)\r\n");
+			sb.Append("	var currRow = currFire.parentElement.parentElement;\r\n");
+			sb.Append("	//得到子节点的单元格(TD)\r\n");
+			sb.Append("	var currCell = currRow.firstChild;\r\n");
+			sb.Append("	var idx = currRow.rowIndex;\r\n");
+			sb.Append("	var parentRow = null;\r\n");
+			sb.Append("	var previousSibling = null;\r\n");
+			sb.Append("	var pSibling = new Array();\r\n");
+			sb.Append("	var nSibling = new Array();\r\n");
+			sb.Append("	var previous;\r\n");
+			sb.Append("	var previousCell;\r\n");
+			sb.Append("	var next;\r\n");
+			sb.Append("	var nextCell;\r\n");
+			sb.Append("	var p;\r\n");
+			sb.Append("	//找到上级\r\n");
+			sb.Append("	for (;idx > 0;)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		previous = " + tblName + "_con.rows(idx - 1);\r\n");
+			sb.Append("		if (previous.curr == currRow.parent)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			parentRow = previous;\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		idx--;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	//找到同级\r\n");
+			sb.Append("	idx = currRow.rowIndex;\r\n");
+			sb.Append("	for (;idx > 0;)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		previous = " + tblName + "_con.rows(idx - 1);\r\n");
+			sb.Append("		if (previous.parent == currRow.parent)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			//得到最近的同级\r\n");
+			sb.Append("			if (pSibling.length == 0)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				previousSibling = previous;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("			pSibling.push(previous);\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		idx--;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	idx = currRow.rowIndex + 1;\r\n");
+			sb.Append("	for (;idx < " + tblName + "_con.rows.length;)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		next = " + tblName + "_con.rows(idx);\r\n");
+			sb.Append("		nextCell = next.firstChild;\r\n");
+			sb.Append("		if (nextCell.childNodes.length == currCell.childNodes.length)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			nSibling.push(next);\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		if (nextCell.childNodes.length < currCell.childNodes.length)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			break;\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		idx++;\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	//修改同级，以及同级下面所有的子级\r\n");
+			sb.Append("	//如果是最后一个，才有必要\r\n");
+			sb.Append("	if (previousSibling	!= null && nSibling.length == 0)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		var cell = previousSibling.firstChild;\r\n");
+			sb.Append("		p = cell.lastChild.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("		switch (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase())\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			case \"beginminus.gif\":\r\n");
+			sb.Append("				p.src = \"../images/singleminus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"beginplus.gif\":\r\n");
+			sb.Append("				p.src = \"../images/singleplus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"dots.gif\":\r\n");
+			sb.Append("				p.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"minus.gif\":\r\n");
+			sb.Append("				p.src = \"../images/lastminus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("			case \"plus.gif\":\r\n");
+			sb.Append("				p.src = \"../images/lastplus.gif\";\r\n");
+			sb.Append("				break;\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		setBlankdots(previousSibling,4,\"blank.gif\");\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	//删除本身及子节点\r\n");
+			sb.Append("	removeRow(currRow);\r\n");
+			sb.Append("	//有上级的话,修改其属性\r\n");
+			sb.Append("	if (parentRow != null)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		var haveChild = false;\r\n");
+			sb.Append("		for (var i = 0; i < " + tblName + "_con.rows.length; i++)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			if (" + tblName + "_con.rows(i).parent != undefined && parentRow.curr != undefined)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				if (" + tblName + "_con.rows(i).parent == parentRow.curr)\r\n");
+			sb.Append("				{\r\n");
+			sb.Append("					haveChild = true;\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				}\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("		if (!haveChild)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			var parentCell = parentRow.firstChild;\r\n");
+			sb.Append("			p = parentCell.lastChild.previousSibling.previousSibling;\r\n");
+			sb.Append("			p.src = \"../images/file.gif\";\r\n");
+			sb.Append("			p = parentCell.lastChild.previousSibling.previousSibling.previousSibling;\r\n");
+			sb.Append("			p.onclick = function() {};\r\n");
+			sb.Append("			p.onmouseover = function() {};\r\n");
+			sb.Append("			p.onmouseout = function() {};\r\n");
+			sb.Append("			switch (p.src.substr(p.src.lastIndexOf(\"/\") + 1,p.src.length).toLowerCase())\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				case \"beginminus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/begindots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"beginplus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"dots.gif\":\r\n");
+			sb.Append("					p.src = \"../images/dots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"minus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/dots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"plus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/dots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"lastminus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("				case \"lastplus.gif\":\r\n");
+			sb.Append("					p.src = \"../images/lastdots.gif\";\r\n");
+			sb.Append("					break;\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("}\r\n");
+			sb.Append("//删除行\r\n");
+			sb.Append("function removeRow(currRow)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	for (var i = " + tblName + "_con.rows.length - 1; i >= 0; i--)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		if (" + tblName + "_con.rows(i).parent != undefined && currRow.curr != undefined)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			if (" + tblName + "_con.rows(i).parent == currRow.curr)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				removeRow(" + tblName + "_con.rows(i));\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("	" + tblName + "_con.deleteRow(currRow.rowIndex);\r\n");
+			sb.Append("}\r\n");
+			sb.Append("//复制行\r\n");
+			sb.Append("function copyNodes(currRow,rows)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	rows.push(currRow.cloneNode(true));\r\n");
+			sb.Append("	for (var i = 0; i < " + tblName + "_con.rows.length; i++)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		if (" + tblName + "_con.rows(i).parent != undefined && currRow.curr != undefined)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			if (" + tblName + "_con.rows(i).parent == currRow.curr)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				copyNodes(" + tblName + "_con.rows(i),rows);\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("}\r\n");
+			sb.Append("//设置行的连接图片\r\n");
+			sb.Append("function setBlankdots(currRow,idx,img)\r\n");
+			sb.Append("{\r\n");
+			sb.Append("	for (var i = 0; i < " + tblName + "_con.rows.length; i++)\r\n");
+			sb.Append("	{\r\n");
+			sb.Append("		if (" + tblName + "_con.rows(i).parent != undefined && currRow.curr != undefined)\r\n");
+			sb.Append("		{\r\n");
+			sb.Append("			if (" + tblName + "_con.rows(i).parent == currRow.curr)\r\n");
+			sb.Append("			{\r\n");
+			sb.Append("				var cell = " + tblName + "_con.rows(i).firstChild;\r\n");
+			sb.Append("				var p = cell.lastChild;\r\n");
+			sb.Append("				var m_idx = idx;\r\n");
+			sb.Append("				for (;m_idx > 0;)\r\n");
+			sb.Append("				{\r\n");
+			sb.Append("					p = p.previousSibling;\r\n");
+			sb.Append("					m_idx--;\r\n");
+			sb.Append("				}\r\n");
+			sb.Append("				p.src = \"../images/\" + img;\r\n");
+			sb.Append("				setBlankdots(" + tblName + "_con.rows(i),idx + 1,img);\r\n");
+			sb.Append("			}\r\n");
+			sb.Append("		}\r\n");
+			sb.Append("	}\r\n");
+			sb.Append("}\r\n");
+			sb.Append("-->\r\n");
+			sb.Append("</script>\r\n");//HTML文件Script结束
+			sb.Append("</head>\r\n");
+			sb.Append("<body leftMargin=\"0\" topMargin=\"0\" marginheight=\"0\" marginwidth=\"0\">\r\n");
+			sb.Append("	<%//=strGetHeadbox(\"" + tableNode.Attributes["TblCaption"].Value + "列表\")%>\r\n");
+			sb.Append("	<br />\r\n");
+			sb.Append("	<div class=\"\">\r\n");
+			sb.Append("		<table id=\"" + tblName + "_con\" name=\"" + tblName + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"0\" cellpadding=\"0\" class=\"\">\r\n");
+			sb.Append("			<!-- 数据行开始 -->\r\n");
+			sb.Append("			<%int iStartPosition = 0;\r\n");
+			sb.Append("			int iNum = rs_" + tblName + ".Rows.Count;\r\n");
+			sb.Append("			int Record = rs_" + tblName + ".Rows.Count;\r\n");
+			sb.Append("			string pagesize = \"\";\r\n");
+			sb.Append("			string absolutepage = \"\";\r\n");
+			sb.Append("			string back_page = \"\";\r\n");
+			sb.Append("			for (int intRecord = 1;intRecord <= rs_" + tblName + ".Rows.Count;intRecord++)\r\n{\r\n");
+			sb.Append("			    DataRow drCurr = rs_" + tblName + ".Rows[intRecord - 1];\r\n");
+			//记录行构造函数部分
+			sb.Append(sbTags.ToString());
+			sb.Append("			%>\r\n");
+			sb.Append("			<tr class=\"\" onmouseover=\"MoveClass(this,'Move');\" onmouseout=\"MoveClass(this,'List');\">\r\n");
+			sb.Append(sbTags1.ToString());
+			sb.Append("			</tr>\r\n");
+			sb.Append("			<%}%>\r\n");
+			sb.Append("			<!-- 数据行结束 -->\r\n");
+			sb.Append("		</table>\r\n");
+			sb.Append("	</div>\r\n");
+			sb.Append("</body>\r\n");
+			sb.Append("</html>\r\n");//HTML文件尾部结束
+			sb.Append(ScriptSegment.CreateAspxFileFooter());//ASPX文件尾部开始
+			//写入文件
+			BaseFuncLib.CreateFile(ProjectPath + "\\" + tblName + "_Tree.aspx",sb.ToString());
+			OutBuilder.Append("生成文件:" + ProjectPath + "\\" + tblName + "_Tree.aspx\r\n");
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Applications.Plan {
+    public enum StatusType {
+        Ready,
+        Running,
+        Completed,
+    }
+}

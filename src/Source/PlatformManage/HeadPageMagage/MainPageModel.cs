@@ -1,0 +1,17 @@
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+using JALSALIA.Extensions;
+using System.Xml.Linq;
+using JALSALIA.Extensions.Workflow;
+using System.Web;
+using DatasheetManage.SDatasheetDataTableAdapters;
+
+namespace PlatformManage.HeadPageMagage
+{
+    public interface IBaseItem
+    {
+        string Title { get; }
+        XElement GetDataElement(string parameter, int amount);
+        XElement GetListDescribe();
+    }
+}
