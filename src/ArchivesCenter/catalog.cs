@@ -9,7 +9,7 @@ namespace Applications.ArchivesCenter
 	using System.Collections.Generic;
 	using System.Security;
 	using System.Diagnostics;
-    using Share;
+    using static Share;
     using JALSALIA;
     using JALSALIA.Extensions;
     using JALSALIA.Members;

@@ -5,7 +5,7 @@ using System.Web;
 using System.Xml.Linq;
 using System.IO;
 using System.Data.Linq;
-using Share;
+using static Share;
 using JALSALIA.Members;
 
 

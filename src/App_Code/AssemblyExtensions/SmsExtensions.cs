@@ -20,7 +20,7 @@ using JALSALIA.EventLog;
 using JALSALIA.Extensions.Workflow;
 using JALSALIA.Workflow;
 
-using Share;
+using static Share;
 
 using SMS = Applications.SMS;
 

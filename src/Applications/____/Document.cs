@@ -16,7 +16,7 @@ namespace Applications.InfoCenter
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
 
-    using Share;
+    using static Share;
 
     public class Document
     {

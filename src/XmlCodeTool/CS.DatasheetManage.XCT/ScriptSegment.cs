@@ -6,7 +6,7 @@ using JALSALIA.Extensions;
 
 namespace DatasheetManage
 {
-	public static class ScriptSegment
+	public static partial class ScriptSegment
     {
         public static string GetCheckBoxView(XmlNodeList tableNodeList, XmlNode tableNode, XmlNodeList fieldNodeList, XmlNode fieldNode, XmlNode controlNode, int tabs, string strMode)
         {

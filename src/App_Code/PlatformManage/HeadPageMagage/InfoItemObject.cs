@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using JALSALIA;
-using Share;
+using static Share;
 using Applications.InfoCenter;
 
 namespace PlatformManage.HeadPageMagage

@@ -17,7 +17,7 @@ namespace DatasheetManage
     using System.Xml.XPath;
     using JALSALIA;
     using Kernel;
-    using Share;
+    using static Share;
 
     public static partial class ScriptSegment
     {

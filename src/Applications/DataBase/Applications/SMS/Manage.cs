@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using JALSALIA.Extensions;
-using Share;
+using static Share;
 using System.Configuration;
 
 namespace Applications.SMS

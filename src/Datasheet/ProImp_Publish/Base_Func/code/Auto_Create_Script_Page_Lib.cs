@@ -15,7 +15,7 @@ namespace DatasheetManage
     /// <summary>
     /// 生成脚本页面模块类
     /// </summary>
-    public static class ScriptBuilder
+    public static partial class ScriptBuilder
     {
         static public void SessionStart(string strProjectPath, XmlNode xml_Project,StringBuilder strOutBuilder)
         {

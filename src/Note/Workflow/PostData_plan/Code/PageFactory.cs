@@ -10,7 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using JALSALIA.Common;
 using System.IO;
-using Share;
+using static Share;
 using System.Data.OleDb;
 using System.Data;
 using System.Text;

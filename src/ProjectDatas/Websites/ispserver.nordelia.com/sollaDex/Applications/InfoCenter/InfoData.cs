@@ -15,7 +15,7 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Text.RegularExpressions;
 using JALSALIA;
-using Share;
+using static Share;
 using Newtonsoft.Json;
 
 namespace Applications.InfoCenter
