@@ -1,0 +1,2 @@
+-- Schema of the application database (SQL Server, T-SQL), with the seed rows a fresh site needs.
+-- Each part adds its tables in its own block below.
