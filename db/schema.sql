@@ -1,2 +1,544 @@
 -- Schema of the application database (SQL Server, T-SQL), with the seed rows a fresh site needs.
 -- Each part adds its tables in its own block below.
+
+-- tables of the first commit's data classes
+CREATE TABLE [dbo].[App_Info_ModifyLog] (
+    [InfoID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ModifiedDate] DateTime NOT NULL,
+    [ModifiedPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([InfoID], [UserID], [ModifiedDate])
+)
+GO
+CREATE TABLE [dbo].[App_Info_Purview] (
+    [InfoID] UniqueIdentifier NOT NULL,
+    [MemberID] UniqueIdentifier NOT NULL,
+    PRIMARY KEY ([InfoID], [MemberID])
+)
+GO
+CREATE TABLE [dbo].[Basic_Process] (
+    [f1] UniqueIdentifier NOT NULL,
+    [f2] VarChar(1000) NOT NULL,
+    [f3] UniqueIdentifier NOT NULL,
+    [f4] UniqueIdentifier NOT NULL,
+    [f5] UniqueIdentifier NOT NULL,
+    [f6] UniqueIdentifier NOT NULL,
+    [f7] VarChar(1000) NOT NULL,
+    [f8] VarChar(1000) NOT NULL,
+    [f9] VarChar(1000) NOT NULL,
+    [f10] VarChar(8000) NOT NULL,
+    [f11] VarChar(1000) NOT NULL,
+    [f12] VarChar(1000) NOT NULL,
+    [f13] DateTime NULL,
+    [f14] VarChar(1000) NOT NULL,
+    [f15] VarChar(1000) NOT NULL,
+    [f16] DateTime NULL,
+    [f17] VarChar(1000) NOT NULL,
+    [f18] DateTime NULL,
+    [f19] Int NULL,
+    [f20] Int NULL,
+    [f21] Int NULL,
+    [f22] VarChar(1000) NOT NULL,
+    [f23] DateTime NULL,
+    [f24] VarChar(1000) NOT NULL,
+    [f25] VarChar(1000) NOT NULL,
+    [f26] Bit NULL,
+    [f27] VarBinary(MAX) NOT NULL
+)
+GO
+CREATE TABLE [dbo].[flow_audt_item] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [ownerId] Int NOT NULL,
+    [parentId] Int NOT NULL,
+    [flowId] UniqueIdentifier NOT NULL,
+    [itemId] UniqueIdentifier NOT NULL,
+    [itemName] VarChar(8000) NOT NULL,
+    [type] Int NOT NULL,
+    [title] VarChar(8000) NOT NULL,
+    [number] VarChar(8000) NOT NULL,
+    [password] VarChar(8000) NOT NULL,
+    [createTime] DateTime NOT NULL,
+    [receiveDept] VarChar(8000) NOT NULL,
+    [receiveUser] VarChar(8000) NOT NULL,
+    [applyDept] VarChar(8000) NULL,
+    [contactUser] VarChar(8000) NULL,
+    [certType] VarChar(8000) NULL,
+    [certNumber] VarChar(8000) NULL,
+    [address] VarChar(8000) NULL,
+    [tel] VarChar(8000) NULL,
+    [fax] VarChar(8000) NULL,
+    [email] VarChar(8000) NULL,
+    [status] VarChar(100) NOT NULL,
+    [timeStatus] Int NOT NULL,
+    [startTime] DateTime NOT NULL,
+    [usedDayCount] Decimal(18,2) NOT NULL,
+    [enterTime] DateTime NOT NULL,
+    [endTime] DateTime NULL,
+    [thingType] VarChar(8000) NULL,
+    [thingCount] Int NOT NULL,
+    [dayCount] Int NOT NULL,
+    [aheadDayCount] Int NOT NULL,
+    [price] Money NOT NULL,
+    [planTotalPrice] NChar(10) NOT NULL,
+    [totalPrice] Money NOT NULL,
+    [reference] VarChar(8000) NOT NULL,
+    [condition] VarChar(8000) NOT NULL,
+    [provideData] VarChar(8000) NOT NULL,
+    [auditingProcess] VarChar(8000) NOT NULL,
+    [other] VarChar(8000) NOT NULL,
+    [accessories] VarChar(8000) NULL,
+    [results] VarChar(8000) NULL,
+    [comment] VarChar(8000) NULL,
+    [flowComment] VarChar(8000) NULL,
+    [bill1] VarChar(8000) NULL,
+    [bill2] VarChar(8000) NULL,
+    [bill3] VarChar(8000) NULL,
+    [bill4] VarChar(8000) NULL,
+    [bill5] VarChar(8000) NULL,
+    [windowPhone] VarChar(8000) NULL,
+    [Flow_Completed] Int NULL,
+    [Flow_CompleteDateTime] DateTime NULL,
+    [yellowDateTime] DateTime NOT NULL,
+    [yellowCompl] Int NOT NULL,
+    [redDateTime] DateTime NOT NULL,
+    [redCompl] Int NOT NULL
+)
+GO
+CREATE TABLE [dbo].[flow_audt_process] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [itemInsId] Int NOT NULL,
+    [stepId] UniqueIdentifier NOT NULL,
+    [stepName] VarChar(8000) NOT NULL,
+    [receiveUser] VarChar(50) NOT NULL,
+    [receiveUserName] VarChar(100) NOT NULL,
+    [receiveDept] VarChar(50) NOT NULL,
+    [receiveDeptName] VarChar(100) NOT NULL,
+    [dayCount] Decimal(18,2) NOT NULL,
+    [aheadDayCount] Decimal(18,2) NOT NULL,
+    [usedDayCount] Decimal(18,2) NOT NULL,
+    [enterTime] DateTime NOT NULL,
+    [needEndTime] DateTime NULL,
+    [endTime] DateTime NULL,
+    [timeStatus] Int NOT NULL,
+    [result] VarChar(8000) NOT NULL,
+    [comment] VarChar(8000) NOT NULL,
+    [aheadDateTime] DateTime NOT NULL,
+    [aheadCmpl] Int NOT NULL,
+    [yellowDateTime] DateTime NOT NULL,
+    [yellowCompl] Int NOT NULL,
+    [redDateTime] DateTime NOT NULL,
+    [redCompl] Int NOT NULL
+)
+GO
+CREATE TABLE [dbo].[audt_item] (
+    [id] UniqueIdentifier NOT NULL,
+    [deptId] UniqueIdentifier NOT NULL,
+    [number] VarChar(8000) NOT NULL,
+    [name] VarChar(8000) NOT NULL,
+    [type] VarChar(8000) NOT NULL,
+    [createTime] DateTime NOT NULL,
+    [status] Int NOT NULL,
+    [dayCount] Int NOT NULL,
+    [aheadDayCount] Int NOT NULL,
+    [reference] VarChar(8000) NULL,
+    [condition] VarChar(8000) NULL,
+    [provideData] VarChar(8000) NULL,
+    [auditingProcess] VarChar(8000) NULL,
+    [leaderId] VarChar(8000) NULL,
+    [leaderName] VarChar(8000) NULL,
+    [other] VarChar(8000) NULL,
+    [comment] VarChar(8000) NULL,
+    [windowPhone] VarChar(8000) NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[flow_audt_watch] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [number] VarChar(100) NOT NULL,
+    [itemInsId] Int NULL,
+    [type] VarChar(100) NOT NULL,
+    [feeInsId] Int NULL,
+    [deptId] VarChar(100) NOT NULL,
+    [userId] VarChar(100) NULL,
+    [createTime] DateTime NOT NULL,
+    [reference] VarChar(8000) NULL,
+    [content] VarChar(8000) NULL,
+    [comment] VarChar(8000) NULL
+)
+GO
+CREATE TABLE [dbo].[App_Member_User] (
+    [ID] UniqueIdentifier NOT NULL,
+    [UserCode] VarChar(50) NOT NULL,
+    [Sex] UniqueIdentifier NOT NULL,
+    [Nation] UniqueIdentifier NOT NULL,
+    [Native] VarChar(50) NOT NULL,
+    [Marry] UniqueIdentifier NOT NULL,
+    [Birthday] DateTime NOT NULL,
+    [Educate] UniqueIdentifier NOT NULL,
+    [Clan] UniqueIdentifier NOT NULL,
+    [CardCode] VarChar(50) NOT NULL,
+    [Speciality] VarChar(500) NOT NULL,
+    [School] VarChar(500) NOT NULL,
+    [ClassDay] DateTime NOT NULL,
+    [Study] VarChar(200) NOT NULL,
+    [Language] VarChar(500) NOT NULL,
+    [FirstWorkDate] DateTime NOT NULL,
+    [Boffin] UniqueIdentifier NOT NULL,
+    [UserCard] VarChar(50) NOT NULL,
+    [EnterDate] DateTime NOT NULL,
+    [EnterMode] UniqueIdentifier NOT NULL,
+    [UserType] UniqueIdentifier NOT NULL,
+    [BasicPay] Money NOT NULL,
+    [LevelPay] UniqueIdentifier NOT NULL,
+    [Accounts] VarChar(100) NOT NULL,
+    [StayStartDate] DateTime NOT NULL,
+    [StayEndDate] DateTime NOT NULL,
+    [EMail] VarChar(100) NOT NULL,
+    [Tel] VarChar(50) NOT NULL,
+    [MoveTel] VarChar(50) NOT NULL,
+    [CardAddress] VarChar(500) NOT NULL,
+    [CardZip] VarChar(50) NOT NULL,
+    [InhabitAddress] VarChar(500) NOT NULL,
+    [InhabitZip] VarChar(50) NOT NULL,
+    [Intro] VarChar(MAX) NOT NULL,
+    [Photo] Image NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[APP_SMS_BadOutBox] (
+    [ID] UniqueIdentifier NOT NULL,
+    [Sender] UniqueIdentifier NOT NULL,
+    [Receiver] UniqueIdentifier NOT NULL,
+    [ReceiverTel] VarChar(100) NOT NULL,
+    [Content] VarChar(MAX) NOT NULL,
+    [Return] Int NOT NULL,
+    [TaskDescribe] VarChar(500) NOT NULL,
+    [CompleteDate] DateTime NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[APP_SMS_Task] (
+    [ID] VarChar(15) NOT NULL,
+    [Type] VarChar(50) NOT NULL,
+    [Parameter] VarChar(MAX) NOT NULL,
+    [DisabledDate] DateTime NOT NULL,
+    [Describe] VarChar(500) NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[APP_SMS_InBox] (
+    [ID] UniqueIdentifier NOT NULL,
+    [Sender] UniqueIdentifier NOT NULL,
+    [SenderTel] VarChar(100) NOT NULL,
+    [Receiver] UniqueIdentifier NOT NULL,
+    [Content] VarChar(MAX) NOT NULL,
+    [ReceivDate] DateTime NOT NULL,
+    [TaskDescribe] VarChar(500) NOT NULL,
+    [TaskState] Bit NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[APP_SMS_OutBox] (
+    [ID] UniqueIdentifier NOT NULL,
+    [Sender] UniqueIdentifier NOT NULL,
+    [Receiver] UniqueIdentifier NOT NULL,
+    [ReceiverTel] VarChar(100) NOT NULL,
+    [Content] VarChar(MAX) NOT NULL,
+    [TaskID] VarChar(15) NOT NULL,
+    [CreateDate] DateTime NOT NULL,
+    [SendDate] DateTime NOT NULL,
+    [Code] VarChar(200) NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[APP_SMS_SendedOutBox] (
+    [ID] UniqueIdentifier NOT NULL,
+    [Sender] UniqueIdentifier NOT NULL,
+    [Receiver] UniqueIdentifier NOT NULL,
+    [ReceiverTel] VarChar(100) NOT NULL,
+    [Content] VarChar(MAX) NOT NULL,
+    [TaskDescribe] VarChar(500) NOT NULL,
+    [CompleteDate] DateTime NOT NULL,
+    [SplitCount] Int NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Cycle] (
+    [id] UniqueIdentifier NOT NULL,
+    [previous_cycle] UniqueIdentifier NOT NULL,
+    [start_datetime] DateTime NOT NULL,
+    [end_datetime] DateTime NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Cycle_Dispose_Member] (
+    [id] UniqueIdentifier NOT NULL,
+    [cycle_task_id] VarChar(1000) NOT NULL,
+    [member] VarChar(1000) NOT NULL,
+    [work_scale] Float NOT NULL,
+    [complete_scale] Float NOT NULL,
+    [accessories] VarChar(1000) NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    [auditing] VarChar(1000) NOT NULL,
+    [examine] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Cycle_Task] (
+    [id] UniqueIdentifier NOT NULL,
+    [name] VarChar(1000) NOT NULL,
+    [task_id] VarChar(1000) NOT NULL,
+    [cycle_id] VarChar(1000) NOT NULL,
+    [start_scale] Float NOT NULL,
+    [end_scale] Float NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    [auditing] VarChar(1000) NOT NULL,
+    [examine] VarChar(1000) NOT NULL,
+    [status] Int NOT NULL,
+    [accessories] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Dispose_Member] (
+    [id] UniqueIdentifier NOT NULL,
+    [task_id] UniqueIdentifier NOT NULL,
+    [member] VarChar(1000) NOT NULL,
+    [work_scale] Float NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Head_ShowSettion] (
+    [Location] Int NOT NULL,
+    [Taxis] Int NOT NULL,
+    [Source] VarChar(500) NOT NULL,
+    [Amount] Int NOT NULL,
+    [Parameter] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([Location], [Taxis])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Relationship] (
+    [task_id] UniqueIdentifier NOT NULL,
+    [previous_task_id] UniqueIdentifier NOT NULL,
+    [fire_scale] Float NOT NULL,
+    [delay] Int NOT NULL,
+    PRIMARY KEY ([task_id], [previous_task_id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Task] (
+    [id] UniqueIdentifier NOT NULL,
+    [parent_task_id] UniqueIdentifier NOT NULL,
+    [name] VarChar(1000) NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [force] Bit NOT NULL,
+    [create_datetime] DateTime NOT NULL,
+    [start_datetime] DateTime NOT NULL,
+    [start_fact_datetime] DateTime NULL,
+    [start_event] VarChar(8000) NOT NULL,
+    [end_datetime] DateTime NOT NULL,
+    [end_fact_datetime] DateTime NULL,
+    [end_event] VarChar(8000) NOT NULL,
+    [worktime] Float NOT NULL,
+    [manage_members] VarChar(1000) NOT NULL,
+    [view_members] VarChar(1000) NOT NULL,
+    [accessories] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    [start_scale] Float NOT NULL,
+    [end_scale] Float NOT NULL,
+    [cycle_content] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Temp_Dispose_Member] (
+    [id] UniqueIdentifier NOT NULL,
+    [task_id] UniqueIdentifier NOT NULL,
+    [member] VarChar(1000) NOT NULL,
+    [work_scale] Float NOT NULL,
+    [complete_scale] Float NOT NULL,
+    [accessories] VarChar(1000) NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    [auditing] VarChar(1000) NOT NULL,
+    [examine] VarChar(1000) NOT NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Plan_Temp_Task] (
+    [id] UniqueIdentifier NOT NULL,
+    [name] VarChar(1000) NOT NULL,
+    [content] VarChar(1000) NOT NULL,
+    [create_datetime] DateTime NOT NULL,
+    [start_datetime] DateTime NOT NULL,
+    [end_datetime] DateTime NOT NULL,
+    [worktime] Float NOT NULL,
+    [accessories] VarChar(1000) NOT NULL,
+    [memo] VarChar(1000) NOT NULL,
+    [auditing] VarChar(1000) NOT NULL,
+    [examine] VarChar(1000) NOT NULL,
+    [flow_completed] Int NOT NULL,
+    [flow_completedatetime] DateTime NULL,
+    PRIMARY KEY ([id])
+)
+GO
+CREATE TABLE [dbo].[App_Report_DataSet] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [p_id] Int NOT NULL,
+    [name] VarChar(1000) NULL,
+    [type] Int NULL,
+    [conn] VarChar(100) NULL,
+    [sql_str] VarChar(2000) NULL,
+    [cus_prog] Text NULL,
+    [return_variable] VarChar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[App_Report_Main] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [name] VarChar(1000) NOT NULL,
+    [creator] VarChar(50) NOT NULL,
+    [create_datetime] DateTime NOT NULL,
+    [excel] Image NULL
+)
+GO
+CREATE TABLE [dbo].[App_Report_Table] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [p_id] Int NOT NULL,
+    [table_name] VarChar(100) NULL,
+    [fields] VarChar(1000) NULL,
+    [relation] VarChar(1000) NULL,
+    [orderby] VarChar(1000) NULL,
+    [f_orderby] VarChar(1000) NULL
+)
+GO
+CREATE TABLE [dbo].[Basic_Shortcut] (
+    [SID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [AppID] UniqueIdentifier NOT NULL,
+    [Name] VarChar(50) NOT NULL,
+    [Icon] VarChar(2000) NOT NULL,
+    [Order] Int NOT NULL,
+    PRIMARY KEY ([SID])
+)
+GO
+CREATE TABLE [dbo].[Basic_ShortcutTemplate] (
+    [TID] UniqueIdentifier NOT NULL,
+    [TName] VarChar(50) NOT NULL,
+    [SAppID] UniqueIdentifier NOT NULL,
+    [SName] VarChar(50) NOT NULL,
+    [SICON] VarChar(2000) NOT NULL,
+    [SOrder] Int NOT NULL,
+    PRIMARY KEY ([TID])
+)
+GO
+CREATE TABLE [dbo].[Basic_ApplicationTemplate] (
+    [TID] UniqueIdentifier NOT NULL,
+    [TName] VarChar(50) NOT NULL,
+    [AppID] UniqueIdentifier NOT NULL,
+    PRIMARY KEY ([TID])
+)
+GO
+CREATE TABLE [dbo].[Basic_AppTemplateLibrary] (
+    [AppID] UniqueIdentifier NOT NULL,
+    [DeptID] VarChar(MAX) NOT NULL,
+    [Title] VarChar(255) NOT NULL,
+    [Parameter] VarChar(2000) NOT NULL,
+    [OpenMode] VarChar(255) NOT NULL,
+    [IP] VarChar(255) NOT NULL,
+    [StyleID] UniqueIdentifier NOT NULL,
+    [Icon] VarBinary(MAX) NULL,
+    [Index] Int NOT NULL,
+    PRIMARY KEY ([AppID])
+)
+GO
+CREATE TABLE [dbo].[App_Info_Directory] (
+    [ID] UniqueIdentifier NOT NULL,
+    [ParentID] VarChar(MAX) NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [Code] VarChar(100) NOT NULL,
+    [ChildDirAppend] VarChar(MAX) NOT NULL,
+    [DirManage] VarChar(MAX) NOT NULL,
+    [DirRead] VarChar(MAX) NOT NULL,
+    [DocRelease] VarChar(MAX) NOT NULL,
+    [Taxis] Int NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Info_ReadLog] (
+    [InfoID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ReadDate] DateTime NOT NULL,
+    [ReadPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([InfoID], [UserID], [ReadDate])
+)
+GO
+CREATE TABLE [dbo].[App_Info_Document] (
+    [ID] UniqueIdentifier NOT NULL,
+    [DirID] UniqueIdentifier NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [Content] Text NOT NULL,
+    [author] VarChar(100) NOT NULL,
+    [promulgator] UniqueIdentifier NOT NULL,
+    [Index] VarChar(500) NOT NULL,
+    [PDate] DateTime NOT NULL,
+    [DisabledDate] DateTime NOT NULL,
+    [Source] VarChar(500) NOT NULL,
+    [SaveLocus] VarChar(500) NOT NULL,
+    [promulgatorName] VarChar(50) NOT NULL,
+    [ContentText] Text NOT NULL,
+    [TextType] VarChar(50) NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[Basic_JobSchedulers] (
+    [Code] VarChar(200) NOT NULL,
+    [Name] VarChar(200) NOT NULL,
+    [PreviousFireTime] DateTime NULL,
+    [JobType] VarChar(200) NOT NULL,
+    [JobParamater] VarChar(MAX) NOT NULL,
+    [TriggerType] VarChar(200) NOT NULL,
+    [TriggerParamater] VarChar(MAX) NOT NULL,
+    [Valid] Bit NOT NULL,
+    PRIMARY KEY ([Code])
+)
+GO
+CREATE TABLE [dbo].[InBox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL,
+    [Arrivedate] NVarChar(50) NULL,
+    [ArriveTime] NVarChar(50) NULL,
+    [CommPort] NVarChar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[badoutbox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [ExpressLevel] Int NULL,
+    [SN] NVarChar(50) NULL,
+    [username] NVarChar(50) NULL,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL,
+    [senddate] NVarChar(50) NULL,
+    [SendTime] NVarChar(50) NULL,
+    [smstype] NVarChar(10) NULL,
+    [CommPort] NVarChar(50) NULL
+)
+GO
+CREATE TABLE [dbo].[App_RecentContact] (
+    [GroupID] UniqueIdentifier NOT NULL,
+    [MemberID] UniqueIdentifier NOT NULL,
+    [ContactID] UniqueIdentifier NOT NULL,
+    [ContactName] VarChar(8000) NOT NULL,
+    [CityCode] VarChar(8000) NOT NULL,
+    [ContactDate] DateTime NOT NULL,
+    PRIMARY KEY ([MemberID], [ContactID])
+)
+GO
+CREATE TABLE [dbo].[App_RecentContact_Group] (
+    [ID] UniqueIdentifier NOT NULL,
+    [Name] VarChar(8000) NOT NULL,
+    [MemberID] UniqueIdentifier NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO

@@ -1,0 +1,121 @@
+// A stand-in for SQL Server: a result column, typed as SQL Server would type it, written as COLMETADATA and ROW values.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace SqlServer
+{
+    internal class Column
+    {
+        private string _name;
+        private byte _type;     // INTN, BITN, FLTN, DECIMALN, DATETIMN, GUID, NVARCHAR or BIGVARBINARY
+        private int _size, _precision, _scale;
+
+        /// <summary>
+        /// The SQL Server type of a column from its declared type, or from its values for a computed column
+        /// </summary>
+        public static Column Of(string name, string declared, List<object[]> rows, int i)
+        {
+            Column c = new Column();
+            c._name = name;
+            string t = (declared ?? "").ToLowerInvariant();
+            if (t == "")
+            {
+                t = "nvarchar";
+                bool first = true;
+                foreach (object[] row in rows)
+                {
+                    object v = row[i];
+                    string vt = v is long ? (((long)v) == (int)(long)v ? "int" : "bigint") : v is double ? "float" : v is byte[] ? "varbinary"
+                        : v is string && Regex.IsMatch((string)v, @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$") ? "datetime" : v is DBNull ? null : "nvarchar";
+                    if (vt == null) continue;
+                    if (first || (t == "int" && vt == "bigint")) t = vt;
+                    else if (t != vt && !(t == "bigint" && vt == "int")) t = vt == "float" && (t == "int" || t == "bigint") ? "float" : "nvarchar";
+                    first = false;
+                }
+            }
+            Match m = Regex.Match(t, @"^(\w+)\s*(?:\(\s*(\d+)\s*(?:,\s*(\d+))?)?");
+            switch (m.Groups[1].Value)
+            {
+                case "int": case "integer": c._type = 0x26; c._size = 4; break;
+                case "bigint": c._type = 0x26; c._size = 8; break;
+                case "smallint": c._type = 0x26; c._size = 2; break;
+                case "tinyint": c._type = 0x26; c._size = 1; break;
+                case "bit": c._type = 0x68; c._size = 1; break;
+                case "float": case "real": case "double": c._type = 0x6D; c._size = 8; break;
+                case "decimal": case "numeric":
+                    c._type = 0x6A; c._size = 17;
+                    c._precision = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 18;
+                    c._scale = m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0;
+                    break;
+                case "money": case "smallmoney": c._type = 0x6A; c._size = 17; c._precision = 19; c._scale = 4; break;
+                case "datetime": case "smalldatetime": case "date": case "datetime2": c._type = 0x6F; c._size = 8; break;
+                case "uniqueidentifier": c._type = 0x24; c._size = 16; break;
+                case "varbinary": case "binary": case "image": case "timestamp": case "blob": c._type = 0xA5; break;
+                default: c._type = 0xE7; break;
+            }
+            return c;
+        }
+
+        public void WriteMeta(Tds o)
+        {
+            o.Int(0); o.UShort(0x0001 | 0x0008); o.Byte(_type);
+            if (_type == 0xE7 || _type == 0xA5) o.UShort(0xFFFF);
+            else o.Byte((byte)_size);
+            if (_type == 0x6A) { o.Byte((byte)_precision); o.Byte((byte)_scale); }
+            if (_type == 0xE7) o.Bytes(new byte[] { 0x04, 0x08, 0xD0, 0x00, 0x00 });
+            o.BVarChar(_name);
+        }
+
+        public void WriteValue(Tds o, object v)
+        {
+            if (v == null || v is DBNull)
+            {
+                if (_type == 0xE7 || _type == 0xA5) o.Long(-1);
+                else o.Byte(0);
+                return;
+            }
+            switch (_type)
+            {
+                case 0x26:
+                    long n = Convert.ToInt64(v, CultureInfo.InvariantCulture);
+                    o.Byte((byte)_size);
+                    byte[] b = BitConverter.GetBytes(n);
+                    for (int i = 0; i < _size; i++) o.Byte(b[i]);
+                    break;
+                case 0x68: o.Byte(1); o.Byte((byte)(Convert.ToBoolean(v, CultureInfo.InvariantCulture) ? 1 : 0)); break;
+                case 0x6D: o.Byte(8); o.Bytes(BitConverter.GetBytes(Convert.ToDouble(v, CultureInfo.InvariantCulture))); break;
+                case 0x6A:
+                    decimal d = Math.Round(Convert.ToDecimal(v, CultureInfo.InvariantCulture), _scale);
+                    decimal scaled = Math.Abs(d);
+                    for (int i = 0; i < _scale; i++) scaled *= 10;
+                    int[] bits = decimal.GetBits(decimal.Truncate(scaled));
+                    o.Byte(17); o.Byte((byte)(d < 0 ? 0 : 1));
+                    o.Int(bits[0]); o.Int(bits[1]); o.Int(bits[2]); o.Int(0);
+                    break;
+                case 0x6F:
+                    DateTime t = v is DateTime ? (DateTime)v : DateTime.Parse(v.ToString(), CultureInfo.InvariantCulture);
+                    TimeSpan span = t - new DateTime(1900, 1, 1);
+                    o.Byte(8); o.Int(span.Days); o.Int((int)Math.Round((span - TimeSpan.FromDays(span.Days)).TotalMilliseconds * 0.3));
+                    break;
+                case 0x24: o.Byte(16); o.Bytes((v is Guid ? (Guid)v : new Guid(v.ToString())).ToByteArray()); break;
+                default:
+                    byte[] data = v as byte[] ?? (_type == 0xA5 ? Encoding.UTF8.GetBytes(Convert.ToString(v, CultureInfo.InvariantCulture))
+                        : Encoding.Unicode.GetBytes(Text(v)));
+                    o.Long(data.Length);
+                    if (data.Length > 0) { o.Int(data.Length); o.Bytes(data); }
+                    o.Int(0);
+                    break;
+            }
+        }
+
+        private static string Text(object v)
+        {
+            if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+            if (v is bool) return (bool)v ? "1" : "0";
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,114 @@
+// A stand-in for SQL Server: listens on a loopback port, speaks TDS 7.4 to SqlClient and keeps the data in SQLite.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mono.Data.Sqlite;
+
+namespace SqlServer
+{
+    public class Server
+    {
+        private TcpListener _listener;
+        private string _dbFile;
+        private bool _temporary;
+
+        /// <summary>
+        /// The port the server listens on
+        /// </summary>
+        public int Port { get; private set; }
+
+        /// <summary>
+        /// The SQLite file that holds the data
+        /// </summary>
+        public string DatabaseFile { get { return _dbFile; } }
+
+        /// <summary>
+        /// Starts the server on the loopback port (0: a free one). Without a database file, a fresh one is made from the schema;
+        /// a database file that does not exist yet is made from the schema too.
+        /// </summary>
+        public void Start(int port, string schemaPath, string dbFile)
+        {
+            Functions.Register();
+            _temporary = dbFile == null;
+            _dbFile = _temporary ? Path.Combine(Path.GetTempPath(), "sqlserver-" + Guid.NewGuid().ToString("N") + ".db") : Path.GetFullPath(dbFile);
+            if (!File.Exists(_dbFile))
+            {
+                using (SqliteConnection conn = Open())
+                {
+                    foreach (string sql in TSql.Split(File.ReadAllText(schemaPath)))
+                    {
+                        string text = TSql.Rewrite(sql);
+                        if (text == null) continue;
+                        using (SqliteCommand cmd = new SqliteCommand(text, conn))
+                            cmd.ExecuteNonQuery();
+                    }
+                }
+            }
+            _listener = new TcpListener(IPAddress.Loopback, port);
+            _listener.Start();
+            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
+            Thread thread = new Thread(Accept);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void Stop()
+        {
+            if (_listener == null) return;
+            _listener.Stop();
+            _listener = null;
+            if (_temporary)
+            {
+                try { File.Delete(_dbFile); } catch (IOException) { }
+            }
+        }
+
+        internal SqliteConnection Open()
+        {
+            SqliteConnection conn = new SqliteConnection("Data Source=" + _dbFile + ";Version=3;Default Timeout=30");
+            conn.Open();
+            using (SqliteCommand cmd = new SqliteCommand("PRAGMA journal_mode=WAL", conn))
+                cmd.ExecuteNonQuery();
+            return conn;
+        }
+
+        private void Accept()
+        {
+            TcpListener listener = _listener;
+            while (true)
+            {
+                TcpClient client;
+                try { client = listener.AcceptTcpClient(); }
+                catch (SocketException) { return; }
+                catch (ObjectDisposedException) { return; }
+                Session session = new Session(this, client);
+                Thread thread = new Thread(session.Run);
+                thread.IsBackground = true;
+                thread.Start();
+            }
+        }
+
+        public static void Main(string[] args)
+        {
+            int port = 1433;
+            string schema = null, db = null;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--port") port = int.Parse(args[i + 1]);
+                else if (args[i] == "--schema") schema = args[i + 1];
+                else if (args[i] == "--db") db = args[i + 1];
+            }
+            if (schema == null)
+            {
+                Console.Error.WriteLine("usage: SqlServer.exe --port N --schema PATH [--db FILE]");
+                Environment.Exit(2);
+            }
+            Server server = new Server();
+            server.Start(port, schema, db);
+            Console.WriteLine("SQL Server stand-in listening on port " + server.Port);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}

@@ -1,0 +1,300 @@
+// A stand-in for SQL Server: one client's TDS 7.4 session (prelogin, login, batches, RPCs, transactions).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using Mono.Data.Sqlite;
+
+namespace SqlServer
+{
+    internal class Session
+    {
+        private static readonly byte[] Collation = { 0x04, 0x08, 0xD0, 0x00, 0x00 }; // Chinese_PRC_CI_AS
+        private const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
+
+        private Server _server;
+        private TcpClient _client;
+        private Stream _stream;
+        private SqliteConnection _conn;
+        private int _packetSize = 4096;
+        private bool _inTran;
+        private long _tranId;
+        private Tds _out = new Tds();
+
+        public Session(Server server, TcpClient client)
+        {
+            _server = server;
+            _client = client;
+        }
+
+        public void Run()
+        {
+            try
+            {
+                _stream = _client.GetStream();
+                _conn = _server.Open();
+                byte type;
+                byte[] data;
+                while ((data = Receive(out type)) != null)
+                {
+                    _out = new Tds();
+                    switch (type)
+                    {
+                        case 0x12: Prelogin(); break;
+                        case 0x10: Login(data); break;
+                        case 0x01: Batch(Encoding.Unicode.GetString(data, Headers(data), data.Length - Headers(data))); break;
+                        case 0x03: Rpc(data); break;
+                        case 0x0E: Transaction(data); break;
+                        case 0x06: Done(0xFD, DoneAttn, 0, 0); break;
+                        default: continue;
+                    }
+                    Send(_out.ToArray());
+                }
+            }
+            catch (IOException) { }
+            catch (SocketException) { }
+            finally
+            {
+                if (_conn != null) _conn.Dispose();
+                _client.Close();
+            }
+        }
+
+        private byte[] Receive(out byte type)
+        {
+            MemoryStream message = new MemoryStream();
+            byte[] header = new byte[8];
+            type = 0;
+            while (true)
+            {
+                if (!Fill(header, 8)) return null;
+                type = header[0];
+                int length = (header[2] << 8) | header[3];
+                byte[] body = new byte[length - 8];
+                if (!Fill(body, body.Length)) return null;
+                message.Write(body, 0, body.Length);
+                if ((header[1] & 0x01) != 0) return message.ToArray();
+            }
+        }
+
+        private bool Fill(byte[] buffer, int count)
+        {
+            int read = 0;
+            while (read < count)
+            {
+                int n = _stream.Read(buffer, read, count - read);
+                if (n <= 0) return false;
+                read += n;
+            }
+            return true;
+        }
+
+        private void Send(byte[] data)
+        {
+            int max = _packetSize - 8, offset = 0;
+            byte id = 1;
+            do
+            {
+                int n = Math.Min(max, data.Length - offset);
+                bool last = offset + n >= data.Length;
+                byte[] packet = new byte[n + 8];
+                packet[0] = 0x04;
+                packet[1] = (byte)(last ? 1 : 0);
+                packet[2] = (byte)((n + 8) >> 8);
+                packet[3] = (byte)(n + 8);
+                packet[5] = 0x33;
+                packet[6] = id++;
+                Buffer.BlockCopy(data, offset, packet, 8, n);
+                _stream.Write(packet, 0, packet.Length);
+                offset += n;
+            } while (offset < data.Length);
+        }
+
+        private static int Headers(byte[] data)
+        {
+            return data.Length >= 4 ? BitConverter.ToInt32(data, 0) : 0;
+        }
+
+        private void Prelogin()
+        {
+            // VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS
+            byte[][] options = { new byte[] { 11, 0, 0x08, 0x34, 0, 0 }, new byte[] { 2 }, new byte[] { 0 }, new byte[4], new byte[] { 0 } };
+            int offset = options.Length * 5 + 1;
+            for (int i = 0; i < options.Length; i++)
+            {
+                _out.Byte((byte)i);
+                _out.Byte((byte)(offset >> 8)); _out.Byte((byte)offset);
+                _out.Byte(0); _out.Byte((byte)options[i].Length);
+                offset += options[i].Length;
+            }
+            _out.Byte(0xFF);
+            foreach (byte[] option in options) _out.Bytes(option);
+        }
+
+        private void Login(byte[] data)
+        {
+            int size = BitConverter.ToInt32(data, 8);
+            int dbOffset = BitConverter.ToUInt16(data, 68), dbLength = BitConverter.ToUInt16(data, 70);
+            string database = dbLength > 0 ? Encoding.Unicode.GetString(data, dbOffset, dbLength * 2) : "master";
+            EnvChange(1, database, "master");
+            _out.Byte(0xE3); _out.UShort(3 + Collation.Length); _out.Byte(7); _out.Byte((byte)Collation.Length); _out.Bytes(Collation); _out.Byte(0);
+            if (size >= 512 && size <= 32767) _packetSize = size;
+            EnvChange(4, _packetSize.ToString(), "4096");
+            Tds ack = new Tds();
+            ack.Byte(1); ack.Bytes(new byte[] { 0x74, 0, 0, 0x04 }); ack.BVarChar("Microsoft SQL Server"); ack.Bytes(new byte[] { 11, 0, 0x08, 0x34 });
+            _out.Byte(0xAD); _out.UShort(ack.Length); _out.Bytes(ack.ToArray());
+            Done(0xFD, 0, 0, 0);
+        }
+
+        private void EnvChange(byte type, string value, string old)
+        {
+            _out.Byte(0xE3); _out.UShort(3 + 2 * (value.Length + old.Length)); _out.Byte(type); _out.BVarChar(value); _out.BVarChar(old);
+        }
+
+        private void Done(byte token, ushort status, ushort command, long count)
+        {
+            _out.Byte(token); _out.UShort(status); _out.UShort(command); _out.Long(count);
+        }
+
+        private void Error(string message)
+        {
+            Tds e = new Tds();
+            e.Int(50000); e.Byte(1); e.Byte(16);
+            e.UShort(message.Length); e.Bytes(Encoding.Unicode.GetBytes(message));
+            e.BVarChar("SqlServer"); e.BVarChar(""); e.Int(1);
+            _out.Byte(0xAA); _out.UShort(e.Length); _out.Bytes(e.ToArray());
+        }
+
+        private void Transaction(byte[] data)
+        {
+            int p = Headers(data);
+            int request = BitConverter.ToUInt16(data, p);
+            string sql = request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : null;
+            if (sql == null || (sql != "BEGIN" && !_inTran) || (sql == "BEGIN" && _inTran))
+            {
+                if (request == 8) { TranChange(10); Done(0xFD, 0, 0, 0); return; }
+                Error("The transaction request is not valid here.");
+                Done(0xFD, DoneError, 0, 0);
+                return;
+            }
+            using (SqliteCommand cmd = new SqliteCommand(sql, _conn)) cmd.ExecuteNonQuery();
+            _inTran = request == 5;
+            if (_inTran) _tranId++;
+            TranChange((byte)(request == 5 ? 8 : request == 7 ? 9 : 10));
+            Done(0xFD, 0, 0, 0);
+        }
+
+        private void TranChange(byte type)
+        {
+            byte[] id = BitConverter.GetBytes(_tranId);
+            _out.Byte(0xE3); _out.UShort(11); _out.Byte(type);
+            if (type == 8) { _out.Byte(8); _out.Bytes(id); _out.Byte(0); }
+            else { _out.Byte(0); _out.Byte(8); _out.Bytes(id); }
+        }
+
+        private void Batch(string text)
+        {
+            bool failed = !Execute(text, null, 0xFD);
+            Done(0xFD, failed ? DoneError : (ushort)0, 0, 0);
+        }
+
+        private void Rpc(byte[] data)
+        {
+            Tds.Reader r = new Tds.Reader(data, Headers(data));
+            int nameLength = r.UShort();
+            string proc = nameLength == 0xFFFF ? "#" + r.UShort() : r.Chars(nameLength);
+            r.UShort();
+            List<KeyValuePair<string, object>> args = new List<KeyValuePair<string, object>>();
+            while (r.More)
+            {
+                string name = r.Chars(r.Byte());
+                r.Byte();
+                args.Add(new KeyValuePair<string, object>(name, r.Value(r.TypeInfo())));
+            }
+            bool failed;
+            if ((proc == "#10" || proc.EndsWith("sp_executesql", StringComparison.OrdinalIgnoreCase)) && args.Count > 0)
+            {
+                Dictionary<string, object> parameters = new Dictionary<string, object>();
+                for (int i = 2; i < args.Count; i++) parameters[args[i].Key] = args[i].Value;
+                failed = !Execute((string)args[0].Value, parameters, 0xFF);
+            }
+            else
+            {
+                Error("Could not find stored procedure '" + proc + "'.");
+                failed = true;
+            }
+            _out.Byte(0x79); _out.Int(0);
+            Done(0xFE, failed ? DoneError : (ushort)0, 0, 0);
+        }
+
+        /// <summary>
+        /// Runs the statements of a batch, writing a result set or row count for each; false when one failed
+        /// </summary>
+        private bool Execute(string text, Dictionary<string, object> parameters, byte doneToken)
+        {
+            foreach (string statement in TSql.Split(text))
+            {
+                string sql = TSql.Rewrite(statement);
+                if (sql == null) { Done(doneToken, DoneMore, 0, 0); continue; }
+                try
+                {
+                    using (SqliteCommand cmd = new SqliteCommand(sql, _conn))
+                    {
+                        if (parameters != null)
+                            foreach (KeyValuePair<string, object> p in parameters)
+                                cmd.Parameters.Add(new SqliteParameter(p.Key, TSql.ToSqlite(p.Value)));
+                        using (SqliteDataReader reader = cmd.ExecuteReader())
+                        {
+                            if (reader.FieldCount > 0)
+                            {
+                                int rows = Result(reader);
+                                Done(doneToken, DoneMore | DoneCount, 0xC1, rows);
+                            }
+                            else
+                                Done(doneToken, DoneMore | DoneCount, 0, Math.Max(reader.RecordsAffected, 0));
+                        }
+                    }
+                    string verb = sql.TrimStart().Split(' ')[0].ToUpperInvariant();
+                    if (verb == "BEGIN") _inTran = true;
+                    else if (verb == "COMMIT" || verb == "ROLLBACK" || verb == "END") _inTran = false;
+                }
+                catch (Exception ex)
+                {
+                    string[] lines = ex.Message.Split('\n');
+                    Error(lines[lines.Length - 1].Trim());
+                    Done(doneToken, DoneMore | DoneError, 0, 0);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Writes COLMETADATA and the rows of a result set, typed by the declared column types or else by the values
+        /// </summary>
+        private int Result(SqliteDataReader reader)
+        {
+            int count = reader.FieldCount;
+            List<object[]> rows = new List<object[]>();
+            while (reader.Read())
+            {
+                object[] row = new object[count];
+                for (int i = 0; i < count; i++) row[i] = reader.GetValue(i);
+                rows.Add(row);
+            }
+            Column[] columns = new Column[count];
+            for (int i = 0; i < count; i++)
+                columns[i] = Column.Of(reader.GetName(i), reader.GetDataTypeName(i), rows, i);
+            _out.Byte(0x81); _out.UShort(count);
+            foreach (Column c in columns) c.WriteMeta(_out);
+            foreach (object[] row in rows)
+            {
+                _out.Byte(0xD1);
+                for (int i = 0; i < count; i++) columns[i].WriteValue(_out, row[i]);
+            }
+            return rows.Count;
+        }
+    }
+}

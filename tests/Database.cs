@@ -1,0 +1,47 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Reflection;
+
+/// <summary>
+/// Starts the SQL Server stand-in (stubs/SqlServer) once, in-process, with a fresh database from db/schema.sql,
+/// and points the site's connection strings at it
+/// </summary>
+public static class TestDatabase
+{
+    private static readonly object _lock = new object();
+    private static SqlServer.Server _server;
+
+    public static void Start()
+    {
+        lock (_lock)
+        {
+            if (_server != null) return;
+            string root = Path.GetDirectoryName(new Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);
+            while (!File.Exists(Path.Combine(root, "db", "schema.sql"))) root = Path.GetDirectoryName(root);
+            SqlServer.Server server = new SqlServer.Server();
+            server.Start(0, Path.Combine(root, "db", "schema.sql"), null);
+            AppDomain.CurrentDomain.ProcessExit += delegate { server.Stop(); };
+            string connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false";
+            Point("JALSALIAApplicationConnectionString", connection);
+            Point("JALSALIAConnectionString", connection);
+            _server = server;
+        }
+    }
+
+    private static void Point(string name, string connection)
+    {
+        ConnectionStringSettingsCollection all = ConfigurationManager.ConnectionStrings;
+        Writable(all);
+        if (all[name] == null) all.Add(new ConnectionStringSettings(name, connection, "System.Data.SqlClient"));
+        Writable(all[name]);
+        all[name].ConnectionString = connection;
+    }
+
+    private static void Writable(ConfigurationElement element)
+    {
+        FieldInfo field = typeof(ConfigurationElement).GetField("readOnly", BindingFlags.Instance | BindingFlags.NonPublic)
+            ?? typeof(ConfigurationElement).GetField("_bReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
+        if (field != null) field.SetValue(element, false);
+    }
+}
