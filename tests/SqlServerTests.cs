@@ -45,6 +45,27 @@ public class SqlServerTests
     }
 
     [Fact]
+    public void B5_Failed_submit_throws_SqlException_and_keeps_nothing()
+    {
+        Guid user = Guid.NewGuid(), sid = Guid.NewGuid();
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = sid, UserID = user, AppID = Guid.NewGuid(), Name = "a", Icon = "", Order = 1 });
+            db.SubmitChanges();
+        }
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = Guid.NewGuid(), UserID = user, AppID = Guid.NewGuid(), Name = "b", Icon = "", Order = 2 });
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = sid, UserID = user, AppID = Guid.NewGuid(), Name = "c", Icon = "", Order = 3 });
+            Assert.Throws<SqlException>(() => db.SubmitChanges());
+        }
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            Assert.Equal(new[] { "a" }, db.Basic_Shortcut.Where(s => s.UserID == user).Select(s => s.Name).ToArray());
+        }
+    }
+
+    [Fact]
     public void B10_Recent_contacts_join_their_group()
     {
         Guid member = Guid.NewGuid(), group = Guid.NewGuid();
@@ -62,8 +83,7 @@ public class SqlServerTests
                         join g in db.App_RecentContact_Group on c.GroupID equals g.ID
                         where g.MemberID == member && c.ContactDate > when
                         select new { g.Name, c.ContactName, c.ContactDate }).ToList();
-            Assert.Equal(1, rows.Count);
-            Assert.Equal("同事", rows[0].Name);
+            Assert.Equal("同事", Assert.Single(rows).Name);
             Assert.Equal("李四", rows[0].ContactName);
             Assert.Equal(when.AddDays(1), rows[0].ContactDate);
         }

@@ -39,7 +39,7 @@ namespace SqlServer
                 {
                     foreach (string sql in TSql.Split(File.ReadAllText(schemaPath)))
                     {
-                        string text = TSql.Rewrite(sql);
+                        string text = TSql.Rewrite(sql, null);
                         if (text == null) continue;
                         using (SqliteCommand cmd = new SqliteCommand(text, conn))
                             cmd.ExecuteNonQuery();

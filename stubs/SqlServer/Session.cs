@@ -1,7 +1,6 @@
 // A stand-in for SQL Server: one client's TDS 7.4 session (prelogin, login, batches, RPCs, transactions).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -71,6 +70,11 @@ namespace SqlServer
             {
                 if (!Fill(header, 8)) return null;
                 type = header[0];
+                if ((header[1] & 0x08) != 0 && _inTran)
+                {
+                    using (SqliteCommand cmd = new SqliteCommand("ROLLBACK", _conn)) cmd.ExecuteNonQuery();
+                    _inTran = false;
+                }
                 int length = (header[2] << 8) | header[3];
                 byte[] body = new byte[length - 8];
                 if (!Fill(body, body.Length)) return null;
@@ -171,8 +175,8 @@ namespace SqlServer
         {
             int p = Headers(data);
             int request = BitConverter.ToUInt16(data, p);
-            string sql = request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : null;
-            if (sql == null || (sql != "BEGIN" && !_inTran) || (sql == "BEGIN" && _inTran))
+            string sql = request == 5 ? "BEGIN IMMEDIATE" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : null;
+            if (sql == null || (request != 5 && !_inTran) || (request == 5 && _inTran))
             {
                 if (request == 8) { TranChange(10); Done(0xFD, 0, 0, 0); return; }
                 Error("The transaction request is not valid here.");
@@ -236,7 +240,7 @@ namespace SqlServer
         {
             foreach (string statement in TSql.Split(text))
             {
-                string sql = TSql.Rewrite(statement);
+                string sql = TSql.Rewrite(statement, parameters);
                 if (sql == null) { Done(doneToken, DoneMore, 0, 0); continue; }
                 try
                 {
