@@ -39,21 +39,29 @@ namespace SqlServer
                 while ((data = Receive(out type)) != null)
                 {
                     _out = new Tds();
-                    switch (type)
+                    try
                     {
-                        case 0x12: Prelogin(); break;
-                        case 0x10: Login(data); break;
-                        case 0x01: Batch(Encoding.Unicode.GetString(data, Headers(data), data.Length - Headers(data))); break;
-                        case 0x03: Rpc(data); break;
-                        case 0x0E: Transaction(data); break;
-                        case 0x06: Done(0xFD, DoneAttn, 0, 0); break;
-                        default: continue;
+                        switch (type)
+                        {
+                            case 0x12: Prelogin(); break;
+                            case 0x10: Login(data); break;
+                            case 0x01: Batch(Encoding.Unicode.GetString(data, Headers(data), data.Length - Headers(data))); break;
+                            case 0x03: Rpc(data); break;
+                            case 0x0E: Transaction(data); break;
+                            case 0x06: Done(0xFD, DoneAttn, 0, 0); break;
+                            default: continue;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        _out = new Tds();
+                        Error(ex.Message);
+                        Done(0xFD, DoneError, 0, 0);
                     }
                     Send(_out.ToArray());
                 }
             }
-            catch (IOException) { }
-            catch (SocketException) { }
+            catch (Exception) { }  // the client went away
             finally
             {
                 if (_conn != null) _conn.Dispose();
