@@ -109,12 +109,13 @@ public class SqlServerTests
     [Fact]
     public void B12_DBCommon_runs_raw_sql_and_returns_rows()
     {
-        Guid id = Guid.NewGuid();
-        DBCommon.Instance.exeSQL("INSERT INTO [dbo].[Basic_ShortcutTemplate] ([TID],[TName],[SAppID],[SName],[SICON],[SOrder]) VALUES ('" + id + "', N'模板', NEWID(), 'a' + 'b', '', 1)");
-        DataView view = DBCommon.Instance.GetResultViewBySql("SELECT TOP 1 TName, SName, SOrder FROM dbo.Basic_ShortcutTemplate WHERE TID = '" + id.ToString().ToUpper() + "'");
+        Guid id = Guid.NewGuid(), other = Guid.NewGuid();
+        string insert = "INSERT INTO [dbo].[Basic_ShortcutTemplate] ([TID],[TName],[SAppID],[SName],[SICON],[SOrder]) VALUES ('{0}', N'模板', NEWID(), 'a' + '{1}', '', {1})\n";
+        DBCommon.Instance.exeSQL(string.Format(insert, id, 1) + string.Format(insert, other, 2));
+        DataView view = DBCommon.Instance.GetResultViewBySql("SELECT TOP 1 TName, SName, SOrder FROM dbo.Basic_ShortcutTemplate WHERE TID IN ('{" + id.ToString().ToUpper() + "}', '" + other + "') ORDER BY SOrder");
         Assert.Equal(1, view.Count);
         Assert.Equal("模板", view[0]["TName"]);
-        Assert.Equal("ab", view[0]["SName"]);
+        Assert.Equal("a1", view[0]["SName"]);
         Assert.Equal(1, view[0]["SOrder"]);
         SqlException error = Assert.Throws<SqlException>(() => DBCommon.Instance.exeSQL("UPDATE [dbo].[No_Such_Table] SET a = 1"));
         Assert.Contains("No_Such_Table", error.Message);
