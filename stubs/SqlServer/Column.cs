@@ -23,17 +23,14 @@ namespace SqlServer
             string t = (declared ?? "").ToLowerInvariant();
             if (t == "")
             {
-                t = "nvarchar";
-                bool first = true;
+                // a computed column: the narrowest type that holds every value
+                string[] numbers = { "int", "bigint", "float" };
                 foreach (object[] row in rows)
                 {
-                    object v = row[i];
-                    string vt = v is long ? (((long)v) == (int)(long)v ? "int" : "bigint") : v is double ? "float" : v is byte[] ? "varbinary"
-                        : v is string && Regex.IsMatch((string)v, @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$") ? "datetime" : v is DBNull ? null : "nvarchar";
-                    if (vt == null) continue;
-                    if (first || (t == "int" && vt == "bigint")) t = vt;
-                    else if (t != vt && !(t == "bigint" && vt == "int")) t = vt == "float" && (t == "int" || t == "bigint") ? "float" : "nvarchar";
-                    first = false;
+                    string vt = Kind(row[i]);
+                    int a = Array.IndexOf(numbers, t), b = Array.IndexOf(numbers, vt);
+                    if (vt == null || vt == t) continue;
+                    t = t == "" ? vt : a >= 0 && b >= 0 ? numbers[Math.Max(a, b)] : "nvarchar";
                 }
             }
             Match m = Regex.Match(t, @"^(\w+)\s*(?:\(\s*(\d+)\s*(?:,\s*(\d+))?)?");
@@ -57,6 +54,15 @@ namespace SqlServer
                 default: c._type = 0xE7; break;
             }
             return c;
+        }
+
+        private static string Kind(object v)
+        {
+            if (v is DBNull) return null;
+            if (v is long) return (long)v == (int)(long)v ? "int" : "bigint";
+            if (v is double) return "float";
+            if (v is byte[]) return "varbinary";
+            return Regex.IsMatch(v.ToString(), @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$") ? "datetime" : "nvarchar";
         }
 
         public void WriteMeta(Tds o)
