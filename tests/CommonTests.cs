@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Applications.Plan;
+using JALSALIA.Common;
+using JALSALIA.Common.HierarchyModel;
+using Xunit;
+
+public class CommonTests
+{
+    // a node that records which save step Update() took
+    class Step : LinkedNode
+    {
+        public readonly List<string> Calls = new List<string>();
+        public Step() : base(Guid.NewGuid()) { }
+        protected override void OnAddNew() { Calls.Add("add"); }
+        protected override void OnModify() { Calls.Add("modify"); }
+        protected override void OnRemove() { Calls.Add("remove"); }
+        protected override void OnCustomUpdate() { Calls.Add("custom"); }
+    }
+
+    [Fact]
+    public void F7_dependency_carries_trigger_point_and_delay_and_a_change_marks_it_modified()
+    {
+        Step a = new Step(), b = new Step();
+        var parameter = new TaskRelationshipParameter(1, 3);
+        Relationship r = a.Nexts.Add(b, parameter);
+        Assert.Same(r, b.Previoues.Single());
+        Assert.Same(r, parameter.Owner);
+        a.Update(); b.Update();
+        r.SerializStatus = SerializStatusType.Created;
+
+        parameter.Delay = 3;
+        Assert.Equal(SerializStatusType.Created, r.SerializStatus);
+        Assert.Equal(SerializStatusType.SYNCED, b.SerializStatus);
+        parameter.FireScale = 0.5;
+        Assert.Equal(SerializStatusType.Modified, r.SerializStatus);
+        Assert.Equal(SerializStatusType.Modified, b.SerializStatus);
+        Assert.Equal(0.5, ((TaskRelationshipParameter)b.Previoues.Single().Parameter).FireScale);
+        Assert.Equal(3, ((TaskRelationshipParameter)b.Previoues.Single().Parameter).Delay);
+
+        Assert.True(b.Previoues.Remove(r));
+        Assert.Equal(0, a.Nexts.Count);
+        Assert.Equal(SerializStatusType.Modified, a.SerializStatus);
+    }
+
+    [Fact]
+    public void C1_Node_update_adds_new_modifies_changed_removes_removed_and_leaves_it_synced()
+    {
+        Step s = new Step();
+        s.Name = "a";
+        Assert.Equal(SerializStatusType.NEW, s.SerializStatus);
+        s.Update();
+        s.Update();
+        s.Name = "b";
+        s.Update();
+        var list = new NodeList<SimpleMemberInfo>(s);
+        list.Add(new SimpleMemberInfo(Guid.NewGuid().ToString()));
+        Assert.Equal(SerializStatusType.Modified, s.SerializStatus);
+        s.Remove();
+        s.SetDirty();
+        s.Update();
+        Assert.Equal(new[] { "add", "custom", "custom", "modify", "custom", "remove", "custom" }, s.Calls);
+        Assert.Equal(SerializStatusType.Serialized, s.SerializStatus);
+    }
+
+    [Fact]
+    public void B13_Cryptography_round_trips_and_needs_the_same_key()
+    {
+        string key = Guid.NewGuid().ToString();
+        string hex = Cryptography.GetStringByByte(Convert.FromBase64String(Cryptography.Encrypto("/files/报告.doc", key)));
+        Assert.Matches("^[0-9A-F]+$", hex);
+        Assert.Equal("/files/报告.doc", Cryptography.Decrypto(Convert.ToBase64String(Cryptography.GetByteByString(hex)), key));
+        Assert.Throws<System.Security.Cryptography.CryptographicException>(() =>
+            Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), Guid.NewGuid().ToString()));
+    }
+}
