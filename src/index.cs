@@ -117,7 +117,7 @@ namespace JALSALIA.Extensions
             OnInsertEventHandler(new InsertEventArgs(tmpPersonnel, tmpStation));
             if (tmpID != Guid.Empty)
             {
-                EventLog.Log log = new EventLog.Log();
+                Log log = new Log();
                 log.Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
                 XElement dept = tmpStation.ToXElement();
                 dept.Elements().Remove();
@@ -165,7 +165,7 @@ namespace JALSALIA.Extensions
             }
             if (boReturn)
             {
-                EventLog.InsertLog(new EventLog.Log() { 
+                EventLog.InsertLog(new Log() { 
                           Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                           Data = "修改用户“\r\n" + oldData[0].ToString() + "\r\n”成“\r\n" + newData[0].ToXElement().ToString() + "\r\n”成功！", 
                           Level = EventLogEntryType.Information, 
@@ -194,7 +194,7 @@ namespace JALSALIA.Extensions
             {
                 XElement[] tmpStations = (from s in tmpStation select s.ToXElement()).ToArray();
                 tmpStations.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log()
+                EventLog.InsertLog(new Log()
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"],
                                            Data = "删除岗位“\r\n" + string.Join("\r\n", (from s in tmpStations select s.ToString()).ToArray()) + "\r\n”下的用户“\r\n" + tmpOXE.ToString() + "\r\n”成功！",
@@ -227,7 +227,7 @@ namespace JALSALIA.Extensions
             {
                 XElement tmp = tmpDept.ToXElement();
                 tmp.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log()
+                EventLog.InsertLog(new Log()
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"],
                                            Data = "在“\r\n" + tmp.ToString() + "\r\n”中增加一个新部门“\r\n" + tmpDeptNew.ToXElement().ToString() + "\r\n”成功！",
@@ -266,7 +266,7 @@ namespace JALSALIA.Extensions
                 tmpOldData.Elements().Remove();
                 XElement tmpNewData = newData[0].ToXElement();
                 tmpNewData.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "修改部门“\r\n" + tmpOldData.ToString() + "\r\n”为“\r\n" + tmpNewData.ToString() + "\r\n”成功！" , 
@@ -297,7 +297,7 @@ namespace JALSALIA.Extensions
             {
                 XElement[] tmpMc = (from d in tmpXDS select d.ToXElement()).ToArray();
                 tmpMc.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "删除父部门“\r\n" + string.Join("\r\n", (from d in tmpMc select d.ToString()).ToArray()) + "\r\n”下的子部门“\r\n" + tmpOXE.ToString() + "\r\n”成功！" , 
@@ -331,7 +331,7 @@ namespace JALSALIA.Extensions
             {
                 XElement tmp = tmpDept.ToXElement();
                 tmp.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "在部门“\r\n" + tmp.ToString() + "\r\n”下增加一个新岗位“\r\n" + tmpStation.ToXElement().ToString() + "\r\n”成功！" , 
@@ -370,7 +370,7 @@ namespace JALSALIA.Extensions
                 tmpOldData.Elements().Remove();
                 XElement tmpNewData = newData[0].ToXElement();
                 tmpNewData.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "修改岗位“\r\n" + tmpOldData.ToString() + "\r\n”为“\r\n" + tmpNewData.ToString() + "\r\n”成功！" , 
@@ -401,7 +401,7 @@ namespace JALSALIA.Extensions
             {
                 XElement[] tmpMc = (from d in tmpXDS select d.ToXElement()).ToArray();
                 tmpMc.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "删除了部门“\r\n" + string.Join("\r\n", (from d in tmpMc select d.ToString()).ToArray()) + "\r\n”下的岗位“\r\n" + tmpOXE.ToString() + "\r\n”成功！" , 
@@ -428,7 +428,7 @@ namespace JALSALIA.Extensions
             boReturn = tmpRole.ID;
             if (boReturn != Guid.Empty)
             {
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "添加角色“\r\n" + tmpRole.ToXElement().ToString() + "\r\n”成功!“", 
@@ -463,7 +463,7 @@ namespace JALSALIA.Extensions
                 tmpOldData.Elements().Remove();
                 XElement tmpNewData = newData[0].ToXElement();
                 tmpNewData.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把角色“\r\n" + tmpOldData.ToString() + "\r\n”修改成“\r\n" + tmpNewData.ToString() + "\r\n”成功!“" , 
@@ -491,7 +491,7 @@ namespace JALSALIA.Extensions
             boReturn = true;
             if (boReturn)
             {
-                EventLog.InsertLog(new EventLog.Log()
+                EventLog.InsertLog(new Log()
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "删除角色“" + tmpOXE.ToString() + "”成功！",
@@ -523,7 +523,7 @@ namespace JALSALIA.Extensions
                 OnUpdateEventHandler(new UpdateEventArgs(new MemberCommon[] { tmpRole }, new XElement[] { tmpOldData }, UpdateAction.Edit));
                 XElement tmpNewData = tmpRole.ToXElement();
                 tmpNewData.Elements().Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把角色的成员从“\r\n" + tmpOldData.ToString() + "\r\n”改变成“\r\n" + tmpNewData.ToString() + "\r\n”成功！“" , 
@@ -566,7 +566,7 @@ namespace JALSALIA.Extensions
             {
                 XElement[] tmpPerson = (from s in tmpPersonnel.GetStations() select s.ToXElement()).ToArray();
                 tmpPerson.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把人员“\r\n" + tmpPersonnel.ToXElement().ToString() + "\r\n”的岗位顺序从“\r\n" + string.Join("\r\n", (from s in oldData select s.ToString()).ToArray()) + "\r\n”设置成“\r\n" + string.Join("\r\n", (from s in tmpPerson select s.ToString()).ToArray()) + "\r\n”成功!“", 
@@ -625,7 +625,7 @@ namespace JALSALIA.Extensions
             XElement tmpNOXE = tmpDept.ToXElement();
             tmpNOXE.Elements(MemberType.Dept.ToString()).Remove();
             tmpNOXE.Elements().Elements().Remove();
-            EventLog.InsertLog(new EventLog.Log() 
+            EventLog.InsertLog(new Log() 
                                    {
                                        Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                        Data = "把部门岗位的顺序从“\r\n" + tmpOXE.ToString() + "\r\n”设置成“\r\n" + tmpNOXE.ToString() + "\r\n”成功！" , 
@@ -705,7 +705,7 @@ namespace JALSALIA.Extensions
             {
                 OnUpdateEventHandler(new UpdateEventArgs(new MemberCommon[] { tmpMemberCommon }, oldData, UpdateAction.Freezed));   
                 XElement tmp = tmpMemberCommon.ToXElement();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        { 
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = string.Format("把成员从“\r\n{0}\r\n”{1}成“\r\n{2}\r\n”成功！", tmpOXE.ToString(), tmpMemberCommon.Frozen ? "冻结" : "解冻", tmp.ToString()), 
@@ -763,7 +763,7 @@ namespace JALSALIA.Extensions
             {
                 OnUpdateEventHandler(new UpdateEventArgs(new MemberCommon[] { tmpMemberCommon }, oldData, UpdateAction.Freezed));   
                 XElement tmp = tmpMemberCommon.ToXElement();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        { 
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = string.Format("把成员从“\r\n{0}\r\n”{1}成“\r\n{2}\r\n”成功！", tmpOXE.ToString(), tmpMemberCommon.Frozen ? "冻结" : "解冻", tmp.ToString()), 
@@ -802,7 +802,7 @@ namespace JALSALIA.Extensions
                 tar.Elements().Remove();
                 XElement tm = tmpDept.ToXElement();
                 tm.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把部门“\r\n" + tm.ToString() + "\r\n”从“\r\n" + sou.ToString() + "\r\n”下移动到“\r\n" + tar.ToString() + "\r\n”下成功！" , 
@@ -850,7 +850,7 @@ namespace JALSALIA.Extensions
                 XElement tmpNOXE = tmpDept.ToXElement();
                 tmpNOXE.Elements(MemberType.Station.ToString()).Remove();
                 tmpNOXE.Elements().Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把部门从“\r\n" + tmpOXE.ToString() + "\r\n”从新排序成“\r\n" + tmpNOXE.ToString() + "\r\n”成功！" , 
@@ -906,7 +906,7 @@ namespace JALSALIA.Extensions
                 newData.Elements().Remove();
                 XElement Dpt = tmpDept.ToXElement();
                 Dpt.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = string.Format("把用户“\r\n{0}\r\n”在部门“\r\n{1}\r\n”下的岗位从“\r\n{2}\r\n”调整成“\r\n{3}\r\n”成功", tmpPersonnel.ToXElement().ToString(), Dpt.ToString(), string.Join("\r\n", (from s in oldData select s.ToString()).ToArray()), string.Join("\r\n", (from s in newData select s.ToString()).ToArray())), 
@@ -960,7 +960,7 @@ namespace JALSALIA.Extensions
             if (boReturn)
             {
                 XElement NToStation = ToStation.ToXElement();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        { 
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把岗位“\r\n" + oThisOldData.ToString() + "\r\n”下的用户调整成“\r\n" + NToStation.ToString() + "\r\n”成功！", 
@@ -1002,7 +1002,7 @@ namespace JALSALIA.Extensions
             if (boReturn)
             {
                 XElement NToStation = ToStation.ToXElement();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        { 
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把岗位“\r\n" + oldData.ToString() + "\r\n”下用户的顺序调整成“\r\n" + NToStation.ToString() + "\r\n”成功！", 
@@ -1052,7 +1052,7 @@ namespace JALSALIA.Extensions
             {
                 XElement[] newData = (from s in tmpPersonnel.GetStations() select s.ToXElement()).ToArray();
                 newData.Elements().Remove();
-                EventLog.InsertLog(new EventLog.Log() 
+                EventLog.InsertLog(new Log() 
                                        {
                                            Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"], 
                                            Data = "把人员的岗位“\r\n" + string.Join("\r\n", (from s in tmpPersonnelOldStation select s.ToString(SaveOptions.None)).ToArray()) + "\r\n”调动成“\r\n" + string.Join("\r\n", (from s in newData select s.ToString(SaveOptions.None)).ToArray()) + "\r\n”成功！" , 

@@ -9,7 +9,6 @@ using System.Web.UI;
 using System.Web;
 using JALSALIA.Common;
 using JALSALIA.Extensions;
-using JALSALIA.Extensions.Evaluation;
 using Members;
 using System.Configuration;
 using System.Xml.Linq;

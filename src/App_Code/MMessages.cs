@@ -471,7 +471,7 @@ namespace Basic_Messages
         public static void OnDeleteEventHandler(DeleteEventArgs e)
         {
             if (OnDelete != null)
-                OnDelete(JALSALIA.ProgramLibrary.Instance, e);
+                OnDelete(typeof(JALSALIA.ProgramLibrary.Instance), e);
 
         }
 
@@ -496,7 +496,7 @@ namespace Basic_Messages
         public static void OnInsertEventHandler(InsertEventArgs e)
         {
             if (OnInsert != null)
-                OnInsert(JALSALIA.ProgramLibrary.Instance, e);
+                OnInsert(typeof(JALSALIA.ProgramLibrary.Instance), e);
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using JALSALIA.Common;
-using JALSALIA.Data;
 using JALSALIA.EventLog;
 using JALSALIA.Workflow;
 using System;

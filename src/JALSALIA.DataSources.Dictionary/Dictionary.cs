@@ -15,17 +15,17 @@ namespace JALSALIA.Extensions
         public static void OnUpdateEventHandler(UpdateEventArgs e)
         {
             if (OnUpdate != null)
-                OnUpdate(JALSALIA.Dictionary.Instance, e);
+                OnUpdate(typeof(JALSALIA.Dictionary.Instance), e);
         }
         public static void OnDeleteEventHandler(DeleteEventArgs e)
         {
             if (OnDelete != null)
-                OnDelete(JALSALIA.Dictionary.Instance, e);
+                OnDelete(typeof(JALSALIA.Dictionary.Instance), e);
         }
         public static void OnInsertEventHandler(InsertEventArgs e)
         {
             if (OnInsert != null)
-                OnInsert(JALSALIA.Dictionary.Instance, e);
+                OnInsert(typeof(JALSALIA.Dictionary.Instance), e);
         }
         #endregion
         #region 初始加载选项

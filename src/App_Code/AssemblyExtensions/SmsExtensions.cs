@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 
 using Applications.SMS;
-using Applications.WorkFlow;
 
 using Basic_Messages;
 
@@ -167,7 +166,7 @@ namespace JALSALIA.Extensions.Workflow
         public static void AddNewLog(string Opcode, string Info, EventLogEntryType Type, string Title, string UserName)
         {
             //写日志 
-            global::EventLog.InsertLog(new Log()
+            EventLog.InsertLog(new Log()
             {
                 UserName = UserName,
                 Title = Title,

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using JALSALIA;
-using JALSALIA.PlatformManage;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;

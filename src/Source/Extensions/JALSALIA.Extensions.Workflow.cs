@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using JALSALIA.Extensions;
-using JALSALIA.Extensions.Workflow.Schema;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 using System.Web.Script.Serialization;

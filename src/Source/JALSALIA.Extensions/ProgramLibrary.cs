@@ -42,17 +42,17 @@ namespace JALSALIA.Extensions
 
         public static void OnUpdateEventHandler(UpdateEventArgs e)
         {
-            if (OnUpdate != null) OnUpdate(JALSALIA.ProgramLibrary.Instance, e);
+            if (OnUpdate != null) OnUpdate(typeof(JALSALIA.ProgramLibrary.Instance), e);
         }
 
         public static void OnDeleteEventHandler(DeleteEventArgs e)
         {
-            if (OnDelete != null) OnDelete(JALSALIA.ProgramLibrary.Instance, e);
+            if (OnDelete != null) OnDelete(typeof(JALSALIA.ProgramLibrary.Instance), e);
         }
 
         public static void OnInsertEventHandler(InsertEventArgs e)
         {
-            if (OnInsert != null) OnInsert(JALSALIA.ProgramLibrary.Instance, e);
+            if (OnInsert != null) OnInsert(typeof(JALSALIA.ProgramLibrary.Instance), e);
         }
 
         static ProgramLibrary()//静态构造函数,主要是实现.net底层的编译器检测类是否被使用而进行的初始化动作

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Xml.Linq;
-using CommonClass.Extensions;
 using Members;
-using WorkFlow;
 using System.Web;
 
 namespace JALSALIA.Extensions

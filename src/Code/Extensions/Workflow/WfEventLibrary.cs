@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Xml.Linq;
-using IWorkflow;
 using System.Text;
 using System.Xml.XPath;
 using JALSALIA.Dictionary;

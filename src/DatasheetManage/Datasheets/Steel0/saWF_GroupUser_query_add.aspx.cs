@@ -9,10 +9,7 @@ using Newtonsoft.Json;
 using JALSALIA;
 using JALSALIA.Users;
 using JALSALIA.EventLog;
-using JALSALIA.AppModule;
-using JALSALIA.DataManage;
 using JALSALIA.Dictionary;
-using JALSALIA.PageHelper;
 
 namespace DatasheetManage
 {

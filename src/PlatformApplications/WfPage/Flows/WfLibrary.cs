@@ -9,6 +9,7 @@ using JALSALIA.Workflow;
 
 namespace JALSALIA.Extensions.Workflow
 {
+    using ProgramLibrary = JALSALIA.ProgramLibrary;
     public static class WfLibrary
     {
         public static void InstallWfButtonConfig(this HandcraftStep thisStep,

@@ -4,7 +4,6 @@ using JALSALIA.Extensions;
 using System.Xml.Linq;
 using JALSALIA.Extensions.Workflow;
 using System.Web;
-using DatasheetManage.SDatasheetDataTableAdapters;
 
 namespace PlatformManage.HeadPageMagage
 {

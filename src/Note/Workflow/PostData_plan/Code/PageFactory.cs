@@ -24,6 +24,7 @@ using System.Reflection;
 using System.Configuration;
 using System.Globalization;
 using JALSALIA.ProgramLibrary;
+using ProgramLibrary = JALSALIA.ProgramLibrary;
 
 
 namespace PlatformApplications.PageDesigner

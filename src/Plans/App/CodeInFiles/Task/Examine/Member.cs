@@ -6,7 +6,6 @@ namespace Applications.Examine
 
 
 	using JALSALIA;
-	using JALSALIA.Collections.BusinessComponont;
 	using JALSALIA.Members;
 	public class MemberFactory
 	{

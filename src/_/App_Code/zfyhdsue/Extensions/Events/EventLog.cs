@@ -46,7 +46,7 @@ namespace JALSALIA.Extensions
 		public static void OnInsertEventHandler(InsertEventArgs e)
 		{
 			if (OnInsert != null)
-				OnInsert(Dictionary.Instance, e);
+				OnInsert(typeof(global::JALSALIA.EventLog.Instance), e);
 		}
 
 		static EventLog()
