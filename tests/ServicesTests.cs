@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Net;
 using JALSALIA.CalendarUtility;
 using Xunit;
 
@@ -42,5 +44,31 @@ public class ServicesTests
         Assert.Equal(new DateTime(2026, 12, 15, 10, 0, 0), cale.GetWorkDateTime(2, new DateTime(2026, 12, 11, 10, 0, 0), IntervalType.Day));
         Assert.Equal(new DateTime(2026, 12, 14, 9, 30, 0), cale.GetWorkDateTime(1, new DateTime(2026, 12, 12, 9, 0, 0), IntervalType.HourAndMinute));
         Assert.Equal(new DateTime(2026, 10, 10, 17, 30, 0), cale.GetWorkDateTime(2, new DateTime(2026, 10, 9, 8, 30, 0), IntervalType.Day));
+    }
+
+    [Fact]
+    public void C7_WebClient_posts_its_values_and_files_as_a_multipart_form()
+    {
+        int port = new Random().Next(20000, 40000);
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add("http://localhost:" + port + "/");
+        listener.Start();
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, "attachment body");
+        string body = null;
+        listener.BeginGetContext(ar =>
+        {
+            HttpListenerContext ctx = listener.EndGetContext(ar);
+            body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+            ctx.Response.Close();
+        }, null);
+        JALSALIA.Net.WebClient client = new JALSALIA.Net.WebClient();
+        client.Values.Add("title", "公文");
+        client.Files.Add(new FileInfo(file));
+        client.Submit("http://localhost:" + port + "/archive");
+        listener.Stop();
+        Assert.Contains("name=\"title\"\r\n\r\n公文\r\n", body);
+        Assert.Contains("filename=\"" + Path.GetFileName(file) + "\"", body);
+        Assert.Contains("attachment body", body);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -41,9 +42,24 @@ namespace JALSALIA.Net
         public void Submit(Uri url)
         {
             if (Async)
-                ThreadPool.QueueUserWorkItem(delegate { Send(url); });
+                ThreadPool.QueueUserWorkItem(delegate { SendAsync(url); });
             else
                 Send(url);
+        }
+
+        /// <summary>
+        /// 后台提交，失败时记入事件日志。
+        /// </summary>
+        private void SendAsync(Uri url)
+        {
+            try
+            {
+                Send(url);
+            }
+            catch (Exception ex)
+            {
+                JALSALIA.Extensions.EventLog.InsertLog(new JALSALIA.EventLog.Log() { Title = "WebClient", Opcode = "提交", Level = EventLogEntryType.Error, Data = url + "\r\n" + ex.Message });
+            }
         }
 
         private void Send(Uri url)
