@@ -5,7 +5,6 @@ using System.Data.Sql;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using JALSALIA.Members;
-using JALSALIA.Dictionary;
 
 namespace Applications.Examine
 {
