@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Xml.Linq;
-using Members;
+using JALSALIA.Members;
 using System.Diagnostics;
 using JALSALIA.EventLog;
 using JALSALIA.Common;
@@ -70,19 +70,19 @@ namespace JALSALIA.Extensions
         public static void OnUpdateEventHandler(UpdateEventArgs e)
         {
             if (OnUpdate != null)
-                OnUpdate(JALSALIA.Members.Instance, e);
+                OnUpdate(typeof(JALSALIA.Members.Instance), e);
         }
 
         public static void OnDeleteEventHandler(DeleteEventArgs e)
         {
             if (OnDelete != null)
-                OnDelete(JALSALIA.Members.Instance, e);
+                OnDelete(typeof(JALSALIA.Members.Instance), e);
         }
 
         public static void OnInsertEventHandler(InsertEventArgs e)
         {
             if (OnInsert != null)
-                OnInsert(JALSALIA.Members.Instance, e);
+                OnInsert(typeof(JALSALIA.Members.Instance), e);
         }
 
         public static bool Initialize = false;

@@ -10,7 +10,7 @@ using System.Web;
 using JALSALIA.Common;
 using JALSALIA.Extensions;
 using JALSALIA.Extensions.Evaluation;
-using Members;
+using JALSALIA.Members;
 using System.Configuration;
 using System.Xml.Linq;
 

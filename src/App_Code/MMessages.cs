@@ -26,12 +26,12 @@ namespace Basic_Messages
         /// <param name="e">delete事件参数</param>
         private static void Member_OnDelete(object sender, JALSALIA.Extensions.Member.DeleteEventArgs e)
         {
-            var delGuid = e.Member.DescendantsAndSelf(JALSALIA.Members.MemberType.employee.ToString()).
+            var delGuid = e.Member.DescendantsAndSelf(JALSALIA.Members.MemberType.Personnel.ToString()).
                 Select(p => p.Attribute("ID").Value).
                 ToArray();
 
             var members = JALSALIA.Extensions.Member.Members;
-            var notDel = (from m in members.Descendants(JALSALIA.Members.MemberType.employee.ToString())
+            var notDel = (from m in members.Descendants(JALSALIA.Members.MemberType.Personnel.ToString())
                           where delGuid.Contains(m.Attribute("ID").Value)
                           select m.Attribute("ID").Value).ToArray();
 
@@ -289,7 +289,7 @@ namespace Basic_Messages
                 {
                     throw new Exception("无效的用户！");
                 }
-                XElement[] mels = JALSALIA.Extensions.Member.Members.Descendants(JALSALIA.Members.MemberType.employee.ToString()).ToArray();
+                XElement[] mels = JALSALIA.Extensions.Member.Members.Descendants(JALSALIA.Members.MemberType.Personnel.ToString()).ToArray();
                 foreach (Guid tmpID in userID)
                 {
                     var qu = from l in mels
@@ -636,7 +636,7 @@ namespace Basic_Messages
                 set
                 {
                     _UserID = value;
-                    var qu = (from m in JALSALIA.Extensions.Member.Members.Descendants(JALSALIA.Members.MemberType.employee.ToString())
+                    var qu = (from m in JALSALIA.Extensions.Member.Members.Descendants(JALSALIA.Members.MemberType.Personnel.ToString())
                               where m.Attribute("ID").Value.Equals(_UserID.ToString())
                               select m).FirstOrDefault();
 

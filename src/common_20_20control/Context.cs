@@ -3,6 +3,7 @@ namespace Applications.Plan
 	using JALSALIA.Common;
 	using JALSALIA;
 	using JALSALIA.Members;
+	using Members = JALSALIA.Members;
 	using System;
 	using System.Web;
 	using System.Collections.Generic;

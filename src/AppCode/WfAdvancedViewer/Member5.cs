@@ -28,7 +28,7 @@ namespace Applications.Examine
 
             switch (Member.Type)
             {
-                case MemberType.Diathesis:
+                case MemberType.Dept:
                     Personnel[] ps = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
 
                     for (int i = 0; i < ps.Length; i++)
@@ -41,7 +41,7 @@ namespace Applications.Examine
                         }
                     }
                     break;
-                case MemberType.Group:
+                case MemberType.Station:
                     Dept dep = Member.GetParentDepts().FirstOrDefault();
                     
                     ps = dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();

@@ -34,7 +34,7 @@ namespace Applications.Examine
 
             switch (Member.Type)
             {
-                case MemberType.Diathesis:
+                case MemberType.Dept:
                     dp = Instance.GetRootDept();
 
                     deps = new List<Dept>(dp.GetAllChildDepts());
@@ -61,7 +61,7 @@ namespace Applications.Examine
                         }
                     }
                     break;
-                case MemberType.Group:
+                case MemberType.Station:
                     dp1 = Member.GetParentDepts().FirstOrDefault();
 
                     dp = Instance.GetRootDept();

@@ -30,7 +30,7 @@ namespace Applications.Examine
 
             switch (Member.Type)
             {
-                case MemberType.Diathesis:
+                case MemberType.Dept:
                     //本身是第一级
                     ps = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();
 
@@ -44,7 +44,7 @@ namespace Applications.Examine
                         }
                     }
                     break;
-                case MemberType.Group:
+                case MemberType.Station:
                     Dept dep = Member.GetParentDepts().FirstOrDefault();
 
                     ps = dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Xml.Linq;
-using CommonClass.Extensions;
-using Members;
-using WorkFlow;
+using JALSALIA.Extensions;
+using JALSALIA.Members;
+using JALSALIA.Workflow;
 using System.Web;
 
 namespace JALSALIA.Extensions

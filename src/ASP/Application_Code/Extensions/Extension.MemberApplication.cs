@@ -21,7 +21,7 @@ namespace JALSALIA.Extensions
 		/// 成员更新事件处理程序，用于添加、修改、删除成员信息或内容后更新缓存的成员应用配置
 		/// </summary>
 		/// <param name="e">事件参数</param>
-		public static void OnUpdateEventHandler(UpdateEventArgs e) { if (_OnUpdate != null) _OnUpdate(JALSALIA.ProgramLibrary.Instance, e); }
+		public static void OnUpdateEventHandler(UpdateEventArgs e) { if (_OnUpdate != null) _OnUpdate(typeof(JALSALIA.MemberApplication.Instance), e); }
 
 		/// <summary>删除事件委托</summary>
 		public delegate void DeleteEventHandler(object sender, DeleteEventArgs e);
@@ -36,7 +36,7 @@ namespace JALSALIA.Extensions
 		/// 成员删除事件处理程序，用于删除某成员信息或内容后更新缓存的成员应用配置
 		/// </summary>
 		/// <param name="e">事件参数</param>
-		public static void OnDeleteEventHandler(DeleteEventArgs e) { if (_OnDelete != null) _OnDelete(JALSALIA.ProgramLibrary.Instance, e); }
+		public static void OnDeleteEventHandler(DeleteEventArgs e) { if (_OnDelete != null) _OnDelete(typeof(JALSALIA.MemberApplication.Instance), e); }
 
 		/// <summary>插入事件委托</summary>
 		public delegate void InsertEventHandler(object sender, InsertEventArgs e);
@@ -51,7 +51,7 @@ namespace JALSALIA.Extensions
 		/// 成员插入事件处理程序，用于插入某成员信息或内容后更新缓存的成员应用配置
 		/// </summary>
 		/// <param name="e">事件参数</param>
-		public static void OnInsertEventHandler(InsertEventArgs e) { if (_OnInsert != null) _OnInsert(JALSALIA.ProgramLibrary.Instance, e); }
+		public static void OnInsertEventHandler(InsertEventArgs e) { if (_OnInsert != null) _OnInsert(typeof(JALSALIA.MemberApplication.Instance), e); }
 		
 		/// <summary>成员应用程序（XML格式）</summary>
 		static System.Xml.Linq.XElement _Application = new System.Xml.Linq.XElement("MemberApplication");
@@ -62,8 +62,8 @@ namespace JALSALIA.Extensions
 			System.Xml.Linq.XElement tmpMembers = Member.Members;
 			//将上面所有GUID加入到容器GUID中
 			System.Collections.Generic.List<System.Guid> tmpG = new System.Collections.Generic.List<System.Guid>();
-			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Organization.ToString()) select new System.Guid(d.Attribute("ID").Value));
-			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Department.ToString()) select new System.Guid(d.Attribute("ID").Value));
+			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Dept.ToString()) select new System.Guid(d.Attribute("ID").Value));
+			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Station.ToString()) select new System.Guid(d.Attribute("ID").Value));
 			//生成所有组织和部门成员的应用程序XML
 			foreach (Members.MemberCommon tmpMC in from g in tmpG select Members.Instance.GetMember(g))
 			{

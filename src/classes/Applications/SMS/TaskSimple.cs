@@ -1,6 +1,7 @@
 using System;
 using JALSALIA;
 using JALSALIA.Members;
+using Members = JALSALIA.Members;
 
 namespace Applications.SMS
 {
@@ -33,7 +34,7 @@ namespace Applications.SMS
             MemberCommon mc = Members.Instance.GetMember(mID);
             if (mc == null) return tr;
 
-            if (mc.Type == MemberType.Person)
+            if (mc.Type == MemberType.Personnel)
             {
                 tr.Receiver = mc.ID;
                 tr.Sender = receiveID;

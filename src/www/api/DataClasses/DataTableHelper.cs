@@ -4,6 +4,7 @@ namespace DatasheetManage
     using System.Web;
     using System.Linq;
     using JALSALIA.Members;
+    using Members = JALSALIA.Members;
 
     public class Helper
     {

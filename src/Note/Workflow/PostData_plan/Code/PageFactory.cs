@@ -20,6 +20,7 @@ using Newtonsoft.Json;
 using JALSALIA.Extensions.Workflow;
 using JALSALIA.Extensions.Member;
 using JALSALIA.Members;
+using Members = JALSALIA.Members;
 using System.Reflection;
 using System.Configuration;
 using System.Globalization;

@@ -118,6 +118,7 @@ namespace PlatformManage
     using System.Xml.Linq;
     using JALSALIA;
     using JALSALIA.Members;
+    using Members = JALSALIA.Members;
 
     public static class Style
     {

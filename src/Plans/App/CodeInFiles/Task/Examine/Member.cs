@@ -8,6 +8,7 @@ namespace Applications.Examine
 	using JALSALIA;
 	using JALSALIA.Collections.BusinessComponont;
 	using JALSALIA.Members;
+	using Members = JALSALIA.Members;
 	public class MemberFactory
 	{
 		private MemberFactory()
