@@ -18,25 +18,29 @@ namespace JALSALIA.MemberApplication
             return row == null ? null : new Application() { ID = row.ID, ProgramID = row.ProgramID };
         }
 
+        /// <summary>下级应用</summary>
+        Application[] GetChildren()
+        {
+            using (MembersDataContext dc = new MembersDataContext())
+            {
+                return dc.App_Member_Application.Where(a => a.ParentID == this.ID).OrderBy(a => a.Taxis).ToList().Select(a => Load(a)).ToArray();
+            }
+        }
+
         /// <summary>应用XML：元素Application，属性ID、ProgramID，子元素为下级应用</summary>
         public XElement ToXElement()
         {
             XElement x = new XElement("Application", new XAttribute("ID", this.ID), new XAttribute("ProgramID", this.ProgramID));
-            using (MembersDataContext dc = new MembersDataContext())
-            {
-                foreach (App_Member_Application a in dc.App_Member_Application.Where(a => a.ParentID == this.ID).OrderBy(a => a.Taxis).ToList())
-                    x.Add(Load(a).ToXElement());
-            }
+            foreach (Application a in this.GetChildren()) x.Add(a.ToXElement());
             return x;
         }
 
         /// <summary>删除应用及其下级应用</summary>
         public void Delete()
         {
+            foreach (Application a in this.GetChildren()) a.Delete();
             using (MembersDataContext dc = new MembersDataContext())
             {
-                foreach (App_Member_Application a in dc.App_Member_Application.Where(a => a.ParentID == this.ID).ToList())
-                    Load(a).Delete();
                 dc.App_Member_Application.DeleteAllOnSubmit(dc.App_Member_Application.Where(a => a.ID == this.ID));
                 dc.SubmitChanges();
             }

@@ -167,13 +167,19 @@ namespace JALSALIA.Members
 
         public Dept[] GetAllParentDepts()
         {
-            List<Dept> depts = new List<Dept>();
-            foreach (Dept d in this.GetParentDepts())
+            return Gather(this.GetParentDepts(), d => d.GetAllParentDepts());
+        }
+
+        /// <summary>部门连同逐级取得的部门</summary>
+        static Dept[] Gather(Dept[] depts, Func<Dept, Dept[]> next)
+        {
+            List<Dept> all = new List<Dept>();
+            foreach (Dept d in depts)
             {
-                depts.Add(d);
-                depts.AddRange(d.GetAllParentDepts());
+                all.Add(d);
+                all.AddRange(next(d));
             }
-            return depts.Distinct().ToArray();
+            return all.Distinct().ToArray();
         }
 
         public virtual Station[] GetStations()
@@ -204,13 +210,7 @@ namespace JALSALIA.Members
 
         public Dept[] GetAllChildDepts()
         {
-            List<Dept> depts = new List<Dept>();
-            foreach (Dept d in this.GetChildDepts())
-            {
-                depts.Add(d);
-                depts.AddRange(d.GetAllChildDepts());
-            }
-            return depts.ToArray();
+            return Gather(this.GetChildDepts(), d => d.GetAllChildDepts());
         }
 
         /// <summary>成员的应用程序设置，没有则为null</summary>
