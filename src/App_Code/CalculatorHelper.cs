@@ -9,7 +9,7 @@ using System.Web.UI;
 using System.Web;
 using JALSALIA.Common;
 using JALSALIA.Extensions;
-using Members;
+using JALSALIA.Members;
 using System.Configuration;
 using System.Xml.Linq;
 

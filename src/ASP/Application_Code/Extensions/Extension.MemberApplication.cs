@@ -62,8 +62,8 @@ namespace JALSALIA.Extensions
 			System.Xml.Linq.XElement tmpMembers = Member.Members;
 			//将上面所有GUID加入到容器GUID中
 			System.Collections.Generic.List<System.Guid> tmpG = new System.Collections.Generic.List<System.Guid>();
-			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Organization.ToString()) select new System.Guid(d.Attribute("ID").Value));
-			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Department.ToString()) select new System.Guid(d.Attribute("ID").Value));
+			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Dept.ToString()) select new System.Guid(d.Attribute("ID").Value));
+			tmpG.AddRange(from d in tmpMembers.DescendantsAndSelf(Members.MemberType.Station.ToString()) select new System.Guid(d.Attribute("ID").Value));
 			//生成所有组织和部门成员的应用程序XML
 			foreach (Members.MemberCommon tmpMC in from g in tmpG select Members.Instance.GetMember(g))
 			{

@@ -7,6 +7,7 @@ namespace Applications.Examine
 
 	using JALSALIA;
 	using JALSALIA.Members;
+	using Members = JALSALIA.Members;
 	public class MemberFactory
 	{
 		private MemberFactory()
