@@ -37,7 +37,7 @@ namespace Basic_JobSchedulers
                 Type triggerType = Type.GetType(jobDetail.TriggerType, false);
                 if (jobType != null && triggerType != null)
                 {
-                    Trigger trigger = jobDetail.TriggerType.CreateTypeInstance(jobDetail.TriggerParamater) as Trigger;
+                    Trigger trigger = jobDetail.TriggerType.CreateTypeInstance(new object[] { jobDetail.TriggerParamater }) as Trigger;
                     try
                     {
                         jobDetail.NextFireTime = eScheduler.ScheduleJob(jobDetail.Code, jobType, jobDetail.JobParamater, trigger.ToITrigger());

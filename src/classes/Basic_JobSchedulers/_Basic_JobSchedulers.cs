@@ -176,6 +176,8 @@ namespace Basic_JobSchedulers
 			}
 		}
 		
+		public System.Nullable<System.DateTime> NextFireTime { get; set; } // 下次运行的时间，不存入数据库
+		
 		public event PropertyChangingEventHandler PropertyChanging;
 		
 		public event PropertyChangedEventHandler PropertyChanged;
