@@ -17,7 +17,7 @@ namespace JALSALIA.Net
 
             if (Directory.Exists(path))
             {
-                for (int i = 1; i <= M; i += i)
+                for (int i = 32; i >= 1; i /= 2)
                 {
                     if (M % i == 0)
                     {
