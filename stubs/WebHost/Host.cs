@@ -1,0 +1,138 @@
+// A stand-in for IIS: the part of the web host that lives in the site's ASP.NET application domain. It runs one
+// request through HttpRuntime (method, path and query, headers and cookies, the posted body) and gives back
+// the status, the response headers and the body.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Web;
+using System.Web.Hosting;
+using Microsoft.Win32.SafeHandles;
+
+namespace WebHost
+{
+    public class Host : MarshalByRefObject
+    {
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public Reply Process(string verb, string path, string query, string[][] headers, byte[] body, int port)
+        {
+            WorkerRequest request = new WorkerRequest(verb, path, query, headers, body, port);
+            HttpRuntime.ProcessRequest(request);
+            request.Ended.WaitOne();
+            request.Reply.Body = request.Output.ToArray();
+            return request.Reply;
+        }
+    }
+
+    [Serializable]
+    public class Reply
+    {
+        public int Status = 200;
+        public string StatusText = "OK";
+        public List<string[]> Headers = new List<string[]>();
+        public byte[] Body;
+    }
+
+    class WorkerRequest : SimpleWorkerRequest
+    {
+        readonly string verb;
+        readonly string[][] headers;
+        readonly byte[] body;
+        readonly int port;
+        public readonly Reply Reply = new Reply();
+        public readonly MemoryStream Output = new MemoryStream();
+        public readonly ManualResetEvent Ended = new ManualResetEvent(false);
+
+        public WorkerRequest(string verb, string path, string query, string[][] headers, byte[] body, int port)
+            : base(path.TrimStart('/'), query, TextWriter.Null)
+        {
+            this.verb = verb;
+            this.headers = headers;
+            this.body = body;
+            this.port = port;
+        }
+
+        public override string GetHttpVerbName() { return verb; }
+        public override string GetHttpVersion() { return "HTTP/1.1"; }
+        public override int GetLocalPort() { return port; }
+
+        public override string GetKnownRequestHeader(int index)
+        {
+            return GetUnknownRequestHeader(GetKnownRequestHeaderName(index));
+        }
+
+        public override string GetUnknownRequestHeader(string name)
+        {
+            foreach (string[] header in headers)
+                if (string.Equals(header[0], name, StringComparison.OrdinalIgnoreCase))
+                    return header[1];
+            return null;
+        }
+
+        public override string[][] GetUnknownRequestHeaders()
+        {
+            List<string[]> unknown = new List<string[]>();
+            foreach (string[] header in headers)
+                if (GetKnownRequestHeaderIndex(header[0]) < 0)
+                    unknown.Add(header);
+            return unknown.ToArray();
+        }
+
+        public override byte[] GetPreloadedEntityBody() { return body; }
+        public override bool IsEntireEntityBodyIsPreloaded() { return true; }
+
+        public override void SendStatus(int statusCode, string statusDescription)
+        {
+            Reply.Status = statusCode;
+            Reply.StatusText = statusDescription;
+        }
+
+        public override void SendKnownResponseHeader(int index, string value)
+        {
+            Reply.Headers.Add(new string[] { GetKnownResponseHeaderName(index), value });
+        }
+
+        public override void SendUnknownResponseHeader(string name, string value)
+        {
+            Reply.Headers.Add(new string[] { name, value });
+        }
+
+        public override void SendResponseFromMemory(byte[] data, int length)
+        {
+            Output.Write(data, 0, length);
+        }
+
+        public override void SendResponseFromFile(string filename, long offset, long length)
+        {
+            using (FileStream file = File.OpenRead(filename))
+                SendResponseFromStream(file, offset, length);
+        }
+
+        public override void SendResponseFromFile(IntPtr handle, long offset, long length)
+        {
+            using (FileStream file = new FileStream(new SafeFileHandle(handle, false), FileAccess.Read))
+                SendResponseFromStream(file, offset, length);
+        }
+
+        void SendResponseFromStream(FileStream file, long offset, long length)
+        {
+            file.Position = offset;
+            byte[] buffer = new BinaryReader(file).ReadBytes((int)(length < 0 ? file.Length - offset : length));
+            Output.Write(buffer, 0, buffer.Length);
+        }
+
+        // Mono ends a request by a final flush, by closing the connection (an error before the page) or both
+        public override void FlushResponse(bool finalFlush)
+        {
+            if (finalFlush)
+                Ended.Set();
+        }
+
+        public override void CloseConnection() { Ended.Set(); }
+        public override void EndOfRequest() { Ended.Set(); }
+    }
+}

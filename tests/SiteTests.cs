@@ -1,0 +1,53 @@
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+public class SiteTests
+{
+    [Fact]
+    public void S1_the_web_host_serves_the_site_through_its_start()
+    {
+        string top = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh")))
+            top = Path.GetDirectoryName(top);
+        Start("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj", top).WaitForExit();
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+
+        Process host = Start("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web", top);
+        try
+        {
+            Assert.Equal("http://127.0.0.1:" + port + "/", host.StandardOutput.ReadLine());
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)WebRequest.Create("http://127.0.0.1:" + port + "/S1.aspx").GetResponse();
+            }
+            catch (WebException e)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            // a page missing, answered by the ASP.NET runtime once Global.asax and its class (Global, in the
+            // site's assembly in web/bin) have started the application; without them: 500, "Cannot find type"
+            Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+            Assert.NotNull(response.Headers["X-AspNet-Version"]);
+        }
+        finally
+        {
+            host.Kill();
+        }
+    }
+
+    static Process Start(string file, string arguments, string directory)
+    {
+        ProcessStartInfo start = new ProcessStartInfo(file, arguments);
+        start.WorkingDirectory = directory;
+        start.UseShellExecute = false;
+        start.RedirectStandardOutput = true;
+        return Process.Start(start);
+    }
+}
