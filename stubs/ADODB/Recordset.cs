@@ -69,7 +69,8 @@ namespace ADODB
         }
 
         /// <summary>
-        /// 插入一条记录并使之成为当前记录；自增字段取回新值
+        /// 插入一条记录并使之成为当前记录；自增字段取回新值（服务器标明的自增字段，
+        /// 否则为插入时未给值的第一个整数字段）
         /// </summary>
         public void AddNew(object FieldList, object Values)
         {
@@ -79,7 +80,8 @@ namespace ADODB
             {
                 command.CommandText = "insert into " + _Table + " (" + string.Join(", ", names.Select(p => "[" + p + "]")) + ") values (" + string.Join(", ", names.Select((p, i) => "@p" + i)) + "); select scope_identity()";
                 object identity = command.ExecuteScalar();
-                Field field = _Fields._Items.FirstOrDefault(p => p._IsIdentity);
+                Field field = _Fields._Items.FirstOrDefault(p => p._IsIdentity)
+                    ?? _Fields._Items.FirstOrDefault(p => Type.GetTypeCode(p._Type) >= TypeCode.SByte && Type.GetTypeCode(p._Type) <= TypeCode.UInt64 && !names.Any(n => string.Equals(Convert.ToString(n), p.Name, StringComparison.OrdinalIgnoreCase)));
                 if (field != null && identity != DBNull.Value)
                     row[field._Ordinal] = Convert.ChangeType(identity, field._Type);
             }
