@@ -1,7 +1,7 @@
 // Stand-in for the ADO COM interop assembly (ADODB): the recordset, over System.Data.SqlClient.
 // Open reads the rows of the SELECT (keyset and static cursors alike); AddNew and Update with a field list
 // and values, and Delete, write to the table at once, as ADO does in immediate update mode. The current row
-// is found again by its identity column, or else by all the values it was read with (optimistic locking).
+// is found again by the identity column the server marks, or else by all the values it was read with (optimistic locking).
 namespace ADODB
 {
     using System;
