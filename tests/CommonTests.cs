@@ -4,6 +4,7 @@ using System.Linq;
 using Applications.Plan;
 using JALSALIA.Common;
 using JALSALIA.Common.HierarchyModel;
+using JALSALIA.Extensions;
 using Xunit;
 
 public class CommonTests
@@ -73,5 +74,26 @@ public class CommonTests
         Assert.Equal("/files/报告.doc", Cryptography.Decrypto(Convert.ToBase64String(Cryptography.GetByteByString(hex)), key));
         Assert.Throws<System.Security.Cryptography.CryptographicException>(() =>
             Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), Guid.NewGuid().ToString()));
+    }
+
+    [Fact]
+    public void B13_UserKeyHelper_encrypts_hex_with_a_3DES_key()
+    {
+        string key = "0123456789ABCDEFFEDCBA98765432100123456789ABCDEF";
+        string plain = UserKeyHelper.Str2Hex("user0001");
+        Assert.Equal("7573657230303031", plain);
+        byte[] cipher = UserKeyHelper.Hexstr2Array(UserKeyHelper.Encrypt3DES(plain, key));
+        Assert.Equal(16, cipher.Length);
+        var des = new System.Security.Cryptography.TripleDESCryptoServiceProvider { Key = UserKeyHelper.Hexstr2Array(key.ToLower()), Mode = System.Security.Cryptography.CipherMode.ECB };
+        Assert.Equal(plain, UserKeyHelper.ByteToHexStr(des.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length)));
+    }
+
+    [Fact]
+    public void C12_SimpleMemberInfo_takes_its_name_from_the_organisation()
+    {
+        TestDatabase.Start();
+        JALSALIA.Members.Dept root = JALSALIA.Members.Instance.GetRootDept();
+        Assert.Equal(root.Name, new SimpleMemberInfo(root.ID.ToString()).OriginalName);
+        Assert.Null(new SimpleMemberInfo(Guid.NewGuid()).Name);
     }
 }

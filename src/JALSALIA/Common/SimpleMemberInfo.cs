@@ -5,7 +5,7 @@ namespace JALSALIA.Common
     /// <summary>
     /// 成员的简单信息：Id，名称取自组织机构
     /// </summary>
-    public partial class SimpleMemberInfo
+    public class SimpleMemberInfo
     {
         private string _Name;
 
@@ -27,7 +27,11 @@ namespace JALSALIA.Common
             get
             {
                 if (_Name == null)
-                    this.GetName(ref _Name);
+                {
+                    JALSALIA.Members.MemberCommon member = JALSALIA.Members.Instance.GetMember(this.Id);
+                    if (member != null)
+                        _Name = member.Name;
+                }
                 return _Name;
             }
         }
@@ -39,10 +43,5 @@ namespace JALSALIA.Common
         {
             get { return this.Name; }
         }
-
-        /// <summary>
-        /// 按 Id 取组织机构中的成员名称，由 JALSALIA.Members 在本类的另一部分中实现
-        /// </summary>
-        partial void GetName(ref string Name);
     }
 }
