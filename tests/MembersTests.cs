@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
@@ -131,5 +132,40 @@ public class MembersTests
         dept.Delete();
         Assert.Null(JALSALIA.MemberApplication.Instance.GetApplication(top));
         Assert.Null(JALSALIA.MemberApplication.Instance.GetApplication(child));
+    }
+
+    [Fact]
+    public void E6_Who_evaluates_by_member_rule()
+    {
+        Dept dept = Add(Instance.GetRootDept(), new Dept(), "质检部");
+        Dept other = Add(Instance.GetRootDept(), new Dept(), "销售部");
+        Station head = Add(dept, new Station(), "部长");
+        Station staff = Add(dept, new Station(), "质检员");
+        dept.SetGovernor(head);
+        string u = "e" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Personnel p1 = Add(head, Person(u + "1"), "王一"), p2 = Add(staff, Person(u + "2"), "王二");
+        Personnel q = Add(Add(other, new Station(), "销售员"), Person(u + "3"), "赵三");
+        Assert.Equal(new[] { p1.ID }, Applications.Examine.MemberFactory.GetMember(0).GetUsers(head.ID));
+        Assert.Equal(new[] { p1.ID, p2.ID }, Applications.Examine.MemberFactory.GetMember(3).GetUsers(p2.ID));
+        List<Guid> exceptDept = Applications.Examine.MemberFactory.GetMember(2).GetUsers(dept.ID);
+        Assert.Contains(q.ID, exceptDept);
+        Assert.DoesNotContain(p1.ID, exceptDept);
+        Assert.Equal(new[] { q.ID }, Applications.Examine.MemberFactory.GetMember(4).GetUsers(p2.ID).Intersect(new[] { p1.ID, p2.ID, q.ID }));
+        foreach (MemberCommon m in new MemberCommon[] { dept, other, p1, p2, q }) m.Delete();
+    }
+
+    [Fact]
+    public void C11_Approvers_are_the_governor_and_assigned_governor_stations()
+    {
+        Dept dept = Add(Instance.GetRootDept(), new Dept(), "人事部");
+        Station head = Add(dept, new Station(), "部长"), leader = Add(dept, new Station(), "分管副总"), staff = Add(dept, new Station(), "专员");
+        dept.SetGovernor(head);
+        dept.SetAssignGovernor(leader);
+        string u = "c" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Personnel h = Add(head, Person(u + "1"), "周一"), l = Add(leader, Person(u + "2"), "周二"), s = Add(staff, Person(u + "3"), "周三");
+        Assert.Equal(new[] { h.ID }, new Applications.Examine.Member5().GetUsers(s.ID));
+        Assert.Equal(new[] { h.ID }, new Applications.Examine.Member5().GetUsers(staff.ID));
+        Assert.Equal(new[] { l.ID }, new Applications.Examine.Member7().GetUsers(dept.ID));
+        foreach (MemberCommon m in new MemberCommon[] { dept, h, l, s }) m.Delete();
     }
 }
