@@ -45,6 +45,27 @@ public class SqlServerTests
     }
 
     [Fact]
+    public void B5_Failed_submit_throws_SqlException_and_keeps_nothing()
+    {
+        Guid user = Guid.NewGuid(), sid = Guid.NewGuid();
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = sid, UserID = user, AppID = Guid.NewGuid(), Name = "a", Icon = "", Order = 1 });
+            db.SubmitChanges();
+        }
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = Guid.NewGuid(), UserID = user, AppID = Guid.NewGuid(), Name = "b", Icon = "", Order = 2 });
+            db.Basic_Shortcut.InsertOnSubmit(new Basic_Shortcut.Basic_Shortcut { SID = sid, UserID = user, AppID = Guid.NewGuid(), Name = "c", Icon = "", Order = 3 });
+            Assert.Throws<SqlException>(() => db.SubmitChanges());
+        }
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            Assert.Equal(new[] { "a" }, db.Basic_Shortcut.Where(s => s.UserID == user).Select(s => s.Name).ToArray());
+        }
+    }
+
+    [Fact]
     public void B10_Recent_contacts_join_their_group()
     {
         Guid member = Guid.NewGuid(), group = Guid.NewGuid();
@@ -62,8 +83,7 @@ public class SqlServerTests
                         join g in db.App_RecentContact_Group on c.GroupID equals g.ID
                         where g.MemberID == member && c.ContactDate > when
                         select new { g.Name, c.ContactName, c.ContactDate }).ToList();
-            Assert.Equal(1, rows.Count);
-            Assert.Equal("同事", rows[0].Name);
+            Assert.Equal("同事", Assert.Single(rows).Name);
             Assert.Equal("李四", rows[0].ContactName);
             Assert.Equal(when.AddDays(1), rows[0].ContactDate);
         }
@@ -89,12 +109,13 @@ public class SqlServerTests
     [Fact]
     public void B12_DBCommon_runs_raw_sql_and_returns_rows()
     {
-        Guid id = Guid.NewGuid();
-        DBCommon.Instance.exeSQL("INSERT INTO [dbo].[Basic_ShortcutTemplate] ([TID],[TName],[SAppID],[SName],[SICON],[SOrder]) VALUES ('" + id + "', N'模板', NEWID(), 'a' + 'b', '', 1)");
-        DataView view = DBCommon.Instance.GetResultViewBySql("SELECT TOP 1 TName, SName, SOrder FROM dbo.Basic_ShortcutTemplate WHERE TID = '" + id.ToString().ToUpper() + "'");
+        Guid id = Guid.NewGuid(), other = Guid.NewGuid();
+        string insert = "INSERT INTO [dbo].[Basic_ShortcutTemplate] ([TID],[TName],[SAppID],[SName],[SICON],[SOrder]) VALUES ('{0}', N'模板', NEWID(), 'a' + '{1}', '', {1})\n";
+        DBCommon.Instance.exeSQL(string.Format(insert, id, 1) + string.Format(insert, other, 2));
+        DataView view = DBCommon.Instance.GetResultViewBySql("SELECT TOP 1 TName, SName, SOrder FROM dbo.Basic_ShortcutTemplate WHERE TID IN ('{" + id.ToString().ToUpper() + "}', '" + other + "') ORDER BY SOrder");
         Assert.Equal(1, view.Count);
         Assert.Equal("模板", view[0]["TName"]);
-        Assert.Equal("ab", view[0]["SName"]);
+        Assert.Equal("a1", view[0]["SName"]);
         Assert.Equal(1, view[0]["SOrder"]);
         SqlException error = Assert.Throws<SqlException>(() => DBCommon.Instance.exeSQL("UPDATE [dbo].[No_Such_Table] SET a = 1"));
         Assert.Contains("No_Such_Table", error.Message);
