@@ -52,6 +52,7 @@ public class MembersTests
         Assert.Equal("张山", stored.Name);
         Assert.True(stored.Frozen);
         Assert.Equal(user, stored.UserName);
+        Assert.Equal("张山", new JALSALIA.Common.SimpleMemberInfo(first.ID).Name);
 
         clerk.SetOrder(second, 0);
         Assert.Equal(new[] { second, first }, clerk.GetPersonnels());
