@@ -3,6 +3,9 @@ using System.Configuration;
 using System.IO;
 using System.Reflection;
 
+// the tests share one database: run them one at a time
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Starts the SQL Server stand-in (stubs/SqlServer) once, in-process, with a fresh database from db/schema.sql,
 /// and points the site's connection strings at it

@@ -37,6 +37,8 @@ namespace SqlServer
             {
                 using (SqliteConnection conn = Open())
                 {
+                    using (SqliteCommand cmd = new SqliteCommand("PRAGMA journal_mode=WAL", conn))
+                        cmd.ExecuteNonQuery();
                     foreach (string sql in TSql.Split(File.ReadAllText(schemaPath)))
                     {
                         string text = TSql.Rewrite(sql, null);
@@ -69,8 +71,6 @@ namespace SqlServer
         {
             SqliteConnection conn = new SqliteConnection("Data Source=" + _dbFile + ";Version=3;Default Timeout=30");
             conn.Open();
-            using (SqliteCommand cmd = new SqliteCommand("PRAGMA journal_mode=WAL", conn))
-                cmd.ExecuteNonQuery();
             return conn;
         }
 
