@@ -613,3 +613,39 @@ CREATE TABLE dbo.App_Member_Application (
 );
 -- the root department of a fresh site
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000001', 0, N'组织机构', N'', 0);
+
+-- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
+CREATE TABLE dbo.E_Value_Compute_Model (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    CodeContent ntext NULL
+);
+CREATE TABLE dbo.E_ModelItem (
+    ItemID uniqueidentifier NOT NULL PRIMARY KEY,
+    ItemName nvarchar(200) NULL,
+    Comment nvarchar(1000) NULL,
+    Create_MemID uniqueidentifier NULL,
+    Create_DateTime datetime NULL,
+    Code nvarchar(100) NULL,
+    value_compute_model_id uniqueidentifier NULL,
+    Status int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.ExamineRecord (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Member nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NOT NULL,
+    TakeDateTime datetime NOT NULL,
+    ValidFlag int NOT NULL DEFAULT 1
+);
+CREATE TABLE dbo.E_Task (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    number nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NULL,
+    R_Value float NULL
+);
+CREATE TABLE dbo.E_Task_Details (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Task_ID uniqueidentifier NOT NULL,
+    Parent_Model_ID uniqueidentifier NULL,
+    Child_Model_ID uniqueidentifier NULL,
+    [Value] float NULL
+);

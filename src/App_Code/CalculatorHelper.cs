@@ -72,7 +72,7 @@ namespace JALSALIA.Applications.Evaluation
                 return 0;
             }
             accemblyTemp = _assemblyCacheList[computeModelID];
-            foreach (Type item in accemblyTemp.GetTypes().Where(p => p.BaseType.ToString() == "JALSALIA.Applications.Evaluation.Calculator"))
+            foreach (Type item in accemblyTemp.GetTypes().Where(p => p.BaseType != null && p.BaseType.ToString() == "JALSALIA.Applications.Evaluation.Calculator"))
             {
                 foreach (MethodInfo item1 in item.GetMethods().Where(p => p.Name == "Compute"))
                 {

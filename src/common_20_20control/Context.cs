@@ -420,7 +420,7 @@ namespace Applications.Plan
 				}
 				else
 				{
-					sql = sql + " or charindex(';" + member.ToString() + ";', ';' + manage_members + ';') <> 0";
+					sql = sql + " or charindex(';" + member.ID.ToString() + ";', ';' + manage_members + ';') <> 0";
 				}
 			}
 			sql = "select id from app_plan_task where id = '" + Task.Id.ToString() + "' and (" + sql + ")";

@@ -210,7 +210,7 @@ namespace Applications.Plan
 
         protected override void OnAddNew()
         {
-            App_PlanDataClassesDataContext Context = base.Context.DbContext;
+            App_PlanDataClassesDataContext Context = Plan.Context.DbContext;
             App_Plan_Cycle_Task Entity = new App_Plan_Cycle_Task();
             Entity.accessories = this.Accessories;
             Entity.auditing = this.Auditing;
@@ -230,7 +230,7 @@ namespace Applications.Plan
 
         protected override void OnModify()
         {
-            App_PlanDataClassesDataContext Context = base.Context.DbContext;
+            App_PlanDataClassesDataContext Context = Plan.Context.DbContext;
             App_Plan_Cycle_Task Entity = Context.App_Plan_Cycle_Task.Where(p => p.id == this.Id).FirstOrDefault();
             if (Entity != null)
             {
@@ -252,7 +252,7 @@ namespace Applications.Plan
         protected override void OnRemove()
         {
             CycleTaskFactory.Instance().Items.Remove(this);
-            App_PlanDataClassesDataContext Context = base.Context.DbContext;
+            App_PlanDataClassesDataContext Context = Plan.Context.DbContext;
             Context.App_Plan_Cycle_Task.DeleteAllOnSubmit(Context.App_Plan_Cycle_Task.Where(p => p.id == this.Id));
             Context.SubmitChanges();
         }
@@ -317,6 +317,7 @@ namespace Applications.Plan
             return new CycleTask()
             {
                 Id = Task.id,
+                Name = Task.name,
                 Content = Task.content,
                 Memo = Task.memo,
                 EndScale = Task.end_scale,

@@ -13,6 +13,8 @@ namespace Applications.Plan
     {
         //单例对象
         private static readonly TaskFactory _Factory = new TaskFactory();
+        //正在加载的任务
+        private readonly List<Task> _Loading = new List<Task>();
         //构造方法
         private TaskFactory() { }
         //获取单例对象
@@ -35,6 +37,9 @@ namespace Applications.Plan
             t.Memo = string.Empty;
             t.Name = string.Empty;
             t.StartEvent = string.Empty;
+            t.Accessories = string.Empty;
+            t.StartDatetime = t.CreateDatetime;
+            t.EndDatetime = t.CreateDatetime;
             this.Items.Add(t);
             return t;
         }
@@ -70,6 +75,20 @@ namespace Applications.Plan
             t.CurrCycleContent = tentity.cycle_content;
             t.CurrCycleEndScale = tentity.end_scale;
             t.CurrCycleStartScale = tentity.start_scale;
+            t.Force = tentity.force;
+            _Loading.Add(t);
+            t.ParentTask = tentity.parent_task_id != Guid.Empty ? this.Load(tentity.parent_task_id) : null;
+            //解析前后任务关系：另一端已加载时建立关系，否则加载另一端，由它建立
+            foreach (App_Plan_Relationship r in Context.DbContext.App_Plan_Relationship.Where(p => p.task_id == t.Id || p.previous_task_id == t.Id).ToList())
+            {
+                Guid otherId = r.task_id == t.Id ? r.previous_task_id : r.task_id;
+                Task other = this.FindByCache(otherId) ?? _Loading.FirstOrDefault(p => p.Id == otherId);
+                if (other == null)
+                    this.Load(otherId);
+                else
+                    (r.task_id == t.Id ? t.Previoues : t.Nexts).Add(other, new TaskRelationshipParameter(r.fire_scale, r.delay)).SerializStatus = SerializStatusType.Created;
+            }
+            _Loading.Remove(t);
             //解析Manage_Members
             string[] Manage_Members = tentity.manage_members.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string member in Manage_Members) 
@@ -219,6 +238,7 @@ namespace Applications.Plan
             App_PlanDataClassesDataContext ctx = Context.DbContext;
             var taskQeuryResult = from ttask in ctx.App_Plan_Task.ToList()
                                   where DatetimeHelper.DateDiff(ttask.end_datetime, DateInterval.SECOND, StartDatetime) < 0 &&
+                                        DatetimeHelper.DateDiff(ttask.end_datetime, DateInterval.SECOND, EndDatetime) >= 0 &&
                                         !ctx.App_Plan_Task.Select(c => c.parent_task_id).Contains((Guid)ttask.id)
                                   select ttask;
             foreach (App_Plan_Task item in taskQeuryResult)
@@ -235,6 +255,7 @@ namespace Applications.Plan
             }
             var query_Result = from t1 in this.Items
                                where DatetimeHelper.DateDiff(t1.EndDatetime, DateInterval.SECOND, StartDatetime) < 0 &&
+                                     DatetimeHelper.DateDiff(t1.EndDatetime, DateInterval.SECOND, EndDatetime) >= 0 &&
                                      !this.Items.Select(c => c.ParentTask).Contains(t1)
                                orderby t1.CreateDatetime
                                select t1;

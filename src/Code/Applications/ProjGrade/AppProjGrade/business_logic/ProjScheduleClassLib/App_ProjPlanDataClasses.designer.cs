@@ -38,6 +38,23 @@ namespace Applications.Plan
         {
         }
         
+        public override void SubmitChanges(System.Data.Linq.ConflictMode failureMode)
+        {
+            try
+            {
+                base.SubmitChanges(failureMode);
+            }
+            catch
+            {
+                //提交失败时撤销未提交的更改，共享的数据上下文才能继续提交
+                System.Data.Linq.ChangeSet changes = this.GetChangeSet();
+                foreach (object item in changes.Inserts) this.GetTable(item.GetType()).DeleteOnSubmit(item);
+                foreach (object item in changes.Deletes) this.GetTable(item.GetType()).InsertOnSubmit(item);
+                this.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, changes.Updates);
+                throw;
+            }
+        }
+        
         public System.Data.Linq.Table<App_Plan_Cycle> App_Plan_Cycle
         {
             get

@@ -1,0 +1,53 @@
+namespace Applications.Plan
+{
+    using System;
+    using System.Linq;
+    using JALSALIA.Common;
+    using JALSALIA.Common.HierarchyModel;
+
+    public class CycleTaskDisposeMemberFactory : NodeFactory<CycleTaskDisposeMember>
+    {
+        private static readonly CycleTaskDisposeMemberFactory _Factory = new CycleTaskDisposeMemberFactory();
+        private CycleTaskDisposeMemberFactory() { }
+
+        public static CycleTaskDisposeMemberFactory Instance()
+        {
+            return _Factory;
+        }
+
+        public override CycleTaskDisposeMember Create()
+        {
+            CycleTaskDisposeMember member = new CycleTaskDisposeMember();
+            member.Accessories = string.Empty;
+            member.Auditing = string.Empty;
+            member.Content = string.Empty;
+            member.Examine = string.Empty;
+            member.Memo = string.Empty;
+            member.SerializStatus = SerializStatusType.Added;
+            this.Items.Add(member);
+            return member;
+        }
+
+        protected override object GetEntity(Guid Id)
+        {
+            return Context.DbContext.App_Plan_Cycle_Dispose_Member.FirstOrDefault(p => p.id == Id);
+        }
+
+        protected override CycleTaskDisposeMember LoadByEntity(object Entity)
+        {
+            App_Plan_Cycle_Dispose_Member entity = Entity as App_Plan_Cycle_Dispose_Member;
+            return new CycleTaskDisposeMember(entity.id)
+            {
+                CycleTask = CycleTaskFactory.Instance().Load(entity.cycle_task_id),
+                Member = new SimpleMemberInfo(entity.member),
+                WorkScale = entity.work_scale,
+                CompleteScale = entity.complete_scale,
+                Accessories = entity.accessories,
+                Auditing = entity.auditing,
+                Content = entity.content,
+                Examine = entity.examine,
+                Memo = entity.memo
+            };
+        }
+    }
+}
