@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Xml.Linq;
+using System.Web;
+using System.Web.SessionState;
 using Applications.Plan;
 using JALSALIA.Applications.Evaluation;
 using JALSALIA.Common;
 using JALSALIA.Common.HierarchyModel;
+using JALSALIA.Members;
 using Xunit;
 
 public class PlanTests
@@ -16,21 +20,30 @@ public class PlanTests
         TestDatabase.Start();
     }
 
-    static int Count(string sql)
+    static object Sql(string sql)
     {
         using (SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
         {
             connection.Open();
-            return Convert.ToInt32(new SqlCommand("select count(*) from " + sql, connection).ExecuteScalar());
+            return new SqlCommand(sql, connection).ExecuteScalar();
         }
     }
 
-    static Guid StoreModel(int kind, string settings)
+    static int Count(string sql)
     {
+        return Convert.ToInt32(Sql("select count(*) from " + sql));
+    }
+
+    // stores the code that CalculatorHelper generates for a kind from its settings, e.g. "fValue", "2"
+    static Guid StoreModel(int kind, params string[] settings)
+    {
+        XElement element = new XElement("model");
+        for (int i = 0; i < settings.Length; i += 2)
+            element.Add(new XElement(settings[i], settings[i + 1]));
         Guid id = Guid.NewGuid();
         using (EvaluationDataClassesDataContext db = new EvaluationDataClassesDataContext())
         {
-            db.E_Value_Compute_Model.InsertOnSubmit(new E_Value_Compute_Model() { ID = id, CodeContent = CalculatorHelper.BuildCodeContent(kind, XElement.Parse("<model>" + settings + "</model>")) });
+            db.E_Value_Compute_Model.InsertOnSubmit(new E_Value_Compute_Model() { ID = id, CodeContent = CalculatorHelper.BuildCodeContent(kind, element) });
             db.SubmitChanges();
         }
         return id;
@@ -75,7 +88,7 @@ public class PlanTests
     [Fact]
     public void F1_a_stored_calculator_model_computes_its_value()
     {
-        Guid model = StoreModel(6, "<fValue>2.5</fValue>");
+        Guid model = StoreModel(6, "fValue", "2.5");
         Assert.Equal(2.5, CalculatorHelper.Compute(model, new Dictionary<string, object>()));
     }
 
@@ -122,5 +135,208 @@ public class PlanTests
         Assert.Equal(0, Count("App_Plan_Cycle_Task where task_id = '" + step.Id + "'"));
         Assert.Equal(0, Count("App_Plan_Relationship where task_id = '" + next.Id + "'"));
         Assert.Equal(1, Count("App_Plan_Task where id = '" + next.Id + "'"));
+    }
+
+    [Fact]
+    public void F1_each_kind_computes_from_the_evaluation_tables()
+    {
+        Guid item = Guid.NewGuid(), sameCode = Guid.NewGuid(), task = Guid.NewGuid(), month = Guid.NewGuid();
+        string code = "c" + item.ToString("N").Substring(0, 8), member = Guid.NewGuid().ToString();
+        Sql("insert into E_ModelItem (ItemID, Code, Comment) values ('" + item + "', '" + code + "', ' " + code.ToUpper() + " '), ('" + sameCode + "', '" + code + "', '')");
+        Sql("insert into ExamineRecord (ID, Member, Model_ID, TakeDateTime, ValidFlag) values (newid(), '" + member + "', '" + item + "', '2026-01-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-31 18:00', 1), " +
+            "(newid(), '" + member + "', '" + sameCode + "', '2026-01-10', 1), (newid(), '" + member + "', '" + item + "', '2026-02-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-10', 0), (newid(), 'x', '" + item + "', '2026-01-10', 1)");
+        Sql("insert into E_Task_Details (ID, Task_ID, Parent_Model_ID, [Value]) values (newid(), '" + task + "', '" + item + "', -5), (newid(), '" + task + "', '" + item + "', 2), (newid(), '" + task + "', '" + item + "', null), (newid(), '" + task + "', '" + sameCode + "', 9)");
+        Sql("insert into E_Task (ID, number, Model_ID, R_Value) values ('" + month + "', '1_0_20260115', '" + item + "', 80), (newid(), '1_0_20260201', '" + item + "', 10), (newid(), '1_1_20260115', '" + item + "', 5)");
+        Sql("insert into E_Task_Details (ID, Task_ID, Child_Model_ID, [Value]) values (newid(), '" + month + "', '" + sameCode + "', 70)");
+        Dictionary<string, object> env = new Dictionary<string, object>() { { "examineObject", member }, { "examineModelID", item.ToString() }, { "startDate", "2026-01-01" }, { "endDate", "2026-01-31" }, { "taskID", task.ToString() } };
+
+        Assert.Equal(5, CalculatorHelper.Compute(StoreModel(0, "codeContent", "using System.Collections.Generic; using JALSALIA.Applications.Evaluation; public interface IOther { } public class Count : Calculator { public override double Compute(Dictionary<string, object> envParams) { return envParams.Count; } }"), env));
+        Assert.Equal(-6, CalculatorHelper.Compute(StoreModel(1, "fValue", "2"), env));
+        Assert.Equal(6, CalculatorHelper.Compute(StoreModel(2, "fValue", "2"), env));
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(3), env));
+        Assert.Equal(7, CalculatorHelper.Compute(StoreModel(4, "minValue", "0", "maxValue", "10"), env));
+        Assert.Equal(-1, CalculatorHelper.Compute(StoreModel(5, "minValue", "-1", "maxValue", "10"), env));
+        Assert.Equal(-3, CalculatorHelper.Compute(StoreModel(7), env));
+        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", " " + code.ToUpper()), env));
+        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", ""), env));
+    }
+
+    [Fact]
+    public void F1_kinds_are_listed_in_order_and_a_model_that_fails_computes_0_until_its_cache_is_cleared()
+    {
+        Assert.Equal(new[] { 0, 1, 2, 4, 6, 5, 7, 8 }, CalculatorHelper.ComputeTypeList.Keys);
+        Assert.Equal("常量值计算器", CalculatorHelper.GetComputeTypeNameById(6));
+        Assert.Equal("", CalculatorHelper.GetComputeTypeNameById(3));
+        Assert.Equal("", CalculatorHelper.BuildCodeContent(9, new XElement("model")));
+
+        Guid model = StoreModel(0, "codeContent", "public class NoCalculator { public double Compute(System.Collections.Generic.Dictionary<string, object> envParams) { return 1; } }");
+        Assert.Equal(0, CalculatorHelper.Compute(model, null));
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null));
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>()));
+
+        Guid constant = StoreModel(6, "fValue", "1");
+        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
+        Sql("update E_Value_Compute_Model set CodeContent = '" + CalculatorHelper.BuildCodeContent(6, new XElement("model", new XElement("fValue", "2"))) + "' where ID = '" + constant + "'");
+        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
+        CalculatorHelper.ClearComputeModelAssembly(constant);
+        Assert.Equal(2, CalculatorHelper.Compute(constant, null));
+        Assert.Throws<InvalidOperationException>(() => CalculatorHelper.Compute(Guid.NewGuid(), null));
+    }
+
+    [Fact]
+    public void F2_edges_dropped_on_the_preceding_side_are_deleted_and_changed_ones_updated()
+    {
+        Task a = NewTask("甲", null), b = NewTask("乙", null), c = NewTask("丙", null);
+        a.Update();
+        TaskRelationshipParameter toB = new TaskRelationshipParameter(0, 1);
+        a.Nexts.Add(b, toB);
+        Relationship toC = a.Nexts.Add(c, new TaskRelationshipParameter(1, 0));
+        b.Update();
+        c.Update();
+        Assert.Equal(2, Count("App_Plan_Relationship where previous_task_id = '" + a.Id + "'"));
+
+        a.Nexts.Remove(toC);
+        toB.FireScale = 0.5;
+        a.Update();
+        Assert.Equal(1, Count("App_Plan_Relationship where previous_task_id = '" + a.Id + "'"));
+        Assert.Equal(0.5, Sql("select fire_scale from App_Plan_Relationship where previous_task_id = '" + a.Id + "' and task_id = '" + b.Id + "'"));
+    }
+
+    [Fact]
+    public void F2_a_failed_save_is_withdrawn_from_the_shared_context_so_later_saves_go_through()
+    {
+        Task broken = NewTask("坏", null), good = NewTask("好", null);
+        broken.Accessories = null;
+        Assert.ThrowsAny<Exception>(() => broken.Update());
+        good.Update();
+        broken.Accessories = string.Empty;
+        broken.Update();
+        Assert.Equal(2, Count("App_Plan_Task where id in ('" + broken.Id + "','" + good.Id + "')"));
+    }
+
+    [Fact]
+    public void F3_a_task_runs_until_its_cycle_tasks_are_completed_and_its_share_done_is_100()
+    {
+        Task task = NewTask("任务", null);
+        Assert.Equal(StatusType.Ready, task.Status);
+        CycleTask first = Cycle(task, 0, 50, StatusType.Completed, 60, 100, 40, 50);
+        CycleTask second = Cycle(task, 50, 100, StatusType.Running, 100, 100);
+        Assert.Equal(40, first.CompleteScale);
+        Assert.Equal(0, second.CompleteScale);
+        Assert.Equal(StatusType.Running, task.Status);
+        second.Status = StatusType.Completed;
+        Assert.Equal(90, task.CompleteScale);
+        Assert.Equal(StatusType.Running, task.Status);
+        first.CycleTaskDisposeMembers[1].CompleteScale = 100;
+        Assert.Equal(StatusType.Completed, task.Status);
+    }
+
+    [Fact]
+    public void F3_a_parent_runs_while_a_child_runs_is_ready_until_all_are_completed_and_averages_their_share()
+    {
+        Task plan = NewTask("计划", null), done = NewTask("完成", plan), other = NewTask("其他", plan);
+        Cycle(done, 0, 100, StatusType.Completed, 100, 100);
+        CycleTask running = Cycle(other, 0, 100, StatusType.Running, 100, 100);
+        Assert.Equal(StatusType.Running, plan.Status);
+        Assert.Equal(50, plan.CompleteScale);
+        other.CycleTasks.Remove(running);
+        Assert.Equal(StatusType.Ready, plan.Status);
+        running.Status = StatusType.Completed;
+        other.CycleTasks.Add(running);
+        Assert.Equal(StatusType.Completed, plan.Status);
+        Assert.Equal(100, plan.CompleteScale);
+    }
+
+    [Fact]
+    public void F4_tasks_are_listed_all_top_bottom_and_by_start_or_end_window()
+    {
+        Task top = NewTask("顶", null), child = NewTask("子", top);
+        child.StartDatetime = new DateTime(2030, 3, 10);
+        child.EndDatetime = new DateTime(2030, 3, 20);
+        top.Update();
+        ForgetLoaded();
+
+        Assert.Equal(2, TaskFactory.Instance().GetAllTasks().Count(p => p.Id == top.Id || p.Id == child.Id));
+        Assert.Equal(new[] { top.Id }, TaskFactory.Instance().GetAllTopTasks().Select(p => p.Id).Intersect(new[] { top.Id, child.Id }));
+        Assert.Equal(new[] { child.Id }, TaskFactory.Instance().GetAllBottomTasks().Select(p => p.Id).Intersect(new[] { top.Id, child.Id }));
+        Assert.Contains(TaskFactory.Instance().GetTasksByStartTimeSpace(new DateTime(2030, 3, 1), new DateTime(2030, 3, 10)), p => p.Id == child.Id);
+        Assert.DoesNotContain(TaskFactory.Instance().GetTasksByStartTimeSpace(new DateTime(2030, 3, 11), new DateTime(2030, 3, 31)), p => p.Id == child.Id);
+        Assert.Contains(TaskFactory.Instance().GetTasksByEndTimeSpace(new DateTime(2030, 3, 1), new DateTime(2030, 3, 20)), p => p.Id == child.Id);
+        Assert.DoesNotContain(TaskFactory.Instance().GetTasksByEndTimeSpace(new DateTime(2030, 3, 1), new DateTime(2030, 3, 19)), p => p.Id == child.Id);
+    }
+
+    [Fact]
+    public void F5_handlers_and_cycle_task_results_are_saved_changed_reloaded_and_removed()
+    {
+        Task task = NewTask("周报", null);
+        DisposeMember handler = DisposeMemberFactory.Instance().Create();
+        handler.Task = task;
+        handler.Member = new SimpleMemberInfo(Guid.NewGuid());
+        task.DisposeMembers.Add(handler);
+        CycleTask week = Cycle(task, 0, 100, StatusType.Running, 100, 20);
+        week.Name = "第一周";
+        week.Cycle.Update();
+        task.Update();
+        handler.WorkScale = 60;
+        week.Status = StatusType.Completed;
+        week.CycleTaskDisposeMembers.Single().CompleteScale = 80;
+        task.Update();
+        ForgetLoaded();
+
+        Task loaded = TaskFactory.Instance().Load(task.Id);
+        Assert.Equal(60, loaded.DisposeMembers.Single().WorkScale);
+        CycleTask loadedWeek = loaded.CycleTasks.Single();
+        Assert.Equal("第一周", loadedWeek.Name);
+        Assert.Equal(80, loadedWeek.CompleteScale);
+        loadedWeek.CycleTaskDisposeMembers.Single().Remove();
+        loadedWeek.Update();
+        Assert.Equal(0, Count("App_Plan_Cycle_Dispose_Member where cycle_task_id = '" + week.Id + "'"));
+        Assert.Empty(CycleTaskDisposeMemberFactory.Instance().Items);
+    }
+
+    [Fact]
+    public void F6_plan_filters_list_the_tasks_a_user_may_see_and_manage()
+    {
+        Dept dept = new Dept() { Name = "计划部" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(dept);
+        Station station = new Station() { Name = "计划员" };
+        dept.InsertStation(station);
+        Personnel user = new Personnel() { Name = "王五", UserName = "p" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        station.InsertPersonnel(user);
+        Task hidden = NewTask("不可见", null), seen = NewTask("可见", hidden);
+        hidden.ViewMembers.Add(new SimpleMemberInfo(Guid.NewGuid()));
+        seen.ViewMembers.Add(new SimpleMemberInfo(dept.ID));
+        seen.ManageMembers.Add(new SimpleMemberInfo(station.ID));
+        DisposeMember handler = DisposeMemberFactory.Instance().Create();
+        handler.Task = seen;
+        handler.Member = new SimpleMemberInfo(user.ID);
+        seen.DisposeMembers.Add(handler);
+        hidden.Update();
+        ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
+        AppDomain.CurrentDomain.SetData(".appVPath", "/");
+        AppDomain.CurrentDomain.SetData(".appPath", System.IO.Path.GetTempPath());
+        HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(System.IO.TextWriter.Null));
+        SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        HttpContext.Current.Session["memid"] = user.ID;
+        try
+        {
+            // with a request the configuration is the web one: give it the site's connection strings
+            ConnectionStringSettingsCollection web = ConfigurationManager.ConnectionStrings;
+            typeof(ConfigurationElement).GetField("readOnly", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(web, false);
+            foreach (ConnectionStringSettings item in site) if (web[item.Name] == null) web.Add(new ConnectionStringSettings(item.Name, item.ConnectionString, item.ProviderName));
+
+        Task[] both = new[] { hidden, seen };
+        Assert.Equal(new[] { seen }, Context.GetTasks(both, null, null, null, null, null));
+        Assert.Equal(new[] { seen }, Context.GetTasks(both, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), new[] { new SimpleMemberInfo(user.ID) }, StatusType.Ready, false));
+        Assert.Empty(Context.GetTasks(both, null, null, null, StatusType.Running, null));
+        Assert.Empty(Context.GetTasks(both, null, null, new[] { new SimpleMemberInfo(Guid.NewGuid()) }, null, null));
+        Assert.Equal(new[] { seen }, Context.GetTopLevelTasks(new[] { hidden }, null, null, null, null, null));
+        Assert.True(Context.IsManager(seen, user.ID));
+        Assert.False(Context.IsManager(hidden, user.ID));
+        }
+        finally
+        {
+            HttpContext.Current = null;
+        }
     }
 }
