@@ -4,6 +4,7 @@ using System.Web;
 using JALSALIA;
 using JALSALIA.Common;
 using JALSALIA.Workflow;
+using TaskStatusType = JALSALIA.Workflow.TaskStatus;
 using System.ServiceModel;
 using System;
 

@@ -214,7 +214,7 @@ namespace JALSALIA.Extensions.Workflow
         /// <param name="FlowInstance">工作流。</param>
         public static void DeleteInvalidWorkflowInstanceMessages(JALSALIA.Workflow.FlowInstance FlowInstance)
         {
-            foreach (var item in FlowInstance.Tasks.Where(p => !((p.Status & JALSALIA.Workflow.TaskState.Accepted) == 0 && (p.Status & JALSALIA.Workflow.TaskState.Reject) == 0) || ((p.Status & JALSALIA.Workflow.TaskState.Completed) > 0)))
+            foreach (var item in FlowInstance.Tasks.Where(p => !((p.Status & JALSALIA.Workflow.TaskStatus.Accepted) == 0 && (p.Status & JALSALIA.Workflow.TaskStatus.Reject) == 0) || ((p.Status & JALSALIA.Workflow.TaskStatus.Completed) > 0)))
             {
                 DeleteMessage(item.Id.ToString());
             }

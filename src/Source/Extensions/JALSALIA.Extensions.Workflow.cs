@@ -14,13 +14,15 @@ namespace JALSALIA.Extensions.Workflow
     {
         Write,
         ReadOnly,
-        Hidden
+        Hidden,
+        Visable
     }
 
     public enum FieldValidateStatusType
     {
         NotValidate,
         NotEmptyValidate,
-        Validate
+        Validate,
+        Unknown
     }
 }

@@ -206,12 +206,12 @@ namespace JALSALIA.Extensions.Workflow
 
             //创建新的退回消息
             string appendScript = "<script>parent.parent.window.close();</script>";
-            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & Task.TaskStatus.Receive) == Task.TaskStatus.Receive || (p.Status & Task.TaskStatus.Unsubbmit) == Task.TaskStatus.Unsubbmit))
+            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive || (p.Status & TaskStatus.Unsubbmit) == TaskStatus.Unsubbmit))
             {
                 LogUtility.AddNewLog("流程实例退回", "将名称为[" + e.Context.CurrentFlowInstance.Name + "]的[" + e.Context.CurrentFlow.Name + "]流程实例退回给[" + task.ReceiveUser.OriginalName + "]进行处理", EventLogEntryType.Information);
                 Message message = new Message() { Caption = task.Name, Code = task.Id.ToString(), Title = "待办任务", URL = "/PlatformApplications/WfPage/Default.aspx?disposetype=submit&memid=" + task.ReceiveUser.Id.ToString() + "&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString(), UserID = task.ReceiveUser.Id };
                 Messages.InsertMessage(message);
-                if (task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & Task.TaskStatus.BackSubmitting) != Task.TaskStatus.BackSubmitting)
+                if (task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
                 {
                     appendScript = "<script>top.location.href = \"/PlatformApplications/WfPage/Default.aspx?disposetype=submit&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString() + "&userid=" + task.ReceiveUser.Id.ToString() + "&" + HttpUtility.JavaScriptStringEncode(task.AppParameters) + "\";</script>";
                 }
@@ -241,7 +241,7 @@ namespace JALSALIA.Extensions.Workflow
             FrameworkUtility.DeleteInvalidWorkflowInstanceMessages(e.Context.CurrentFlowInstance);
 
             //创建新的强制退回消息
-            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & Task.TaskStatus.Receive) == Task.TaskStatus.Receive || (p.Status & Task.TaskStatus.Unsubbmit) == Task.TaskStatus.Unsubbmit))
+            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive || (p.Status & TaskStatus.Unsubbmit) == TaskStatus.Unsubbmit))
             {
                 LogUtility.AddNewLog("流程实例强制退回", "将名称为[" + e.Context.CurrentFlowInstance.Name + "]的[" + e.Context.CurrentFlow.Name + "]流程实例强制退回给[" + task.ReceiveUser.OriginalName + "]进行处理", EventLogEntryType.Information);
                 Message message = new Message() { Caption = task.Name, Code = task.Id.ToString(), Title = "待办任务", URL = "/PlatformApplications/WfPage/Default.aspx?disposetype=submit&memid=" + task.ReceiveUser.Id.ToString() + "&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString(), UserID = task.ReceiveUser.Id };
@@ -270,12 +270,12 @@ namespace JALSALIA.Extensions.Workflow
             //创建新的发送消息
             string appendScript = "<script>parent.parent.window.close();</script>";
             StringBuilder nextTaskUser = new StringBuilder();
-            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & Task.TaskStatus.Receive) == Task.TaskStatus.Receive))
+            foreach (HandcraftTask task in e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive))
             {
                 nextTaskUser.Append(task.ReceiveUser.OriginalName + ";");
                 Message message = new Message() { Caption = task.Name, Code = task.Id.ToString(), Title = "待办任务", URL = "/PlatformApplications/WfPage/Default.aspx?disposetype=submit&memid=" + task.ReceiveUser.Id.ToString() + "&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString(), UserID = task.ReceiveUser.Id };
                 Messages.InsertMessage(message);
-                if(task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & Task.TaskStatus.BackSubmitting) != Task.TaskStatus.BackSubmitting)
+                if(task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
                 {
                     appendScript = "<script>top.location.href = \"/PlatformApplications/WfPage/Default.aspx?disposetype=submit&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString() + "&userid=" + task.ReceiveUser.Id.ToString() + "&" + HttpUtility.JavaScriptStringEncode(task.AppParameters) + "\";</script>";
                 }
