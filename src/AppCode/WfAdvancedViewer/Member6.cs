@@ -5,7 +5,6 @@ using System.Data.Sql;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using JALSALIA.Members;
-using JALSALIA.Dictionary;
 
 namespace Applications.Examine
 {
@@ -34,7 +33,7 @@ namespace Applications.Examine
 
             switch (Member.Type)
             {
-                case MemberType.Diathesis:
+                case MemberType.Dept:
                     dp = Instance.GetRootDept();
 
                     deps = new List<Dept>(dp.GetAllChildDepts());
@@ -61,7 +60,7 @@ namespace Applications.Examine
                         }
                     }
                     break;
-                case MemberType.Group:
+                case MemberType.Station:
                     dp1 = Member.GetParentDepts().FirstOrDefault();
 
                     dp = Instance.GetRootDept();

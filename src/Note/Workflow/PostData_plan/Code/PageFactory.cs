@@ -20,10 +20,12 @@ using Newtonsoft.Json;
 using JALSALIA.Extensions.Workflow;
 using JALSALIA.Extensions.Member;
 using JALSALIA.Members;
+using Members = JALSALIA.Members;
 using System.Reflection;
 using System.Configuration;
 using System.Globalization;
 using JALSALIA.ProgramLibrary;
+using ProgramLibrary = JALSALIA.ProgramLibrary;
 
 
 namespace PlatformApplications.PageDesigner
