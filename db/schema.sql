@@ -611,20 +611,9 @@ CREATE TABLE dbo.App_Member_Application (
     ProgramID uniqueidentifier NOT NULL,
     Taxis int NOT NULL DEFAULT 0
 );
-CREATE TABLE dbo.App_Member_User (
-    ID uniqueidentifier NOT NULL PRIMARY KEY,
-    UserCode varchar(50) NOT NULL, Sex uniqueidentifier NOT NULL, Nation uniqueidentifier NOT NULL, Native varchar(50) NOT NULL,
-    Marry uniqueidentifier NOT NULL, Birthday datetime NOT NULL, Educate uniqueidentifier NOT NULL, Clan uniqueidentifier NOT NULL,
-    CardCode varchar(50) NOT NULL, Speciality varchar(500) NOT NULL, School varchar(500) NOT NULL, ClassDay datetime NOT NULL,
-    Study varchar(200) NOT NULL, Language varchar(500) NOT NULL, FirstWorkDate datetime NOT NULL, Boffin uniqueidentifier NOT NULL,
-    UserCard varchar(50) NOT NULL, EnterDate datetime NOT NULL, EnterMode uniqueidentifier NOT NULL, UserType uniqueidentifier NOT NULL,
-    BasicPay money NOT NULL, LevelPay uniqueidentifier NOT NULL, Accounts varchar(100) NOT NULL, StayStartDate datetime NOT NULL,
-    StayEndDate datetime NOT NULL, EMail varchar(100) NOT NULL, Tel varchar(50) NOT NULL, MoveTel varchar(50) NOT NULL,
-    CardAddress varchar(500) NOT NULL, CardZip varchar(50) NOT NULL, InhabitAddress varchar(500) NOT NULL, InhabitZip varchar(50) NOT NULL,
-    Intro varchar(max) NOT NULL, Photo image NULL
-);
 -- the root department of a fresh site
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000001', 0, N'组织机构', N'', 0);
+
 -- workflow engine (JALSALIA.Workflow): flows, their steps, flow instances and tasks
 CREATE TABLE [dbo].[Basic_WfFlow] (
     [Id] uniqueidentifier NOT NULL PRIMARY KEY,

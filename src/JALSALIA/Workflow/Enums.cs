@@ -3,31 +3,18 @@ using System;
 namespace JALSALIA.Workflow
 {
     /// <summary>
-    /// 任务状态（位标志）。同义的名称取相同的值。
+    /// 任务状态（位标志）。各文件所用的同义名称取相同的值。
     /// </summary>
     [Flags]
     public enum TaskStatus
     {
         None = 0,
-        /// <summary>已接收，待处理</summary>
-        Receive = 1,
-        Ready = Receive,
-        Deliver = Receive,
-        /// <summary>已保存，未提交</summary>
-        Unsubbmit = 2,
-        Save = Unsubbmit,
-        /// <summary>已提交</summary>
-        Accepted = 4,
-        AlreadySubmit = Accepted,
-        /// <summary>已退回</summary>
-        Reject = 8,
-        Return = Reject,
-        /// <summary>已完成</summary>
-        Completed = 16,
-        FreeProcess = Completed,
-        /// <summary>同组的他人已处理，本任务按处理比例关闭</summary>
-        一人处理即可 = 32,
-        SelfProcess = 一人处理即可,
+        Receive = 1, Ready = Receive, Deliver = Receive,            //已接收，待处理
+        Unsubbmit = 2, Save = Unsubbmit,                             //已保存，未提交
+        Accepted = 4, AlreadySubmit = Accepted,                      //已提交
+        Reject = 8, Return = Reject,                                 //已退回
+        Completed = 16, FreeProcess = Completed,                     //已完成
+        一人处理即可 = 32, SelfProcess = 一人处理即可,                //同组的他人已处理，本任务按处理比例关闭
         多数人处理即可 = 64,
         BackSubmitting = 128,
         Open = 256,
@@ -37,17 +24,13 @@ namespace JALSALIA.Workflow
     }
 
     /// <summary>
-    /// 流程实例完成后的删除方式。
+    /// 流程实例完成后的删除方式：不删除、删除、按流程的设置。
     /// </summary>
     public enum CompleteDeletedType
     {
         NotDelete = 0,
-        Delete = 1,
-        Deleted = Delete,
-        Immediate = Delete,
-        /// <summary>按流程的设置</summary>
-        SystemSetting = 2,
-        ByFlow = SystemSetting,
+        Delete = 1, Deleted = Delete, Immediate = Delete,
+        SystemSetting = 2, ByFlow = SystemSetting,
         子流一个完成另一个也完成 = 3
     }
 

@@ -1,0 +1,165 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Linq;
+using JALSALIA.Common;
+using JALSALIA.Extensions.Workflow;
+using JALSALIA.Workflow;
+using Microsoft.CSharp;
+using Xunit;
+
+public class WorkflowTests
+{
+    private readonly List<string> events = new List<string>();
+    private readonly SimpleMemberInfo clerk = new SimpleMemberInfo(Guid.NewGuid());
+    private readonly SimpleMemberInfo head = new SimpleMemberInfo(Guid.NewGuid());
+
+    public WorkflowTests()
+    {
+        TestDatabase.Start();
+    }
+
+    /// <summary>
+    /// 两个手工步骤的流程：拟稿（clerk）→ 审核（head）
+    /// </summary>
+    private Flow CreateFlow(params SimpleMemberInfo[] heads)
+    {
+        Flow flow = FlowFactory.Instance().Create();
+        flow.Name = "发文";
+        HandcraftStep first = (HandcraftStep)flow.CreateStep(HandcraftStepFactory.Instance());
+        first.Name = "拟稿";
+        first.Handlers.Add(clerk);
+        HandcraftStep second = (HandcraftStep)flow.CreateStep(HandcraftStepFactory.Instance());
+        second.Name = "审核";
+        foreach (SimpleMemberInfo member in heads.Length > 0 ? heads : new[] { head })
+            second.Handlers.Add(member);
+        first.Nexts.Add(second);
+        flow.FirstStep = first;
+        flow.Update();
+        return flow;
+    }
+
+    private static RuntimeContext Context(Task task, SimpleMemberInfo user, FlowInstanceDisposeType type)
+    {
+        return new RuntimeContext() { CurrentFlow = task.Flow, CurrentStep = task.Step, CurrentTask = task, CurrentFlowInstance = task.FlowInstance, CurrentUser = user, Name = "关于放假的通知", DisposeType = type };
+    }
+
+    // registered as WfEventLibrary registers its handlers
+    private void Register(Task task)
+    {
+        task.FlowInstance.Started -= new EventHandler<RuntimeEventArgs>(OnFlowInstanceStarted);
+        task.FlowInstance.Started += new EventHandler<RuntimeEventArgs>(OnFlowInstanceStarted);
+        task.FlowInstance.Completed -= new EventHandler<RuntimeEventArgs>(OnFlowInstanceCompleted);
+        task.FlowInstance.Completed += new EventHandler<RuntimeEventArgs>(OnFlowInstanceCompleted);
+        task.Submited -= new EventHandler<RuntimeEventArgs>(OnTaskSubmited);
+        task.Submited += new EventHandler<RuntimeEventArgs>(OnTaskSubmited);
+        task.Backed -= new EventHandler<RuntimeEventArgs>(OnTaskBacked);
+        task.Backed += new EventHandler<RuntimeEventArgs>(OnTaskBacked);
+    }
+
+    private void OnFlowInstanceStarted(object sender, RuntimeEventArgs e)
+    {
+        events.Add("started " + e.Context.CurrentFlowInstance.Name);
+    }
+
+    private void OnFlowInstanceCompleted(object sender, RuntimeEventArgs e)
+    {
+        events.Add("completed " + e.Context.CurrentFlowInstance.IsCompleted);
+    }
+
+    private void OnTaskSubmited(object sender, RuntimeEventArgs e)
+    {
+        events.Add("submited to " + string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<Task>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive).Select(p => p.Step.Name + "/" + (p.ReceiveUser.Id == head.Id ? "head" : "clerk"))));
+    }
+
+    private void OnTaskBacked(object sender, RuntimeEventArgs e)
+    {
+        events.Add("backed to " + string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<Task>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive).Select(p => p.Step.Name + "/" + (p.ReceiveUser.Id == head.Id ? "head" : "clerk"))));
+    }
+
+    private Task Start(Flow flow, FlowInstanceDisposeType type)
+    {
+        FlowInstance instance = flow.CreateInstance(Guid.NewGuid().ToString());
+        Task task = instance.CreateTask((HandcraftStep)flow.FirstStep, HandcraftTaskFactory.Instance());
+        instance.FirstTask = task;
+        Register(task);
+        task.Execute(Context(task, clerk, type));
+        return task;
+    }
+
+    [Fact]
+    public void C7_Two_step_flow_is_submitted_to_completion_and_sent_back_with_its_events()
+    {
+        Flow flow = CreateFlow();
+        Task task = Start(flow, FlowInstanceDisposeType.Submit);
+        Task next = HandcraftTaskFactory.Instance().Load(task.Nexts.Single().Next.Id);
+        Register(next);
+        next.Execute(Context(next, head, FlowInstanceDisposeType.Submit));
+        Assert.Equal(new[] { "started 关于放假的通知", "submited to 审核/head", "submited to ", "completed True" }, events);
+        Assert.Equal(TaskStatus.Accepted | TaskStatus.Completed, next.Status);
+
+        events.Clear();
+        task = Start(flow, FlowInstanceDisposeType.Submit);
+        Guid nextId = task.Nexts.Single().Next.Id;
+        // sent back from what is read back from the database
+        HandcraftTaskFactory.Instance().Items.Clear();
+        FlowInstanceFactory.Instance().Items.Clear();
+        FlowFactory.Instance().Items.Clear();
+        HandcraftStepFactory.Instance().Items.Clear();
+        StepBuilderFactory.Instance().Builder.Items.Clear();
+        Flow loaded = FlowFactory.Instance().Load(flow.Id);
+        Assert.Equal(new[] { "拟稿", "审核" }, loaded.Steps.Select(p => p.Name));
+        Assert.Equal(new[] { true, false }, loaded.Instances.Select(p => p.IsCompleted));
+        next = HandcraftTaskFactory.Instance().Load(nextId);
+        Register(next);
+        next.Execute(Context(next, head, FlowInstanceDisposeType.Back));
+        Assert.Equal(new[] { "started 关于放假的通知", "submited to 审核/head", "backed to 拟稿/clerk" }, events);
+        Assert.Equal(TaskStatus.Reject | TaskStatus.Completed, next.Status);
+        Assert.False(next.FlowInstance.IsCompleted);
+        Assert.Equal(2, next.FlowInstance.Tasks.Count(p => p.ReceiveUser.Id == clerk.Id && p.Step == loaded.FirstStep));
+    }
+
+    [Fact]
+    public void C7_Dispose_scale_closes_the_other_tasks_of_a_group_and_the_first_step_cannot_be_sent_back()
+    {
+        Flow flow = CreateFlow(head, new SimpleMemberInfo(Guid.NewGuid()));
+        ((HandcraftStep)flow.Steps.Last()).DisposeScale = 50;
+        Task task = Start(flow, FlowInstanceDisposeType.Save);
+        Assert.Equal(TaskStatus.Receive | TaskStatus.Save, task.Status);
+        task.Execute(Context(task, clerk, FlowInstanceDisposeType.Submit));
+        Task[] group = task.Nexts.Select(p => p.Next).OfType<Task>().ToArray();
+        Assert.Equal(2, group.Length);
+        Assert.Equal(group[0].Group.Id, group[1].Group.Id);
+        group[0].Execute(Context(group[0], head, FlowInstanceDisposeType.Submit));
+        Assert.Equal(TaskStatus.Completed | TaskStatus.一人处理即可, group[1].Status);
+        Assert.True(task.FlowInstance.IsCompleted);
+
+        Task other = Start(flow, FlowInstanceDisposeType.Save);
+        Assert.Throws<InvalidOperationException>(() => other.Execute(Context(other, clerk, FlowInstanceDisposeType.Back)));
+        Assert.Equal(new[] { "started 关于放假的通知", "submited to 审核/head;审核/clerk", "completed True", "started 关于放假的通知" }, events);
+    }
+
+    [Fact]
+    public void C9_Event_binder_of_a_step_is_found_and_bound_to_its_task()
+    {
+        Flow flow = CreateFlow();
+        FlowInstance instance = flow.CreateInstance(Guid.NewGuid());
+        Task task = instance.CreateTask(flow.FirstStep);
+        // the step's binder class, compiled at run time
+        string name = "EventBinder_" + task.Step.Id.ToString().Replace("-", "_");
+        CompilerParameters parameters = new CompilerParameters(new[] { typeof(EventBinder).Assembly.Location }) { GenerateInMemory = true };
+        CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+            "namespace JALSALIA.Extensions.Workflow { public class " + name + " : EventBinder { public static string Log = string.Empty; " +
+            "protected override void OnFlowInstanceStarted(object sender, JALSALIA.Workflow.RuntimeEventArgs e) { Log += \"started;\"; } " +
+            "protected override void OnTaskSubmited(object sender, JALSALIA.Workflow.RuntimeEventArgs e) { Log += \"submited\"; } } }");
+        Assert.Empty(results.Errors);
+
+        EventBinder binder = EventBinderFactory.Instance().GetEventBinder(task.Step.Id);
+        Assert.Equal(name, binder.GetType().Name);
+        Assert.Same(binder, EventBinderFactory.Instance().GetEventBinder(task.Step.Id));
+        Assert.Null(EventBinderFactory.Instance().GetEventBinder(flow.Steps.Last().Id));
+        binder.Bind(task);
+        task.Execute(Context(task, clerk, FlowInstanceDisposeType.Submit));
+        Assert.Equal("started;submited", binder.GetType().GetField("Log").GetValue(null));
+    }
+}
