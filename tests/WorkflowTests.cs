@@ -1,11 +1,11 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Data.SqlClient;
 using System.Linq;
 using JALSALIA.Common;
 using JALSALIA.Extensions.Workflow;
 using JALSALIA.Workflow;
-using Microsoft.CSharp;
 using Xunit;
 
 public class WorkflowTests
@@ -143,23 +143,39 @@ public class WorkflowTests
     public void C9_Event_binder_of_a_step_is_found_and_bound_to_its_task()
     {
         Flow flow = CreateFlow();
-        FlowInstance instance = flow.CreateInstance(Guid.NewGuid());
-        Task task = instance.CreateTask(flow.FirstStep);
-        // the step's binder class, compiled at run time
-        string name = "EventBinder_" + task.Step.Id.ToString().Replace("-", "_");
-        CompilerParameters parameters = new CompilerParameters(new[] { typeof(EventBinder).Assembly.Location }) { GenerateInMemory = true };
-        CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-            "namespace JALSALIA.Extensions.Workflow { public class " + name + " : EventBinder { public static string Log = string.Empty; " +
-            "protected override void OnFlowInstanceStarted(object sender, JALSALIA.Workflow.RuntimeEventArgs e) { Log += \"started;\"; } " +
-            "protected override void OnTaskSubmited(object sender, JALSALIA.Workflow.RuntimeEventArgs e) { Log += \"submited\"; } } }");
-        Assert.Empty(results.Errors);
+        // the first step takes the id that the binder class below is named after
+        Guid stepId = new Guid("2cbf5298-56d2-4460-8408-7b3220366965");
+        using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
+        {
+            connection.Open();
+            new SqlCommand("update Basic_WfStep set Id = '" + stepId + "' where Id = '" + flow.FirstStep.Id + "'; update Basic_WfFlow set FirstStepId = '" + stepId + "' where Id = '" + flow.Id + "'", connection).ExecuteNonQuery();
+        }
+        FlowFactory.Instance().Items.Clear();
+        StepBuilderFactory.Instance().Builder.Items.Clear();
+        flow = FlowFactory.Instance().Load(flow.Id);
+        Task task = flow.CreateInstance(Guid.NewGuid()).CreateTask(flow.FirstStep);
 
         EventBinder binder = EventBinderFactory.Instance().GetEventBinder(task.Step.Id);
-        Assert.Equal(name, binder.GetType().Name);
-        Assert.Same(binder, EventBinderFactory.Instance().GetEventBinder(task.Step.Id));
+        Assert.IsType<EventBinder_2cbf5298_56d2_4460_8408_7b3220366965>(binder);
+        Assert.Same(binder, EventBinderFactory.Instance().GetEventBinder(stepId));
         Assert.Null(EventBinderFactory.Instance().GetEventBinder(flow.Steps.Last().Id));
         binder.Bind(task);
         task.Execute(Context(task, clerk, FlowInstanceDisposeType.Submit));
-        Assert.Equal("started;submited", binder.GetType().GetField("Log").GetValue(null));
+        Assert.Equal("started;submited", EventBinder_2cbf5298_56d2_4460_8408_7b3220366965.Log);
+    }
+}
+
+namespace JALSALIA.Extensions.Workflow
+{
+    /// <summary>
+    /// 步骤 2cbf5298-56d2-4460-8408-7b3220366965 的自定义事件
+    /// </summary>
+    public class EventBinder_2cbf5298_56d2_4460_8408_7b3220366965 : EventBinder
+    {
+        public static string Log = string.Empty;
+
+        protected override void OnFlowInstanceStarted(object sender, RuntimeEventArgs e) { Log += "started;"; }
+
+        protected override void OnTaskSubmited(object sender, RuntimeEventArgs e) { Log += "submited"; }
     }
 }

@@ -114,8 +114,18 @@ namespace JALSALIA.Workflow
             return (Ids ?? string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(p => new Guid(p));
         }
 
-        private void Write(Basic_WfFlow entity)
+        protected override void OnAddNew() { Save(true); }
+
+        protected override void OnModify() { Save(false); }
+
+        /// <summary>
+        /// 新增或修改流程，再保存其步骤
+        /// </summary>
+        private void Save(bool AddNew)
         {
+            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
+            Basic_WfFlow entity = AddNew ? new Basic_WfFlow() { Id = this.Id } : dc.Basic_WfFlow.FirstOrDefault(p => p.Id == this.Id);
+            if (entity == null) return;
             entity.Name = this.Name;
             entity.Comment = this.Comment;
             entity.Status = (int)this.Status;
@@ -124,38 +134,14 @@ namespace JALSALIA.Workflow
             entity.FirstStepId = this.FirstStep != null ? (Guid?)this.FirstStep.Id : null;
             entity.Managers = JoinIds(this.Managers.Select(p => p.Id));
             entity.Owners = JoinIds(this.Owners.Select(p => p.Id));
-        }
-
-        private void UpdateSteps()
-        {
+            if (AddNew) dc.Basic_WfFlow.InsertOnSubmit(entity);
+            dc.SubmitChanges();
             for (int i = 0; i < _Steps.Count; i++)
             {
                 _Steps[i].Sequence = i;
                 _Steps[i].SetDirty();
                 _Steps[i].Update();
             }
-        }
-
-        protected override void OnAddNew()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfFlow entity = new Basic_WfFlow() { Id = this.Id };
-            Write(entity);
-            dc.Basic_WfFlow.InsertOnSubmit(entity);
-            dc.SubmitChanges();
-            UpdateSteps();
-        }
-
-        protected override void OnModify()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfFlow entity = dc.Basic_WfFlow.FirstOrDefault(p => p.Id == this.Id);
-            if (entity != null)
-            {
-                Write(entity);
-                dc.SubmitChanges();
-            }
-            UpdateSteps();
         }
 
         protected override void OnRemove()

@@ -115,34 +115,26 @@ namespace JALSALIA.Workflow
             if (Completed != null) Completed(this, e);
         }
 
-        private void Write(Basic_WfFlowInstance entity)
+        protected override void OnAddNew() { Save(true); }
+
+        protected override void OnModify() { Save(false); }
+
+        /// <summary>
+        /// 新增或修改流程实例
+        /// </summary>
+        private void Save(bool AddNew)
         {
+            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
+            Basic_WfFlowInstance entity = AddNew ? new Basic_WfFlowInstance() { Id = this.Id } : dc.Basic_WfFlowInstance.FirstOrDefault(p => p.Id == this.Id);
+            if (entity == null) return;
             entity.FlowId = _FlowId;
             entity.Name = this.Name;
             entity.FirstTaskId = _FirstTaskId;
             entity.IsCompleted = this.IsCompleted;
             entity.CreateDatetime = _CreateDatetime;
             entity.CompleteDatetime = _CompleteDatetime;
-        }
-
-        protected override void OnAddNew()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfFlowInstance entity = new Basic_WfFlowInstance() { Id = this.Id };
-            Write(entity);
-            dc.Basic_WfFlowInstance.InsertOnSubmit(entity);
+            if (AddNew) dc.Basic_WfFlowInstance.InsertOnSubmit(entity);
             dc.SubmitChanges();
-        }
-
-        protected override void OnModify()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfFlowInstance entity = dc.Basic_WfFlowInstance.FirstOrDefault(p => p.Id == this.Id);
-            if (entity != null)
-            {
-                Write(entity);
-                dc.SubmitChanges();
-            }
         }
 
         protected override void OnRemove()

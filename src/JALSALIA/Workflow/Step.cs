@@ -73,8 +73,18 @@ namespace JALSALIA.Workflow
             return typeof(T).IsEnum ? (T)Enum.Parse(typeof(T), attribute.Value) : (T)Convert.ChangeType(attribute.Value, typeof(T));
         }
 
-        private void Write(Basic_WfStep entity)
+        protected override void OnAddNew() { Save(true); }
+
+        protected override void OnModify() { Save(false); }
+
+        /// <summary>
+        /// 新增或修改步骤及其设置
+        /// </summary>
+        private void Save(bool AddNew)
         {
+            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
+            Basic_WfStep entity = AddNew ? new Basic_WfStep() { Id = this.Id } : dc.Basic_WfStep.FirstOrDefault(p => p.Id == this.Id);
+            if (entity == null) return;
             XElement settings = new XElement("settings");
             WriteSettings(settings);
             entity.FlowId = _FlowId;
@@ -84,26 +94,8 @@ namespace JALSALIA.Workflow
             entity.Sequence = this.Sequence;
             entity.Nexts = Flow.JoinIds(this.Nexts.Select(p => p.Next.Id));
             entity.Settings = settings.ToString();
-        }
-
-        protected override void OnAddNew()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfStep entity = new Basic_WfStep() { Id = this.Id };
-            Write(entity);
-            dc.Basic_WfStep.InsertOnSubmit(entity);
+            if (AddNew) dc.Basic_WfStep.InsertOnSubmit(entity);
             dc.SubmitChanges();
-        }
-
-        protected override void OnModify()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfStep entity = dc.Basic_WfStep.FirstOrDefault(p => p.Id == this.Id);
-            if (entity != null)
-            {
-                Write(entity);
-                dc.SubmitChanges();
-            }
         }
 
         protected override void OnRemove()

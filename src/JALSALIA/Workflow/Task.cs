@@ -202,8 +202,18 @@ namespace JALSALIA.Workflow
             next.Update();
         }
 
-        private void Write(Basic_WfTask entity)
+        protected override void OnAddNew() { Save(true); }
+
+        protected override void OnModify() { Save(false); }
+
+        /// <summary>
+        /// 新增或修改任务
+        /// </summary>
+        private void Save(bool AddNew)
         {
+            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
+            Basic_WfTask entity = AddNew ? new Basic_WfTask() { Id = this.Id } : dc.Basic_WfTask.FirstOrDefault(p => p.Id == this.Id);
+            if (entity == null) return;
             entity.FlowInstanceId = _FlowInstanceId;
             entity.StepId = _StepId;
             entity.GroupId = _GroupId;
@@ -216,26 +226,8 @@ namespace JALSALIA.Workflow
             entity.ReceiveDatetime = this.ReceiveDatetime;
             entity.CompleteDatetime = this.CompleteDatetime;
             entity.Status = (int)this.Status;
-        }
-
-        protected override void OnAddNew()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfTask entity = new Basic_WfTask() { Id = this.Id };
-            Write(entity);
-            dc.Basic_WfTask.InsertOnSubmit(entity);
+            if (AddNew) dc.Basic_WfTask.InsertOnSubmit(entity);
             dc.SubmitChanges();
-        }
-
-        protected override void OnModify()
-        {
-            WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            Basic_WfTask entity = dc.Basic_WfTask.FirstOrDefault(p => p.Id == this.Id);
-            if (entity != null)
-            {
-                Write(entity);
-                dc.SubmitChanges();
-            }
         }
 
         protected override void OnRemove()
