@@ -614,7 +614,41 @@ CREATE TABLE dbo.App_Member_Application (
 -- the root department of a fresh site
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000001', 0, N'组织机构', N'', 0);
 
--- workflow engine (JALSALIA.Workflow): flows, their steps, flow instances and tasks
+-- workflow engine (JALSALIA.Workflow): flows, their steps, flow instances and tasks;
+-- with the buttons, field configurations and business tables of the steps and flows (JALSALIA.Extensions.Workflow)
+CREATE TABLE [dbo].[Basic_WfButton] (
+    [Id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Name] varchar(1000) NULL,
+    [ImagePath] varchar(1000) NULL,
+    [ClickEventScript] varchar(8000) NULL,
+    [Sequence] int NOT NULL DEFAULT 0,
+    [Comment] varchar(1000) NULL
+);
+CREATE TABLE [dbo].[Basic_WfButtonConfig] (
+    [Id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [StepId] uniqueidentifier NOT NULL,
+    [ButtonId] uniqueidentifier NOT NULL,
+    [Sequence] int NOT NULL DEFAULT 0,
+    [References] varchar(2000) NULL
+);
+CREATE TABLE [dbo].[Basic_WfDataFieldConfig] (
+    [Id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [StepId] uniqueidentifier NOT NULL,
+    [DataSet] varchar(1000) NOT NULL,
+    [Field] varchar(1000) NOT NULL,
+    [FieldStatus] int NOT NULL DEFAULT 0,
+    [FieldValidateStatus] int NOT NULL DEFAULT 0,
+    [Sequence] int NOT NULL DEFAULT 0
+);
+CREATE TABLE [dbo].[Basic_WfDataSet] (
+    [Id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [FlowId] uniqueidentifier NOT NULL,
+    [Connection] varchar(1000) NULL,
+    [DataSet] varchar(1000) NULL,
+    [PrimaryKey] varchar(1000) NULL,
+    [ForeignKey] varchar(1000) NULL,
+    [IsMaster] bit NOT NULL DEFAULT 0
+);
 CREATE TABLE [dbo].[Basic_WfFlow] (
     [Id] uniqueidentifier NOT NULL PRIMARY KEY,
     [Name] nvarchar(200) NULL,

@@ -91,6 +91,12 @@ public class WorkflowTests
     public void C7_Two_step_flow_is_submitted_to_completion_and_sent_back_with_its_events()
     {
         Flow flow = CreateFlow();
+        WfButtonConfig send = WfButtonConfigFactory.Instance().Create();
+        send.Step = (HandcraftStep)flow.Steps.Last();
+        send.WfButton = WfButtonFactory.Instance().Create();
+        send.WfButton.Name = "发送";
+        send.WfButton.Update();
+        send.Update();
         Task task = Start(flow, FlowInstanceDisposeType.Submit);
         Task next = HandcraftTaskFactory.Instance().Load(task.Nexts.Single().Next.Id);
         Register(next);
@@ -107,8 +113,10 @@ public class WorkflowTests
         FlowFactory.Instance().Items.Clear();
         HandcraftStepFactory.Instance().Items.Clear();
         StepBuilderFactory.Instance().Builder.Items.Clear();
+        WfButtonConfigFactory.Instance().Items.Clear();
         Flow loaded = FlowFactory.Instance().Load(flow.Id);
         Assert.Equal(new[] { "拟稿", "审核" }, loaded.Steps.Select(p => p.Name));
+        Assert.Equal("发送", WfButtonConfigFactory.Instance().GetWfButtonConfigs((HandcraftStep)loaded.Steps.Last()).Single().WfButton.Name);
         Assert.Equal(new[] { true, false }, loaded.Instances.Select(p => p.IsCompleted));
         next = HandcraftTaskFactory.Instance().Load(nextId);
         Register(next);
