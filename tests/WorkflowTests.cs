@@ -22,7 +22,7 @@ public class WorkflowTests
     /// <summary>
     /// 两个手工步骤的流程：拟稿（clerk）→ 审核（head）
     /// </summary>
-    private Flow CreateFlow(params SimpleMemberInfo[] heads)
+    private Flow CreateFlow(int scale, params SimpleMemberInfo[] heads)
     {
         Flow flow = FlowFactory.Instance().Create();
         flow.Name = "发文";
@@ -31,7 +31,8 @@ public class WorkflowTests
         first.Handlers.Add(clerk);
         HandcraftStep second = (HandcraftStep)flow.CreateStep(HandcraftStepFactory.Instance());
         second.Name = "审核";
-        foreach (SimpleMemberInfo member in heads.Length > 0 ? heads : new[] { head })
+        second.DisposeScale = scale;
+        foreach (SimpleMemberInfo member in heads)
             second.Handlers.Add(member);
         first.Nexts.Add(second);
         flow.FirstStep = first;
@@ -69,12 +70,19 @@ public class WorkflowTests
 
     private void OnTaskSubmited(object sender, RuntimeEventArgs e)
     {
-        events.Add("submited to " + string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<Task>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive).Select(p => p.Step.Name + "/" + (p.ReceiveUser.Id == head.Id ? "head" : "clerk"))));
+        events.Add("submited to " + Receivers(e));
     }
 
     private void OnTaskBacked(object sender, RuntimeEventArgs e)
     {
-        events.Add("backed to " + string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<Task>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive).Select(p => p.Step.Name + "/" + (p.ReceiveUser.Id == head.Id ? "head" : "clerk"))));
+        events.Add("backed to " + Receivers(e));
+    }
+
+    // the tasks received at the next steps, as WfEventLibrary reads them
+    private string Receivers(RuntimeEventArgs e)
+    {
+        return string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive)
+            .Select(p => p.Step.Name + "/" + (p.ReceiveUser.Id == head.Id ? "head" : p.ReceiveUser.Id == clerk.Id ? "clerk" : "other")));
     }
 
     private Task Start(Flow flow, FlowInstanceDisposeType type)
@@ -90,7 +98,7 @@ public class WorkflowTests
     [Fact]
     public void C7_Two_step_flow_is_submitted_to_completion_and_sent_back_with_its_events()
     {
-        Flow flow = CreateFlow();
+        Flow flow = CreateFlow(100, head);
         WfButtonConfig send = WfButtonConfigFactory.Instance().Create();
         send.Step = (HandcraftStep)flow.Steps.Last();
         send.WfButton = WfButtonFactory.Instance().Create();
@@ -130,8 +138,7 @@ public class WorkflowTests
     [Fact]
     public void C7_Dispose_scale_closes_the_other_tasks_of_a_group_and_the_first_step_cannot_be_sent_back()
     {
-        Flow flow = CreateFlow(head, new SimpleMemberInfo(Guid.NewGuid()));
-        ((HandcraftStep)flow.Steps.Last()).DisposeScale = 50;
+        Flow flow = CreateFlow(50, head, new SimpleMemberInfo(Guid.NewGuid()));
         Task task = Start(flow, FlowInstanceDisposeType.Save);
         Assert.Equal(TaskStatus.Receive | TaskStatus.Save, task.Status);
         task.Execute(Context(task, clerk, FlowInstanceDisposeType.Submit));
@@ -144,13 +151,13 @@ public class WorkflowTests
 
         Task other = Start(flow, FlowInstanceDisposeType.Save);
         Assert.Throws<InvalidOperationException>(() => other.Execute(Context(other, clerk, FlowInstanceDisposeType.Back)));
-        Assert.Equal(new[] { "started 关于放假的通知", "submited to 审核/head;审核/clerk", "completed True", "started 关于放假的通知" }, events);
+        Assert.Equal(new[] { "started 关于放假的通知", "submited to 审核/head;审核/other", "completed True", "started 关于放假的通知" }, events);
     }
 
     [Fact]
     public void C9_Event_binder_of_a_step_is_found_and_bound_to_its_task()
     {
-        Flow flow = CreateFlow();
+        Flow flow = CreateFlow(100, head);
         // the first step takes the id that the binder class below is named after
         Guid stepId = new Guid("2cbf5298-56d2-4460-8408-7b3220366965");
         using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
