@@ -155,6 +155,19 @@ public class WorkflowTests
     }
 
     [Fact]
+    public void C7_Steps_chosen_on_the_form_replace_the_handlers_of_the_next_step()
+    {
+        Flow flow = CreateFlow(100, head);
+        SimpleMemberInfo deputy = new SimpleMemberInfo(Guid.NewGuid());
+        Task task = flow.CreateInstance(Guid.NewGuid()).CreateTask(flow.FirstStep);
+        RuntimeContext context = Context(task, clerk, FlowInstanceDisposeType.Submit);
+        // an automatic step is handled by its standby handcraft steps
+        context.SelectionUnits = new List<SelectionUnit>() { new AutoSelectionUnit() { Step = flow.Steps.Last(), StandbyUnits = new[] { new HandcraftSelectionUnit() { Step = flow.Steps.Last(), Members = new[] { deputy } } } } };
+        task.Execute(context);
+        Assert.Equal(deputy.Id, ((Task)task.Nexts.Single().Next).ReceiveUser.Id);
+    }
+
+    [Fact]
     public void C9_Event_binder_of_a_step_is_found_and_bound_to_its_task()
     {
         Flow flow = CreateFlow(100, head);
