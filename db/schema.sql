@@ -613,3 +613,5 @@ CREATE TABLE dbo.App_Member_Application (
 );
 -- the root department of a fresh site
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000001', 0, N'组织机构', N'', 0);
+-- the personnel application setting named by the site's appSetting PersonnelMemberApplication
+INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('3f1c9d2e-6b4a-4e8f-9a71-2c5d8e0b4f16', NULL, NULL, '00000000-0000-0000-0000-000000000000', 0);
