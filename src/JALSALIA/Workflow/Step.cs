@@ -24,7 +24,7 @@ namespace JALSALIA.Workflow
                     _Flow = FlowFactory.Instance().Load(_FlowId);
                 return _Flow;
             }
-            set { _Flow = value; _FlowId = value != null ? value.Id : Guid.Empty; }
+            internal set { _Flow = value; _FlowId = value != null ? value.Id : Guid.Empty; }
         }
 
         public string Comment { get; set; }
