@@ -145,6 +145,7 @@ public class WorkflowTests
         Task[] group = task.Nexts.Select(p => p.Next).OfType<Task>().ToArray();
         Assert.Equal(2, group.Length);
         Assert.Equal(group[0].Group.Id, group[1].Group.Id);
+        Assert.Contains(group[0], HandcraftTaskFactory.Instance().GetTasks(head, TaskStatus.Receive));
         group[0].Execute(Context(group[0], head, FlowInstanceDisposeType.Submit));
         Assert.Equal(TaskStatus.Completed | TaskStatus.一人处理即可, group[1].Status);
         Assert.True(task.FlowInstance.IsCompleted);
