@@ -13,6 +13,9 @@ public class SiteTests
         while (!File.Exists(Path.Combine(top, "start.sh")))
             top = Path.GetDirectoryName(top);
         Start("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj", top).WaitForExit();
+        // the database of web/Web.config, which Application_Start reads
+        SqlServer.Server database = new SqlServer.Server();
+        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
         TcpListener free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -32,13 +35,15 @@ public class SiteTests
                 response = (HttpWebResponse)e.Response;
             }
             // a page missing, answered by the ASP.NET runtime once Global.asax and its class (Global, in the
-            // site's assembly in web/bin) have started the application; without them: 500, "Cannot find type"
+            // site's assembly in web/bin) have started the application (the job registry read from the
+            // database); without them, or when Application_Start fails: 500
             Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
             Assert.NotNull(response.Headers["X-AspNet-Version"]);
         }
         finally
         {
             host.Kill();
+            database.Stop();
         }
     }
 

@@ -8,6 +8,7 @@ public class Global : HttpApplication
 {
     protected void Application_Start(object sender, EventArgs e)
     {
+        Basic_JobSchedulers.JobSchedulers.Initialize = true;
     }
 
     protected void Session_Start(object sender, EventArgs e)
