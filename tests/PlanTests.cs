@@ -22,7 +22,7 @@ public class PlanTests
 
     static object Sql(string sql)
     {
-        using (SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
+        using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
         {
             connection.Open();
             return new SqlCommand(sql, connection).ExecuteScalar();
@@ -55,6 +55,15 @@ public class PlanTests
         t.Name = name;
         t.ParentTask = parent;
         return t;
+    }
+
+    static DisposeMember Handler(Task task, Guid member)
+    {
+        DisposeMember handler = DisposeMemberFactory.Instance().Create();
+        handler.Task = task;
+        handler.Member = new SimpleMemberInfo(member);
+        task.DisposeMembers.Add(handler);
+        return handler;
     }
 
     static void ForgetLoaded()
@@ -93,17 +102,60 @@ public class PlanTests
     }
 
     [Fact]
+    public void F1_each_kind_computes_from_the_evaluation_tables()
+    {
+        Guid item = Guid.NewGuid(), sameCode = Guid.NewGuid(), task = Guid.NewGuid(), month = Guid.NewGuid();
+        string code = "c" + item.ToString("N").Substring(0, 8), member = Guid.NewGuid().ToString();
+        Sql("insert into E_ModelItem (ItemID, Code, Comment) values ('" + item + "', '" + code + "', ' " + code.ToUpper() + " '), ('" + sameCode + "', '" + code + "', '')");
+        Sql("insert into ExamineRecord (ID, Member, Model_ID, TakeDateTime, ValidFlag) values (newid(), '" + member + "', '" + item + "', '2026-01-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-31 18:00', 1), " +
+            "(newid(), '" + member + "', '" + sameCode + "', '2026-01-10', 1), (newid(), '" + member + "', '" + item + "', '2026-02-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-10', 0), (newid(), 'x', '" + item + "', '2026-01-10', 1)");
+        Sql("insert into E_Task_Details (ID, Task_ID, Parent_Model_ID, [Value]) values (newid(), '" + task + "', '" + item + "', -5), (newid(), '" + task + "', '" + item + "', 2), (newid(), '" + task + "', '" + item + "', null), (newid(), '" + task + "', '" + sameCode + "', 9)");
+        Sql("insert into E_Task (ID, number, Model_ID, R_Value) values ('" + month + "', '1_0_20260115', '" + item + "', 80), (newid(), '1_0_20260201', '" + item + "', 10), (newid(), '1_1_20260115', '" + item + "', 5)");
+        Sql("insert into E_Task_Details (ID, Task_ID, Child_Model_ID, [Value]) values (newid(), '" + month + "', '" + sameCode + "', 70)");
+        Dictionary<string, object> env = new Dictionary<string, object>() { { "examineObject", member }, { "examineModelID", item.ToString() }, { "startDate", "2026-01-01" }, { "endDate", "2026-01-31" }, { "taskID", task.ToString() } };
+
+        // kind 0 is the code as written; an interface beside the calculator is passed over
+        Assert.Equal(5, CalculatorHelper.Compute(StoreModel(0, "codeContent", "using System.Collections.Generic; using JALSALIA.Applications.Evaluation; public interface IOther { } public class Count : Calculator { public override double Compute(Dictionary<string, object> envParams) { return envParams.Count; } }"), env));
+        Assert.Equal(-6, CalculatorHelper.Compute(StoreModel(1, "fValue", "2"), env));
+        Assert.Equal(6, CalculatorHelper.Compute(StoreModel(2, "fValue", "2"), env));
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(3), env));
+        Assert.Equal(7, CalculatorHelper.Compute(StoreModel(4, "minValue", "0", "maxValue", "10"), env));
+        Assert.Equal(-1, CalculatorHelper.Compute(StoreModel(5, "minValue", "-1", "maxValue", "10"), env));
+        Assert.Equal(-3, CalculatorHelper.Compute(StoreModel(7), env));
+        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", " " + code.ToUpper()), env));
+        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", ""), env));
+    }
+
+    [Fact]
+    public void F1_kinds_are_listed_in_order_and_a_model_that_fails_computes_0_until_its_cache_is_cleared()
+    {
+        Assert.Equal(new[] { 0, 1, 2, 4, 6, 5, 7, 8 }, CalculatorHelper.ComputeTypeList.Keys);
+        Assert.Equal("常量值计算器", CalculatorHelper.GetComputeTypeNameById(6));
+        Assert.Equal("", CalculatorHelper.GetComputeTypeNameById(3));
+        Assert.Equal("", CalculatorHelper.BuildCodeContent(9, new XElement("model")));
+
+        Guid model = StoreModel(0, "codeContent", "public class NoCalculator { public double Compute(System.Collections.Generic.Dictionary<string, object> envParams) { return 1; } }");
+        Assert.Equal(0, CalculatorHelper.Compute(model, null));
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null)); // does not compile
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>())); // throws: no examineObject
+
+        Guid constant = StoreModel(6, "fValue", "1");
+        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
+        Sql("update E_Value_Compute_Model set CodeContent = '" + CalculatorHelper.BuildCodeContent(6, new XElement("model", new XElement("fValue", "2"))) + "' where ID = '" + constant + "'");
+        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
+        CalculatorHelper.ClearComputeModelAssembly(constant);
+        Assert.Equal(2, CalculatorHelper.Compute(constant, null));
+        Assert.Throws<InvalidOperationException>(() => CalculatorHelper.Compute(Guid.NewGuid(), null));
+    }
+
+    [Fact]
     public void F2_a_task_tree_with_dependency_handler_and_cycle_task_is_saved_changed_loaded_and_deleted()
     {
         Task plan = NewTask("计划", null), step = NewTask("步骤", plan), next = NewTask("后续", null);
         step.Force = true;
         TaskRelationshipParameter parameter = new TaskRelationshipParameter(1, 2);
         next.Previoues.Add(step, parameter);
-        DisposeMember handler = DisposeMemberFactory.Instance().Create();
-        handler.Task = plan;
-        handler.Member = new SimpleMemberInfo(Guid.NewGuid());
-        handler.WorkScale = 100;
-        plan.DisposeMembers.Add(handler);
+        DisposeMember handler = Handler(plan, Guid.NewGuid());
         CycleTask cycleTask = Cycle(step, 0, 100, StatusType.Ready, 100, 0);
         plan.Update();
         next.Update();
@@ -135,52 +187,6 @@ public class PlanTests
         Assert.Equal(0, Count("App_Plan_Cycle_Task where task_id = '" + step.Id + "'"));
         Assert.Equal(0, Count("App_Plan_Relationship where task_id = '" + next.Id + "'"));
         Assert.Equal(1, Count("App_Plan_Task where id = '" + next.Id + "'"));
-    }
-
-    [Fact]
-    public void F1_each_kind_computes_from_the_evaluation_tables()
-    {
-        Guid item = Guid.NewGuid(), sameCode = Guid.NewGuid(), task = Guid.NewGuid(), month = Guid.NewGuid();
-        string code = "c" + item.ToString("N").Substring(0, 8), member = Guid.NewGuid().ToString();
-        Sql("insert into E_ModelItem (ItemID, Code, Comment) values ('" + item + "', '" + code + "', ' " + code.ToUpper() + " '), ('" + sameCode + "', '" + code + "', '')");
-        Sql("insert into ExamineRecord (ID, Member, Model_ID, TakeDateTime, ValidFlag) values (newid(), '" + member + "', '" + item + "', '2026-01-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-31 18:00', 1), " +
-            "(newid(), '" + member + "', '" + sameCode + "', '2026-01-10', 1), (newid(), '" + member + "', '" + item + "', '2026-02-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-10', 0), (newid(), 'x', '" + item + "', '2026-01-10', 1)");
-        Sql("insert into E_Task_Details (ID, Task_ID, Parent_Model_ID, [Value]) values (newid(), '" + task + "', '" + item + "', -5), (newid(), '" + task + "', '" + item + "', 2), (newid(), '" + task + "', '" + item + "', null), (newid(), '" + task + "', '" + sameCode + "', 9)");
-        Sql("insert into E_Task (ID, number, Model_ID, R_Value) values ('" + month + "', '1_0_20260115', '" + item + "', 80), (newid(), '1_0_20260201', '" + item + "', 10), (newid(), '1_1_20260115', '" + item + "', 5)");
-        Sql("insert into E_Task_Details (ID, Task_ID, Child_Model_ID, [Value]) values (newid(), '" + month + "', '" + sameCode + "', 70)");
-        Dictionary<string, object> env = new Dictionary<string, object>() { { "examineObject", member }, { "examineModelID", item.ToString() }, { "startDate", "2026-01-01" }, { "endDate", "2026-01-31" }, { "taskID", task.ToString() } };
-
-        Assert.Equal(5, CalculatorHelper.Compute(StoreModel(0, "codeContent", "using System.Collections.Generic; using JALSALIA.Applications.Evaluation; public interface IOther { } public class Count : Calculator { public override double Compute(Dictionary<string, object> envParams) { return envParams.Count; } }"), env));
-        Assert.Equal(-6, CalculatorHelper.Compute(StoreModel(1, "fValue", "2"), env));
-        Assert.Equal(6, CalculatorHelper.Compute(StoreModel(2, "fValue", "2"), env));
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(3), env));
-        Assert.Equal(7, CalculatorHelper.Compute(StoreModel(4, "minValue", "0", "maxValue", "10"), env));
-        Assert.Equal(-1, CalculatorHelper.Compute(StoreModel(5, "minValue", "-1", "maxValue", "10"), env));
-        Assert.Equal(-3, CalculatorHelper.Compute(StoreModel(7), env));
-        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", " " + code.ToUpper()), env));
-        Assert.Equal(75, CalculatorHelper.Compute(StoreModel(8, "fValue", ""), env));
-    }
-
-    [Fact]
-    public void F1_kinds_are_listed_in_order_and_a_model_that_fails_computes_0_until_its_cache_is_cleared()
-    {
-        Assert.Equal(new[] { 0, 1, 2, 4, 6, 5, 7, 8 }, CalculatorHelper.ComputeTypeList.Keys);
-        Assert.Equal("常量值计算器", CalculatorHelper.GetComputeTypeNameById(6));
-        Assert.Equal("", CalculatorHelper.GetComputeTypeNameById(3));
-        Assert.Equal("", CalculatorHelper.BuildCodeContent(9, new XElement("model")));
-
-        Guid model = StoreModel(0, "codeContent", "public class NoCalculator { public double Compute(System.Collections.Generic.Dictionary<string, object> envParams) { return 1; } }");
-        Assert.Equal(0, CalculatorHelper.Compute(model, null));
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null));
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>()));
-
-        Guid constant = StoreModel(6, "fValue", "1");
-        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
-        Sql("update E_Value_Compute_Model set CodeContent = '" + CalculatorHelper.BuildCodeContent(6, new XElement("model", new XElement("fValue", "2"))) + "' where ID = '" + constant + "'");
-        Assert.Equal(1, CalculatorHelper.Compute(constant, null));
-        CalculatorHelper.ClearComputeModelAssembly(constant);
-        Assert.Equal(2, CalculatorHelper.Compute(constant, null));
-        Assert.Throws<InvalidOperationException>(() => CalculatorHelper.Compute(Guid.NewGuid(), null));
     }
 
     [Fact]
@@ -269,10 +275,7 @@ public class PlanTests
     public void F5_handlers_and_cycle_task_results_are_saved_changed_reloaded_and_removed()
     {
         Task task = NewTask("周报", null);
-        DisposeMember handler = DisposeMemberFactory.Instance().Create();
-        handler.Task = task;
-        handler.Member = new SimpleMemberInfo(Guid.NewGuid());
-        task.DisposeMembers.Add(handler);
+        DisposeMember handler = Handler(task, Guid.NewGuid());
         CycleTask week = Cycle(task, 0, 100, StatusType.Running, 100, 20);
         week.Name = "第一周";
         week.Cycle.Update();
@@ -307,10 +310,7 @@ public class PlanTests
         hidden.ViewMembers.Add(new SimpleMemberInfo(Guid.NewGuid()));
         seen.ViewMembers.Add(new SimpleMemberInfo(dept.ID));
         seen.ManageMembers.Add(new SimpleMemberInfo(station.ID));
-        DisposeMember handler = DisposeMemberFactory.Instance().Create();
-        handler.Task = seen;
-        handler.Member = new SimpleMemberInfo(user.ID);
-        seen.DisposeMembers.Add(handler);
+        Handler(seen, user.ID);
         hidden.Update();
         ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
         AppDomain.CurrentDomain.SetData(".appVPath", "/");
@@ -324,15 +324,14 @@ public class PlanTests
             ConnectionStringSettingsCollection web = ConfigurationManager.ConnectionStrings;
             typeof(ConfigurationElement).GetField("readOnly", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(web, false);
             foreach (ConnectionStringSettings item in site) if (web[item.Name] == null) web.Add(new ConnectionStringSettings(item.Name, item.ConnectionString, item.ProviderName));
-
-        Task[] both = new[] { hidden, seen };
-        Assert.Equal(new[] { seen }, Context.GetTasks(both, null, null, null, null, null));
-        Assert.Equal(new[] { seen }, Context.GetTasks(both, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), new[] { new SimpleMemberInfo(user.ID) }, StatusType.Ready, false));
-        Assert.Empty(Context.GetTasks(both, null, null, null, StatusType.Running, null));
-        Assert.Empty(Context.GetTasks(both, null, null, new[] { new SimpleMemberInfo(Guid.NewGuid()) }, null, null));
-        Assert.Equal(new[] { seen }, Context.GetTopLevelTasks(new[] { hidden }, null, null, null, null, null));
-        Assert.True(Context.IsManager(seen, user.ID));
-        Assert.False(Context.IsManager(hidden, user.ID));
+            Task[] both = new[] { hidden, seen };
+            Assert.Equal(new[] { seen }, Context.GetTasks(both, null, null, null, null, null));
+            Assert.Equal(new[] { seen }, Context.GetTasks(both, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), new[] { new SimpleMemberInfo(user.ID) }, StatusType.Ready, false));
+            Assert.Empty(Context.GetTasks(both, null, null, null, StatusType.Running, null));
+            Assert.Empty(Context.GetTasks(both, null, null, new[] { new SimpleMemberInfo(Guid.NewGuid()) }, null, null));
+            Assert.Equal(new[] { seen }, Context.GetTopLevelTasks(new[] { hidden }, null, null, null, null, null));
+            Assert.True(Context.IsManager(seen, user.ID));
+            Assert.False(Context.IsManager(hidden, user.ID));
         }
         finally
         {
