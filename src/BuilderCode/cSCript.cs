@@ -99,7 +99,7 @@ namespace DatasheetManage
 						if (bLink)
 						{
 							strLinkTableFields += string.Format("\t\t\t\t<td align=\"center\" nowrap>{0}明细</td>\r\n", xml_DTable.Attributes["TblCaption"].Value);
-							strsLinkTables += String.Format("\t\t\t\t<td align=\"center\"><a href=\"{0}_{1}_list.aspx?{2}&{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{3}\"))%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n", xml_d_table.Attributes["TblName"].Value, xml_DTable.Attributes["TblName"].Value, strTemp_m, strExePars_m);
+							strsLinkTables += String.Format("\t\t\t\t<td align=\"center\"><a href=\"{0}_{1}_List.aspx?{2}&{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{3}\"))%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n", xml_d_table.Attributes["TblName"].Value, xml_DTable.Attributes["TblName"].Value, strTemp_m, strExePars_m);
 						}
 					}
 				}
@@ -278,7 +278,7 @@ namespace DatasheetManage
 			strBuilder.Append("   <%=Share.strGetHeadbox(\"" + ScriptBuilder.ProjectNode.Attributes["ProjName"].Value + "\")%>\r\n");
 			strBuilder.Append(NavigatorTool.CreateTblNavigatorData(tablesNodeList, 1));
 			strBuilder.Append("   <%=DatasheetManage.ProgRunLib.CreateTblNavigatorBody(\"" + tableNode.Attributes["TblCaption"].Value + "\",\"列表\")%>\r\n");
-			strBuilder.Append("   <iframe id=\"__body\" name=\"__body\" src=\"" + tableNode.Attributes["TblName"].Value + "_body.aspx\" style=\"width:100%; height:100%\"></iframe>\r\n");
+			strBuilder.Append("   <iframe id=\"__body\" name=\"__body\" src=\"" + tableNode.Attributes["TblName"].Value + "_Body.aspx\" style=\"width:100%; height:100%\"></iframe>\r\n");
 			strBuilder.Append("</body>\r\n");
 			strBuilder.Append("</html>\r\n");
 
@@ -298,9 +298,9 @@ namespace DatasheetManage
             XmlNode xml_DataBaseNode = ScriptBuilder.ProjectNode.SelectSingleNode("./DataBase");
 			XmlNodeList tableDataNodeList = xml_DataBaseNode.SelectNodes("./Table[@TblName='" + BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl") + "']");
 			if (tableNode.Attributes["TblName"].Value.Equals(BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl")) || tableDataNodeList.Count == 0)
-				strHomePage = tableNode.Attributes["TblName"].Value + "_main.aspx";
+				strHomePage = tableNode.Attributes["TblName"].Value + "_Main.aspx";
 			else
-				strHomePage = BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl") + "_main.aspx";
+				strHomePage = BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl") + "_Main.aspx";
 			StringBuilder strBuilder = new StringBuilder(); 
 			
 			//写页首
@@ -322,7 +322,7 @@ namespace DatasheetManage
 			strBuilder.Append("<body leftMargin=\"0\" topMargin=\"0\" marginheight=\"0\" marginwidth=\"0\" style=\"overflow:hidden;\">\r\n");
 			strBuilder.Append("</noscript>\r\n");
 			strBuilder.Append("\t<frameset marginwidth=\"0\" marginheight=\"0\" leftmargin=\"0\" topmargin=\"0\" framespacing=\"4\" border=\"1\" frameborder=\"1\" cols=\"200,*\">\r\n");
-			strBuilder.Append("\t\t<frame id=\"__tree\" name=\"__tree\" style=\"border-top: 1px solid; border-right: 1px groove\" marginwidth=\"0\" marginheight=\"0\" leftmargin=\"0\" topmargin=\"0\" border=\"0\" frameborder=\"0\" scrolling=\"auto\" src=\"" + tableNode.Attributes["TblName"].Value + "_tree.aspx\">\r\n");
+			strBuilder.Append("\t\t<frame id=\"__tree\" name=\"__tree\" style=\"border-top: 1px solid; border-right: 1px groove\" marginwidth=\"0\" marginheight=\"0\" leftmargin=\"0\" topmargin=\"0\" border=\"0\" frameborder=\"0\" scrolling=\"auto\" src=\"" + tableNode.Attributes["TblName"].Value + "_Tree.aspx\">\r\n");
 			strBuilder.Append("\t\t<frame id=\"__main\" name=\"__main\" style=\"border-top: 1px solid; border-left: 2px groove\" border=\"0\" frameborder=\"no\" scrolling=\"auto\" src=\"" + strHomePage + "\">\r\n");
 			strBuilder.Append("\t</frameset>\r\n");
 			strBuilder.Append("</body>\r\n");

@@ -17,7 +17,7 @@ namespace DatasheetManage
         /// <param name="strContent"></param>
         public static void CreateFile(string strFileName, string strContent)
         {
-            StreamWriter sw = new StreamWriter(strFileName, false, new UTF8Encoding(true));
+            StreamWriter sw = new StreamWriter(strFileName.Replace('\\', Path.DirectorySeparatorChar), false, new UTF8Encoding(true));
             sw.Write(strContent);
             sw.Close();
         }
@@ -98,12 +98,12 @@ namespace DatasheetManage
         /// <param name="descDirectory">目标目录</param>
         public static void CopyDirectory(DirectoryInfo srcDirectory, DirectoryInfo descDirectory)
         {
-            string srcPath = descDirectory.FullName + @"\" + srcDirectory.Name;
+            string srcPath = Path.Combine(descDirectory.FullName, srcDirectory.Name);
             if (!Directory.Exists(srcPath))
                 Directory.CreateDirectory(srcPath);
             //:这行原来没有,后来发现如果下面的文件夹中是空，则不会创建文件夹
             foreach (System.IO.FileInfo file in srcDirectory.GetFiles())
-                File.Copy(file.FullName, srcPath + @"\" + file.Name, true);
+                File.Copy(file.FullName, Path.Combine(srcPath, file.Name), true);
 
             System.IO.DirectoryInfo descDir = new DirectoryInfo(srcPath);
             foreach (System.IO.DirectoryInfo sourceDir in srcDirectory.GetDirectories())

@@ -142,7 +142,7 @@ namespace DatasheetManage
                     }
                     if (("," + BaseFuncLib.GetAttributeValue(tbl, "TblMasterTbl").ToLower() + ",").IndexOf("," + xml_table.Attributes["TblName"].Value.ToLower() + ",") >= 0)
                     {
-                        sb.Append(indent + "<td align=\"center\"><a href=\"" + xml_table.Attributes["TblName"].Value + "_" + tbl.Attributes["TblName"].Value + "_list.aspx?" + querystring + "&" + xml_table.Attributes["TblName"].Value + "_where=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + xml_table.Attributes["TblName"].Value + "_where\"]))%>&" + xml_table.Attributes["TblName"].Value + "_orderby=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + xml_table.Attributes["TblName"].Value + "_orderby\"]))%>&" + xml_table.Attributes["TblName"].Value + "_back_page=" + xml_table.Attributes["TblName"].Value + "_list.aspx&" + xml_table.Attributes["TblName"].Value + "_pagesize=<%=pagesize%>&" + xml_table.Attributes["TblName"].Value + "_absolutepage=<%=absolutepage%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n");
+                        sb.Append(indent + "<td align=\"center\"><a href=\"" + xml_table.Attributes["TblName"].Value + "_" + tbl.Attributes["TblName"].Value + "_List.aspx?" + querystring + "&" + xml_table.Attributes["TblName"].Value + "_where=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + xml_table.Attributes["TblName"].Value + "_where\"]))%>&" + xml_table.Attributes["TblName"].Value + "_orderby=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + xml_table.Attributes["TblName"].Value + "_orderby\"]))%>&" + xml_table.Attributes["TblName"].Value + "_back_page=" + xml_table.Attributes["TblName"].Value + "_List.aspx&" + xml_table.Attributes["TblName"].Value + "_pagesize=<%=pagesize%>&" + xml_table.Attributes["TblName"].Value + "_absolutepage=<%=absolutepage%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n");
                     }
                 }
             }
@@ -165,7 +165,7 @@ namespace DatasheetManage
         {
             if (BaseFuncLib.GetAttributeValue(xml_table, "TblAdd").Equals("1"))
             {
-                return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_addnew_btn\" name=\"{0}_addnew_btn\" onclick=\"this.disabled = true;location.href='{0}_addnew.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&{1}&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{2}\"))%>';\">&nbsp;&nbsp;增加&nbsp;&nbsp;</button>&nbsp;\r\n", xml_table.Attributes["TblName"].Value, querystring, exception);
+                return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_addnew_btn\" name=\"{0}_addnew_btn\" onclick=\"this.disabled = true;location.href='{0}_AddNew.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&{1}&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{2}\"))%>';\">&nbsp;&nbsp;增加&nbsp;&nbsp;</button>&nbsp;\r\n", xml_table.Attributes["TblName"].Value, querystring, exception);
             }
             else return string.Empty;
         }
@@ -176,7 +176,7 @@ namespace DatasheetManage
                 ProgBuilder.Button btn = new ProgBuilder.Button(new Dictionary<string, string>() {
                     { "id", string.Format("{0}_edit_btn", xml_table.Attributes["TblName"].Value) },
                     { "name", string.Format("{0}_edit_btn", xml_table.Attributes["TblName"].Value) },
-                    { "onclick", string.Format("this.disabled = true;location.href='{0}_edit.aspx?{1}&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{2}\"))%>';",xml_table.Attributes["TblName"].Value,CreateKeyQueryString(xml_table),CreateKeyException(xml_table)) }
+                    { "onclick", string.Format("this.disabled = true;location.href='{0}_Edit.aspx?{1}&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{2}\"))%>';",xml_table.Attributes["TblName"].Value,CreateKeyQueryString(xml_table),CreateKeyException(xml_table)) }
                 });
                 btn.Indent = BaseFuncLib.CreateTabs(tabs);
                 btn.Segments.Add(new ProgBuilder.Literal("&nbsp;&nbsp;编辑&nbsp;&nbsp;"));
@@ -191,7 +191,7 @@ namespace DatasheetManage
                 ProgBuilder.Button btn = new ProgBuilder.Button(new Dictionary<string, string>() {
                     { "id", string.Format("{0}_delete_btn", xml_table.Attributes["TblName"].Value) },
                     { "name", string.Format("{0}_delete_btn", xml_table.Attributes["TblName"].Value) },
-                    { "onclick", "this.disabled = true;if (confirm('警告：\\n\\n该操作将删除数据。\\n\\n是否继续？')){location.href = '" + xml_table.Attributes["TblName"].Value + "_delete.ashx?" + CreateKeyQueryString(xml_table) + "&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + CreateKeyException(xml_table) + "\"))%>';}" }
+                    { "onclick", "this.disabled = true;if (confirm('警告：\\n\\n该操作将删除数据。\\n\\n是否继续？')){location.href = '" + xml_table.Attributes["TblName"].Value + "_Delete.ashx?" + CreateKeyQueryString(xml_table) + "&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + CreateKeyException(xml_table) + "\"))%>';}" }
                 });
                 btn.Indent = BaseFuncLib.CreateTabs(tabs);
                 btn.Segments.Add(new ProgBuilder.Literal("&nbsp;&nbsp;删除&nbsp;&nbsp;"));
@@ -215,19 +215,19 @@ namespace DatasheetManage
         }
         public static string CreateQueryButton(string strTblName, int tabs)
         {
-            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_query_btn\" name=\"{0}_query_btn\" onclick=\"this.disabled = true;location.href='{0}_query.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>';\">&nbsp;&nbsp;查询&nbsp;&nbsp;</button>&nbsp;\r\n", strTblName);
+            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_query_btn\" name=\"{0}_query_btn\" onclick=\"this.disabled = true;location.href='{0}_Query.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>';\">&nbsp;&nbsp;查询&nbsp;&nbsp;</button>&nbsp;\r\n", strTblName);
         }
         public static string CreateOrderbyButton(string strTblName, int tabs)
         {
-            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_orderby_btn\" name=\"{0}_orderby_btn\" onclick=\"this.disabled = true;location.href='{0}_orderby.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>';\">&nbsp;&nbsp;排序&nbsp;&nbsp;</button>&nbsp;\r\n", strTblName);
+            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_orderby_btn\" name=\"{0}_orderby_btn\" onclick=\"this.disabled = true;location.href='{0}_OrderBy.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>';\">&nbsp;&nbsp;排序&nbsp;&nbsp;</button>&nbsp;\r\n", strTblName);
         }
         public static string CreateCollectButton(string strTblName, string exception_foreignkeys, int tabs)
         {
-            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_collect_btn\" name=\"{0}_collect_btn\" onclick=\"var result = window.showModalDialog('{0}_condition.aspx',window.document.form_{0}_condition_set,'dialogWidth=202px;dialogHeight=290px;help:no;scroll:no;status:no');if(result){{form_{0}_condition_set.action='{0}_collect.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=DatasheetManage.ProgRunLib.CreateTransferString(\"{1},{0}_back_page,{0}_pagesize,{0}_absolutepage\")%>';form_{0}_condition_set.submit();}}\">&nbsp;分类汇总&nbsp;</button>&nbsp;\r\n", strTblName, exception_foreignkeys);
+            return BaseFuncLib.CreateTabs(tabs) + string.Format("<button id=\"{0}_collect_btn\" name=\"{0}_collect_btn\" onclick=\"var result = window.showModalDialog('{0}_Condition.aspx',window.document.form_{0}_condition_set,'dialogWidth=202px;dialogHeight=290px;help:no;scroll:no;status:no');if(result){{form_{0}_condition_set.action='{0}_Collect.aspx?{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=DatasheetManage.ProgRunLib.CreateTransferString(\"{1},{0}_back_page,{0}_pagesize,{0}_absolutepage\")%>';form_{0}_condition_set.submit();}}\">&nbsp;分类汇总&nbsp;</button>&nbsp;\r\n", strTblName, exception_foreignkeys);
         }
         public static string CreateCollectButton(string strTblName, int tabs)
         {
-            return BaseFuncLib.CreateTabs(tabs) + "<button id=\"" + strTblName + "_collect_btn\" name=\"" + strTblName + "_collect_btn\" onclick=\"var result = window.showModalDialog('" + strTblName + "_condition.aspx',window.document.form_" + strTblName + "_condition_set,'dialogWidth=202px;dialogHeight=290px;help:no;scroll:no;status:no');if(result){form_" + strTblName + "_condition_set.action='" + strTblName + "_collect.aspx?" + strTblName + "_where=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + strTblName + "_where\"]))%>&" + strTblName + "_orderby=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + strTblName + "_orderby\"]))%>&" + strTblName + "_back_page=<%=back_page%>&" + strTblName + "_pagesize=<%=pagesize%>&" + strTblName + "_absolutepage=<%=absolutepage%>';form_" + strTblName + "_condition_set.submit();}\">&nbsp;分类汇总&nbsp;</button>&nbsp;\r\n";
+            return BaseFuncLib.CreateTabs(tabs) + "<button id=\"" + strTblName + "_collect_btn\" name=\"" + strTblName + "_collect_btn\" onclick=\"var result = window.showModalDialog('" + strTblName + "_Condition.aspx',window.document.form_" + strTblName + "_condition_set,'dialogWidth=202px;dialogHeight=290px;help:no;scroll:no;status:no');if(result){form_" + strTblName + "_condition_set.action='" + strTblName + "_Collect.aspx?" + strTblName + "_where=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + strTblName + "_where\"]))%>&" + strTblName + "_orderby=<%=Share.ShowDocToWrite(Server.UrlEncode(Request[\"" + strTblName + "_orderby\"]))%>&" + strTblName + "_back_page=<%=back_page%>&" + strTblName + "_pagesize=<%=pagesize%>&" + strTblName + "_absolutepage=<%=absolutepage%>';form_" + strTblName + "_condition_set.submit();}\">&nbsp;分类汇总&nbsp;</button>&nbsp;\r\n";
         }
     }
 }

@@ -252,7 +252,7 @@ namespace DatasheetManage
             //加入HTML代码输出XML脚本
             sbResult.Append(space + "<%=" + xml_table.Attributes["TblName"].Value + "_query_xmldoc.OuterXml%>\r\n");
             //创建表单
-            sbResult.Append(space + "<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_query_set.ashx\" method=\"post\">\r\n");
+            sbResult.Append(space + "<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_Query_Set.ashx\" method=\"post\">\r\n");
             sbResult.Append(space + "	<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + xml_table.Attributes["TblName"].Value + "_where\")%>\r\n");
             sbResult.Append(space + "</form>\r\n");
             //创建表格代码begin

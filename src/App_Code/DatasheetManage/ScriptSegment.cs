@@ -19,7 +19,7 @@ namespace DatasheetManage
             strTemp.Append(strPrefix + "\t\t\t<fieldset id=\"" + xml_table.Attributes["TblName"].Value + "_query_body\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_body\">\r\n");
             strTemp.Append(strPrefix + "\t\t\t\t<legend align=\"left\">简单查询</legend>\r\n");
             strTemp.Append(strPrefix + "\t\t\t\t<br />\r\n");
-            strTemp.Append(strPrefix + "\t\t\t\t<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_query_set.ashx\" method=\"post\">\r\n");
+            strTemp.Append(strPrefix + "\t\t\t\t<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_Query_Set.ashx\" method=\"post\">\r\n");
             strTemp.Append(strPrefix + "\t\t\t\t\t<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_back_page\" name=\"" + xml_table.Attributes["TblName"].Value + "_back_page\" value=\"<%=back_page%>\" />\r\n");
             strTemp.Append(strPrefix + "\t\t\t\t\t<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_pagesize\" name=\"" + xml_table.Attributes["TblName"].Value + "_pagesize\" value=\"<%=pagesize%>\" />\r\n");
             strTemp.Append(strPrefix + "\t\t\t\t\t<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_absolutepage\" name=\"" + xml_table.Attributes["TblName"].Value + "_absolutepage\" value=\"<%=absolutepage%>\" />\r\n");
@@ -394,7 +394,7 @@ namespace DatasheetManage
 
         public static string CreateBeginFldEnter(XmlNode xml_table)
         {
-            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_view.aspx?" + xml_table.Attributes["TblName"].Value + "_back_page=\" + back_page + \"&amp;" + xml_table.Attributes["TblName"].Value + "_pagesize=\" + pagesize + \"&amp;" + xml_table.Attributes["TblName"].Value + "_absolutepage=\" + absolutepage+ \"&amp;" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + xml_table.Attributes["TblName"].Value + "_backpage," + xml_table.Attributes["TblName"].Value + "_pagesize," + xml_table.Attributes["TblName"].Value + "_absolutepage," + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
+            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_View.aspx?" + xml_table.Attributes["TblName"].Value + "_back_page=\" + back_page + \"&amp;" + xml_table.Attributes["TblName"].Value + "_pagesize=\" + pagesize + \"&amp;" + xml_table.Attributes["TblName"].Value + "_absolutepage=\" + absolutepage+ \"&amp;" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + xml_table.Attributes["TblName"].Value + "_backpage," + xml_table.Attributes["TblName"].Value + "_pagesize," + xml_table.Attributes["TblName"].Value + "_absolutepage," + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
         }
         public static string AppendFldEnterForTreeExpand(XmlNode xml_table, XmlNode xml_fild, string content)
         {
@@ -408,7 +408,7 @@ namespace DatasheetManage
         public static string CreateBeginFldEnterForTreeExpand(XmlNode xml_table)
         {
 
-            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_view.aspx?" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
+            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_View.aspx?" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
         }
 
         public static string CreateEndFldEnter()

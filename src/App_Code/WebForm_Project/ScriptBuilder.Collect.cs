@@ -132,7 +132,7 @@ namespace DatasheetManage
             sbScriptOut.Append("\t\tcurrRow.status = \"expanded\";\r\n");
             sbScriptOut.Append("\t\tvar xmldoc = new ActiveXObject(\"msxml2.domdocument\");\r\n");
             sbScriptOut.Append("\t\txmldoc.async = false;\r\n");
-            sbScriptOut.Append("\t\txmldoc.load(\"" + strTableName + "_collect_expand.ashx?\" + params);\r\n");
+            sbScriptOut.Append("\t\txmldoc.load(\"" + strTableName + "_Collect_Expand.ashx?\" + params);\r\n");
             sbScriptOut.Append("\t\tfor (var i = 0; i < xmldoc.documentElement.childNodes.length; i++)\r\n");
             sbScriptOut.Append("\t\t{\r\n");
             sbScriptOut.Append("\t\t\tnewRow = " + strTableName + "_con.insertRow(currRow.rowIndex + 1);\r\n");

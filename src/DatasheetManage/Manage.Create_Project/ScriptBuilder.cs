@@ -109,7 +109,7 @@ namespace DatasheetManage
             sb.Append("\t<br />\r\n");
             sb.Append("\t<div class=\"DataRepeater\">\r\n");
 
-            sb.Append("\t<form id=\"form_" + strTable + "_edit\" name=\"form_" + strTable + "_edit\" action=\"" + strTable + "_edit_save.ashx\" method=\"post\">\r\n");
+            sb.Append("\t<form id=\"form_" + strTable + "_edit\" name=\"form_" + strTable + "_edit\" action=\"" + strTable + "_Edit_Save.ashx\" method=\"post\">\r\n");
             sb.Append("\t\t<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strException + "\")%>\r\n");
             sb.Append(strHiddenFields);                //不可见项目传送     
             sb.Append(strKeyAutoIncrementFields);
@@ -423,7 +423,7 @@ namespace DatasheetManage
 
             sb.Append("\t<br />\r\n");
 
-            sb.Append("  <form id=\"form1\" name=\"form1\" action=\"" + strTable + "_orderby_set.ashx\" method=\"post\">\r\n");
+            sb.Append("  <form id=\"form1\" name=\"form1\" action=\"" + strTable + "_OrderBy_Set.ashx\" method=\"post\">\r\n");
             sb.Append("      <%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strTable + "_orderby\")%>\r\n");
             sb.Append("  </form>\r\n");
 

@@ -200,7 +200,7 @@ namespace DatasheetManage
             //文件
             fileString.Append("	<br />\r\n");
             fileString.Append("	<div class=\"DataRepeater\">\r\n");
-            fileString.Append("	<form id=\"form_" + editTableName + "_edit\" name=\"form_" + editTableName + "_edit\" action=\"" + editTableName + "_edit_save.ashx\" method=\"post\">\r\n");
+            fileString.Append("	<form id=\"form_" + editTableName + "_edit\" name=\"form_" + editTableName + "_edit\" action=\"" + editTableName + "_Edit_Save.ashx\" method=\"post\">\r\n");
             fileString.Append("		<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + table_query_qs_Exception + "," + queryKeyTransferException + "\")%>\r\n");
             fileString.Append(table_key_cookie);
             fileString.Append(relational_Table_VarInput);
@@ -271,7 +271,7 @@ namespace DatasheetManage
                 if (fieldNode.Attributes["FldAutoIncrement"].Value.Equals("0"))
                 {
                     if (fieldControlNode.Attributes["type"].Value.ToLower().Equals("file"))
-                        updateString_table += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(Share.IO.GetCleanAccessories(strSave_Path + {1}{2}_{0}));\r\n", fldName, combs, table_name);
+                        updateString_table += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(Share.IO.GetCleanAccessories(strSave_Path + {1},{2}_{0}));\r\n", fldName, combs, table_name);
                     else if (BaseFuncLib.GetAttributeValue(fieldControlNode, "type").ToLower().Equals("editor") && (fieldControlNode.Attributes["Mode"].Value.ToLower().Equals("office") || (fieldControlNode.Attributes["Mode"].Value.ToLower().Equals("excel"))))
                         updateString_table += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(ProgRunLib.ClearUpAccessories(strSave_Path + {1},{2}_{0},rs.Fields[\"{0}\"].Value.ToString()));\r\n", fldName, combs, table_name);
                     else
@@ -314,7 +314,7 @@ namespace DatasheetManage
                 if (fieldNode.Attributes["FldAutoIncrement"].Value.Equals("0"))
                 {
                     if (fieldControlNode.Attributes["type"].Value.ToLower().Equals("file"))
-                        updateString_tree += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(Share.IO.GetCleanAccessories(strSave_Path + {1}{2}_{0}));\r\n", fldName, combs_tree, relational_Table_Name);
+                        updateString_tree += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(Share.IO.GetCleanAccessories(strSave_Path + {1},{2}_{0}));\r\n", fldName, combs_tree, relational_Table_Name);
                     else if (BaseFuncLib.GetAttributeValue(fieldControlNode, "type").ToLower().Equals("editor") && (fieldControlNode.Attributes["Mode"].Value.ToLower().Equals("office") || (fieldControlNode.Attributes["Mode"].Value.ToLower().Equals("excel"))))
                         updateString_tree += String.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add(ProgRunLib.ClearUpAccessories(strSave_Path + {1},{2}_{0},rs.Fields[\"{0}\"].Value.ToString()));\r\n", fldName, combs_tree, relational_Table_Name);
                     else

@@ -189,7 +189,7 @@ namespace DatasheetManage
                     sTransferString += string.Format("\t\t\t\t<td align=\"center\" nowrap>{0}明细</td>\r\n", tableNode_d.Attributes["TblCaption"].Value);
                     sTransferString1 +=
                         string.Format(
-                            "\t\t\t\t<td align=\"center\"><a href=\"{0}_{1}_list.aspx?{2}&{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{3}\"))%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n",
+                            "\t\t\t\t<td align=\"center\"><a href=\"{0}_{1}_List.aspx?{2}&{0}_back_page=<%=back_page%>&{0}_pagesize=<%=pagesize%>&{0}_absolutepage=<%=absolutepage%>&<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{0}_pagesize,{0}_absolutepage,{3}\"))%>\"><img src=\"../images/new.gif\" border=\"0\" alt=\"明细\" /></a></td>\r\n",
                             xml_d_table.Attributes["TblName"].Value, tableNode_d.Attributes["TblName"].Value, sTransferString_d, sTransferString_d1);
                 }
             }
@@ -262,7 +262,7 @@ namespace DatasheetManage
             sbResult.Append("function MoveClass(src,clrName) {\r\n");
             sbResult.Append("\tsrc.className = clrName;\r\n");
             sbResult.Append("}\r\n");
-            sbResult.Append(ScriptSegment.CreateTreeBaseClientScript(xml_d_table.Attributes["TblName"].Value + "_expand.ashx", xml_d_table, 0));
+            sbResult.Append(ScriptSegment.CreateTreeBaseClientScript(xml_d_table.Attributes["TblName"].Value + "_Expand.ashx", xml_d_table, 0));
             sbResult.Append("function window_onload()\r\n");
             sbResult.Append("{\r\n");
             sbResult.Append(NavigatorTool.CreateNavigatorBarControlClientScript(1));

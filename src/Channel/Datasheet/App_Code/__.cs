@@ -23,7 +23,7 @@ namespace DatasheetManage
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t" + tableName + "_" + linkFieldName + "_parentElement.innerHTML = \\\"\\\";\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\tvar linkage_values = obj.join(\\\",\\\");\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.async = false;\\r\\n\";\r\n");
-            jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.load(\\\"" + tableName + "_" + fieldName + "_" + linkFieldName + "_linkage.aspx?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
+            jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.load(\\\"" + tableName + "_" + fieldName + "_" + linkFieldName + "_Linkage.ashx?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\tfor (var i = 0; i < xmldoc.documentElement.childNodes.length; i++)\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t{\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t\t" + tableName + "_" + linkFieldName + "_parentElement.innerHTML += xmldoc.documentElement.childNodes.item(i).text;\\r\\n\";\r\n");
@@ -61,7 +61,7 @@ namespace DatasheetManage
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t" + tableName + "_" + linkFieldName + "_parentElement.innerHTML = \\\"\\\";\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\tvar linkage_values = obj.join(\\\",\\\");\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.async = false;\\r\\n\";\r\n");
-            jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.load(\\\"" + tableName + "_" + fieldName + "_" + linkFieldName + "_linkage.asp?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
+            jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\txmldoc.load(\\\"" + tableName + "_" + fieldName + "_" + linkFieldName + "_Linkage.ashx?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\tfor (var i = 0; i < xmldoc.documentElement.childNodes.length; i++)\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t{\\r\\n\";\r\n");
             jsStr.Append(preWord + tableName + "_" + fieldName + "_str += \"\t\t" + tableName + "_" + linkFieldName + "_parentElement.innerHTML += xmldoc.documentElement.childNodes.item(i).text;\\r\\n\";\r\n");
@@ -129,12 +129,12 @@ namespace DatasheetManage
             jsStr.Append("{0}var values = new Array();\r\n");
             jsStr.Append("{0}var controls = {1}_{2}_parentElement.all.tags(\"input\");\r\n");
             jsStr.Append("{0}for (var i = 0;i < controls.length;i++)\r\n");
-            jsStr.Append("{0}{\r\n");
+            jsStr.Append("{0}{{\r\n");
             jsStr.Append("{0}    if (controls[i].type.toLowerCase() == \"checkbox\")\r\n");
-            jsStr.Append("{0}    {\r\n");
+            jsStr.Append("{0}    {{\r\n");
             jsStr.Append("{0}        values.push(controls[i].value);\r\n");
-            jsStr.Append("{0}    }\r\n");
-            jsStr.Append("{0}}\r\n");
+            jsStr.Append("{0}    }}\r\n");
+            jsStr.Append("{0}}}\r\n");
             jsStr.Append("{0}{1}_{2}_onchange(values);\r\n");
 
             return string.Format(jsStr.ToString(), preWord, tableNode.Attributes["TblName"].Value, fieldNode.Attributes["FldName"].Value);

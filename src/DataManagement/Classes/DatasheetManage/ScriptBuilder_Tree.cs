@@ -108,7 +108,7 @@ namespace DatasheetManage
 			sb.Append("	src.className = clrName;\r\n");
 			sb.Append("}\r\n");
 			//创建展开折叠脚本
-			sb.Append(ScriptSegment.CreateTreeBaseClientScript(tableNode.Attributes["TblName"].Value + "_tree_expand.ashx",tableNode,0));
+			sb.Append(ScriptSegment.CreateTreeBaseClientScript(tableNode.Attributes["TblName"].Value + "_Tree_Expand.ashx",tableNode,0));
 			sb.Append("//动态增加节点\r\n");
 			sb.Append("function dynamic_addnew(parent_id,parent_field_map,child_id,child_field_map,display,script)\r\n");
 			sb.Append("{\r\n");

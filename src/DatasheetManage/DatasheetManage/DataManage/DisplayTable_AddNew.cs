@@ -16,7 +16,6 @@ namespace DatasheetManage
     using System.Xml;
     using System.Xml.XPath;
     using JALSALIA;
-    using static Share;
 
     public static partial class ScriptSegment
     {

@@ -57,7 +57,7 @@ namespace DatasheetManage
 			buffer.Append(strTabs + "			<fieldset id=\"" + xml_table.Attributes["TblName"].Value + "_query_body\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_body\" style=\"display : none\">\r\n");
 			buffer.Append(strTabs + "				<br />\r\n");
 			buffer.Append(strTabs + "				<%=" + xml_table.Attributes["TblName"].Value + "_query_xmldoc.OuterXml%>\r\n");
-			buffer.Append(strTabs + "				<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_query_set.ashx\" method=\"post\">\r\n");
+			buffer.Append(strTabs + "				<form id=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" name=\"" + xml_table.Attributes["TblName"].Value + "_query_form\" action=\"" + xml_table.Attributes["TblName"].Value + "_Query_Set.ashx\" method=\"post\">\r\n");
 			buffer.Append(strTabs + "					<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_back_page\" name=\"" + xml_table.Attributes["TblName"].Value + "_back_page\" value=\"<%=back_page%>\" />\r\n");
 			buffer.Append(strTabs + "					<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_pagesize\" name=\"" + xml_table.Attributes["TblName"].Value + "_pagesize\" value=\"<%=pagesize%>\" />\r\n");
 			buffer.Append(strTabs + "					<input type=\"hidden\" id=\"" + xml_table.Attributes["TblName"].Value + "_absolutepage\" name=\"" + xml_table.Attributes["TblName"].Value + "_absolutepage\" value=\"<%=absolutepage%>\" />\r\n");

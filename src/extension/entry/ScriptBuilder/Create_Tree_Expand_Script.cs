@@ -14,7 +14,7 @@ namespace DatasheetManage
       foreach (XmlNode fieldNode in fieldsNodeList) {
         string fldName = fieldNode.Attributes["FldName"].Value;
         if (BaseFuncLib.GetAttributeValue(fieldNode, "FldList").Equals("1")) {
-          if (!strName.Equals(BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl")))
+          if (strName.Equals(BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl")))
           {
             if ((!fldName.Equals(tableNode.SelectSingleNode("./Field[@FldName='" + BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusChildTextFld") + "']").Attributes["FldName"].Value)) && (!fldName.Equals(tableNode.SelectSingleNode("./Field[@FldName='" + BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusParentTextFld") + "']").Attributes["FldName"].Value)))
             {

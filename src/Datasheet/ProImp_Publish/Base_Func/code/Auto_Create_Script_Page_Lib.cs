@@ -60,7 +60,7 @@ namespace DatasheetManage
             StringBuilder strBuildContent = new StringBuilder();
             strBuildContent.Append("<%@Page Language=\"C#\" %>\r\n");
             strBuildContent.Append("<%\r\n");
-            strBuildContent.Append("Response.Redirect(\"" + tableNode.Attributes["TblName"].Value.Trim() + "_list.aspx\");\r\n");
+            strBuildContent.Append("Response.Redirect(\"" + tableNode.Attributes["TblName"].Value.Trim() + "_List.aspx\");\r\n");
             strBuildContent.Append("%>\r\n");
             BaseFuncLib.CreateFile(ProjectPath + "\\Default.aspx", strBuildContent.ToString());
 
@@ -328,7 +328,7 @@ namespace DatasheetManage
             strBuildContent.Append("\t<%=DatasheetManage.ProgRunLib.CreateTblNavigatorBody(\"" + tableNode.Attributes["TblCaption"].Value + "\",\"增加\")%>\r\n");
             strBuildContent.Append("\t<br />\r\n");
             strBuildContent.Append("\t<div class=\"DataRepeater\">\r\n");
-            strBuildContent.Append("  <form id=\"form_" + strName + "_addnew\" name=\"form_" + strName + "_addnew\" action=\"" + strName + "_addnew_save.ashx\" method=\"post\">\r\n");
+            strBuildContent.Append("  <form id=\"form_" + strName + "_addnew\" name=\"form_" + strName + "_addnew\" action=\"" + strName + "_AddNew_Save.ashx\" method=\"post\">\r\n");
             strBuildContent.Append("      <%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strTransferField + "\")%>\r\n");
             strBuildContent.Append("\t<table id=\"" + strName + "_conn\" name=\"" + strName + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"1\" cellpadding=\"1\" class=\"Border\">\r\n");
             strBuildContent.Append("  <%\r\n");

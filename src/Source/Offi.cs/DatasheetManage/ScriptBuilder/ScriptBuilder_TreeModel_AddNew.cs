@@ -66,7 +66,7 @@ namespace DatasheetManage
             objNewFileScriptBuilder.Append("<%=Share.strGetHeadbox(\"" + tableNode.Attributes["TblCaption"].Value + "增加\")%>\r\n");
             objNewFileScriptBuilder.Append("<br />\r\n");
             objNewFileScriptBuilder.Append("<div class=\"DataRepeater\">\r\n");
-            objNewFileScriptBuilder.Append("\t<form id=\"form_" + strTableName + "_addnew\" name=\"form_" + strTableName + "_addnew\" action=\"" + strTableName + "_addnew_save.ashx\" method=\"post\">\r\n");
+            objNewFileScriptBuilder.Append("\t<form id=\"form_" + strTableName + "_addnew\" name=\"form_" + strTableName + "_addnew\" action=\"" + strTableName + "_AddNew_Save.ashx\" method=\"post\">\r\n");
             objNewFileScriptBuilder.Append("\t\t<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strTransferExceptField + "\")%>\r\n");
             objNewFileScriptBuilder.Append("\t\t<table id=\"" + strTableName + "_con\" name=\"" + strTableName + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"1\" cellpadding=\"1\" class=\"Border\">\r\n");
             objNewFileScriptBuilder.Append("<%\r\n");
@@ -291,7 +291,7 @@ namespace DatasheetManage
             objNewFileScriptBuilder.Append("<%=Share.strGetHeadbox(\"" + tableNode.Attributes["TblCaption"].Value + "增加\")%>\r\n");
             objNewFileScriptBuilder.Append("<br />\r\n");
             objNewFileScriptBuilder.Append("<div class=\"DataRepeater\">\r\n");
-            objNewFileScriptBuilder.Append("\t<form id=\"form_" + strTableName + "_addnew\" name=\"form_" + strTableName + "_addnew\" action=\"" + strTableName + "_addnew_save.ashx\" method=\"post\">\r\n");
+            objNewFileScriptBuilder.Append("\t<form id=\"form_" + strTableName + "_addnew\" name=\"form_" + strTableName + "_addnew\" action=\"" + strTableName + "_AddNew_Save.ashx\" method=\"post\">\r\n");
             objNewFileScriptBuilder.Append("\t\t<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strTransferExceptField + "," + strNexusFields + "\")%>\r\n");
             objNewFileScriptBuilder.Append("\t\t<table id=\"" + xnTblackNezusTable.Attributes["TblName"].Value + "_con\" name=\"" + xnTblackNezusTable.Attributes["TblName"].Value + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"1\" cellpadding=\"1\" class=\"Border\">\r\n");
             objNewFileScriptBuilder.Append("<%\r\n");

@@ -237,7 +237,7 @@ namespace DatasheetManage
                 sb_Script.Append(strTabs + _sourceTableName + "_" + _sourceFieldName + "_str += \"	xmldoc.async = false;\\r\\n\";\r\n");
 
                 //加载联动页面动态生成的XML，页面名格式为[表名]_[字段名]_[联动表单域名]_linkage.aspx?linkvalue=\" + linkage_values 
-                sb_Script.Append(strTabs + _sourceTableName + "_" + _sourceFieldName + "_str += \"	xmldoc.load(\\\"" + _sourceTableName + "_" + fieldNode.Attributes["FldName"].Value + "_" + xml_Link_Field.Attributes["FldName"].Value + "_linkage.aspx?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
+                sb_Script.Append(strTabs + _sourceTableName + "_" + _sourceFieldName + "_str += \"	xmldoc.load(\\\"" + _sourceTableName + "_" + fieldNode.Attributes["FldName"].Value + "_" + xml_Link_Field.Attributes["FldName"].Value + "_Linkage.ashx?linkvalue=\\\" + linkage_values + \\\"&originalvalue=\\\" + original_values);\\r\\n\";\r\n");
 
                 sb_Script.Append(strTabs + _sourceTableName + "_" + _sourceFieldName + "_str += \"	for (var i = 0; i < xmldoc.documentElement.childNodes.length; i++)\\r\\n\";\r\n");
 

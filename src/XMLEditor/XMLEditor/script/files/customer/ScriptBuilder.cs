@@ -341,7 +341,7 @@ namespace DatasheetManage
                                   "<%=Share.strGetHeadbox(\"" + tableNode.Attributes["TblCaption"].Value + "编辑\")%>\r\n" +
                                   "\t<br />\r\n" +
                                   "\t<div class=\"DataRepeater\">\r\n" +
-                                  "\t<form id=\"form_" + strMainTableName + "_edit\" name=\"form_" + strMainTableName + "_edit\" action=\"" + strMainTableName + "_edit_save.ashx\" method=\"post\">\r\n" +
+                                  "\t<form id=\"form_" + strMainTableName + "_edit\" name=\"form_" + strMainTableName + "_edit\" action=\"" + strMainTableName + "_Edit_Save.ashx\" method=\"post\">\r\n" +
                                   "\t\t<%=DatasheetManage.ProgRunLib.CreateTransferField(\"" + strFieldException + "\")%>\r\n" +
                                   strKeyTransfer +
                                   strMainTableKeyList +

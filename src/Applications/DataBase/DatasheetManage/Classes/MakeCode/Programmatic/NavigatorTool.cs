@@ -41,10 +41,10 @@ namespace DatasheetManage
             if (!int.TryParse(strPage_Size, out iPageSize)) iPageSize = 10;   // 如果页面不是数字则选10
             strCode.Append(strTab + "<%\r\n");
             strCode.Append(strTab + "//设置记录集的页数和每页显示条数;\r\n");
-            strCode.Append(strTab + "string back_page = \"" + strScript_Name + "_list.aspx\";\r\n");
+            strCode.Append(strTab + "string back_page = \"" + strScript_Name + "_List.aspx\";\r\n");
             strCode.Append(strTab + "string pagesize = \"\";\r\n");
             strCode.Append(strTab + "string absolutepage = \"\";\r\n");
-            strCode.Append(ScriptSegment.CreatePageBreak(strdtTableName, strScript_Name + "_list.aspx",
+            strCode.Append(ScriptSegment.CreatePageBreak(strdtTableName, strScript_Name + "_List.aspx",
                                                          "DatasheetManage.ProgRunLib.CreateTransferField(\"" +
                                                          strTableName + "_pagesize," +
                                                          strTableName + "_absolutepage,Record,PageNum\")",
@@ -218,7 +218,7 @@ namespace DatasheetManage
                 newElement.SetAttribute("id", tmpNode.Attributes["TblName"].Value);
                 newElement.SetAttribute("name", tmpNode.Attributes["TblName"].Value);
                 newElement.SetAttribute("caption", tmpNode.Attributes["TblCaption"].Value);
-                newElement.SetAttribute("page", tmpNode.Attributes["TblName"].Value + "_list.aspx");
+                newElement.SetAttribute("page", tmpNode.Attributes["TblName"].Value + "_List.aspx");
                 tablesNode.AppendChild(newElement);
             }
             return strTab + xmlDoc.OuterXml;

@@ -105,7 +105,6 @@ namespace DatasheetManage
                     scriptString.Append(strTabs + "\t        " + strTblName + "_" + strFldName + "_str += \"<input type=\\\"checkbox\\\" id=\\\"" + strTblName + "_" + strFldName + "\\\" name=\\\"" + strTblName + "_" + strFldName + "\\\" value=\\\"\" + dr[\"" + strLookupField + "\"].ToString() + \"\\\" checked=\\\"checked\\\" onclick=\\\"" + strTblName + "_" + strFldName + "_onclick(this);\\\" /><span>\" + dr[\"" + strLookupDisplayField + "\"].ToString() + \"</span>\";\r\n");
                     scriptString.Append(strTabs + "\t    else\r\n");
                     scriptString.Append(strTabs + "\t        " + strTblName + "_" + strFldName + "_str += \"<input type=\\\"checkbox\\\" id=\\\"" + strTblName + "_" + strFldName + "\\\" name=\\\"" + strTblName + "_" + strFldName + "\\\" value=\\\"\" + dr[\"" + strLookupField + "\"].ToString() + \"\\\" onclick=\\\"" + strTblName + "_" + strFldName + "_onclick(this);\\\" /><span>\" + dr[\"" + strLookupDisplayField + "\"].ToString() + \"</span>\";\r\n");
-                    scriptString.Append(strTabs + "\t}\r\n");
                     scriptString.Append(strTabs + "}\r\n");
                     scriptString.Append(strTabs + "rs_" + strTempNumber + " = null;\r\n");
                 }
@@ -187,7 +186,6 @@ namespace DatasheetManage
                     scriptString.Append(strTabs + "\t        " + strTblName + "_" + strFldName + "_str += \"<input type=\\\"checkbox\\\" id=\\\"" + strTblName + "_" + strFldName + "\\\" name=\\\"" + strTblName + "_" + strFldName + "\\\" value=\\\"\" + dr[\"" + strLookupField + "\"].ToString() + \"\\\" checked=\\\"checked\\\" onclick=\\\"" + strTblName + "_" + strFldName + "_onclick(this);\\\" /><span>\" + dr[\"" + strLookupDisplayField + "\"].ToString() + \"</span>\";\r\n");
                     scriptString.Append(strTabs + "\t    else\r\n");
                     scriptString.Append(strTabs + "\t        " + strTblName + "_" + strFldName + "_str += \"<input type=\\\"checkbox\\\" id=\\\"" + strTblName + "_" + strFldName + "\\\" name=\\\"" + strTblName + "_" + strFldName + "\\\" value=\\\"\" + dr[\"" + strLookupField + "\"].ToString() + \"\\\" onclick=\\\"" + strTblName + "_" + strFldName + "_onclick(this);\\\" /><span>\" + dr[\"" + strLookupDisplayField + "\"].ToString() + \"</span>\";\r\n");
-                    scriptString.Append(strTabs + "\t}\r\n");
                     scriptString.Append(strTabs + "}\r\n");
                     scriptString.Append(strTabs + "rs_" + strTempNumber + " = null;\r\n");
                 }
