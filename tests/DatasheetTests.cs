@@ -83,4 +83,73 @@ public class DatasheetTests
         Assert.Contains("Orders_Dept_List.aspx", files);
         Assert.DoesNotContain("Dept_Tree.aspx", files);
     }
+
+    [Fact]
+    public void H2_cascade_load_script_of_a_checkbox_and_the_paging_head_of_a_list()
+    {
+        XmlNode table = Sample().SelectSingleNode("//Table[@TblName='Customer']");
+        XmlElement province = (XmlElement)table.SelectSingleNode("Field[@FldName='Province']");
+        province.SetAttribute("FldHtmlTag", "checkbox");
+        ((XmlElement)province.SelectSingleNode("Control")).SetAttribute("type", "checkbox");
+        string script = ScriptSegment.GetLoadClientScript(table, province, table.SelectSingleNode("Field[@FldName='City']"), 1);
+        Assert.Contains("\tfor (var i = 0;i < controls.length;i++)\r\n\t{\r\n", script);
+        Assert.EndsWith("\t}\r\n\tCustomer_Province_onchange(values);\r\n", script);
+        // a page size that is not a number pages by 10
+        string head = NavigatorTool.CreateNavigatorHead("Customer", "rs_Customer", "Customer", "many", 0);
+        Assert.Contains("string back_page = \"Customer_List.aspx\";", head);
+        Assert.Contains("Record = string.IsNullOrEmpty(Request[\"Customer_pagesize\"]) ? 10 :", head);
+    }
+
+    [Fact]
+    public void H2_a_lookup_checkbox_writes_balanced_code_and_keys_join_every_key_field()
+    {
+        Session();
+        XmlNode table = Sample().SelectSingleNode("//Table[@TblName='Customer']");
+        XmlNode city = table.SelectSingleNode("Field[@FldName='City']");
+        string code = ScriptSegment.GetCheckBox(null, table, table.SelectNodes("Field"), city, city.SelectSingleNode("Control"), 0, "addnew");
+        Assert.Contains("select CityID,CityName from City order by CityID asc", code);
+        Assert.Equal(code.Count(c => c == '{'), code.Count(c => c == '}'));
+        ((XmlElement)table).SetAttribute("TblKey", "CustomerID,Name");
+        Assert.Equal("CustomerID asc, Name asc", ScriptSegment.CreateDefaultOrderby(table));
+        Assert.Equal("(CustomerID = '\" + Customer_CustomerID + \"') and (Name = '\" + Customer_Name + \"')\"", ScriptSegment.CreateKeyWhereString(table));
+    }
+
+    [Fact]
+    public void H3_CreateFile_writes_utf8_with_bom_where_the_path_names_it_and_foreign_keys_follow_their_master()
+    {
+        string folder = Folder();
+        BaseFuncLib.CreateFile(folder + "\\a.aspx", "页");
+        Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF, 0xE9, 0xA1, 0xB5 }, File.ReadAllBytes(Path.Combine(folder, "a.aspx")));
+        XmlDocument xml = new XmlDocument();
+        xml.LoadXml("<Table TblMasterTbl='Orders,Customer,orders' TblMasterFld='OrderID,CustomerID,OrderNo' TblDetailFld='OID,CID,ONo'/>");
+        Assert.Equal("OrderID,OrderNo", BaseFuncLib.Get_Master_ForeignKeys("ORDERS", xml.DocumentElement));
+        Assert.Equal("OID,ONo", BaseFuncLib.Get_Detail_ForeignKeys("Orders", xml.DocumentElement));
+        Assert.Equal("", BaseFuncLib.Get_Detail_ForeignKeys("Dept", xml.DocumentElement));
+        Assert.Equal("", BaseFuncLib.GetAttributeValue(xml.DocumentElement, "TblName"));
+        Assert.Equal("", BaseFuncLib.GetAttributeValue(null, "TblName"));
+    }
+
+    [Fact]
+    public void H3_CopyDirectory_copies_a_folder_with_its_subfolders_into_another()
+    {
+        string from = Folder(), to = Folder();
+        Directory.CreateDirectory(Path.Combine(from, "sub", "empty"));
+        File.WriteAllText(Path.Combine(from, "sub", "a.txt"), "a");
+        BaseFuncLib.CopyDirectory(new DirectoryInfo(from), new DirectoryInfo(to));
+        string copy = Path.Combine(to, Path.GetFileName(from));
+        Assert.Equal("a", File.ReadAllText(Path.Combine(copy, "sub", "a.txt")));
+        Assert.True(Directory.Exists(Path.Combine(copy, "sub", "empty")));
+    }
+
+    [Fact]
+    public void H3_GetTempNumber_counts_in_the_session_and_starts_again_after_10000()
+    {
+        Session();
+        Assert.Equal("1", BaseFuncLib.GetTempNumber());
+        Assert.Equal("2", BaseFuncLib.GetTempNumber());
+        HttpContext.Current.Session["DataSheetNumber"] = 10001;
+        Assert.Equal("1", BaseFuncLib.GetTempNumber());
+        Session();
+        Assert.Equal("1", BaseFuncLib.GetTempNumber());
+    }
 }
