@@ -85,6 +85,24 @@ public class DatasheetTests
     }
 
     [Fact]
+    public void H1_a_tree_over_another_table_gets_the_tree_frame_and_the_node_table_its_pages_in_the_frame()
+    {
+        XmlDocument project = Sample();
+        XmlElement dept = (XmlElement)project.SelectSingleNode("//Table[@TblName='Dept']");
+        XmlElement tree = (XmlElement)dept.CloneNode(true);
+        foreach (string attribute in new[] { "TblTreeParentFld", "TblTreeChildFld", "TblTreeNexusTbl" }) dept.SetAttribute(attribute, "");
+        tree.SetAttribute("TblName", "DeptTree");
+        tree.SetAttribute("TblKey", "DeptID");
+        tree.RemoveChild(tree.SelectSingleNode("Field[@FldName='DeptName']"));
+        ((XmlElement)tree.SelectSingleNode("Field[@FldName='ParentID']")).SetAttribute("FldList", "1");
+        dept.ParentNode.AppendChild(tree);
+        string log;
+        string[] files = Generate(project, out log);
+        Assert.Subset(files.ToHashSet(), new[] { "DeptTree_List.aspx", "DeptTree_Body.aspx", "DeptTree_Tree.aspx", "DeptTree_Tree_Expand.ashx",
+            "Dept_Main.aspx", "Dept_AddNew.aspx", "Dept_AddNew_Save.ashx", "Dept_Edit.aspx", "Dept_Edit_Save.ashx", "Dept_Delete.ashx", "Dept_List.aspx" }.ToHashSet());
+    }
+
+    [Fact]
     public void H2_cascade_load_script_of_a_checkbox_and_the_paging_head_of_a_list()
     {
         XmlNode table = Sample().SelectSingleNode("//Table[@TblName='Customer']");

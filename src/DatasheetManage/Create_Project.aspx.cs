@@ -47,20 +47,21 @@ namespace DatasheetManage
                         ScriptBuilder.Create_Main_Script(tablesNodeList, tableNode, fieldsNodeList);
                         Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Tree_AddNew_Script, ScriptBuilder.Create_Tree_AddNew_Save_Script, ScriptBuilder.Create_Tree_Edit_Script, ScriptBuilder.Create_Tree_Edit_Save_Script, ScriptBuilder.Create_Tree_Delete_Script);
                     }
-                    else if (!isTree && xml_Project.SelectSingleNode("./DataBase/Table[@TblTreeNexusTbl='" + strName + "']") != null)
-                    {
-                        //树形表所指的节点表:在框架中查看、增加、修改、删除
-                        ScriptBuilder.Create_M_Main_Script(tablesNodeList, tableNode, fieldsNodeList);
-                        Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_M_Tree_AddNew_Script, ScriptBuilder.Create_M_Tree_AddNew_Save_Script, ScriptBuilder.Create_M_Tree_Edit_Script, ScriptBuilder.Create_M_Tree_Edit_Save_Script, ScriptBuilder.Create_M_Tree_Delete_Script);
-                    }
                     else
                     {
-                        //普通表(从表为树形表时是树形列表):列表(含主从表)、查看、增加、修改、删除、排序、查询、分类汇总
+                        //普通表(从表为树形表时是树形列表):列表(含主从表)、查看、增加、修改、删除、排序、查询、分类汇总;
+                        //树形表所指的节点表在框架中查看、增加、修改、删除
                         if (isTree)
                             Create_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_TreeTable_List_Script, ScriptBuilder.Create_TreeTable_Expand_Script);
                         else
                             ScriptBuilder.Create_Table_List_Script(tablesNodeList, tableNode, fieldsNodeList);
-                        Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Table_AddNew_Script, ScriptBuilder.Create_Table_AddNew_Save_Script, ScriptBuilder.Create_Table_Edit_Script, ScriptBuilder.Create_Table_Edit_Save_Script, ScriptBuilder.Create_Table_Delete_Script);
+                        if (!isTree && xml_Project.SelectSingleNode("./DataBase/Table[@TblTreeNexusTbl='" + strName + "']") != null)
+                        {
+                            ScriptBuilder.Create_M_Main_Script(tablesNodeList, tableNode, fieldsNodeList);
+                            Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_M_Tree_AddNew_Script, ScriptBuilder.Create_M_Tree_AddNew_Save_Script, ScriptBuilder.Create_M_Tree_Edit_Script, ScriptBuilder.Create_M_Tree_Edit_Save_Script, ScriptBuilder.Create_M_Tree_Delete_Script);
+                        }
+                        else
+                            Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Table_AddNew_Script, ScriptBuilder.Create_Table_AddNew_Save_Script, ScriptBuilder.Create_Table_Edit_Script, ScriptBuilder.Create_Table_Edit_Save_Script, ScriptBuilder.Create_Table_Delete_Script);
                         Create_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Table_View_Script, ScriptBuilder.Create_Table_OrderBy_Script, ScriptBuilder.Create_Table_OrderBy_Set_Script, ScriptBuilder.Create_Table_Query_Script, ScriptBuilder.Create_Table_Query_Set_Script, ScriptBuilder.Create_Table_Condition_Script, ScriptBuilder.Create_Table_Collect_Script, ScriptBuilder.Create_Table_Collect_Expand_Script);
                     }
                 }
