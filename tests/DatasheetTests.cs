@@ -1,6 +1,8 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -9,8 +11,23 @@ using System.Xml;
 using DatasheetManage;
 using Xunit;
 
-public class DatasheetTests
+public class DatasheetTests : IDisposable
 {
+    // System.Web takes the configuration over when a request is first made: the other tests read the test's own again
+    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+    static readonly object testConfig;
+
+    static DatasheetTests()
+    {
+        testConfig = configSystem.GetValue(null);
+    }
+
+    public void Dispose()
+    {
+        HttpContext.Current = null;
+        configSystem.SetValue(null, testConfig);
+    }
+
     // the generators keep their state in the session of the current request
     static void Session()
     {
