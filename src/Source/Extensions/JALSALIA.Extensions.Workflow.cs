@@ -13,13 +13,15 @@ namespace JALSALIA.Extensions.Workflow
     {
         Write,
         ReadOnly,
-        Hidden
+        Hidden,
+        Visable
     }
 
     public enum FieldValidateStatusType
     {
         NotValidate,
         NotEmptyValidate,
-        Validate
+        Validate,
+        Unknown
     }
 }
