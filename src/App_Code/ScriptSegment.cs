@@ -13,6 +13,7 @@ using JALSALIA.Common;
 using JALSALIA.JobSchedulers;
 using JALSALIA.Users;
 using JALSALIA.Extensions;
+using JALSALIA.Workflow;
 using System.Web.UI.WebControls;
 
 namespace DatasheetManage
