@@ -25,20 +25,11 @@ public class SiteTests
         try
         {
             Assert.Equal("http://127.0.0.1:" + port + "/", host.StandardOutput.ReadLine());
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)WebRequest.Create("http://127.0.0.1:" + port + "/S1.aspx").GetResponse();
-            }
-            catch (WebException e)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            // a page missing, answered by the ASP.NET runtime once Global.asax and its class (Global, in the
-            // site's assembly in web/bin) have started the application (the job registry read from the
+            // the page that generates the sample datasheet project: served once Global.asax and its class (Global, in
+            // the site's assembly in web/bin) have started the application (the job registry read from the
             // database); without them, or when Application_Start fails: 500
-            Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
-            Assert.NotNull(response.Headers["X-AspNet-Version"]);
+            string log = new WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString("http://127.0.0.1:" + port + "/DatasheetManage/Create_Project.aspx");
+            Assert.Contains("Customer_List.aspx", log);
         }
         finally
         {

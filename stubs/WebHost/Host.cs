@@ -39,7 +39,7 @@ namespace WebHost
 
     class WorkerRequest : SimpleWorkerRequest
     {
-        readonly string verb;
+        readonly string verb, path;
         readonly string[][] headers;
         readonly byte[] body;
         readonly int port;
@@ -51,12 +51,18 @@ namespace WebHost
             : base(path.TrimStart('/'), query, TextWriter.Null)
         {
             this.verb = verb;
+            this.path = path;
             this.headers = headers;
             this.body = body;
             this.port = port;
         }
 
         public override string GetHttpVerbName() { return verb; }
+        // the whole path is the page's: SimpleWorkerRequest would take what follows its first folder as path info
+        public override string GetUriPath() { return path; }
+        public override string GetFilePath() { return path; }
+        public override string GetPathInfo() { return string.Empty; }
+        public override string GetFilePathTranslated() { return Path.Combine(HttpRuntime.AppDomainAppPath, path.TrimStart('/')); }
         public override string GetHttpVersion() { return "HTTP/1.1"; }
         public override int GetLocalPort() { return port; }
 
