@@ -5,6 +5,7 @@ using Applications.Plan;
 using JALSALIA.Common;
 using JALSALIA.Common.HierarchyModel;
 using JALSALIA.Extensions;
+using JALSALIA.Extensions.Workflow;
 using Xunit;
 
 public class CommonTests
@@ -95,5 +96,33 @@ public class CommonTests
         JALSALIA.Members.Dept root = JALSALIA.Members.Instance.GetRootDept();
         Assert.Equal(root.Name, new SimpleMemberInfo(root.ID.ToString()).OriginalName);
         Assert.Null(new SimpleMemberInfo(Guid.NewGuid()).Name);
+    }
+
+    [Fact]
+    public void C1_WfButton_is_created_saved_loaded_changed_and_removed()
+    {
+        TestDatabase.Start();
+        WfButtonFactory factory = WfButtonFactory.Instance();
+        WfButton button = factory.Create();
+        button.Name = "发送";
+        button.Sequence = 2;
+        button.Update();
+        factory.Items.Remove(button);
+
+        WfButton loaded = factory.Load(button.Id.ToString());
+        Assert.NotSame(button, loaded);
+        Assert.Equal("发送", loaded.Name);
+        Assert.Equal(2, loaded.Sequence);
+        Assert.Same(loaded, factory.Load(button.Id));
+        loaded.Comment = "送下一步";
+        Assert.Equal(SerializStatusType.Modified, loaded.SerializStatus);
+        loaded.Update();
+        using (Basic_WokflowDataClassesDataContext dc = new Basic_WokflowDataClassesDataContext())
+            Assert.Equal("送下一步", dc.Basic_WfButton.Single(p => p.Id == button.Id).Comment);
+
+        loaded.Remove();
+        loaded.Update();
+        Assert.DoesNotContain(loaded, factory.Items);
+        Assert.Null(factory.Load(button.Id));
     }
 }
