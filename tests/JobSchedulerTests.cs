@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
+using System.Configuration;
+using System.Data.SqlClient;
 using System.Threading;
 using JALSALIA.JobSchedulers;
 using Xunit;
@@ -51,5 +53,77 @@ public class JobSchedulerTests
 
         Assert.Throws<ArgumentException>(() => Cron("", "0 30 25 * * ?"));
         Assert.Throws<FormatException>(() => new CronTrigger("every day"));
+    }
+
+    public class Failing : Basic_JobSchedulers.Job
+    {
+        internal static int Runs;
+        public override void Execute(Basic_JobSchedulers.JobExecutionContext context)
+        {
+            Interlocked.Increment(ref Runs);
+            throw new InvalidOperationException("D9 " + context.Paramater);
+        }
+    }
+
+    public class Once : Basic_JobSchedulers.Trigger
+    {
+        public Once(string paramater) : base(paramater) { }
+    }
+
+    static SqlConnection Open()
+    {
+        TestDatabase.Start();
+        var connection = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString);
+        connection.Open();
+        return connection;
+    }
+
+    static object Scalar(SqlConnection connection, string sql)
+    {
+        return new SqlCommand(sql, connection).ExecuteScalar();
+    }
+
+    [Fact]
+    public void D9_registered_job_runs_its_failure_is_logged_and_PreviousFireTime_is_stored()
+    {
+        // one connection, opened before the job runs, reads what the job stores
+        using (var connection = Open())
+        {
+            Basic_JobSchedulers.JobSchedulers.InsertJob(new Basic_JobSchedulers.JobDetail("D9-registry")
+            {
+                Name = "D9 registry", JobType = typeof(Failing).AssemblyQualifiedName, JobParamater = "p=2",
+                TriggerType = typeof(Once).AssemblyQualifiedName, TriggerParamater = "", Valid = true
+            });
+            object stored = null;
+            for (int i = 0; i < 100 && (stored = Scalar(connection, "SELECT PreviousFireTime FROM Basic_JobSchedulers WHERE Code = 'D9-registry'")) is DBNull; i++) Thread.Sleep(50);
+            Assert.Equal(1, Failing.Runs);
+            Assert.True((DateTime.Now - (DateTime)stored).TotalSeconds < 10);
+            // the datetime column keeps the fire time to 1/300 s
+            Assert.True(Math.Abs(((DateTime)stored - Basic_JobSchedulers.JobSchedulers.GetJob("D9-registry").PreviousFireTime.Value).TotalMilliseconds) < 5);
+            Assert.Equal(1, Scalar(connection, "SELECT COUNT(*) FROM JALSALIA_EventLog WHERE Opcode = 'D9 registry' AND Data LIKE '%D9 p=2%'"));
+            Basic_JobSchedulers.JobSchedulers.DeleteJob("D9-registry");
+            Assert.Null(Basic_JobSchedulers.JobSchedulers.GetJob("D9-registry"));
+            Assert.Equal(0, Scalar(connection, "SELECT COUNT(*) FROM Basic_JobSchedulers WHERE Code = 'D9-registry'"));
+        }
+    }
+
+    [Fact]
+    public void D9_registry_keeps_the_cron_next_fire_time_and_does_not_schedule_an_invalid_trigger()
+    {
+        using (var connection = Open())
+        {
+            var job = new Basic_JobSchedulers.JobDetail("D9-registry-cron")
+            {
+                Name = "D9 cron", JobType = typeof(Failing).AssemblyQualifiedName, JobParamater = "",
+                TriggerType = typeof(Basic_JobSchedulers.CronTrigger).FullName, TriggerParamater = Cron("2030-01-01 00:00", "0 30 12 * * ?").Paramater, Valid = true
+            };
+            Basic_JobSchedulers.JobSchedulers.InsertJob(job);
+            Assert.Equal(new DateTime(2030, 1, 1, 12, 30, 0), Basic_JobSchedulers.JobSchedulers.GetJob("D9-registry-cron").NextFireTime);
+            job.TriggerParamater = job.TriggerParamater.Replace("12 *", "25 *");
+            Basic_JobSchedulers.JobSchedulers.UpdateJob(job);
+            Assert.Null(Basic_JobSchedulers.JobSchedulers.GetJob("D9-registry-cron").NextFireTime);
+            Assert.Equal(job.TriggerParamater, Scalar(connection, "SELECT TriggerParamater FROM Basic_JobSchedulers WHERE Code = 'D9-registry-cron'"));
+            Basic_JobSchedulers.JobSchedulers.DeleteJob("D9-registry-cron");
+        }
     }
 }
