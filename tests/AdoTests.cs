@@ -4,6 +4,16 @@ using ADODB;
 using Applications.ReportDesigner;
 using Xunit;
 
+/// <summary>
+/// Run alone, on the connection the other tests left in the pool: the SQL Server stand-in cannot yet open a second
+/// session while one is open (Mono.Data.Sqlite sets the journal mode back to Delete when it opens)
+/// </summary>
+[CollectionDefinition("ADO", DisableParallelization = true)]
+public class AdoCollection
+{
+}
+
+[Collection("ADO")]
 public class AdoTests
 {
     public AdoTests()

@@ -2,8 +2,8 @@
 // on the OLE DB connection string the site keeps (Provider=SQLOLEDB;Data Source=...;Initial Catalog=...).
 namespace ADODB
 {
-    using System.Data.Common;
     using System.Data.SqlClient;
+    using System.Text.RegularExpressions;
 
     public class Connection
     {
@@ -20,10 +20,7 @@ namespace ADODB
 
         public void Open(string ConnectionString, string UserID, string Password, int Options)
         {
-            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
-            builder.ConnectionString = ConnectionString;
-            builder.Remove("Provider");
-            _SqlConnection = new SqlConnection(builder.ConnectionString);
+            _SqlConnection = new SqlConnection(Regex.Replace(ConnectionString, @"\bProvider\s*=[^;]*;?", "", RegexOptions.IgnoreCase));
             _SqlConnection.Open();
             _ConnectionString = ConnectionString;
         }
