@@ -1,7 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.Linq;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Xml.Linq;
 using JALSALIA.CalendarUtility;
+using JALSALIA.EventLog;
+using JALSALIA.ProgramLibrary;
 using Xunit;
 
 public class ServicesTests
@@ -47,6 +55,21 @@ public class ServicesTests
     }
 
     [Fact]
+    public void C8_A_user_works_by_his_mapped_calendar_or_else_by_the_default_one()
+    {
+        TestDatabase.Start();
+        Guid user = Guid.NewGuid(), calendar = Guid.NewGuid();
+        Execute("insert into JALSALIA_Calendar(ID,HoliDay,WorkTime,Days) values({0},'6','08:00-12:00',null)", calendar);
+        Execute("insert into JALSALIA_CalendarMap(MemberID,CalendarID) values({0},{1})", user, calendar);
+        DateTime saturday = new DateTime(2026, 12, 12, 8, 0, 0);
+        Calendar own = CalendarFactory.Instance().GetUserMapCalendar(new JALSALIA.Common.SimpleMemberInfo(user));
+        Assert.Equal(4, own.GetWorkTimeSpan(saturday, saturday.AddHours(6), IntervalType.HourAndMinute), 6);
+        Calendar standard = CalendarFactory.Instance().GetUserMapCalendar(new JALSALIA.Common.SimpleMemberInfo(Guid.NewGuid()));
+        Assert.Equal(0, standard.GetWorkTimeSpan(saturday, saturday.AddHours(6), IntervalType.HourAndMinute), 6);
+        Assert.Equal(new DateTime(2026, 12, 14, 10, 30, 0), standard.GetWorkDateTime(2, saturday, IntervalType.HourAndMinute));
+    }
+
+    [Fact]
     public void C7_WebClient_posts_its_values_and_files_as_a_multipart_form()
     {
         int port = new Random().Next(20000, 40000);
@@ -70,5 +93,84 @@ public class ServicesTests
         Assert.Contains("name=\"title\"\r\n\r\n公文\r\n", body);
         Assert.Contains("filename=\"" + Path.GetFileName(file) + "\"", body);
         Assert.Contains("attachment body", body);
+    }
+    static string ConnectionString
+    {
+        get { return ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString; }
+    }
+
+    [Fact]
+    public void B7_InsertLog_writes_an_entry_that_reads_back()
+    {
+        TestDatabase.Start();
+        object sender = null;
+        JALSALIA.Extensions.EventLog.OnInsert += (s, e) => sender = s;
+        JALSALIA.Extensions.EventLog.InsertLog(new Log { Title = "成员管理", Opcode = "增加", Data = "新用户", Level = EventLogEntryType.Warning });
+        using (DataContext db = new DataContext(ConnectionString))
+        {
+            Log log = db.GetTable<Log>().Single(p => p.Title == "成员管理");
+            Assert.Equal("新用户", log.Data);
+            Assert.Equal(EventLogEntryType.Warning, log.Level);
+            Assert.Equal("", log.UserName);
+            Assert.True((DateTime.Now - log.TimeCreated).TotalMinutes < 1);
+        }
+        Assert.Equal(typeof(JALSALIA.EventLog.Instance), sender);
+    }
+
+    [Fact]
+    public void B6_Dictionary_cache_holds_the_item_tree_and_follows_an_update()
+    {
+        TestDatabase.Start();
+        Guid sex = Guid.NewGuid();
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},null,'sex','性别','',2)", sex);
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'f','女','2',2)", Guid.NewGuid(), sex);
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'m','男','1',1)", Guid.NewGuid(), sex);
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},null,'nation','民族','',1)", Guid.NewGuid());
+        XElement items = JALSALIA.Extensions.Dictionary.Items;
+        Assert.Equal(new[] { "nation", "sex" }, items.Elements("Item").Select(p => p.Attribute("Code").Value));
+        XElement sexItem = items.Elements("Item").Last();
+        Assert.Equal(sex.ToString(), sexItem.Attribute("ID").Value);
+        Assert.Equal(new[] { "男", "女" }, sexItem.Elements("Item").Select(p => p.Attribute("Title").Value));
+
+        Execute("update JALSALIA_Dictionary set Title='性别（人员）' where ID={0}", sex);
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'u','未知','0',3)", Guid.NewGuid(), sex);
+        JALSALIA.Dictionary.Item root = JALSALIA.Dictionary.Instance.GetRootItems().Single(p => p.ID == sex);
+        JALSALIA.Extensions.Dictionary.OnUpdateEventHandler(new JALSALIA.Extensions.Dictionary.UpdateEventArgs(root, sexItem));
+        sexItem = JALSALIA.Extensions.Dictionary.Items.Elements("Item").Last();
+        Assert.Equal("性别（人员）", sexItem.Attribute("Title").Value);
+        Assert.Equal(3, sexItem.Elements("Item").Count());
+    }
+
+    [Fact]
+    public void B8_Program_insert_update_delete_raise_the_events_and_keep_the_cache()
+    {
+        TestDatabase.Start();
+        List<string> events = new List<string>();
+        JALSALIA.Extensions.ProgramLibrary.OnInsert += (s, e) => events.Add("insert " + e.Program.Title);
+        JALSALIA.Extensions.ProgramLibrary.OnUpdate += (s, e) => events.Add("update " + e.OldProgram.Attribute("Title").Value + " " + e.Program.Title);
+        JALSALIA.Extensions.ProgramLibrary.OnDelete += (s, e) => events.Add("delete " + e.Program.Attribute("ID").Value);
+        Program program = new Program { Code = "app_notice", Title = "通知", URL = "/notice.aspx", ProgramSort = "flowpage" };
+        JALSALIA.ProgramLibrary.Instance.InsertProgram(program);
+        Assert.NotEqual(Guid.Empty, program.ID);
+        Func<XElement> cached = () => JALSALIA.Extensions.ProgramLibrary.Programs.Elements("Program").SingleOrDefault(p => p.Attribute("ID").Value == program.ID.ToString());
+        Assert.Equal("/notice.aspx", cached().Attribute("URL").Value);
+
+        program = JALSALIA.ProgramLibrary.Instance.GetPrograms().Single(p => p.Code == "app_notice");
+        program.Title = "公告";
+        JALSALIA.ProgramLibrary.Instance.UpdateProgram(program);
+        Assert.Equal("公告", cached().Attribute("Title").Value);
+
+        JALSALIA.ProgramLibrary.Instance.DeleteProgram(program);
+        Assert.Null(cached());
+        Assert.Empty(JALSALIA.ProgramLibrary.Instance.GetPrograms().Where(p => p.Code == "app_notice"));
+        Assert.Equal(new[] { "insert 通知", "update 通知 公告", "delete " + program.ID }, events);
+    }
+
+    static void Execute(string sql, params object[] values)
+    {
+        using (DataContext db = new DataContext(ConnectionString))
+        {
+            db.ExecuteCommand(sql, values);
+        }
     }
 }

@@ -67,7 +67,7 @@ namespace SqlServer
 
         internal SqliteConnection Open()
         {
-            SqliteConnection conn = new SqliteConnection("Data Source=" + _dbFile + ";Version=3;Default Timeout=30");
+            SqliteConnection conn = new SqliteConnection("Data Source=" + _dbFile + ";Version=3;Default Timeout=30;Journal Mode=Wal");
             conn.Open();
             using (SqliteCommand cmd = new SqliteCommand("PRAGMA journal_mode=WAL", conn))
                 cmd.ExecuteNonQuery();

@@ -74,14 +74,17 @@ namespace JALSALIA.ProgramLibrary
 
         public static void UpdateProgram(Program program)
         {
-            XElement oldProgram;
+            Program oldProgram;
             using (FrameworkDataContext db = new FrameworkDataContext())
             {
-                oldProgram = db.GetTable<Program>().Single(p => p.ID == program.ID).ToXElement();
-                db.ExecuteCommand("update JALSALIA_Program set Code={1},Title={2},Explain={3},URL={4},Sort={5},FlowSort={6},ProgramSort={7},Manager={8} where ID={0}",
-                    program.ID, program.Code, program.Title, program.Explain, program.URL, program.Sort, program.FlowSort, program.ProgramSort, program.Manager);
+                oldProgram = db.GetTable<Program>().Single(p => p.ID == program.ID);
             }
-            Extensions.ProgramLibrary.OnUpdateEventHandler(new Extensions.ProgramLibrary.UpdateEventArgs(program, oldProgram));
+            using (FrameworkDataContext db = new FrameworkDataContext())
+            {
+                db.GetTable<Program>().Attach(program, oldProgram);
+                db.SubmitChanges();
+            }
+            Extensions.ProgramLibrary.OnUpdateEventHandler(new Extensions.ProgramLibrary.UpdateEventArgs(program, oldProgram.ToXElement()));
         }
 
         public static void DeleteProgram(Program program)
