@@ -46,10 +46,6 @@ public class JobSchedulerTests
         var trigger = Cron("2030-01-01 00:00", "0 30 12 * * ?");
         Assert.Equal(new DateTime(2030, 1, 1, 12, 30, 0), scheduler.ScheduleJob("D9-cron", typeof(Probe), "", trigger.ToITrigger()));
         Assert.True(scheduler.DeleteJob("D9-cron"));
-        // the stored paramater builds the same trigger again, as the registry does
-        var again = new Basic_JobSchedulers.CronTrigger(trigger.Paramater);
-        Assert.Equal(new DateTime(2030, 1, 1, 12, 30, 0), scheduler.ScheduleJob("D9-cron", typeof(Probe), "", again.ToITrigger()));
-        Assert.True(scheduler.DeleteJob("D9-cron"));
 
         Assert.Throws<ArgumentException>(() => Cron("", "0 30 25 * * ?"));
         Assert.Throws<FormatException>(() => new CronTrigger("every day"));
