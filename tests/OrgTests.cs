@@ -1,0 +1,238 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Applications.MemberSystem;
+using Basic_Shortcut;
+using JALSALIA.Extensions;
+using JALSALIA.Members;
+using Xunit;
+using Parse = JALSALIA.Extensions.Member.MemberUpdateEventArgsParse;
+
+public class OrgTests
+{
+    public OrgTests()
+    {
+        TestDatabase.Start();
+        // the settings of web/Web.config that the caches and Share.IO read
+        // the member and member-application caches, as the site's start builds them
+        JALSALIA.Extensions.MemberApplication.Initialize = true;
+    }
+
+    static void Sql(string sql, params object[] args)
+    {
+        DBCommon.Instance.exeSQL(string.Format(sql, args));
+    }
+
+    static bool Has(XElement x, MemberCommon m)
+    {
+        return x.Descendants(m.Type.ToString()).Any(e => e.Attribute("ID").Value == m.ID.ToString());
+    }
+
+    [Fact]
+    public void B2_Member_and_role_caches_follow_the_member_events()
+    {
+        Dept root = JALSALIA.Members.Instance.GetRootDept();
+        Dept dept = new Dept() { Name = "档案室" };
+        root.InsertDept(dept);
+        Assert.False(Has(Member.Members, dept));
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        Assert.True(Has(Member.Members, dept));
+        Role role = new Role() { Name = "档案员" };
+        JALSALIA.Members.Instance.InsertRole(role);
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(role, null));
+        Assert.True(Has(Member.Roles, role));
+        XElement old = dept.ToXElement();
+        dept.Delete();
+        Member.OnDeleteEventHandler(new Member.DeleteEventArgs(old, new MemberCommon[] { root }));
+        Assert.False(Has(Member.Members, dept));
+        old = role.ToXElement();
+        role.Delete();
+        Member.OnDeleteEventHandler(new Member.DeleteEventArgs(old, new MemberCommon[0]));
+        Assert.False(Has(Member.Roles, role));
+    }
+
+    [Fact]
+    public void B3_Parse_reads_a_reorder_of_one_item_and_the_plurality_of_a_move()
+    {
+        Dept dept = new Dept(), child = new Dept();
+        XElement x = new XElement("Dept");
+        var order = (Parse.SetOrderByDept)Parse.Parse(new Member.UpdateEventArgs(new MemberCommon[] { dept, child }, new[] { x, x }, Member.UpdateAction.SetOrder));
+        Assert.Same(dept, order.Dept);
+        Assert.Equal(new[] { child }, order.DeptOrder);
+        Personnel p = new Personnel();
+        Station to = new Station(), from = new Station();
+        var plural = (Parse.PersonnelMove)Parse.Parse(new Member.UpdateEventArgs(new MemberCommon[] { p, to }, new[] { x, x }, Member.UpdateAction.Remove));
+        Assert.True(plural.isPlurality);
+        var moved = (Parse.PersonnelMove)Parse.Parse(new Member.UpdateEventArgs(new MemberCommon[] { p, to, from }, new[] { x, x, x }, Member.UpdateAction.Remove));
+        Assert.False(moved.isPlurality);
+        Assert.Equal(new[] { from }, moved.NewStations);
+    }
+
+    [Fact]
+    public void B4_Deleting_a_program_deletes_its_member_applications_and_their_shortcuts()
+    {
+        PlatformManage.Applications.Init();
+        PlatformManage.Style.Init();
+        Dept dept = new Dept() { Name = "后勤部" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(dept);
+        JALSALIA.ProgramLibrary.Program program = new JALSALIA.ProgramLibrary.Program() { Title = "车辆管理", URL = "/car" };
+        JALSALIA.ProgramLibrary.Instance.InsertProgram(program);
+        Guid top = Guid.NewGuid(), app = Guid.NewGuid(), user = Guid.NewGuid();
+        Sql("INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{0}', NULL, '{1}', '{2}', 0)\n" +
+            "INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{3}', '{0}', NULL, '{4}', 1)\n" +
+            "INSERT INTO dbo.Basic_Shortcut (SID, UserID, AppID, Name, Icon, [Order]) VALUES (NEWID(), '{5}', '{3}', N'车辆', '', 1)",
+            top, dept.ID, Guid.Empty, app, program.ID, user);
+        JALSALIA.Extensions.MemberApplication.OnUpdateEventHandler(new JALSALIA.Extensions.MemberApplication.UpdateEventArgs(dept, null, null));
+        Assert.Contains(app.ToString(), JALSALIA.Extensions.MemberApplication.Application.Descendants("Application").Select(a => a.Attribute("ID").Value));
+
+        XElement old = program.ToXElement();
+        JALSALIA.ProgramLibrary.Instance.DeleteProgram(program);
+        JALSALIA.Extensions.ProgramLibrary.OnDeleteEventHandler(new JALSALIA.Extensions.ProgramLibrary.DeleteEventArgs(old));
+        Assert.Null(JALSALIA.MemberApplication.Instance.GetApplication(app));
+        Assert.Equal(0, DBCommon.Instance.GetResultViewBySql("SELECT SID FROM dbo.Basic_Shortcut WHERE UserID = '" + user + "'").Count);
+        dept.Delete();
+    }
+
+    [Fact]
+    public void B5_Personnel_shortcuts_keep_the_granted_applications_in_order()
+    {
+        Dept dept = new Dept() { Name = "研发部" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(dept);
+        Station station = new Station() { Name = "工程师" };
+        dept.InsertStation(station);
+        Personnel p = new Personnel() { Name = "钱七", UserName = "s" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        station.InsertPersonnel(p);
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, JALSALIA.Members.Instance.GetRootDept()));
+        Guid top = Guid.NewGuid(), granted = Guid.NewGuid();
+        Sql("INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{0}', NULL, '{1}', '{2}', 0)\n" +
+            "INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{3}', '{0}', NULL, NEWID(), 1)\n" +
+            "INSERT INTO dbo.Basic_Shortcut (SID, UserID, AppID, Name, Icon, [Order]) VALUES (NEWID(), '{4}', '{3}', N'granted', '', 5)\n" +
+            "INSERT INTO dbo.Basic_Shortcut (SID, UserID, AppID, Name, Icon, [Order]) VALUES (NEWID(), '{4}', NEWID(), N'revoked', '', 1)",
+            top, dept.ID, Guid.Empty, granted, p.ID);
+        JALSALIA.Extensions.MemberApplication.OnUpdateEventHandler(new JALSALIA.Extensions.MemberApplication.UpdateEventArgs(dept, null, null));
+
+        PersonnelShortcut menu = PersonnelShortcut.GetPersonnelShortcut(p);
+        Assert.Equal(new[] { "granted" }, menu.Shortcuts.Select(s => s.Name));
+        menu.Add(new Shortcut() { AppID = granted, Name = "first", ICON = "", Order = 0 });
+        menu.Update();
+        Assert.Equal(new[] { "first", "granted" }, PersonnelShortcut.GetPersonnelShortcut(p).Shortcuts.Select(s => s.Name));
+        Assert.Equal(new[] { 1, 2 }, PersonnelShortcut.GetPersonnelShortcut(p).Shortcuts.Select(s => s.Order));
+        PersonnelShortcut.DeletePersonnel(p.ID);
+        Assert.Empty(PersonnelShortcut.GetPersonnelShortcut(p).Shortcuts);
+        dept.Delete();
+        p.Delete();
+    }
+
+    [Fact]
+    public void B5_Shortcut_template_adds_renumbers_removes_and_is_deleted_by_name()
+    {
+        string name = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        ShortcutTemplate template = ShortcutTemplate.GetShortcutTemplate(name);
+        Shortcut b = template.Add(new Shortcut() { AppID = Guid.NewGuid(), Name = "b", ICON = "", Order = 9 });
+        template.Add(new Shortcut() { AppID = Guid.NewGuid(), Name = "a", ICON = "", Order = 3 });
+        template.Update();
+        Assert.Contains(name, ShortcutTemplate.GetNames());
+        Assert.Equal(new[] { "a", "b" }, ShortcutTemplate.GetShortcutTemplate(name).Shortcuts.Select(s => s.Name));
+        template.Remove(b);
+        template.Update();
+        Assert.Equal(new[] { "a" }, ShortcutTemplate.GetShortcutTemplate(name).Shortcuts.Select(s => s.Name));
+        ShortcutTemplate.DeleteName(name);
+        Assert.DoesNotContain(name, ShortcutTemplate.GetNames());
+    }
+
+    [Fact]
+    public void B6_Dictionary_cache_takes_a_new_child_on_the_insert_event()
+    {
+        Guid root = Guid.NewGuid(), child = Guid.NewGuid();
+        Sql("INSERT INTO dbo.JALSALIA_Dictionary (ID, ParentID, Code, Title, Value, Sort) VALUES ('{0}', NULL, 'sex', N'性别', '', 0)", root);
+        Assert.Contains(root.ToString(), JALSALIA.Extensions.Dictionary.Items.Elements("Item").Select(i => i.Attribute("ID").Value));
+        Sql("INSERT INTO dbo.JALSALIA_Dictionary (ID, ParentID, Code, Title, Value, Sort) VALUES ('{0}', '{1}', 'f', N'女', '2', 1)", child, root);
+        JALSALIA.Dictionary.Item parent = JALSALIA.Dictionary.Instance.GetRootItems().Single(i => i.ID == root);
+        JALSALIA.Extensions.Dictionary.OnInsertEventHandler(new JALSALIA.Extensions.Dictionary.InsertEventArgs(null, parent));
+        XElement item = JALSALIA.Extensions.Dictionary.Items.Descendants("Item").Single(i => i.Attribute("ID").Value == child.ToString());
+        Assert.Equal("女", item.Attribute("Title").Value);
+    }
+
+    [Fact]
+    public void B7_InsertLog_stores_empty_text_for_missing_fields_and_raises_OnInsert()
+    {
+        string title = "测试" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        JALSALIA.EventLog.Log raised = null;
+        JALSALIA.Extensions.EventLog.InsertEventHandler handler = (s, e) => raised = e.Log;
+        JALSALIA.Extensions.EventLog.OnInsert += handler;
+        JALSALIA.EventLog.Log log = new JALSALIA.EventLog.Log() { Title = title, TimeCreated = DateTime.Now };
+        JALSALIA.Extensions.EventLog.InsertLog(log);
+        JALSALIA.Extensions.EventLog.OnInsert -= handler;
+        Assert.Same(log, raised);
+        var rows = DBCommon.Instance.GetResultViewBySql("SELECT UserName, Computer, Data FROM dbo.JALSALIA_EventLog WHERE Title = N'" + title + "'");
+        Assert.Equal(1, rows.Count);
+        Assert.Equal("", rows[0]["UserName"]);
+        Assert.Equal("", rows[0]["Data"]);
+    }
+
+    [Fact]
+    public void B8_Program_cache_follows_the_program_events()
+    {
+        JALSALIA.ProgramLibrary.Program program = new JALSALIA.ProgramLibrary.Program() { Title = "会议室", URL = "/room" };
+        JALSALIA.ProgramLibrary.Instance.InsertProgram(program);
+        Func<bool> cached = () => JALSALIA.Extensions.ProgramLibrary.Programs.Elements().Any(x => x.Attribute("ID").Value == program.ID.ToString());
+        JALSALIA.Extensions.ProgramLibrary.OnInsertEventHandler(new JALSALIA.Extensions.ProgramLibrary.InsertEventArgs(program));
+        Assert.True(cached());
+        JALSALIA.ProgramLibrary.Instance.DeleteProgram(program);
+        JALSALIA.Extensions.ProgramLibrary.OnDeleteEventHandler(new JALSALIA.Extensions.ProgramLibrary.DeleteEventArgs(program.ToXElement()));
+        Assert.False(cached());
+    }
+
+    [Fact]
+    public void B10_Contact_groups_create_once_rename_and_delete_only_when_empty()
+    {
+        Guid member = Guid.NewGuid();
+        ContactGroup group = ContactGroup.CreateNewGroup(member, "同学");
+        Assert.Equal(group.ID, ContactGroup.CreateNewGroup(member, "同学").ID);
+        Assert.Single(ContactGroup.GetMemberGroupList(member));
+        Assert.True(group.Rename("校友"));
+        Assert.Equal("校友", ContactGroup.GetGroupByID(group.ID).GroupName);
+        Assert.False(new ContactGroup().Rename("无"));
+        Sql("INSERT INTO dbo.App_RecentContact (MemberID, ContactID, GroupID, ContactName, CityCode, ContactDate) VALUES ('{0}', NEWID(), '{1}', N'赵六', '', '2026-01-01')", member, group.ID);
+        Assert.False(group.Delete());
+        Assert.NotNull(ContactGroup.GetGroupByID(group.ID));
+        Sql("DELETE FROM dbo.App_RecentContact WHERE MemberID = '{0}'", member);
+        Assert.True(group.Delete());
+        Assert.Null(ContactGroup.GetGroupByID(group.ID));
+    }
+
+    [Fact]
+    public void B11_Share_escapes_text_and_maps_file_store_paths()
+    {
+        Assert.Equal("a&nbsp;&amp;&nbsp;&lt;b&gt;", Share.FormatStr("a & <b>"));
+        Guid parent = Guid.NewGuid(), child = Guid.NewGuid();
+        Assert.Equal(child, Share.ID.GetParentIdByParent(parent.ToString() + child));
+        string relative = Share.IO.GetAccessoryRelativePath(new DateTime(2026, 1, 2), "doc", "7");
+        Assert.Equal("/Accessories/20260102/doc/7/", relative);
+        Assert.Equal(relative, Share.IO.GetRelativePath(Share.IO.GetAbsolutePath(relative)));
+    }
+
+    [Fact]
+    public void B12_ProgRunLib_file_names_and_database_types()
+    {
+        Assert.Equal("a.aspx", DatasheetManage.ProgRunLib.GetFileName("/site/x/a.aspx"));
+        Assert.Equal("b.asp", DatasheetManage.ProgRunLib.GetFileName(@"c:\x\b.asp"));
+        Assert.Equal("SQLSERVER", DatasheetManage.ProgRunLib.GetDatabaseType("Provider=SQLOLEDB;Data Source=."));
+        Assert.Equal("ORACLE", DatasheetManage.ProgRunLib.GetDatabaseType("Provider=OraOLEDB.Oracle"));
+        Assert.Equal("", DatasheetManage.ProgRunLib.GetDatabaseType("Data Source=x.mdb"));
+    }
+
+    [Fact]
+    public void B14_Like_filters_by_a_property_name_in_SQL()
+    {
+        using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            db.Basic_ShortcutTemplate.InsertOnSubmit(new Basic_ShortcutTemplate() { TID = Guid.NewGuid(), TName = "x" + tag + "y", SName = "", SICON = "" });
+            db.SubmitChanges();
+            Assert.Single(db.Basic_ShortcutTemplate.Like("TName", tag));
+        }
+    }
+}
