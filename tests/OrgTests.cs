@@ -236,3 +236,107 @@ public class OrgTests
         }
     }
 }
+
+public class OrgSiteTests
+{
+    const string Root = "00000000-0000-0000-0000-000000000001";
+
+    // the organisation administered through the site (its start done), by a user logged in to it
+    static void RunSite(Action<string, System.Data.SqlClient.SqlConnection, string> test)
+    {
+        string top = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
+        SqlServer.Server database = new SqlServer.Server();
+        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
+        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web");
+        start.WorkingDirectory = top;
+        start.UseShellExecute = false;
+        start.RedirectStandardOutput = true;
+        System.Diagnostics.Process host = System.Diagnostics.Process.Start(start);
+        try
+        {
+            string site = host.StandardOutput.ReadLine(), admin = Guid.NewGuid().ToString();
+            using (System.Data.SqlClient.SqlConnection cn = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false"))
+            {
+                cn.Open();
+                new System.Data.SqlClient.SqlCommand("INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('" + admin + "', 2, N'管理员', N'', 0, 'admin', 'pw')", cn).ExecuteNonQuery();
+                test(site, cn, admin);
+            }
+        }
+        finally
+        {
+            host.Kill();
+            database.Stop();
+        }
+    }
+
+    static string Post(System.Net.CookieContainer session, string url, params string[] form)
+    {
+        System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
+        request.CookieContainer = session;
+        if (form.Length > 0)
+        {
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            string body = string.Join("&", Enumerable.Range(0, form.Length / 2).Select(i => form[2 * i] + "=" + Uri.EscapeDataString(form[2 * i + 1])));
+            using (StreamWriter writer = new StreamWriter(request.GetRequestStream())) writer.Write(body);
+        }
+        try
+        {
+            using (System.Net.WebResponse response = request.GetResponse()) return new StreamReader(response.GetResponseStream()).ReadToEnd();
+        }
+        catch (System.Net.WebException e)
+        {
+            return ((int)((System.Net.HttpWebResponse)e.Response).StatusCode).ToString();
+        }
+    }
+
+    static object Scalar(System.Data.SqlClient.SqlConnection cn, string sql)
+    {
+        return new System.Data.SqlClient.SqlCommand(sql, cn).ExecuteScalar();
+    }
+
+    [Fact]
+    public void B1_Administered_through_the_site_with_a_user_name_from_pinyin_and_each_change_logged()
+    {
+        RunSite((site, cn, adminID) =>
+        {
+            string manage = site + "Member.ashx";
+            System.Net.CookieContainer admin = new System.Net.CookieContainer();
+            Assert.Equal("403", Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root));
+            Assert.Equal("管理员", Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw"));
+            string dept = Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root);
+            string station = Post(admin, manage, "action", "InsertStation", "strName", "销售员", "strDescription", "", "iParentDeptID", dept);
+            string first = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+            string second = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+            Assert.Equal("zhangsan", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + first + "'"));
+            Assert.Equal("zhangsan1", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
+            Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", second));
+            Assert.Null(Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
+            Assert.Equal(5, Scalar(cn, "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'管理员' AND Computer = '127.0.0.1'"));
+        });
+    }
+
+    [Fact]
+    public void B9_An_edited_user_on_line_takes_the_new_name_and_a_frozen_one_is_logged_out()
+    {
+        RunSite((site, cn, adminID) =>
+        {
+            string manage = site + "Member.ashx";
+            System.Net.CookieContainer admin = new System.Net.CookieContainer(), user = new System.Net.CookieContainer();
+            Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw");
+            string station = Post(admin, manage, "action", "InsertStation", "strName", "出纳", "strDescription", "", "iParentDeptID", Root);
+            string id = Post(admin, manage, "action", "InsertUser", "strName", "李四", "strUserName", "lisi", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+            Assert.Equal("李四", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
+            Post(admin, manage, "action", "UpdateUser", "iMemberID", id, "strName", "李斯", "strUserName", "lisi", "strPassword", "1", "strDescription", "", "bFrozen", "False");
+            Assert.Equal("李斯", Post(user, site + "Login.ashx"));
+            Post(admin, manage, "action", "Frozen", "iID", id, "bFlag", "True");
+            Assert.Equal("", Post(user, site + "Login.ashx"));
+            Assert.Equal("403", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
+        });
+    }
+}
