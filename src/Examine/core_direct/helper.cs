@@ -16,10 +16,10 @@ using JALSALIA.Common;
 using Members = JALSALIA.Members;
 using ProgramLibrary = JALSALIA.ProgramLibrary;
 using Workflow = JALSALIA.Workflow;
-using Extensions = JALSALIA.Extensions;
 
 namespace Applications.Examine
 {
+	using Extensions = JALSALIA.Extensions;
 	/// <summary>
 	/// 考核评价任务、任务实例及其流程的数据辅助类
 	/// </summary>

@@ -76,7 +76,7 @@ namespace PlatformManage.HeadPageMagage
             myXslTrans.Load(System.Web.HttpContext.Current.Server.MapPath("/App_Code/PlatformManage/HeadPageMagage/InfoItemObject.xsl"));
             System.Text.StringBuilder strb = new System.Text.StringBuilder();
             System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(strb);
-            System.IO.TextReader textReader = new System.IO.StringReader(Applications.InfoCenter.Manage.DirectoryXElement.ToString());
+            System.IO.TextReader textReader = new System.IO.StringReader(global::Applications.InfoCenter.Manage.DirectoryXElement.ToString());
             System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(textReader);
             myXslTrans.Transform(xmlReader, writer);
             //解析result到XElement
