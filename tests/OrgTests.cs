@@ -161,6 +161,26 @@ public class OrgTests
     }
 
     [Fact]
+    public void B10_A_contact_at_two_stations_is_taken_once_from_the_organisation()
+    {
+        Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept() { Name = "客服部" };
+        root.InsertDept(dept);
+        Station a = new Station() { Name = "坐席" }, b = new Station() { Name = "质检" };
+        dept.InsertStation(a);
+        dept.InsertStation(b);
+        Personnel p = new Personnel() { Name = "孙八", UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        a.InsertPersonnel(p);
+        b.InsertPersonnel(p);
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        Guid member = Guid.NewGuid();
+        RecentContact[] made = RecentContact.CreateNewContact(member, new[] { p.ID }, ContactGroup.CreateNewGroup(member, "同事").ID);
+        Assert.Equal("孙八", Assert.Single(made).ContactName);
+        Assert.Equal(1, DBCommon.Instance.GetResultViewBySql("SELECT ContactID FROM dbo.App_RecentContact WHERE MemberID = '" + member + "'").Count);
+        dept.Delete();
+        p.Delete();
+    }
+
+    [Fact]
     public void B11_Share_escapes_text_and_maps_file_store_paths()
     {
         Assert.Equal("a&nbsp;&amp;&nbsp;&lt;b&gt;", Share.FormatStr("a & <b>"));
@@ -279,7 +299,7 @@ public class OrgSiteTests : IClassFixture<OrgSite>
     {
         string site = _Site.Url, adminID = _Site.Admin;
         System.Data.SqlClient.SqlConnection cn = _Site.Db;
-        string manage = site + "Member.ashx", logged = "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'管理员' AND Computer = '127.0.0.1'";
+        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx", logged = "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'管理员' AND Computer = '127.0.0.1'";
         System.Net.CookieContainer admin = new System.Net.CookieContainer();
         int before = (int)Scalar(cn, logged);
         Assert.Equal("403", Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root));
@@ -299,7 +319,7 @@ public class OrgSiteTests : IClassFixture<OrgSite>
     public void B9_An_edited_user_on_line_takes_the_new_name_and_a_frozen_one_is_logged_out()
     {
         string site = _Site.Url, adminID = _Site.Admin;
-        string manage = site + "Member.ashx";
+        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx";
         System.Net.CookieContainer admin = new System.Net.CookieContainer(), user = new System.Net.CookieContainer();
         Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw");
         string station = Post(admin, manage, "action", "InsertStation", "strName", "出纳", "strDescription", "", "iParentDeptID", Root);
