@@ -732,3 +732,6 @@ CREATE TABLE dbo.E_Task_Details (
     Child_Model_ID uniqueidentifier NULL,
     [Value] float NULL
 );
+
+-- the site's scheduled jobs: queued HTTP posts replayed every minute
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);

@@ -122,4 +122,42 @@ public class JobSchedulerTests
             Basic_JobSchedulers.JobSchedulers.DeleteJob("D9-registry-cron");
         }
     }
+
+    static string Queue(string path, string url)
+    {
+        string guid = "1_" + Guid.NewGuid();
+        System.IO.Directory.CreateDirectory(path + guid);
+        System.IO.File.WriteAllText(path + guid + "/a.txt", "A");
+        new System.Xml.Linq.XElement("WebClient", new System.Xml.Linq.XElement("Url", url), new System.Xml.Linq.XElement("Timeout", 5000),
+            new System.Xml.Linq.XElement("Values", new System.Xml.Linq.XElement("Value", new System.Xml.Linq.XElement("Name", "k"), new System.Xml.Linq.XElement("Value", "v"))),
+            new System.Xml.Linq.XElement("Exceptions")).Save(path + guid + ".xml");
+        return guid;
+    }
+
+    [Fact]
+    public void D8_queued_posts_are_replayed_and_a_failed_one_is_kept_with_its_counter_doubled()
+    {
+        TestDatabase.Start();
+        string path = Share.IO.GetAbsolutePath(Share.IO.GetDatabaseRelativePath("WebClient"));
+        var listener = new System.Net.HttpListener();
+        int port = new Random().Next(20000, 30000);
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        string body = null;
+        listener.BeginGetContext(r =>
+        {
+            var context = listener.EndGetContext(r);
+            body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
+            context.Response.Close();
+        }, null);
+        string sent = Queue(path, "http://127.0.0.1:" + port + "/post"), failed = Queue(path, "http://127.0.0.1:1/closed");
+        new JALSALIA.Net.WebClientJob().Execute(new Basic_JobSchedulers.JobExecutionContext());
+        listener.Stop();
+        Assert.Contains("a.txt", body);
+        Assert.False(System.IO.File.Exists(path + sent + ".xml"));
+        Assert.False(System.IO.File.Exists(path + failed + ".xml"));
+        string kept = System.IO.Directory.GetFiles(path, "2_*.xml")[0];
+        Assert.NotNull(System.Xml.Linq.XElement.Load(kept).Element("Exceptions").Element("Exception"));
+        System.IO.Directory.Delete(path, true);
+    }
 }

@@ -428,10 +428,12 @@ public static class Share
         static IO()
         {
             RootPath = System.Configuration.ConfigurationManager.AppSettings["FileSavePath"];
-            RootPath = RootPath.EndsWith("\\") ? RootPath : RootPath + "\\";
+            RootPath = RootPath.EndsWith(Separator) ? RootPath : RootPath + Separator;
         }
 
         private static readonly string RootPath;
+        // 本机的目录分隔符（站点也运行于 Mono/Linux）
+        private static readonly string Separator = System.IO.Path.DirectorySeparatorChar.ToString();
         /// <summary>
         /// 获取日期目录
         /// </summary>
@@ -467,7 +469,7 @@ public static class Share
         {
             if (IsAbsolutePath(AbsolutePath))
             {
-                return AbsolutePath.Substring(RootPath.Length - 1).Replace("\\", "/");
+                return AbsolutePath.Substring(RootPath.Length - 1).Replace(Separator, "/");
             }
             else
                 return AbsolutePath;
@@ -483,7 +485,7 @@ public static class Share
             if (IsRelativePath(RelativePath))
             {
                 RelativePath = RelativePath.StartsWith("/") ? RelativePath.Substring(1) : RelativePath;
-                string AbsolutePath = RootPath + RelativePath.Replace("/", "\\");
+                string AbsolutePath = RootPath + RelativePath.Replace("/", Separator);
                 string FullRootPath = System.IO.Path.GetFullPath(RootPath);
                 if (!System.IO.Path.GetFullPath(AbsolutePath).StartsWith(FullRootPath, StringComparison.OrdinalIgnoreCase))
                 {
@@ -606,7 +608,7 @@ public static class Share
             }
 
             string AbsoluteTargetPath = GetAbsolutePath(RelativeTargetPath);
-            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith("\\") ? AbsoluteTargetPath : AbsoluteTargetPath + "\\";
+            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith(Separator) ? AbsoluteTargetPath : AbsoluteTargetPath + Separator;
             bool HasDirectory = Directory.Exists(AbsoluteTargetPath);
 
             foreach (string d in ds)
@@ -669,7 +671,7 @@ public static class Share
         public static string GetDisplayHTML(string RelativeTargetPath, string HTML)
         {
             string AbsoluteTargetPath = GetAbsolutePath(RelativeTargetPath);
-            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith("\\") ? AbsoluteTargetPath : AbsoluteTargetPath + "\\";
+            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith(Separator) ? AbsoluteTargetPath : AbsoluteTargetPath + Separator;
             DirectoryInfo TargetDirectory = new DirectoryInfo(AbsoluteTargetPath);
 
             if (TargetDirectory.Exists)
@@ -686,10 +688,10 @@ public static class Share
         public static string GetSaveHTML(string RelativeTargetPath, string RelativeTempPath, string HTML)
         {
             string AbsoluteTempPath = GetAbsolutePath(RelativeTempPath);
-            AbsoluteTempPath = AbsoluteTempPath.EndsWith("\\") ? AbsoluteTempPath : AbsoluteTempPath + "\\";
+            AbsoluteTempPath = AbsoluteTempPath.EndsWith(Separator) ? AbsoluteTempPath : AbsoluteTempPath + Separator;
 
             string AbsoluteTargetPath = GetAbsolutePath(RelativeTargetPath);
-            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith("\\") ? AbsoluteTargetPath : AbsoluteTargetPath + "\\";
+            AbsoluteTargetPath = AbsoluteTargetPath.EndsWith(Separator) ? AbsoluteTargetPath : AbsoluteTargetPath + Separator;
             bool HasTargetDirectory = Directory.Exists(AbsoluteTargetPath);
 
             if (!string.IsNullOrEmpty(RelativeTempPath) && AbsoluteTempPath.ToLower() != AbsoluteTargetPath.ToLower())
