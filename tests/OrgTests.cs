@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Applications.MemberSystem;
 using Basic_Shortcut;
@@ -15,7 +16,15 @@ public class OrgTests
     public OrgTests()
     {
         TestDatabase.Start();
-        // the settings of web/Web.config that the caches and Share.IO read
+        if (ConfigurationManager.AppSettings["PersonnelMemberApplication"] == null)
+        {
+            // a test that made a request left the web configuration in place: take the tests' own again, with the database's connection strings
+            ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
+            typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            MethodInfo point = typeof(TestDatabase).GetMethod("Point", BindingFlags.Static | BindingFlags.NonPublic);
+            foreach (ConnectionStringSettings c in site.Where(c => c.Name.StartsWith("JALSALIA"))) point.Invoke(null, new object[] { c.Name, c.ConnectionString });
+        }
         // the member and member-application caches, as the site's start builds them
         JALSALIA.Extensions.MemberApplication.Initialize = true;
     }
@@ -255,6 +264,13 @@ public class OrgSite : IDisposable
         _Host.Kill();
         _Host.WaitForExit();
         _Database.Stop();
+        // the next site's database takes the port once it is free
+        for (int i = 0; i < 50; i++)
+        {
+            System.Net.Sockets.TcpListener port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 14330);
+            try { port.Start(); port.Stop(); break; }
+            catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(200); }
+        }
     }
 }
 
