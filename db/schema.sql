@@ -732,3 +732,8 @@ CREATE TABLE dbo.E_Task_Details (
     Child_Model_ID uniqueidentifier NULL,
     [Value] float NULL
 );
+-- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);

@@ -224,13 +224,13 @@ public class OrgTests
 }
 
 /// <summary>
-/// The site (its start done) on the database of web/Web.config, with an administrator who may log in
+/// The site (its start done) on a fresh database of web/Web.config
 /// </summary>
 public class OrgSite : IDisposable
 {
     readonly SqlServer.Server _Database = new SqlServer.Server();
     readonly System.Diagnostics.Process _Host;
-    public readonly string Url, Admin = Guid.NewGuid().ToString();
+    public readonly string Url;
     public readonly System.Data.SqlClient.SqlConnection Db = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false");
 
     public OrgSite()
@@ -255,7 +255,6 @@ public class OrgSite : IDisposable
         _Host = System.Diagnostics.Process.Start(start);
         Url = _Host.StandardOutput.ReadLine();
         Db.Open();
-        new System.Data.SqlClient.SqlCommand("INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('" + Admin + "', 2, N'管理员', N'', 0, 'admin', 'pw')", Db).ExecuteNonQuery();
     }
 
     public void Dispose()
@@ -313,13 +312,13 @@ public class OrgSiteTests : IClassFixture<OrgSite>
     [Fact]
     public void B1_Administered_through_the_site_with_a_user_name_from_pinyin_and_each_change_logged()
     {
-        string site = _Site.Url, adminID = _Site.Admin;
+        string site = _Site.Url;
         System.Data.SqlClient.SqlConnection cn = _Site.Db;
-        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx", logged = "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'管理员' AND Computer = '127.0.0.1'";
+        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx", logged = "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'系统管理员' AND Computer = '127.0.0.1'";
         System.Net.CookieContainer admin = new System.Net.CookieContainer();
         int before = (int)Scalar(cn, logged);
         Assert.Equal("403", Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root));
-        Assert.Equal("管理员", Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw"));
+        Assert.Equal("系统管理员", Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin"));
         string dept = Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root);
         string station = Post(admin, manage, "action", "InsertStation", "strName", "销售员", "strDescription", "", "iParentDeptID", dept);
         string first = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
@@ -334,17 +333,17 @@ public class OrgSiteTests : IClassFixture<OrgSite>
     [Fact]
     public void B9_An_edited_user_on_line_takes_the_new_name_and_a_frozen_one_is_logged_out()
     {
-        string site = _Site.Url, adminID = _Site.Admin;
+        string site = _Site.Url;
         string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx";
         System.Net.CookieContainer admin = new System.Net.CookieContainer(), user = new System.Net.CookieContainer();
-        Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw");
+        Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin");
         string station = Post(admin, manage, "action", "InsertStation", "strName", "出纳", "strDescription", "", "iParentDeptID", Root);
         string id = Post(admin, manage, "action", "InsertUser", "strName", "李四", "strUserName", "lisi", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-        Assert.Equal("李四", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
+        Assert.Equal("李四", Post(user, site + "Login.ashx", "UserName", "lisi", "Password", "1"));
         Post(admin, manage, "action", "UpdateUser", "iMemberID", id, "strName", "李斯", "strUserName", "lisi", "strPassword", "1", "strDescription", "", "bFrozen", "False");
         Assert.Equal("李斯", Post(user, site + "Login.ashx"));
         Post(admin, manage, "action", "Frozen", "iID", id, "bFlag", "True");
         Assert.Equal("", Post(user, site + "Login.ashx"));
-        Assert.Equal("403", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
+        Assert.Equal("403", Post(user, site + "Login.ashx", "UserName", "lisi", "Password", "1"));
     }
 }

@@ -1,12 +1,13 @@
 <%@ WebHandler Language="C#" Class="Login" %>
 using System;
+using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using JALSALIA;
 using JALSALIA.Members;
 
 /// <summary>
-/// 登录：POST 人员ID与密码，使其上线（存入 Session["OnLineUser"]）；回答当前在线用户的姓名（未登录为空）
+/// 登录：POST 用户名与密码，使其上线（存入 Session["OnLineUser"]）；回答当前在线用户的姓名（未登录为空）
 /// </summary>
 public class Login : IHttpHandler, IRequiresSessionState
 {
@@ -14,7 +15,8 @@ public class Login : IHttpHandler, IRequiresSessionState
     {
         if (context.Request.HttpMethod == "POST")
         {
-            Personnel personnel = JALSALIA.Members.Instance.GetMember(new Guid(context.Request.Form["ID"])) as Personnel;
+            string userName = context.Request.Form["UserName"];
+            Personnel personnel = JALSALIA.Members.Instance.GetRootDept().GetAllChildPersonnels().FirstOrDefault(p => p.UserName == userName);
             if (personnel == null || personnel.Frozen || personnel.Password != context.Request.Form["Password"])
             {
                 context.Response.StatusCode = 403;
