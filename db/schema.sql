@@ -735,3 +735,9 @@ CREATE TABLE dbo.E_Task_Details (
 
 -- the site's scheduled jobs: queued HTTP posts replayed every minute
 INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
+
+-- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
