@@ -696,3 +696,60 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [CompleteDatetime] datetime NULL,
     [Status] int NOT NULL DEFAULT 0
 );
+
+-- workflow jobs (wf): to-do messages of the workflow handlers; the approval fee and certificate tables of the progress update
+CREATE TABLE [dbo].[Basic_Message] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Title] nvarchar(200) NULL,
+    [Code] nvarchar(200) NULL,
+    [Type] nvarchar(200) NULL,
+    [UserID] uniqueidentifier NOT NULL,
+    [UserName] nvarchar(100) NULL,
+    [Caption] nvarchar(500) NULL,
+    [Content] nvarchar(max) NULL,
+    [URL] nvarchar(2000) NULL,
+    [ValidTime] datetime NOT NULL,
+    [DisabledTime] datetime NOT NULL
+);
+CREATE TABLE [dbo].[audt_item_relationship] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [parentId] uniqueidentifier NOT NULL,
+    [childID] uniqueidentifier NOT NULL
+);
+CREATE TABLE [dbo].[audt_fee] (
+    [id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [itemId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL,
+    [type] varchar(100) NULL,
+    [price] money NOT NULL DEFAULT 0,
+    [account] varchar(500) NULL
+);
+CREATE TABLE [dbo].[audt_cert] (
+    [id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [itemId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL
+);
+CREATE TABLE [dbo].[flow_audt_fee] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [itemInsId] int NOT NULL,
+    [feeId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL,
+    [type] varchar(100) NULL,
+    [isUse] int NOT NULL,
+    [paymentType] varchar(100) NULL,
+    [planPrice] money NOT NULL,
+    [price] money NOT NULL,
+    [jPrice] money NOT NULL,
+    [otherPrice] money NOT NULL,
+    [completed] int NOT NULL,
+    [comment] varchar(8000) NULL,
+    [account] varchar(500) NULL
+);
+CREATE TABLE [dbo].[flow_audt_cert] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [itemInsId] int NOT NULL,
+    [certId] uniqueidentifier NOT NULL,
+    [certName] varchar(500) NULL,
+    [comment] varchar(8000) NULL,
+    [isUse] int NOT NULL
+);

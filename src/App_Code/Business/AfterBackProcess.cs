@@ -158,6 +158,7 @@ public class AfterBackProcess
                 "') then 1 else 2 end),* from flow_audt_process where stepId='" + curStep.Id.ToString() + 
                 "' and (endTime is null) and (itemInsId in (select id from flow_audt_item where ownerId=" + rowCurData["id"].ToString() + ")) order by sortIndex,enterTime desc");
         }
+        if (drProcess.Count == 0) return false;
         //对应父案卷的审批进度
         drParent = dbc.GetResultViewBySql("select top 1 * from flow_audt_item where id=" + drProcess[0]["itemInsId"].ToString());
         if (drParent.Count > 0)
@@ -319,7 +320,7 @@ public class AfterBackProcess
                                     if (drCurrent["id"].ToString().Equals(drAuditItem[0]["id"].ToString()))
                                     {
                                         iId = drAuditItem[0]["id"].ToString();
-                                        if (int.Parse(drParent[0]["timeStatus"].ToString()) != status2)
+                                        if (int.Parse(drCurrent["timeStatus"].ToString()) != status2)
                                         {
                                             if (status2 == 0)
                                             {
@@ -383,7 +384,6 @@ public class AfterBackProcess
                     }
                 }
             }
-            bIsFinishedTotal = true;
             #endregion
             if (bIsFinishedTotal)
             {

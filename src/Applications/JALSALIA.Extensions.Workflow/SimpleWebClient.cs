@@ -41,7 +41,7 @@ namespace JALSALIA.Extensions.Workflow
             int subIndex = 0;
             string endString = Boundary + "--\r\n";
             byte[] endByte = encoding.GetBytes(endString);
-            byteArrays.Add(endByte);
+            byteArrays = new List<byte[]>(byteArrays) { endByte };
             foreach (byte[] bb in byteArrays)
                 startIndex += bb.Length;
             byte[] byteAll = new byte[startIndex];

@@ -15,6 +15,11 @@ namespace JALSALIA.Workflow
 
         public event EventHandler<RuntimeEventArgs> Backing, Backed, ForceBacking, ForceBacked, Saving, Saved, Submitting, Submited, CallBacking, CallBacked;
 
+        /// <summary>
+        /// 任务执行前触发的事件：站点启动时在此为每个任务注册标准的运行时事件处理
+        /// </summary>
+        public static event EventHandler<RuntimeEventArgs> Executing;
+
         internal Guid _FlowInstanceId;
         internal FlowInstance _FlowInstance;
         public FlowInstance FlowInstance
@@ -94,6 +99,7 @@ namespace JALSALIA.Workflow
         public void Execute(RuntimeContext Context)
         {
             RuntimeEventArgs e = new RuntimeEventArgs(Context);
+            Raise(Executing, e);
             FlowInstance instance = this.FlowInstance;
             bool starting = instance.SerializStatus == SerializStatusType.NEW;
             if (this.ReceiveUser == null) this.ReceiveUser = Context.CurrentUser;

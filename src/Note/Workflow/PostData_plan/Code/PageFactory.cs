@@ -18,7 +18,7 @@ using System.Data.Linq;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using JALSALIA.Extensions.Workflow;
-using JALSALIA.Extensions.Member;
+using Member = JALSALIA.Extensions.Member;
 using JALSALIA.Members;
 using Members = JALSALIA.Members;
 using System.Reflection;
@@ -226,7 +226,7 @@ namespace PlatformApplications.PageDesigner
                      _FieldName = string.Format("{0}_setfield_{1}", tableName, c.Field.Split('.')[1]);
                      script.Append(Indent(4) + string.Format("var {0} = row.GetCell(\"{1}\");\n", _FieldName, c.Field.Split('.')[1]));
                      script.Append(Indent(4) + "if(" + _FieldName + " != null && !string.IsNullOrEmpty(" + _FieldName + ".Value)){\n");
-                     script.Append(Indent(8) + string.Format("{0}.Value = Share.IO.GetDisplayHTML(FormParam.FlowInstance.GetBasePath() + \"files/{1}\",{0}.Value);",_FieldName,c.Field.Split('.')[0]) + "\n");
+                     script.Append(Indent(8) + string.Format("{0}.Value = Share.IO.GetDisplayHTML(FormParam.FlowInstance.GetBasePath() + \"files/{1}\",{0}.Value);",_FieldName,c.Field.Split('.')[1]) + "\n");
                      script.Append(Indent(4) + "}\n");
                      script.Append("\n");
                  }
@@ -258,7 +258,7 @@ namespace PlatformApplications.PageDesigner
 
         public static string GenFormTitle()
         {
-            Guid _MemId = ID.GetIdByString(HttpContext.Current.Session["MemID"].ToString());
+            Guid _MemId = JALSALIA.Common.ID.GetIdByString(HttpContext.Current.Session["MemID"].ToString());
 
             string DeptName = Member.Members.DescendantsAndSelf().FirstOrDefault().Attribute("Name").Value;
 
@@ -391,7 +391,7 @@ namespace PlatformApplications.PageDesigner
             { 
                 if (ConnectionStrings.Provider == "sqloledb")
                 {
-                    sql = string.Format("select * from {0} where datedirr(s,{1},'{2}') = 0", sTable, sAssociated, quotedValue);
+                    sql = string.Format("select * from {0} where datediff(s,{1},'{2}') = 0", sTable, sAssociated, quotedValue);
                 }
                 else
                 {
