@@ -752,4 +752,39 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [certName] varchar(500) NULL,
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
+
+-- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
+CREATE TABLE dbo.E_Value_Compute_Model (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    CodeContent ntext NULL
+);
+CREATE TABLE dbo.E_ModelItem (
+    ItemID uniqueidentifier NOT NULL PRIMARY KEY,
+    ItemName nvarchar(200) NULL,
+    Comment nvarchar(1000) NULL,
+    Create_MemID uniqueidentifier NULL,
+    Create_DateTime datetime NULL,
+    Code nvarchar(100) NULL,
+    value_compute_model_id uniqueidentifier NULL,
+    Status int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.ExamineRecord (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Member nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NOT NULL,
+    TakeDateTime datetime NOT NULL,
+    ValidFlag int NOT NULL DEFAULT 1
+);
+CREATE TABLE dbo.E_Task (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    number nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NULL,
+    R_Value float NULL
+);
+CREATE TABLE dbo.E_Task_Details (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Task_ID uniqueidentifier NOT NULL,
+    Parent_Model_ID uniqueidentifier NULL,
+    Child_Model_ID uniqueidentifier NULL,
+    [Value] float NULL
 );
