@@ -9,6 +9,14 @@ public class Global : HttpApplication
     protected void Application_Start(object sender, EventArgs e)
     {
         Basic_JobSchedulers.JobSchedulers.Initialize = true;
+        JALSALIA.Extensions.Member.Initialize = true;
+        JALSALIA.Extensions.MemberApplication.Initialize = true;
+        JALSALIA.Extensions.Dictionary.Initialize = true;
+        JALSALIA.Extensions.EventLog.Initialize = true;
+        JALSALIA.Extensions.ProgramLibrary.Initialize = true;
+        JALSALIA.Extensions.OnLineUsers.Initialize = true;
+        PlatformManage.Applications.Init();
+        PlatformManage.Style.Init();
     }
 
     protected void Session_Start(object sender, EventArgs e)

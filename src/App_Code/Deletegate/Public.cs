@@ -222,7 +222,7 @@ public static class Share
         else
         {
             //过滤 &        
-            content = content.Replace("&", "&amp");
+            content = content.Replace("&", "&amp;");
             //过滤<
             content = content.Replace("<", "&lt;");
             //过滤>

@@ -44,13 +44,13 @@ namespace Applications.MemberSystem
                 {
                     item.Name = Name;
                     GroupName = Name;
+                    result = true;
                 }
                 try
                 {
                     dc.SubmitChanges();
-                    result = true;
                 }
-                catch (Exception) { }
+                catch (Exception) { result = false; }
             }
             return result;
         }
@@ -113,6 +113,7 @@ namespace Applications.MemberSystem
                     var item = dc.App_RecentContact_Group.FirstOrDefault(it => it.MemberID == ID && it.Name == Name);
                     if (item == null)
                         dc.App_RecentContact_Group.InsertOnSubmit(group);
+                    else group = item;
                     dc.SubmitChanges();
                     result = new ContactGroup() { ID = group.ID, MemberID = group.MemberID, GroupName = group.Name};
                 }catch(Exception){}
@@ -154,14 +155,13 @@ namespace Applications.MemberSystem
                 if (item != null && dc.App_RecentContact.Where(it => it.GroupID == ID).Count() == 0)//没人员才允许删除
                 {
                     dc.App_RecentContact_Group.DeleteOnSubmit(item);
-                   
+                    result = true;
                 }
                 try
                 {
                     dc.SubmitChanges();
-                    result = true;
                 }
-                catch (Exception) { }
+                catch (Exception) { result = false; }
             }
             return result;
         }
