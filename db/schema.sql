@@ -752,6 +752,7 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [certName] varchar(500) NULL,
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
+);
 
 -- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
 CREATE TABLE dbo.E_Value_Compute_Model (

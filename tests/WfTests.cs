@@ -1,13 +1,83 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Web;
+using System.Web.SessionState;
+using System.Xml.Linq;
+using JALSALIA.Common;
 using JALSALIA.Extensions.Workflow;
+using JALSALIA.Members;
+using JALSALIA.Workflow;
 using Xunit;
+using FormParam = JALSALIA.Extensions.Workflow.FrameworkUtility.FormParam;
 
-public class WfTests
+public class WfTests : IDisposable
 {
+    // System.Web takes the configuration over when a request is made: the test's own is given back
+    static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+    static readonly object testConfig = configSystem.GetValue(null);
+
+    public WfTests()
+    {
+        TestDatabase.Start();
+    }
+
+    public void Dispose()
+    {
+        HttpContext.Current = null;
+        configSystem.SetValue(null, testConfig);
+    }
+
+    // a flow of two handcraft steps, one member each
+    static Flow CreateFlow(SimpleMemberInfo first, SimpleMemberInfo second)
+    {
+        Flow flow = FlowFactory.Instance().Create();
+        flow.Name = "收文";
+        HandcraftStep previous = null;
+        foreach (Tuple<string, SimpleMemberInfo> item in new[] { Tuple.Create("登记", first), Tuple.Create("批办", second) })
+        {
+            HandcraftStep step = (HandcraftStep)flow.CreateStep(HandcraftStepFactory.Instance());
+            step.Name = item.Item1;
+            step.DisposeScale = 100;
+            step.Handlers.Add(item.Item2);
+            if (previous == null) flow.FirstStep = step;
+            else previous.Nexts.Add(step);
+            previous = step;
+        }
+        flow.Update();
+        return flow;
+    }
+
+    // a request of the site with a session of the member, its response kept
+    static StringWriter Request(Guid memid)
+    {
+        StringWriter output = new StringWriter();
+        HttpContext context = new HttpContext(new HttpRequest("FlowSave.aspx", "http://localhost/FlowSave.aspx", ""), new HttpResponse(output));
+        SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wf", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        context.Session["memid"] = memid.ToString();
+        HttpContext.Current = context;
+        configSystem.SetValue(null, testConfig);
+        return output;
+    }
+
+    // a person in a new station, announced to the member cache as the site's member pages announce it
+    static Personnel Person(string name)
+    {
+        Dept root = JALSALIA.Members.Instance.GetRootDept();
+        Station station = new Station() { Name = "科员" };
+        root.InsertStation(station);
+        Personnel person = new Personnel() { Name = name, UserName = "w" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        station.InsertPersonnel(person);
+        JALSALIA.Extensions.Member.OnInsertEventHandler(new JALSALIA.Extensions.Member.InsertEventArgs(station, root));
+        return person;
+    }
+
     // an HTTP server on a free port that keeps the body of each request
     static HttpListener Listen(List<string> bodies, out string address)
     {
@@ -68,5 +138,265 @@ public class WfTests
         // one closing boundary, at the end
         Assert.Equal(2, bodies[0].Split(new[] { "-----------------------------7d5b915500cee--" }, StringSplitOptions.None).Length);
         Assert.EndsWith("-----------------------------7d5b915500cee--\r\n", bodies[0]);
+    }
+
+    [Fact]
+    public void C1_Buttons_of_a_step_are_installed_in_order_with_their_references_and_replaced()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        HandcraftStep step = (HandcraftStep)flow.Steps.Last();
+        WfButton[] buttons = new[] { "发送", "退回", "保存" }.Select(n => { WfButton b = WfButtonFactory.Instance().Create(); b.Name = n; b.Update(); return b; }).ToArray();
+        step.InstallWfButtonConfig(new[] {
+            new XElement("x", new XAttribute("id", buttons[1].Id), new XElement("reference", new XAttribute("id", buttons[0].Id)), new XElement("reference", new XAttribute("id", buttons[2].Id))),
+            new XElement("x", new XAttribute("id", buttons[0].Id)) });
+        WfButtonConfigFactory.Instance().Items.Clear();
+        Assert.Equal(new[] { "退回", "发送" }, step.GetWfButtonConfigs().OrderBy(p => p.Sequence).Select(p => p.WfButton.Name));
+        Assert.Equal(new[] { "发送", "保存" }, step.GetWfButtonConfigs().First(p => p.Sequence == 0).References.Select(p => p.Name));
+        step.InstallWfButtonConfig(new[] { new XElement("x", new XAttribute("id", buttons[2].Id)) });
+        Assert.Equal("保存", step.GetWfButtonConfigs().Single().WfButton.Name);
+        step.UnInstallWfButtonConfig();
+        Assert.Empty(step.GetWfButtonConfigs());
+    }
+
+    [Fact]
+    public void C2_Field_status_and_validation_of_a_step_are_kept_per_field()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        HandcraftStep step = (HandcraftStep)flow.FirstStep;
+        step.InstallWfDataFieldConfig(new[] {
+            new XElement("f", new XAttribute("dataset", "doc"), new XAttribute("field", "title"), new XAttribute("status", "0"), new XAttribute("checkstatus", "1")),
+            new XElement("f", new XAttribute("dataset", "doc"), new XAttribute("field", "memo"), new XAttribute("status", "2"), new XAttribute("checkstatus", "0")) });
+        WfDataFieldConfigFactory.Instance().Items.Clear();
+        Assert.Equal(new[] { "title:Write:NotEmptyValidate", "memo:Hidden:NotValidate" },
+            step.GetWfDataFieldConfigs().OrderBy(p => p.Sequence).Select(p => p.Field + ":" + p.FieldStatus + ":" + p.FieldValidateStatus));
+        Assert.Empty(((HandcraftStep)flow.Steps.Last()).GetWfDataFieldConfigs());
+    }
+
+    [Fact]
+    public void C3_Business_tables_of_a_flow_are_bound_with_the_master_marked()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        flow.InstallWfDataSet(new[] {
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "flow_doc"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "flow_doc_item"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "item_id")) });
+        WfDataSetFactory.Instance().Items.Clear();
+        Assert.Equal(new[] { "flow_doc:id:True", "flow_doc_item:item_id:False" }, flow.GetWfDataSets().OrderBy(p => p.DataSet).Select(p => p.DataSet + ":" + p.PrimaryKey + ":" + p.IsMaster));
+        flow.InstallWfDataSet(new[] { new XElement("d", new XAttribute("connection", "c"), new XAttribute("dataset", "t"), new XAttribute("ismaster", "yes"), new XAttribute("primarykey", "k")) });
+        Assert.True(flow.GetWfDataSets().Single().IsMaster);
+    }
+
+    [Fact]
+    public void C4_A_flow_published_as_a_program_is_deleted_at_run_time_with_all_it_carries()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        Request(Guid.NewGuid());
+        flow.InstallProgramsLibrary();
+        JALSALIA.ProgramLibrary.Program program = JALSALIA.ProgramLibrary.Instance.GetPrograms().Single(p => p.Code == flow.Id.ToString());
+        Assert.Equal("/PlatformApplications/WfPage/Default.aspx?flowid=" + flow.Id, program.URL);
+        Assert.Equal("收文", program.Title);
+        flow.Name = "发文";
+        flow.InstallProgramsLibrary();
+        Assert.Equal("发文", JALSALIA.ProgramLibrary.Instance.GetPrograms().Single(p => p.Code == flow.Id.ToString()).Title);
+
+        WfButton button = WfButtonFactory.Instance().Create();
+        button.Update();
+        ((HandcraftStep)flow.FirstStep).InstallWfButtonConfig(new[] { new XElement("x", new XAttribute("id", button.Id)) });
+        ((HandcraftStep)flow.FirstStep).InstallWfDataFieldConfig(new[] { new XElement("f", new XAttribute("dataset", "t"), new XAttribute("field", "a"), new XAttribute("status", "1"), new XAttribute("checkstatus", "0")) });
+        flow.InstallWfDataSet(new[] { new XElement("d", new XAttribute("connection", "c"), new XAttribute("dataset", "t"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "k")) });
+        HandcraftStep first = (HandcraftStep)flow.FirstStep;
+        flow.DeleteFlowRuntime();
+        Assert.Empty(first.GetWfButtonConfigs());
+        Assert.Empty(first.GetWfDataFieldConfigs());
+        Assert.Empty(flow.GetWfDataSets());
+        Assert.DoesNotContain(JALSALIA.ProgramLibrary.Instance.GetPrograms(), p => p.Code == flow.Id.ToString());
+        FlowFactory.Instance().Items.Clear();
+        Assert.Null(FlowFactory.Instance().Load(flow.Id));
+    }
+
+    // the site's start registers the standard handlers on every task executed (Global.asax's class)
+    static readonly EventHandler<RuntimeEventArgs> siteStart = (EventHandler<RuntimeEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<RuntimeEventArgs>),
+        typeof(Global).GetMethod("RegisterWorkflowEvents", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
+
+    static RuntimeContext Context(Task task, Guid user)
+    {
+        return new RuntimeContext() { CurrentFlow = task.Flow, CurrentStep = task.Step, CurrentTask = task, CurrentFlowInstance = task.FlowInstance, CurrentUser = new SimpleMemberInfo(user), Name = "关于年检的通知", DisposeType = FlowInstanceDisposeType.Submit, FormParams = new XElement("params") };
+    }
+
+    [Fact]
+    public void C7_Standard_handlers_queue_the_to_do_message_call_the_step_hook_and_clear_the_messages_at_completion()
+    {
+        Personnel clerk = Person("李一"), head = Person("李二");
+        Flow flow = CreateFlow(new SimpleMemberInfo(clerk.ID), new SimpleMemberInfo(head.ID));
+        List<string> hooks = new List<string>();
+        string address;
+        HttpListener listener = Listen(hooks, out address);
+        flow.FirstStep.OnSubmitAfterEvent = address + "after";
+        flow.FirstStep.Update();
+        JALSALIA.Workflow.Task.Executing += siteStart;
+        try
+        {
+            StringWriter output = Request(clerk.ID);
+            Task task = flow.CreateInstance(Guid.NewGuid()).CreateTask(flow.FirstStep);
+            task.Execute(Context(task, clerk.ID));
+            Task next = (Task)task.Nexts.Single().Next;
+            Basic_Messages.Messages.Message todo = Basic_Messages.Messages.FindMessages(null, next.Id.ToString(), null, Guid.Empty, null, null, null).Single();
+            Assert.Equal("待办任务", todo.Title);
+            Assert.Equal("李二", todo.UserName);
+            Assert.Contains("&taskid=" + next.Id + "&", todo.URL);
+            Assert.Contains("工作已发送", output.ToString());
+            Assert.Contains("<param name=\"currenttask\">" + task.Id + "</param>", hooks.Single());
+
+            output = Request(head.ID);
+            next.Execute(Context(next, head.ID));
+            Assert.True(next.FlowInstance.IsCompleted);
+            Assert.Empty(Basic_Messages.Messages.FindMessages(null, next.Id.ToString(), null, Guid.Empty, null, null, null));
+            Assert.Single(hooks);
+        }
+        finally
+        {
+            JALSALIA.Workflow.Task.Executing -= siteStart;
+            listener.Stop();
+        }
+    }
+
+    [Fact]
+    public void C6_Form_parameters_read_the_form_XML_and_write_back_only_the_params_it_carries()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        XElement xml = XElement.Parse("<params><param name='flow'><param name='id'>" + flow.Id + "</param></param>"
+            + "<param name='step'><param name='id'>" + flow.FirstStep.Id + "</param><param name='archive'><param name='type'>1</param><param name='point'></param></param></param>"
+            + "<param name='disposetype'>submit</param><param name='topic'>doc.title</param>"
+            + "<param name='dataset'><param name='name'>Doc</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>"
+            + "<param name='field'><param name='name'>id</param><param name='datatype'>int</param><param name='status'>1</param><param name='validatestatus'>0</param><param name='controltype'>text</param><param name='defaultvalue'/><param name='extendedproperty'/></param>"
+            + "<param name='field'><param name='name'>title</param><param name='datatype'>string</param><param name='status'/><param name='validatestatus'/><param name='controltype'>text</param><param name='defaultvalue'/><param name='extendedproperty'/></param>"
+            + "</param><param name='rows'><param name='row'><param name='id'>7</param><param name='title'>年检</param></param></param></param></params>");
+        FormParam param = new FormParam(xml);
+        Assert.Same(flow, param.Flow);
+        Assert.Equal("登记", param.Step.Name);
+        Assert.Null(param.FlowInstance);
+        Assert.Equal(ArchiveType.Archive, param.ArchiveType);
+        FormParam.FormDataSet doc = param.DataSets.GetDataSet("doc");
+        Assert.True(doc.IsMaster);
+        Assert.True(doc.GetField("ID").IsPrimaryKey);
+        Assert.Equal(FieldStatusType.ReadOnly, doc.GetField("id").Status);
+        // a field without a status or validation is shown, its validation unknown
+        Assert.Equal(FieldStatusType.Visable, doc.GetField("title").Status);
+        Assert.Equal(FieldValidateStatusType.Unknown, doc.GetField("title").ValidateStatus);
+        FormParam.FormDataSet.FormCell cell = doc.GetRow().GetCell("Title");
+        Assert.Equal("string", cell.DataType);
+        Assert.False(cell.IsPrimaryKey);
+        cell.Value = "复检<b>";
+        param.ArchivePoint = "公文/2026";
+        param.HasSign = "1";
+        Assert.Contains("<![CDATA[复检<b>]]>", xml.ToString());
+        Assert.Equal("公文/2026", new FormParam(xml).ArchivePoint);
+        Assert.Equal(string.Empty, param.HasSign);
+        Assert.Null(doc.GetRow(1));
+        Assert.Contains(">收文-登记</font>", flow.FirstStep.ShowFormHead("市政府"));
+    }
+
+    [Fact]
+    public void C10_Flow_page_code_follows_the_form_controls_and_the_page_is_installed_as_a_program()
+    {
+        List<PlatformApplications.PageDesigner.JALSALIAFlowControl> controls = PlatformApplications.PageDesigner.PageFactory.FromJson<PlatformApplications.PageDesigner.JALSALIAFlowControl>(
+            "[{\"CtrlName\":\"JALSALIAFlowWord\",\"Field\":\"doc.body\",\"TxtValue\":\"\"},{\"CtrlName\":\"JALSALIAFlowHtmlEditor\",\"Field\":\"doc.content\",\"TxtValue\":\"'无'\"}]").ToList();
+        Assert.Contains("FormParam.Topic = \"doc.title\";", PlatformApplications.PageDesigner.PageFactory.GenPageHead("doc", "doc.title"));
+        string defaults = PlatformApplications.PageDesigner.PageFactory.GenSetDefaultValue("doc", controls);
+        Assert.Contains("dataset.GetField(\"body\").DefaultValue = \"/PublicFunction/FlowHTC/Archives.doc\";", defaults);
+        Assert.Contains("dataset.GetField(\"content\").DefaultValue = \"无\";", defaults);
+        Assert.Contains("doc_field_content.ControlType = \"flowhtmleditor\";", PlatformApplications.PageDesigner.PageFactory.GenSetFieldValue("doc", controls));
+        // the editor's files are shown from the folder that FlowSave saves them in, named after the field
+        Assert.Contains("FormParam.FlowInstance.GetBasePath() + \"files/content\"", PlatformApplications.PageDesigner.PageFactory.GenSetValue("doc", controls));
+
+        string code = "page" + Guid.NewGuid().ToString("N");
+        PlatformApplications.PageDesigner.PageFactory.InstallAppliction(code, "/Flows/doc.aspx");
+        PlatformApplications.PageDesigner.PageFactory.InstallAppliction(code, "/Flows/doc2.aspx");
+        JALSALIA.ProgramLibrary.Program program = JALSALIA.ProgramLibrary.Instance.GetPrograms().Single(p => p.Code == code);
+        Assert.Equal("/Flows/doc2.aspx", program.URL);
+        Assert.Equal("flowpage", program.ProgramSort);
+        PlatformApplications.PageDesigner.PageFactory.UninstallApplication(code);
+        Assert.DoesNotContain(JALSALIA.ProgramLibrary.Instance.GetPrograms(), p => p.Code == code);
+    }
+
+    [Fact]
+    public void C11_Viewer_helpers_name_departments_and_cut_long_text()
+    {
+        Dept a = new Dept() { Name = "档案科" }, b = new Dept() { Name = "法规科" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(a);
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(b);
+        PublicFunction function = new PublicFunction();
+        Assert.Equal(new[] { "档案科", "法规科" }, function.GetDeptName(a.ID + ";" + b.ID + ";").Split(',').OrderBy(p => p));
+        Assert.Equal("abcdef...", function.CutString("  abcdefghij ", 3, null));
+        Assert.Equal("abcdefghij", function.CutString("abcdefghij", 5, "…"));
+        Assert.Equal(string.Empty, function.FormatDate(""));
+        a.Delete();
+        b.Delete();
+    }
+
+    [Fact]
+    public void C12_Keys_convert_between_int_and_guid_and_dates_read_in_Chinese()
+    {
+        Assert.Equal(new Guid("00000000-0000-0000-0000-000000000042"), 42.ToGuid());
+        Assert.Equal(Guid.Empty, (-1).ToGuid());
+        Assert.Equal(42, 42.ToGuid().ToInt());
+        Assert.Equal(0, new Guid("0000000a-0000-0000-0000-000000000000").ToInt());
+        Assert.Equal("42", Utility.ConvertFieldValue(typeof(int), 42.ToGuid().ToString()));
+        Assert.Equal("17", Utility.ConvertFieldValue(typeof(int), "17"));
+        Assert.Equal("二○一○年三月五日", new DateTime(2010, 3, 5).ToChineseFormat());
+        Assert.Equal("二○二六年十二月三十一日", new DateTime(2026, 12, 31).ToChineseFormat());
+    }
+
+    static string Post(int port, string form)
+    {
+        using (WebClient client = new WebClient())
+        {
+            client.Encoding = Encoding.UTF8;
+            client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+            return client.UploadString("http://127.0.0.1:" + port + "/FlowSave.aspx", form);
+        }
+    }
+
+    [Fact]
+    public void C5_The_flow_save_page_stops_a_form_without_a_master_table_and_a_task_closed_by_its_group()
+    {
+        string top = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh")))
+            top = Path.GetDirectoryName(top);
+        Process.Start(new ProcessStartInfo("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
+        // the database of web/Web.config, with a flow, an instance and a task closed because another of its group handled it
+        SqlServer.Server database = new SqlServer.Server();
+        // the port is the site's; another run of the site's tests may hold it for a while
+        for (int i = 0; ; i++)
+        {
+            try { database.Start(14330, Path.Combine(top, "db/schema.sql"), null); break; }
+            catch (SocketException) { if (i == 120) throw; System.Threading.Thread.Sleep(1000); }
+        }
+        Guid flow = Guid.NewGuid(), instance = Guid.NewGuid(), task = Guid.NewGuid();
+        using (SqlConnection connection = new SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false"))
+        {
+            connection.Open();
+            new SqlCommand("insert into Basic_WfFlow (Id, Name) values ('" + flow + "', '收文'); "
+                + "insert into Basic_WfFlowInstance (Id, FlowId, Name, IsCompleted, CreateDatetime) values ('" + instance + "', '" + flow + "', '年检', 0, getdate()); "
+                + "insert into Basic_WfTask (Id, FlowInstanceId, StepId, GroupId, ReceiveDatetime, Status) values ('" + task + "', '" + instance + "', '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', getdate(), " + (int)(TaskStatus.Completed | TaskStatus.一人处理即可) + ")", connection).ExecuteNonQuery();
+        }
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        Process host = Process.Start(new ProcessStartInfo("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web") { WorkingDirectory = top, UseShellExecute = false, RedirectStandardOutput = true });
+        try
+        {
+            host.StandardOutput.ReadLine();
+            string flowParam = "<param name='flow'><param name='id'>" + flow + "</param></param>";
+            Assert.Contains("其他人先于你处理完成，你的处理将不被系统保存",
+                Post(port, "sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "<param name='task'><param name='id'>" + task + "</param></param></params>")));
+            Assert.Contains("参数不够，流程执行过程终止",
+                Post(port, "sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "</params>")));
+        }
+        finally
+        {
+            host.Kill();
+            database.Stop();
+        }
     }
 }

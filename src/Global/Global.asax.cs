@@ -17,6 +17,7 @@ public class Global : HttpApplication
         JALSALIA.Extensions.OnLineUsers.Initialize = true;
         PlatformManage.Applications.Init();
         PlatformManage.Style.Init();
+        JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
     }
 
     protected void Session_Start(object sender, EventArgs e)
@@ -25,5 +26,26 @@ public class Global : HttpApplication
 
     protected void Session_End(object sender, EventArgs e)
     {
+    }
+
+    /// <summary>
+    /// 为每个执行的任务注册标准的运行时事件处理
+    /// </summary>
+    private static void RegisterWorkflowEvents(object sender, JALSALIA.Workflow.RuntimeEventArgs e)
+    {
+        JALSALIA.Workflow.Task task = (JALSALIA.Workflow.Task)sender;
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceStartedEvent(task.FlowInstance);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceCompletedEvent(task.FlowInstance);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmittingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmitedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskCallBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskCallBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterCustomEvent(task);
     }
 }

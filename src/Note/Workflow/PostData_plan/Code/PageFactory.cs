@@ -18,7 +18,7 @@ using System.Data.Linq;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using JALSALIA.Extensions.Workflow;
-using static JALSALIA.Extensions.Member;
+using Member = JALSALIA.Extensions.Member;
 using JALSALIA.Members;
 using Members = JALSALIA.Members;
 using System.Reflection;
