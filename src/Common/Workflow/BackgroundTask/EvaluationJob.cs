@@ -4,7 +4,7 @@ using System.Linq;
 using Basic_JobSchedulers;
 using Applications.Evaluation;
 using System.Text;
-using Applications.SMS;
+using Applications.SMS2;
 
 namespace JALSALIA.Applications.Evaluation
 {
