@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Web;
 using System.Web.SessionState;
@@ -345,58 +343,39 @@ public class WfTests : IDisposable
         Assert.Equal("二○一○年三月五日", new DateTime(2010, 3, 5).ToChineseFormat());
         Assert.Equal("二○二六年十二月三十一日", new DateTime(2026, 12, 31).ToChineseFormat());
     }
+}
 
-    static string Post(int port, string form)
+public class WfSiteTests : IClassFixture<OrgSite>
+{
+    readonly OrgSite _Site;
+
+    public WfSiteTests(OrgSite site)
+    {
+        _Site = site;
+    }
+
+    string Post(string form)
     {
         using (WebClient client = new WebClient())
         {
             client.Encoding = Encoding.UTF8;
             client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            return client.UploadString("http://127.0.0.1:" + port + "/FlowSave.aspx", form);
+            return client.UploadString(_Site.Url + "FlowSave.aspx", form);
         }
     }
 
     [Fact]
     public void C5_The_flow_save_page_stops_a_form_without_a_master_table_and_a_task_closed_by_its_group()
     {
-        string top = Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(top, "start.sh")))
-            top = Path.GetDirectoryName(top);
-        Process.Start(new ProcessStartInfo("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
-        // the database of web/Web.config, with a flow, an instance and a task closed because another of its group handled it
-        SqlServer.Server database = new SqlServer.Server();
-        // the port is the site's; another run of the site's tests may hold it for a while
-        for (int i = 0; ; i++)
-        {
-            try { database.Start(14330, Path.Combine(top, "db/schema.sql"), null); break; }
-            catch (SocketException) { if (i == 120) throw; System.Threading.Thread.Sleep(1000); }
-        }
+        // a flow, an instance and a task closed because another of its group handled it
         Guid flow = Guid.NewGuid(), instance = Guid.NewGuid(), task = Guid.NewGuid();
-        using (SqlConnection connection = new SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false"))
-        {
-            connection.Open();
-            new SqlCommand("insert into Basic_WfFlow (Id, Name) values ('" + flow + "', '收文'); "
-                + "insert into Basic_WfFlowInstance (Id, FlowId, Name, IsCompleted, CreateDatetime) values ('" + instance + "', '" + flow + "', '年检', 0, getdate()); "
-                + "insert into Basic_WfTask (Id, FlowInstanceId, StepId, GroupId, ReceiveDatetime, Status) values ('" + task + "', '" + instance + "', '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', getdate(), " + (int)(TaskStatus.Completed | TaskStatus.一人处理即可) + ")", connection).ExecuteNonQuery();
-        }
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        Process host = Process.Start(new ProcessStartInfo("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web") { WorkingDirectory = top, UseShellExecute = false, RedirectStandardOutput = true });
-        try
-        {
-            host.StandardOutput.ReadLine();
-            string flowParam = "<param name='flow'><param name='id'>" + flow + "</param></param>";
-            Assert.Contains("其他人先于你处理完成，你的处理将不被系统保存",
-                Post(port, "sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "<param name='task'><param name='id'>" + task + "</param></param></params>")));
-            Assert.Contains("参数不够，流程执行过程终止",
-                Post(port, "sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "</params>")));
-        }
-        finally
-        {
-            host.Kill();
-            database.Stop();
-        }
+        new SqlCommand("insert into Basic_WfFlow (Id, Name) values ('" + flow + "', '收文'); "
+            + "insert into Basic_WfFlowInstance (Id, FlowId, Name, IsCompleted, CreateDatetime) values ('" + instance + "', '" + flow + "', '年检', 0, getdate()); "
+            + "insert into Basic_WfTask (Id, FlowInstanceId, StepId, GroupId, ReceiveDatetime, Status) values ('" + task + "', '" + instance + "', '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', getdate(), " + (int)(TaskStatus.Completed | TaskStatus.一人处理即可) + ")", _Site.Db).ExecuteNonQuery();
+        string flowParam = "<param name='flow'><param name='id'>" + flow + "</param></param>";
+        Assert.Contains("其他人先于你处理完成，你的处理将不被系统保存",
+            Post("sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "<param name='task'><param name='id'>" + task + "</param></param></params>")));
+        Assert.Contains("参数不够，流程执行过程终止",
+            Post("sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "</params>")));
     }
 }
