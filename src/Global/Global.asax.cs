@@ -29,10 +29,11 @@ public class Global : HttpApplication
     }
 
     /// <summary>
-    /// 为每个执行的任务注册标准的运行时事件处理
+    /// 为站点请求中执行的每个任务注册标准的运行时事件处理（处理结果写入请求的响应）
     /// </summary>
     private static void RegisterWorkflowEvents(object sender, JALSALIA.Workflow.RuntimeEventArgs e)
     {
+        if (HttpContext.Current == null) return;
         JALSALIA.Workflow.Task task = (JALSALIA.Workflow.Task)sender;
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceStartedEvent(task.FlowInstance);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceCompletedEvent(task.FlowInstance);
