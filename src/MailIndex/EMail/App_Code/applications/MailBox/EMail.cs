@@ -119,6 +119,8 @@ namespace PlatformManage
     using JALSALIA;
     using JALSALIA.Members;
     using Members = JALSALIA.Members;
+    using Extensions = JALSALIA.Extensions;
+    using MemberApplication = JALSALIA.MemberApplication;
 
     public static class Style
     {
