@@ -696,3 +696,68 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [CompleteDatetime] datetime NULL,
     [Status] int NOT NULL DEFAULT 0
 );
+-- info: archives center (公文中心), red heads; the root directories of the information and archives centers
+CREATE TABLE [dbo].[App_Archives_Directory] (
+    [ID] UniqueIdentifier NOT NULL,
+    [ParentID] VarChar(MAX) NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [Code] VarChar(100) NOT NULL,
+    [ChildDirAppend] VarChar(MAX) NOT NULL,
+    [DirManage] VarChar(MAX) NOT NULL,
+    [DirRead] VarChar(MAX) NOT NULL,
+    [DocRelease] VarChar(MAX) NOT NULL,
+    [Taxis] Int NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_Document] (
+    [ID] UniqueIdentifier NOT NULL,
+    [DirID] UniqueIdentifier NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [ThemeWord] VarChar(500) NOT NULL,
+    [ArchivesWord] VarChar(500) NOT NULL,
+    [ArchivesNumber] VarChar(500) NOT NULL,
+    [ArchivesUnit] VarChar(500) NOT NULL,
+    [PDate] DateTime NOT NULL,
+    [Content] Text NOT NULL,
+    [ContentText] Text NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_ReadLog] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ReadDate] DateTime NOT NULL,
+    [ReadPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([ArchivesID], [UserID], [ReadDate])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_ModifyLog] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ModifiedDate] DateTime NOT NULL,
+    [ModifiedPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([ArchivesID], [UserID], [ModifiedDate])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_Purview] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [MemberID] UniqueIdentifier NOT NULL,
+    PRIMARY KEY ([ArchivesID], [MemberID])
+)
+GO
+CREATE TABLE [dbo].[App_RedHead] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [name] VarChar(8000) NULL,
+    [depts] VarChar(8000) NULL,
+    [content] VarChar(8000) NULL,
+    [datetime] DateTime NULL,
+    [type] VarChar(8000) NULL,
+    [comment] VarChar(8000) NULL
+)
+GO
+-- each center's root directory, open to everyone (empty permission lists) until its managers are set
+INSERT INTO [dbo].[App_Info_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a1', '', '信息中心', 'InfoCenter', '', '', '', '', 1)
+GO
+INSERT INTO [dbo].[App_Archives_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a2', '', '公文中心', 'ArchivesCenter', '', '', '', '', 1)
+GO

@@ -17,6 +17,8 @@ public class Global : HttpApplication
         JALSALIA.Extensions.OnLineUsers.Initialize = true;
         PlatformManage.Applications.Init();
         PlatformManage.Style.Init();
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.InfoCenter.Manage).TypeHandle);
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
     }
 
     protected void Session_Start(object sender, EventArgs e)

@@ -452,7 +452,7 @@ public static class Share
             {
                 if (!IsAbsolutePath(Path))
                 {
-                    IsRelativePath = (Path.IndexOf("\\") < 0);
+                    IsRelativePath = (Path.IndexOf("\\") < 0 && !System.IO.Directory.Exists(Path) && !System.IO.File.Exists(Path));
                 }
             }
             return IsRelativePath;

@@ -23,7 +23,7 @@ namespace Applications.InfoCenter
         internal const string ContentFolderName = "Content";
         internal const string AccessoryFolderName = "Accessory";
         internal const string FolderName = "InfoCenter";
-        private Share.Directory directory;
+        private Directory directory;
         internal DataClassesDataContext dataContext;
         private JALSALIA.Members.Personnel personnel;
         private string[] memberList;
@@ -34,7 +34,7 @@ namespace Applications.InfoCenter
             get
             {
                 Document document = new Document();
-                document.directory = Share.Directory.Instance;
+                document.directory = Directory.Instance;
                 document.dataContext = document.directory.dataContext;
                 document.personnel = document.directory.personnel;
                 document.memberList = document.directory.memberList;
@@ -56,16 +56,16 @@ namespace Applications.InfoCenter
             string[] purviews;
             if (document != null)
             {
-                if (directory.IsHavePopedom(document.DirID, Share.Directory.Popedom.DirManage))
+                if (directory.IsHavePopedom(document.DirID, Directory.Popedom.DirManage))
                 {
                     return true;
                 }
-                if (directory.IsHavePopedom(document.DirID, Share.Directory.Popedom.DirRead))
+                if (directory.IsHavePopedom(document.DirID, Directory.Popedom.DirRead))
                 {
                     if (document.promulgator.Equals(personnel.ID)) return true;
                     if (popedom == Popedom.DocRead)
                     {
-                        purviews = document.App_Info_Purview.Select(p => p.MemberID.ToString()).ToArray();
+                        purviews = dataContext.App_Info_Purview.Where(p => p.InfoID.Equals(id)).Select(p => p.MemberID).ToArray().Select(p => p.ToString()).ToArray();
                         if (purviews.Length == 0 || memberList.Intersect(purviews).Count() > 0)
                         {
                             return true;
@@ -222,7 +222,7 @@ namespace Applications.InfoCenter
         /// <returns></returns>
         public Guid Insert(Guid DirId, String title, String index, String author, String source, string purview, DateTime disabledDate, String saveLocus, String texttype, String content, String contentText, String contentPath, String accessoryPath)
         {
-            if (!directory.IsHavePopedom(DirId, Share.Directory.Popedom.DocRelease))
+            if (!directory.IsHavePopedom(DirId, Directory.Popedom.DocRelease))
             {
                 throw new Exception("拒绝的权限！");
             }
@@ -346,7 +346,7 @@ namespace Applications.InfoCenter
             {
                 throw new Exception("缺少文档阅读权！");
             }
-            if (!directory.IsHavePopedom(DirId, Share.Directory.Popedom.DocRelease))
+            if (!directory.IsHavePopedom(DirId, Directory.Popedom.DocRelease))
             {
                 throw new Exception("缺少目录的文档发布权！");
             }
@@ -371,7 +371,7 @@ namespace Applications.InfoCenter
                 texttype = TextType.HTML.ToString();
                 content = document.Content;
             }
-            Guid NewDocId = Manage.InsertDocument(DirId, document.Title, document.Index, document.author, document.Source, personnel.ID, personnel.Name, String.Join(";", document.App_Info_Purview.Select(p => p.MemberID.ToString()).ToArray()), document.DisabledDate, document.SaveLocus, texttype, content, document.ContentText, GetContentPathById(DocId), GetAccessoryPathById(DocId));
+            Guid NewDocId = Manage.InsertDocument(DirId, document.Title, document.Index, document.author, document.Source, personnel.ID, personnel.Name, String.Join(";", dataContext.App_Info_Purview.Where(p => p.InfoID.Equals(DocId)).Select(p => p.MemberID).ToArray().Select(p => p.ToString()).ToArray()), document.DisabledDate, document.SaveLocus, texttype, content, document.ContentText, GetContentPathById(DocId), GetAccessoryPathById(DocId));
             if (model != null)
             {
                 Manage.InsertDocumentModifyLog(NewDocId, model.UserID, model.ModifiedPersonName, model.ModifiedDate);
@@ -401,7 +401,7 @@ namespace Applications.InfoCenter
             {
                 throw new Exception("缺少文档管理权！");
             }
-            if (!directory.IsHavePopedom(DirId, Share.Directory.Popedom.DocRelease))
+            if (!directory.IsHavePopedom(DirId, Directory.Popedom.DocRelease))
             {
                 throw new Exception("缺少目录的文档发布权！");
             }
@@ -410,13 +410,14 @@ namespace Applications.InfoCenter
                 App_Info_Document document = dataContextNew.App_Info_Document.Where(d => d.ID == DocId).FirstOrDefault();
                 String OldDirTitle = directory.GetTitleById(document.DirID);
                 String NewDirTitle = directory.GetTitleById(DirId);
+                Guid OldDirId = document.DirID;
                 document.DirID = DirId;
                 dataContextNew.SubmitChanges();
                 Manage.InsertDocumentModifyLog(DocId, personnel.ID, personnel.Name);
                 JALSALIA.Extensions.EventLog.InsertLog(new JALSALIA.EventLog.Log
                 {
                     Computer = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"],
-                    Data = String.Format("把“{0}”(ID:{1})目录下的“{2}”(ID:{3})文档移动到“{4}”(ID:{5})目录下！", OldDirTitle, document.DirID, document.Title, DocId, NewDirTitle, DirId),
+                    Data = String.Format("把“{0}”(ID:{1})目录下的“{2}”(ID:{3})文档移动到“{4}”(ID:{5})目录下！", OldDirTitle, OldDirId, document.Title, DocId, NewDirTitle, DirId),
                     Level = System.Diagnostics.EventLogEntryType.Information,
                     Opcode = "修改",
                     TimeCreated = System.DateTime.Now,
@@ -437,11 +438,11 @@ namespace Applications.InfoCenter
             String RelativePath = GetContentPathById(id);
             if (TextType.WORD.ToString().Equals(document.TextType, StringComparison.OrdinalIgnoreCase))
             {
-                RelativePath += "Content.MHT";
+                RelativePath += "content.mht";
             }
             else if (TextType.EXCEL.ToString().Equals(document.TextType, StringComparison.OrdinalIgnoreCase))
             {
-                RelativePath += "Content.MHT";
+                RelativePath += "content.mht";
             }
             if (File.Exists(IO.GetAbsolutePath(RelativePath)))
             {

@@ -24,6 +24,7 @@ namespace Applications.ArchivesCenter
 
             JALSALIA.Extensions.Member.OnDelete +=new JALSALIA.Extensions.Member.DeleteEventHandler(Member_OnDelete);
             JALSALIA.Extensions.Member.OnUpdate += new JALSALIA.Extensions.Member.UpdateEventHandler(Member_OnUpdate);
+            JALSALIA.Extensions.Member.OnInsert += delegate { UpdateXML(); };
         }
 
         /// <summary>

@@ -36,6 +36,7 @@ namespace Applications.InfoCenter
             UpdateXML();
             JALSALIA.Extensions.Member.OnDelete += new JALSALIA.Extensions.Member.DeleteEventHandler(Member_OnDelete);
             JALSALIA.Extensions.Member.OnUpdate += new JALSALIA.Extensions.Member.UpdateEventHandler(Member_OnUpdate);
+            JALSALIA.Extensions.Member.OnInsert += delegate { UpdateXML(); };
         }
 
         private static void Member_OnUpdate(object sender, JALSALIA.Extensions.Member.UpdateEventArgs e)
@@ -404,7 +405,7 @@ namespace Applications.InfoCenter
             }
             using (DataClassesDataContext dataBase = new DataClassesDataContext())
             {
-                var app_Dirs = (from d in dataBase.App_Info_Directory where d.ParentID.EndsWith(parentXElement.Attribute("ID").Value) select d).ToArray();
+                var app_Dirs = (from d in dataBase.App_Info_Directory where d.ParentID.EndsWith(parentXElement.Attribute("ID") == null ? string.Empty : parentXElement.Attribute("ID").Value) select d).ToArray();
                 for (int i = 0; i < tmpXElement.Count; i++)
                 {
                     app_Dirs.Where(d => d.ID.Equals(Share.ID.GetIdByString(tmpXElement[i].Attribute("ID").Value))).FirstOrDefault().Taxis = i;

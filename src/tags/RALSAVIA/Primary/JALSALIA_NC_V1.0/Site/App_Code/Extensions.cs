@@ -36,7 +36,7 @@ public static class Extensions
             String tmpPattern = System.Text.RegularExpressions.Regex.Escape((tmpDirectoryInfo.FullName.EndsWith("\\") ? tmpDirectoryInfo.FullName : tmpDirectoryInfo.FullName + "\\"));
             String tmpDestDirectoryName = System.Text.RegularExpressions.Regex.Replace(tmpFileInfo.DirectoryName + "\\", tmpPattern, destDirectoryName, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             System.IO.Directory.CreateDirectory(tmpDestDirectoryName);
-            tmpFileInfo.CopyTo(tmpDestDirectoryName + "\\" + tmpFileInfo.Name, overwrite);
+            tmpFileInfo.CopyTo(tmpDestDirectoryName + tmpFileInfo.Name, overwrite);
         }
         return;
     }

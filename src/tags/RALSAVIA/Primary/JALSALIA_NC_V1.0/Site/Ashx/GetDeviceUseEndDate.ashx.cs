@@ -35,7 +35,7 @@ public class Device
         }
         MyReader.Close();
         MyReader.Dispose();
-        Conn.Close();
+        Conn.CloseJalsalia();
         return Result.ToString();
     }
     #endregion
