@@ -696,6 +696,42 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [CompleteDatetime] datetime NULL,
     [Status] int NOT NULL DEFAULT 0
 );
+
+-- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
+CREATE TABLE dbo.E_Value_Compute_Model (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    CodeContent ntext NULL
+);
+CREATE TABLE dbo.E_ModelItem (
+    ItemID uniqueidentifier NOT NULL PRIMARY KEY,
+    ItemName nvarchar(200) NULL,
+    Comment nvarchar(1000) NULL,
+    Create_MemID uniqueidentifier NULL,
+    Create_DateTime datetime NULL,
+    Code nvarchar(100) NULL,
+    value_compute_model_id uniqueidentifier NULL,
+    Status int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.ExamineRecord (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Member nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NOT NULL,
+    TakeDateTime datetime NOT NULL,
+    ValidFlag int NOT NULL DEFAULT 1
+);
+CREATE TABLE dbo.E_Task (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    number nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NULL,
+    R_Value float NULL
+);
+CREATE TABLE dbo.E_Task_Details (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Task_ID uniqueidentifier NOT NULL,
+    Parent_Model_ID uniqueidentifier NULL,
+    Child_Model_ID uniqueidentifier NULL,
+    [Value] float NULL
+);
 -- info: archives center (公文中心), red heads; the root directories of the information and archives centers
 CREATE TABLE [dbo].[App_Archives_Directory] (
     [ID] UniqueIdentifier NOT NULL,
