@@ -31,7 +31,8 @@ public class InfoTests : IDisposable
     public InfoTests()
     {
         TestDatabase.Start();
-        Request(null);
+        // the member caches, as the site's start builds them, before a request takes the configuration
+        JALSALIA.Extensions.MemberApplication.Initialize = true;
         Member.Initialize = true;
     }
 
@@ -172,5 +173,148 @@ public class InfoTests : IDisposable
         Assert.Null(document.GetDocumentById(id));
         Assert.Equal(1, Logs("信息中心", "修改", "庚", "(ID:" + dir + ")目录下的“周报（二）”"));
         Assert.Equal(1, Logs("信息中心", "删除", "庚", "批量删除"));
+    }
+
+    [Fact]
+    public void G2_Only_the_readers_of_a_document_read_it_and_a_copy_keeps_them()
+    {
+        Personnel admin = User("辛"), reader = User("壬"), other = User("癸");
+        Request(admin);
+        Guid dir = InfoDirectory.Instance.Insert(InfoRoot, "内参", "", Ids(admin), None, None, Ids(reader, other));
+        string word = Path.Combine(Folder("x.mht"), "x.mht");
+        Guid id = Document.Instance.Insert(dir, "内参一", "", "辛", "", reader.ID.ToString(), DateTime.Now.AddDays(1), "", "WORD", word, "", "", "");
+        Assert.EndsWith("/Content/content.mht", Document.Instance.GetContentFile(id));
+        Guid copy = Document.Instance.Copy(id, dir);
+        Assert.Equal(new[] { reader.ID }, Document.Instance.GetDocumentPurviewById(copy));
+        Request(reader);
+        Assert.True(Document.Instance.IsHavePopedom(id, Document.Popedom.DocRead));
+        Assert.False(Document.Instance.IsHavePopedom(id, Document.Popedom.DocManage));
+        Assert.Throws<Exception>(() => Document.Instance.Delete(id));
+        Request(other);
+        Assert.False(Document.Instance.IsHavePopedom(id, Document.Popedom.DocRead));
+        Assert.Null(Document.Instance.GetDocumentById(id));
+        Assert.Empty(InfoDirectory.Instance.GetDocumentsById(dir));
+    }
+
+    [Fact]
+    public void G3_Archives_directories_made_renamed_sorted_moved_and_deleted_with_rights_checked_and_logged()
+    {
+        Personnel admin = User("子"), reader = User("丑");
+        Request(admin);
+        Guid dept = ArchivesDirectory.Instance.Insert(ArchivesRoot, "收文", "", Ids(admin), None, None, Ids(reader));
+        Guid a = ArchivesDirectory.Instance.Insert(dept, "来文", "", Ids(admin), None, None, Ids(reader));
+        Guid b = ArchivesDirectory.Instance.Insert(dept, "函件", "", None, None, None, None);
+        ArchivesDirectory.Instance.Taxis(dept, new[] { b, a });
+        ArchivesDirectory.Instance.Update(a, "上级来文", "", Ids(admin), None, None, Ids(reader));
+        ArchivesDirectory.Instance.Move(a, b);
+        Assert.Equal(new[] { b }, ArchivesDirectory.Instance.GetChildIDById(dept));
+        Assert.Equal("上级来文", ArchivesDirectory.Instance.GetTitleById(ArchivesDirectory.Instance.GetChildIDById(b)[0]));
+        Request(reader);
+        Assert.Equal("收文", ArchivesDirectory.Instance.GetTitleById(dept));
+        Assert.Throws<Exception>(() => ArchivesDirectory.Instance.Delete(a));
+        Request(admin);
+        ArchivesDirectory.Instance.Delete(a);
+        Assert.Null(ArchivesManage.GetDirectoryXElementById(a));
+        Assert.Equal(1, Logs("公文中心", "删除", "子", "上级来文"));
+    }
+
+    [Fact]
+    public void G4_Archive_documents_stored_read_logged_and_listed_to_their_readers()
+    {
+        Personnel admin = User("寅"), reader = User("卯"), other = User("辰");
+        Request(admin);
+        Guid dir = ArchivesDirectory.Instance.Insert(ArchivesRoot, "发文", "", Ids(admin), None, None, Ids(reader, other));
+        Guid id = ArchivesManage.InsertDocument(dir, reader.ID.ToString(), "关于放假的通知", "放假", "办公室", "办发", "1", new DateTime(2025, 1, 2), "<p>通知</p>", "通知", "", Folder("c.doc"));
+        ArchivesManage.InsertDocumentModifyLog(id, admin.ID, admin.Name);
+        Assert.Equal(new[] { "办发" }, ArchivesDirectory.Instance.GetArchivesWordsById(dir));
+        Assert.Equal(new[] { 2025 }, ArchivesDirectory.Instance.GetYearsById(dir));
+        Request(reader);
+        Assert.Equal(id, ArchivesDirectory.Instance.GetDocumentsById(dir).Single().ID);
+        ArchivesManage.InsertDocumentReadInfo(id, reader.ID, reader.Name);
+        Assert.Equal(1, Scalar("SELECT COUNT(*) FROM dbo.App_Archives_ReadLog WHERE ArchivesID = '" + id + "' AND ReadPersonName = N'卯'"));
+        Request(other);
+        Assert.Empty(ArchivesDirectory.Instance.GetDocumentsById(dir));
+        ArchivesManage.DeleteDocument(id);
+        Assert.Equal(0, Scalar("SELECT COUNT(*) FROM dbo.App_Archives_ModifyLog WHERE ArchivesID = '" + id + "'"));
+    }
+
+    [Fact]
+    public void G5_Portlets_list_the_unexpired_documents_a_user_may_read_and_mark_the_unread()
+    {
+        Personnel admin = User("巳"), reader = User("午");
+        Request(admin);
+        Guid dir = InfoDirectory.Instance.Insert(InfoRoot, "要闻", "YW" + admin.ID.ToString("N"), Ids(admin), None, None, Ids(reader));
+        Guid id = Document.Instance.Insert(dir, "要闻一", "", "巳", "", "", DateTime.Now.AddDays(1), "", "HTML", "要闻", "要闻", "", "");
+        Document.Instance.Insert(dir, "旧闻", "", "巳", "", "", DateTime.Now.AddDays(-1), "", "HTML", "旧闻", "旧闻", "", "");
+        Guid archives = ArchivesDirectory.Instance.Insert(ArchivesRoot, "公报", "", Ids(admin), None, None, Ids(admin));
+        ArchivesManage.InsertDocument(archives, "", "公报一", "", "", "", "", DateTime.Now, "公报", "公报", "", "");
+        Request(reader);
+        var info = new PlatformManage.HeadPageMagage.InfoItemObject();
+        XElement rows = info.GetDataElement(dir.ToString(), 5);
+        Assert.Equal(new[] { "要闻一" }, rows.Elements("Row").Select(r => r.Attribute("Caption").Value));
+        Assert.NotEqual("", rows.Element("Row").Attribute("NewIcon").Value);
+        Document.Instance.InsertReadInfo(id);
+        Assert.Equal("", info.GetDataElement(dir.ToString(), 5).Element("Row").Attribute("NewIcon").Value);
+        Assert.Null(new PlatformManage.HeadPageMagage.ArchivesItemObject().GetDataElement(archives.ToString(), 5));
+        Request(admin);
+        Assert.Equal("公报一", new PlatformManage.HeadPageMagage.ArchivesItemObject().GetDataElement(archives.ToString(), 5).Element("Row").Attribute("Caption").Value);
+    }
+
+    [Fact]
+    public void G6_Application_templates_and_their_library_tree()
+    {
+        var template = Basic_Application.ApplicationTemplate.InsertApplicationTemplate("模板" + Guid.NewGuid().ToString("N"));
+        Assert.Throws<Exception>(() => Basic_Application.ApplicationTemplate.InsertApplicationTemplate(template.Name));
+        var root = template.RootApplication;
+        Basic_Application.Application office = new Basic_Application.Application { Title = "办公" }, mail = new Basic_Application.Application { Title = "邮件" };
+        root.InsertChild(office);
+        root.InsertChild(mail);
+        office = Basic_Application.Application.GetApplication(office.AppID);
+        mail = Basic_Application.Application.GetApplication(mail.AppID);
+        mail.MoveTo(office);
+        Assert.Equal(office.AppID, Basic_Application.Application.GetApplication(mail.AppID).GetParent().AppID);
+        Assert.Equal("邮件", root.ToXElement().Element("Application").Element("Application").Attribute("Title").Value);
+        Basic_Application.ApplicationTemplate.DeleteName(template.Name);
+        Assert.Null(Basic_Application.ApplicationTemplate.GetApplicationTemplate(template.Name));
+    }
+
+    [Fact]
+    public void G7_The_page_designer_selects_through_the_provider_of_a_named_connection()
+    {
+        var table = PlatformApplications.PageDesigner.Dao.ExecSelelctQuery("SELECT Title FROM dbo.App_Info_Directory WHERE ID = @ID", "JALSALIAApplicationConnectionString", "Dirs",
+            new System.Data.SqlClient.SqlParameter("@ID", InfoRoot));
+        Assert.Equal("信息中心", table.Rows[0]["Title"]);
+        Assert.Throws<System.Data.SqlClient.SqlException>(() => PlatformApplications.PageDesigner.Dao.ExecSelelctQuery("SELECT * FROM dbo.NoSuchTable", "JALSALIAApplicationConnectionString", null));
+    }
+
+    [Fact]
+    public void G8_The_parameter_type_list_marks_the_given_type()
+    {
+        string options = new Parameter1().GetDataTypeString("2");
+        Assert.Contains("<option value='2' selected>日期型</option>", options);
+        Assert.Equal(1, options.Split(new[] { "selected" }, StringSplitOptions.None).Length - 1);
+    }
+
+    [Fact]
+    public void G10_The_current_user_and_department_from_the_session()
+    {
+        Personnel user = User("未");
+        Request(user);
+        HttpContext.Current.Session["MemID"] = user.ID;
+        Assert.Equal("未", DatasheetManage.Helper.CurrentMemName);
+        Assert.Equal("未部", DatasheetManage.Helper.CurrentDeptName);
+        Assert.Equal(20, AuditingSystem.Helper.accountCreator().Length);
+    }
+
+    [Fact]
+    public void G11_Red_head_dispatches_are_stored_with_their_identity()
+    {
+        using (var db = new PlatformApplications.RedHeads.App_RedHeadsDataClassesDataContext())
+        {
+            var head = new PlatformApplications.RedHeads.App_RedHead { name = "红头", depts = "办公室", datetime = DateTime.Today };
+            db.App_RedHead.InsertOnSubmit(head);
+            db.SubmitChanges();
+            Assert.Equal("红头", db.App_RedHead.Single(h => h.id == head.id).name);
+        }
     }
 }

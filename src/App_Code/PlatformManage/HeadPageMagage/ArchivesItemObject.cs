@@ -25,31 +25,30 @@ namespace PlatformManage.HeadPageMagage
             Guid id = ID.GetIdByString(parameter);
             Directory directory = Directory.Instance;
 
-            var r = new XElement("Datasheet",
+            XElement[] rows = new XElement[0];
+            if (amount > 0)
+            {
+                var documents = directory.GetDocumentsById(id);
+                if (documents == null) return null;
+
+                var tmpOnLineUser = System.Web.HttpContext.Current.Session["OnLineUser"] as OnLineUser;
+                rows = (from d in documents
+                        orderby d.PDate descending
+                        select new { d.ID, d.Title, d.PDate, IsRead = d.App_Archives_ReadLog.Count(l => l.UserID == tmpOnLineUser.Personnel.ID) > 0 }).Take(amount).ToArray()
+                        .Select(doc => new XElement("Row",
+                            new XAttribute("Caption", doc.Title),
+                            new XAttribute("Date", doc.PDate),
+                            new XAttribute("Click", "window.open('/Applications/ArchivesCenter/Content.aspx?ID=" + doc.ID.ToString() + "','ReadArchives','fullscreen=0,toolbar=0,location=0,directories=0,status=0,menubar=0,scrollbars=1,resizable=1');"),
+                            new XAttribute("NewIcon", doc.IsRead ? string.Empty : "/Applications/ArchivesCenter/images/new.gif"))).ToArray();
+                if (rows.Length == 0) return null;
+            }
+
+            return new XElement("Datasheet",
                 new XAttribute("Title", directory.GetTitleById(id)),
                 new XAttribute("Code", directory.GetCodeById(id)),
                 new XAttribute("More", "window.open('/Applications/ArchivesCenter/Default.aspx?ID=" + id.ToString() + "','ReadArchives','fullscreen=0,toolbar=0,location=0,directories=0,status=0,menubar=0,scrollbars=1,resizable=1');return false;"),
-                new XAttribute("Icon", string.Empty)
-                );
-            if (amount == 0) return r;
-
-            var documents = directory.GetDocumentsById(id);
-            if (documents == null) return null;
-
-            var tmpOnLineUser = System.Web.HttpContext.Current.Session["OnLineUser"] as OnLineUser;
-            var docs = (from d in documents
-                        orderby d.PDate descending
-                        select new { d.ID, d.Title, d.PDate, IsRead = d.App_Archives_ReadLog.Count(l => l.UserID == tmpOnLineUser.Personnel.ID) > 0 }).Take(amount).ToArray();
-            if (docs.Length == 0) return null;
-
-            foreach (var doc in docs)
-                r.Add(new XElement("Row",
-                    new XAttribute("Caption", doc.Title),
-                    new XAttribute("Date", doc.PDate),
-                    new XAttribute("Click", "window.open('/Applications/ArchivesCenter/Content.aspx?ID=" + doc.ID.ToString() + "','ReadArchives','fullscreen=0,toolbar=0,location=0,directories=0,status=0,menubar=0,scrollbars=1,resizable=1');"),
-                    new XAttribute("NewIcon", doc.IsRead ? string.Empty : "/Applications/ArchivesCenter/images/new.gif")
-                    ));
-            return r;
+                new XAttribute("Icon", string.Empty),
+                rows);
         }
 
         /// <summary>
