@@ -18,6 +18,8 @@ public class Global : HttpApplication
         PlatformManage.Applications.Init();
         PlatformManage.Style.Init();
         JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.InfoCenter.Manage).TypeHandle);
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
     }
 
     protected void Session_Start(object sender, EventArgs e)
