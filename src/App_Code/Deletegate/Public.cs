@@ -469,7 +469,7 @@ public static class Share
         {
             if (IsAbsolutePath(AbsolutePath))
             {
-                return AbsolutePath.Substring(RootPath.Length - 1).Replace(Separator, "/");
+                return AbsolutePath.Substring(RootPath.Length - 1).Replace("\\", "/");
             }
             else
                 return AbsolutePath;
