@@ -732,3 +732,128 @@ CREATE TABLE dbo.E_Task_Details (
     Child_Model_ID uniqueidentifier NULL,
     [Value] float NULL
 );
+
+-- exam: the examination tables (helper.cs and the model pages, through OLE DB) and the Guid-keyed evaluation model (EModelHelper)
+CREATE TABLE dbo.app_examine_value_compute_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL
+);
+CREATE TABLE dbo.app_examine_value_compute_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    value_compute_model_id int NOT NULL,
+    segment_start_value float NOT NULL,
+    segment_end_value float NOT NULL,
+    expressions nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_examine_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    memo nvarchar(1000) NULL,
+    manager varchar(50) NULL,
+    create_datetime datetime NULL,
+    value_compute_model_id int NULL,
+    is_handcraft bit NOT NULL DEFAULT 0,
+    data_source nvarchar(200) NULL,
+    data_connection nvarchar(200) NULL,
+    data_sql nvarchar(4000) NULL,
+    handcraft_model_id int NULL,
+    handcraft_dict nvarchar(200) NULL,
+    is_filter_limit bit NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_model_bom (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    parent int NOT NULL,
+    child int NOT NULL,
+    scale float NOT NULL DEFAULT 100,
+    operater varchar(10) NULL,
+    sequence int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_handcraft_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    memo nvarchar(1000) NULL,
+    designer varchar(50) NULL,
+    designer_datetime datetime NULL,
+    manager varchar(50) NULL,
+    link_relation bit NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_handcraft_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    handcraft_model_id int NOT NULL,
+    sequence int NOT NULL DEFAULT 0,
+    member_type int NOT NULL DEFAULT 0,
+    member varchar(50) NULL,
+    scale float NULL,
+    memo nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_examine_task (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    type int NOT NULL DEFAULT 0,
+    model_id int NOT NULL,
+    is_execute bit NOT NULL DEFAULT 0,
+    members varchar(8000) NULL,
+    is_expand bit NOT NULL DEFAULT 0,
+    task_content nvarchar(4000) NULL
+);
+CREATE TABLE dbo.app_examine_task_instance (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    task_id int NOT NULL,
+    instance_number varchar(50) NULL,
+    plan_member varchar(50) NULL,
+    plan_datetime datetime NULL,
+    member varchar(50) NULL,
+    value float NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL,
+    topic nvarchar(500) NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_id int NOT NULL,
+    parent_model_id int NOT NULL,
+    model_id int NOT NULL,
+    value float NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_model_id int NOT NULL,
+    value float NULL,
+    handcraft_model_details_id int NULL,
+    examine_member varchar(50) NULL
+);
+CREATE TABLE dbo.app_examine_task_map (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    topic nvarchar(500) NULL,
+    task_id int NOT NULL,
+    instance_id_s varchar(8000) NULL,
+    plan_member varchar(50) NULL,
+    plan_datetime datetime NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_workflow_map (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_id int NOT NULL,
+    handcraft_model_details_id int NOT NULL,
+    flow_id varchar(50) NULL,
+    step_id varchar(50) NULL
+);
+CREATE TABLE dbo.E_ModelItem_BOM (
+    ParentID uniqueidentifier NOT NULL,
+    ChildID uniqueidentifier NOT NULL,
+    [Index] int NOT NULL DEFAULT 0,
+    PRIMARY KEY (ParentID, ChildID)
+);
+CREATE TABLE dbo.E_TaskTemplate (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Name nvarchar(200) NULL,
+    Type int NOT NULL DEFAULT 0,
+    Model_ID uniqueidentifier NOT NULL,
+    Status int NOT NULL DEFAULT 0,
+    Objects nvarchar(1000) NULL,
+    Comment nvarchar(1000) NULL,
+    is_Expand bit NOT NULL DEFAULT 0
+);

@@ -16,10 +16,10 @@ using JALSALIA.Common;
 using Members = JALSALIA.Members;
 using ProgramLibrary = JALSALIA.ProgramLibrary;
 using Workflow = JALSALIA.Workflow;
-using Extensions = JALSALIA.Extensions;
 
 namespace Applications.Examine
 {
+	using Extensions = JALSALIA.Extensions;
 	/// <summary>
 	/// 考核评价任务、任务实例及其流程的数据辅助类
 	/// </summary>
@@ -99,7 +99,7 @@ namespace Applications.Examine
                         instance_id_s = string.Empty;
                         foreach (Guid unit_member in unit.Value)
                         {
-                            tbl = RunQuery("select top 1 id from app_examine_task_instance where task_id = " + task_id.ToString() + " and member = '" + unit_member.ToString() + "'");
+                            tbl = RunQuery("select top 1 id from app_examine_task_instance where task_id = " + task_id.ToString() + " and member = '" + unit_member.ToString() + "' order by id desc");
                             if (tbl.Rows.Count > 0)
                             {
                                 if (string.IsNullOrEmpty(instance_id_s))
@@ -127,7 +127,7 @@ namespace Applications.Examine
                     foreach (string s in members)
                     {
                         member_id = new Guid(s);
-                        tbl = RunQuery("select top 1 id from app_examine_task_instance where task_id = " + task_id.ToString() + " and member = '" + member_id.ToString() + "'");
+                        tbl = RunQuery("select top 1 id from app_examine_task_instance where task_id = " + task_id.ToString() + " and member = '" + member_id.ToString() + "' order by id desc");
                         if (tbl.Rows.Count > 0)
                         {
                             if (string.IsNullOrEmpty(instance_id_s))
@@ -535,7 +535,7 @@ namespace Applications.Examine
             tmpODA.Update(tmpDataSet);
 
             returnValue = null;
-            if (keyName != string.Empty)
+            if (!string.IsNullOrEmpty(keyName))
                 returnValue = tmpRow[keyName];
             return returnValue;
         }
@@ -1032,7 +1032,7 @@ namespace Applications.Examine
         public static double ComputeConvertValue(int model_id, double original_value)
         {
             string sql = "select expressions from app_examine_value_compute_model_details where value_compute_model_id in (select value_compute_model_id from app_examine_model where id = "
-                    + model_id.ToString() + ") and (segment_start_value <= " + original_value + " and segment_end_value > " + original_value + ")";
+                    + model_id.ToString() + ") and (segment_start_value <= " + original_value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + " and segment_end_value > " + original_value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + ")";
             DataTable tbl = RunQuery(sql);
             if (tbl.Rows.Count > 0)
             {
@@ -1216,7 +1216,7 @@ namespace Applications.Examine
             dataset.Update();
 
             //返回简单工作流分支及分支详细信息
-            sql = "select app_examine_handcraft_model.id as 'app_examine_handcraft_model.id', app_examine_handcraft_model.name as 'app_examine_handcraft_model.name', app_examine_handcraft_model.memo as 'app_examine_handcraft_model.memo', app_examine_handcraft_model.designer as 'app_examine_handcraft_model.designer', app_examine_handcraft_model.designer_datetime as 'app_examine_handcraft_model.designer_datetime', app_examine_handcraft_model.manager as 'app_examine_handcraft_model.manager', app_examine_handcraft_model.link_relation as 'app_examine_handcraft_model.link_relation', app_examine_handcraft_model_details.id as 'app_examine_handcraft_model_details.id', app_examine_handcraft_model_details.sequence as 'app_examine_handcraft_model_details.sequence', app_examine_handcraft_model_details.member_type as 'app_examine_handcraft_model_details.member_type', app_examine_handcraft_model_details.member as 'app_examine_handcraft_model_details.member', app_examine_handcraft_model_details.scale as 'app_examine_handcraft_model_details.scale' from app_examine_handcraft_model left join app_examine_handcraft_model_details on app_examine_handcraft_model.id = app_examine_handcraft_model_details.handcraft_model_id where app_examine_handcraft_model.id = " + tbl.Rows[0]["app_examine_model.handcraft_model_id"].ToString() + " order by app_examine_handcraft_model_details.sequence, app_examine_handcraft_model_details.id";
+            sql = "select app_examine_handcraft_model.id as 'app_examine_handcraft_model.id', app_examine_handcraft_model.name as 'app_examine_handcraft_model.name', app_examine_handcraft_model.memo as 'app_examine_handcraft_model.memo', app_examine_handcraft_model.designer as 'app_examine_handcraft_model.designer', app_examine_handcraft_model.designer_datetime as 'app_examine_handcraft_model.designer_datetime', app_examine_handcraft_model.manager as 'app_examine_handcraft_model.manager', app_examine_handcraft_model.link_relation as 'app_examine_handcraft_model.link_relation', app_examine_handcraft_model_details.id as 'app_examine_handcraft_model_details.id', app_examine_handcraft_model_details.sequence as 'app_examine_handcraft_model_details.sequence', app_examine_handcraft_model_details.member_type as 'app_examine_handcraft_model_details.member_type', app_examine_handcraft_model_details.member as 'app_examine_handcraft_model_details.member', app_examine_handcraft_model_details.scale as 'app_examine_handcraft_model_details.scale' from app_examine_handcraft_model left join app_examine_handcraft_model_details on app_examine_handcraft_model.id = app_examine_handcraft_model_details.handcraft_model_id where app_examine_handcraft_model.id = (select top 1 app_examine_model.handcraft_model_id from app_examine_model, app_examine_task_instance_model where app_examine_model.id = app_examine_task_instance_model.model_id and app_examine_model.is_handcraft = 1 and app_examine_task_instance_model.instance_id = " + instance_id.ToString() + " order by app_examine_task_instance_model.id) order by app_examine_handcraft_model_details.sequence, app_examine_handcraft_model_details.id";
             DataTable tbl2 = RunQuery(sql);
 
             //构建起始将流程装入到数据库中

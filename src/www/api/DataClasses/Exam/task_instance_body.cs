@@ -40,7 +40,7 @@ namespace Applications.Examine
         {
             DataSet ds = new DataSet();
 
-            string sql = "select instance_number, sum(id) as id from app_examine_task_instance where task_id = " + task_id.ToString() + " group by instance_number order by id desc";
+            string sql = "select instance_number, max(id) as id from app_examine_task_instance where task_id = " + task_id.ToString() + " group by instance_number order by id desc";
             OleDbDataAdapter adapter = new OleDbDataAdapter(sql, helper.GetConnection());
             adapter.Fill(ds);
             return ds;

@@ -85,7 +85,7 @@ namespace Applications.Examine
 
             string strSql = "insert into app_examine_model_bom (parent, child, scale, operater, sequence) "
                             + "values(" + Convert.ToString(parent) + ", " + Convert.ToString(child) + ", " 
-                            + scale + ", ?, " + sequence + ")";
+                            + scale.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", ?, " + sequence + ")";
 
             OleDbCommand oc = new OleDbCommand(strSql, myConn);
             oc.Parameters.AddWithValue("@operater", operater ?? string.Empty);
@@ -101,7 +101,7 @@ namespace Applications.Examine
             }
 
             string strSql = "update app_examine_model_bom set scale = " 
-                            + scale + ", " 
+                            + scale.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", " 
                             + "operater = ?"
                             + " where parent = " + Convert.ToString(original_parent) 
                             + " and child = " + Convert.ToString(original_child);
