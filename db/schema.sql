@@ -789,3 +789,63 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
 );
+
+-- mail (Applications.EMail): members' SMTP servers and mailbox sizes, drafts, sent mails, received mails and their recipients
+CREATE TABLE [dbo].[App_Mail_Server] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [MemberID] uniqueidentifier NOT NULL,
+    [SMTPServer] nvarchar(200) NOT NULL,
+    [MailAddress] nvarchar(200) NOT NULL,
+    [UserName] nvarchar(200) NULL,
+    [Password] nvarchar(200) NULL,
+    [IsValid] bit NOT NULL
+);
+CREATE TABLE [dbo].[App_Mail_Size] (
+    [MemberID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [MaxSize] bigint NOT NULL
+);
+CREATE TABLE [dbo].[App_Mail_Draft] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Title] nvarchar(500) NULL,
+    [SendMember] uniqueidentifier NOT NULL,
+    [InceptMembers] nvarchar(max) NULL,
+    [Exigence] int NOT NULL,
+    [MailAddress] nvarchar(max) NULL,
+    [Date] datetime NOT NULL,
+    [Body] nvarchar(max) NULL,
+    [Size] bigint NOT NULL
+);
+CREATE TABLE [dbo].[App_Mail_Send] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Title] nvarchar(500) NULL,
+    [SendMember] uniqueidentifier NOT NULL,
+    [InceptMembers] nvarchar(max) NULL,
+    [Exigence] int NOT NULL,
+    [MailAddress] nvarchar(max) NULL,
+    [Date] datetime NOT NULL,
+    [Body] nvarchar(max) NULL,
+    [Size] bigint NOT NULL,
+    [ReceiveID] uniqueidentifier NOT NULL,
+    [IsChecked] nvarchar(50) NULL
+);
+CREATE TABLE [dbo].[App_Mail_Receive] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [InceptMembers] nvarchar(max) NULL,
+    [SendMember] uniqueidentifier NOT NULL,
+    [SendMemberOrganize] nvarchar(500) NULL,
+    [Title] nvarchar(500) NULL,
+    [IsNewMail] nvarchar(max) NULL,
+    [Exigence] int NOT NULL,
+    [Date] datetime NOT NULL,
+    [Body] nvarchar(max) NULL,
+    [DeletedByMember] nvarchar(max) NULL,
+    [BeFull] nvarchar(max) NULL,
+    [Size] int NOT NULL
+);
+CREATE TABLE [dbo].[App_Mail_Index] (
+    [InceptMember] uniqueidentifier NOT NULL,
+    [MailID] uniqueidentifier NOT NULL,
+    [IsNew] bit NOT NULL,
+    [IsFull] bit NOT NULL,
+    PRIMARY KEY ([InceptMember], [MailID])
+);
