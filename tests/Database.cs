@@ -14,12 +14,24 @@ public static class TestDatabase
 {
     private static readonly object _lock = new object();
     private static SqlServer.Server _server;
+    private static string _connection;
 
     public static void Start()
     {
         lock (_lock)
         {
-            if (_server != null) return;
+            if (_server != null)
+            {
+                // System.Web takes the configuration over when a test makes a request: the test's own is given back
+                if (ConfigurationManager.AppSettings["FileSavePath"] == null)
+                {
+                    typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
+                        Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+                    Point("JALSALIAApplicationConnectionString", _connection);
+                    Point("JALSALIAConnectionString", _connection);
+                }
+                return;
+            }
             string root = Path.GetDirectoryName(new Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);
             while (!File.Exists(Path.Combine(root, "db", "schema.sql"))) root = Path.GetDirectoryName(root);
             SqlServer.Server server = new SqlServer.Server();
@@ -29,6 +41,7 @@ public static class TestDatabase
             Point("JALSALIAApplicationConnectionString", connection);
             Point("JALSALIAConnectionString", connection);
             _server = server;
+            _connection = connection;
         }
     }
 
