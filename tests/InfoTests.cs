@@ -31,8 +31,6 @@ public class InfoTests : IDisposable
     public InfoTests()
     {
         TestDatabase.Start();
-        // the member caches, as the site's start builds them, before a request takes the configuration
-        JALSALIA.Extensions.MemberApplication.Initialize = true;
         Member.Initialize = true;
     }
 
@@ -315,6 +313,34 @@ public class InfoTests : IDisposable
             db.App_RedHead.InsertOnSubmit(head);
             db.SubmitChanges();
             Assert.Equal("红头", db.App_RedHead.Single(h => h.id == head.id).name);
+        }
+    }
+}
+public class InfoSiteTests
+{
+    [Fact]
+    public void G5_The_site_lists_both_centers_directories_as_head_page_portlets_through_the_shipped_stylesheets()
+    {
+        string top = System.IO.Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
+        SqlServer.Server database = new SqlServer.Server();
+        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
+        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        System.Diagnostics.Process host = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web")
+            { WorkingDirectory = top, UseShellExecute = false, RedirectStandardOutput = true });
+        try
+        {
+            string site = host.StandardOutput.ReadLine();
+            XElement list = XElement.Parse(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(site + "PlatformManage/HeadPageMagage/HeadPage.ashx"));
+            Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
+        }
+        finally
+        {
+            host.Kill();
+            database.Stop();
         }
     }
 }
