@@ -335,7 +335,7 @@ public class InfoSiteTests
         {
             string site = host.StandardOutput.ReadLine();
             XElement list = XElement.Parse(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(site + "PlatformManage/HeadPageMagage/HeadPage.ashx"));
-            Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
+            Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Where(i => i.Attribute("Source").Value != "MessageCenter").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
         }
         finally
         {

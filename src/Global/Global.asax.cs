@@ -19,6 +19,7 @@ public class Global : HttpApplication
         PlatformManage.Style.Init();
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.InfoCenter.Manage).TypeHandle);
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
+        JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
     }
 
     protected void Session_Start(object sender, EventArgs e)
@@ -27,5 +28,27 @@ public class Global : HttpApplication
 
     protected void Session_End(object sender, EventArgs e)
     {
+    }
+
+    /// <summary>
+    /// 为站点请求中执行的每个任务注册标准的运行时事件处理（处理结果写入请求的响应）
+    /// </summary>
+    private static void RegisterWorkflowEvents(object sender, JALSALIA.Workflow.RuntimeEventArgs e)
+    {
+        if (HttpContext.Current == null) return;
+        JALSALIA.Workflow.Task task = (JALSALIA.Workflow.Task)sender;
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceStartedEvent(task.FlowInstance);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceCompletedEvent(task.FlowInstance);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmittingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmitedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskCallBackingEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskCallBackedEvent(task);
+        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterCustomEvent(task);
     }
 }
