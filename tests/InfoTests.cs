@@ -25,7 +25,18 @@ public class InfoTests : IDisposable
 
     static InfoTests()
     {
+        TestDatabase.Start();
         testConfig = configSystem.GetValue(null);
+        if (testConfig.GetType().Name == "ClientConfigurationSystem") return;
+        // a test before left System.Web's configuration: read the test's own again, with the database's connection strings
+        ConnectionStringSettings[] database = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
+        testConfig = Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
+        configSystem.SetValue(null, testConfig);
+        foreach (ConnectionStringSettings c in database.Where(c => ConfigurationManager.ConnectionStrings[c.Name] != null))
+        {
+            typeof(ConfigurationElement).GetField("readOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ConfigurationManager.ConnectionStrings[c.Name], false);
+            ConfigurationManager.ConnectionStrings[c.Name].ConnectionString = c.ConnectionString;
+        }
     }
 
     public InfoTests()
@@ -316,31 +327,19 @@ public class InfoTests : IDisposable
         }
     }
 }
-public class InfoSiteTests
+public class InfoSiteTests : IClassFixture<OrgSite>
 {
+    readonly OrgSite site;
+
+    public InfoSiteTests(OrgSite site)
+    {
+        this.site = site;
+    }
+
     [Fact]
     public void G5_The_site_lists_both_centers_directories_as_head_page_portlets_through_the_shipped_stylesheets()
     {
-        string top = System.IO.Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        SqlServer.Server database = new SqlServer.Server();
-        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
-        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        System.Diagnostics.Process host = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web")
-            { WorkingDirectory = top, UseShellExecute = false, RedirectStandardOutput = true });
-        try
-        {
-            string site = host.StandardOutput.ReadLine();
-            XElement list = XElement.Parse(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(site + "PlatformManage/HeadPageMagage/HeadPage.ashx"));
-            Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Where(i => i.Attribute("Source").Value != "MessageCenter").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
-        }
-        finally
-        {
-            host.Kill();
-            database.Stop();
-        }
+        XElement list = XElement.Parse(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(site.Url + "PlatformManage/HeadPageMagage/HeadPage.ashx"));
+        Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Where(i => i.Attribute("Source").Value != "MessageCenter").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
     }
 }

@@ -589,7 +589,7 @@ namespace Applications.ArchivesCenter
                         {
                             //创建一个文件夹
                             System.IO.Directory.CreateDirectory(tmpAccessoryAbPath);
-                            string tmpNewFileName = tmpAccessoryAbPath +"\\" +f.Name;
+                            string tmpNewFileName = tmpAccessoryAbPath +System.IO.Path.DirectorySeparatorChar +f.Name;
                             //如果包含则复制文件
                             f.CopyTo(tmpNewFileName);
                             //同时修改正文为相对地址

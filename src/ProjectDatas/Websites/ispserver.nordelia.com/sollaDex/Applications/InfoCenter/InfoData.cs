@@ -499,14 +499,14 @@ namespace Applications.InfoCenter
                 if (Document.TextType.WORD.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + System.IO.Path.DirectorySeparatorChar + "content.mht", true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.WORD.ToString();
                 }
                 else if (Document.TextType.EXCEL.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + System.IO.Path.DirectorySeparatorChar + "content.mht", true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.EXCEL.ToString();
                 }
@@ -527,7 +527,7 @@ namespace Applications.InfoCenter
                             if (Regex.IsMatch(content, tmppatvir, RegexOptions.IgnoreCase))
                             {
                                 System.IO.Directory.CreateDirectory(tmpfoldurl);
-                                String tmppathVir = tmpfoldurl + "\\" + tmpfil.Name;
+                                String tmppathVir = tmpfoldurl + System.IO.Path.DirectorySeparatorChar + tmpfil.Name;
                                 tmpfil.CopyTo(tmppathVir);
                                 content = Regex.Replace(content, tmppatvir, IO.GetRelativePath(tmppathVir), RegexOptions.IgnoreCase);
                             }
@@ -683,14 +683,14 @@ namespace Applications.InfoCenter
                 if (Document.TextType.WORD.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + System.IO.Path.DirectorySeparatorChar + "content.mht", true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.WORD.ToString();
                 }
                 else if (Document.TextType.EXCEL.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + System.IO.Path.DirectorySeparatorChar + "content.mht", true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.EXCEL.ToString();
                 }

@@ -29,12 +29,12 @@ public static class Extensions
     /// <param name="destDirectoryName"></param>
     public static void CopyTo(this System.IO.DirectoryInfo tmpDirectoryInfo, String destDirectoryName, bool overwrite)
     {
-        destDirectoryName = destDirectoryName.EndsWith("\\") ? destDirectoryName : destDirectoryName + "\\";
+        destDirectoryName = destDirectoryName.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? destDirectoryName : destDirectoryName + System.IO.Path.DirectorySeparatorChar.ToString();
         foreach (var tmpFileInfo in tmpDirectoryInfo.GetFiles("*", System.IO.SearchOption.AllDirectories))
         {
             //处理拷贝的目录  
-            String tmpPattern = System.Text.RegularExpressions.Regex.Escape((tmpDirectoryInfo.FullName.EndsWith("\\") ? tmpDirectoryInfo.FullName : tmpDirectoryInfo.FullName + "\\"));
-            String tmpDestDirectoryName = System.Text.RegularExpressions.Regex.Replace(tmpFileInfo.DirectoryName + "\\", tmpPattern, destDirectoryName, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            String tmpPattern = System.Text.RegularExpressions.Regex.Escape((tmpDirectoryInfo.FullName.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? tmpDirectoryInfo.FullName : tmpDirectoryInfo.FullName + System.IO.Path.DirectorySeparatorChar.ToString()));
+            String tmpDestDirectoryName = System.Text.RegularExpressions.Regex.Replace(tmpFileInfo.DirectoryName + System.IO.Path.DirectorySeparatorChar.ToString(), tmpPattern, destDirectoryName, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             System.IO.Directory.CreateDirectory(tmpDestDirectoryName);
             tmpFileInfo.CopyTo(tmpDestDirectoryName + tmpFileInfo.Name, overwrite);
         }
