@@ -180,6 +180,7 @@ public class InfoTests : IDisposable
         Assert.Equal(2, InfoDirectory.Instance.GetDocumentsById(other).Count());
         document.Delete(new[] { id, copy });
         Assert.Null(document.GetDocumentById(id));
+        Assert.False(File.Exists(Share.IO.GetAbsolutePath(content)));
         Assert.Equal(1, Logs("信息中心", "修改", "庚", "(ID:" + dir + ")目录下的“周报（二）”"));
         Assert.Equal(1, Logs("信息中心", "删除", "庚", "批量删除"));
     }
