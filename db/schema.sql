@@ -798,6 +798,7 @@ INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
+
 -- info: archives center (公文中心), red heads; the root directories of the information and archives centers
 CREATE TABLE [dbo].[App_Archives_Directory] (
     [ID] UniqueIdentifier NOT NULL,

@@ -17,9 +17,9 @@ public class Global : HttpApplication
         JALSALIA.Extensions.OnLineUsers.Initialize = true;
         PlatformManage.Applications.Init();
         PlatformManage.Style.Init();
+        JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.InfoCenter.Manage).TypeHandle);
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
-        JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
     }
 
     protected void Session_Start(object sender, EventArgs e)
