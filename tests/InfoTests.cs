@@ -25,14 +25,23 @@ public class InfoTests : IDisposable
 
     static InfoTests()
     {
+        TestDatabase.Start();
         testConfig = configSystem.GetValue(null);
+        if (testConfig.GetType().Name == "ClientConfigurationSystem") return;
+        // a test before left System.Web's configuration: read the test's own again, with the database's connection strings
+        ConnectionStringSettings[] database = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
+        testConfig = Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
+        configSystem.SetValue(null, testConfig);
+        foreach (ConnectionStringSettings c in database.Where(c => ConfigurationManager.ConnectionStrings[c.Name] != null))
+        {
+            typeof(ConfigurationElement).GetField("readOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ConfigurationManager.ConnectionStrings[c.Name], false);
+            ConfigurationManager.ConnectionStrings[c.Name].ConnectionString = c.ConnectionString;
+        }
     }
 
     public InfoTests()
     {
         TestDatabase.Start();
-        // the member caches, as the site's start builds them, before a request takes the configuration
-        JALSALIA.Extensions.MemberApplication.Initialize = true;
         Member.Initialize = true;
     }
 
@@ -171,6 +180,7 @@ public class InfoTests : IDisposable
         Assert.Equal(2, InfoDirectory.Instance.GetDocumentsById(other).Count());
         document.Delete(new[] { id, copy });
         Assert.Null(document.GetDocumentById(id));
+        Assert.False(File.Exists(Share.IO.GetAbsolutePath(content)));
         Assert.Equal(1, Logs("信息中心", "修改", "庚", "(ID:" + dir + ")目录下的“周报（二）”"));
         Assert.Equal(1, Logs("信息中心", "删除", "庚", "批量删除"));
     }
@@ -316,5 +326,21 @@ public class InfoTests : IDisposable
             db.SubmitChanges();
             Assert.Equal("红头", db.App_RedHead.Single(h => h.id == head.id).name);
         }
+    }
+}
+public class InfoSiteTests : IClassFixture<OrgSite>
+{
+    readonly OrgSite site;
+
+    public InfoSiteTests(OrgSite site)
+    {
+        this.site = site;
+    }
+
+    [Fact]
+    public void G5_The_site_lists_both_centers_directories_as_head_page_portlets_through_the_shipped_stylesheets()
+    {
+        XElement list = XElement.Parse(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(site.Url + "PlatformManage/HeadPageMagage/HeadPage.ashx"));
+        Assert.Equal(new[] { "信息中心:InfoCenter", "公文中心:ArchivesCenter" }, list.Descendants("Item").Where(i => i.Attribute("Source").Value != "MessageCenter").Select(i => i.Attribute("Title").Value + ":" + i.Attribute("Source").Value));
     }
 }
