@@ -211,6 +211,21 @@ public class WfTests : IDisposable
         Assert.Null(FlowFactory.Instance().Load(flow.Id));
     }
 
+    [Fact]
+    public void C4_Deleting_a_flow_at_design_time_clears_its_runtime_ids_and_keeps_the_other_flows()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        string file = Share.IO.GetAbsolutePath(Share.IO.GetDatabaseRelativePath("FlowDesigner")) + "FlowSerializer.xml";
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        new XElement("flowcontainer", new XElement("flows",
+            new XElement("flow", new XAttribute("id", "a"), new XAttribute("runtimeid", flow.Id), new XElement("step", new XAttribute("runtimeid", flow.FirstStep.Id))),
+            new XElement("flow", new XAttribute("id", "b"), new XAttribute("runtimeid", Guid.Empty)))).Save(file);
+        flow.DeleteFlowDesigntime();
+        XElement designer = XElement.Load(file);
+        Assert.Equal(new[] { "b:" + Guid.Empty, "a:" }, designer.Descendants("flow").Select(p => p.Attribute("id").Value + ":" + p.Attribute("runtimeid").Value));
+        Assert.Equal(string.Empty, designer.Descendants("step").Single().Attribute("runtimeid").Value);
+    }
+
     // the site's start registers the standard handlers on every task executed (Global.asax's class)
     static readonly EventHandler<RuntimeEventArgs> siteStart = (EventHandler<RuntimeEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<RuntimeEventArgs>),
         typeof(Global).GetMethod("RegisterWorkflowEvents", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
