@@ -1224,7 +1224,7 @@ namespace JALSALIA.Extensions
                             tmpMove.NewStations = tmpNewStations;
                             tmpMove.Personnel = (Personnel)Args.Member[0];
                             tmpMove.TargetStation = (Station)Args.Member[1];
-                            if (tmpNewStations.Length == 1)
+                            if (tmpNewStations.Length == 0)
                             {
                                 tmpMove.isPlurality = true;
                             }
@@ -1235,7 +1235,7 @@ namespace JALSALIA.Extensions
                             return tmpMove;
                         }
                     case UpdateAction.SetOrder:
-                        switch (Args.Member[2].Type)
+                        switch (Args.Member[1].Type)
                         {
                             case MemberType.Dept:
                                 {
