@@ -8,9 +8,13 @@ SQL_PORT=14330   # the port of web/Web.config's connection strings
 dotnet build src/Site.csproj
 dotnet build stubs/SqlServer/SqlServer.csproj
 dotnet build stubs/WebHost/WebHost.csproj
+dotnet build stubs/SmsGateway/SmsGateway.csproj
 mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe --port $SQL_PORT --schema db/schema.sql ${1:+--db "$1"} &
 SQL_PID=$!
-trap 'kill $SQL_PID 2>/dev/null' EXIT
+# the SMS gateway stand-in, the proxy of web/Web.config's system.net/defaultProxy
+mono stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe --port 14331 &
+SMS_PID=$!
+trap 'kill $SQL_PID $SMS_PID 2>/dev/null' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null; do
   kill -0 $SQL_PID
   sleep 0.2

@@ -732,3 +732,21 @@ CREATE TABLE dbo.E_Task_Details (
     Child_Model_ID uniqueidentifier NULL,
     [Value] float NULL
 );
+
+-- sms: the SMS job (Applications.SMS.Job) run every 10 seconds by the site's scheduler; the SMS modem boxes of Applications.SMS2
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('SMS', N'短信作业', NULL, 'Applications.SMS.Job, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"startTime":null,"endTime":null,"cronExpression":"0/10 * * * * ?"}', 1);
+CREATE TABLE [dbo].[OutBox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL
+);
+CREATE TABLE [dbo].[SendedOutBox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL
+);
+CREATE TABLE [dbo].[TXL] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [username] NVarChar(50) NULL,
+    [mbno] NVarChar(50) NULL
+);

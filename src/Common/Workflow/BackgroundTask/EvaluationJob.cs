@@ -4,7 +4,7 @@ using System.Linq;
 using Basic_JobSchedulers;
 using Applications.Evaluation;
 using System.Text;
-using Applications.SMS2;
+using Send = Applications.SMS.Send;
 
 namespace JALSALIA.Applications.Evaluation
 {

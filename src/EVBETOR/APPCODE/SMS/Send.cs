@@ -149,7 +149,7 @@ namespace Applications.SMS
             if (string.IsNullOrEmpty(code)) return;
             using (DataClassesDataContext _DB = new DataClassesDataContext())
             {
-                APP_SMS_OutBox[] arrST = _DB.APP_SMS_OutBox.Where(o => o.Code.Equals(code, StringComparison.OrdinalIgnoreCase)).ToArray();
+                APP_SMS_OutBox[] arrST = _DB.APP_SMS_OutBox.Where(o => o.Code == code).ToArray();
                 // 清除后台计划任务
                 string[] tmpTaskList = arrST.Where(o => !string.IsNullOrEmpty(o.TaskID)).Select(o => o.TaskID).ToArray();
                 _DB.APP_SMS_Task.DeleteAllOnSubmit(_DB.APP_SMS_Task.Where(t => tmpTaskList.Contains(t.ID)));
