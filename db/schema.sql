@@ -697,6 +697,63 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [Status] int NOT NULL DEFAULT 0
 );
 
+-- workflow jobs (wf): to-do messages of the workflow handlers; the approval fee and certificate tables of the progress update
+CREATE TABLE [dbo].[Basic_Message] (
+    [ID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Title] nvarchar(200) NULL,
+    [Code] nvarchar(200) NULL,
+    [Type] nvarchar(200) NULL,
+    [UserID] uniqueidentifier NOT NULL,
+    [UserName] nvarchar(100) NULL,
+    [Caption] nvarchar(500) NULL,
+    [Content] nvarchar(max) NULL,
+    [URL] nvarchar(2000) NULL,
+    [ValidTime] datetime NOT NULL,
+    [DisabledTime] datetime NOT NULL
+);
+CREATE TABLE [dbo].[audt_item_relationship] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [parentId] uniqueidentifier NOT NULL,
+    [childID] uniqueidentifier NOT NULL
+);
+CREATE TABLE [dbo].[audt_fee] (
+    [id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [itemId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL,
+    [type] varchar(100) NULL,
+    [price] money NOT NULL DEFAULT 0,
+    [account] varchar(500) NULL
+);
+CREATE TABLE [dbo].[audt_cert] (
+    [id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [itemId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL
+);
+CREATE TABLE [dbo].[flow_audt_fee] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [itemInsId] int NOT NULL,
+    [feeId] uniqueidentifier NOT NULL,
+    [name] varchar(500) NULL,
+    [type] varchar(100) NULL,
+    [isUse] int NOT NULL,
+    [paymentType] varchar(100) NULL,
+    [planPrice] money NOT NULL,
+    [price] money NOT NULL,
+    [jPrice] money NOT NULL,
+    [otherPrice] money NOT NULL,
+    [completed] int NOT NULL,
+    [comment] varchar(8000) NULL,
+    [account] varchar(500) NULL
+);
+CREATE TABLE [dbo].[flow_audt_cert] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [itemInsId] int NOT NULL,
+    [certId] uniqueidentifier NOT NULL,
+    [certName] varchar(500) NULL,
+    [comment] varchar(8000) NULL,
+    [isUse] int NOT NULL
+);
+
 -- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
 CREATE TABLE dbo.E_Value_Compute_Model (
     ID uniqueidentifier NOT NULL PRIMARY KEY,
@@ -733,8 +790,17 @@ CREATE TABLE dbo.E_Task_Details (
     [Value] float NULL
 );
 
+-- the site's scheduled jobs: queued HTTP posts replayed every minute
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
+
+-- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
+
 -- sms: the SMS job (Applications.SMS.Job) run every 10 seconds by the site's scheduler; the SMS modem boxes of Applications.SMS2
-INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('SMS', N'短信作业', NULL, 'Applications.SMS.Job, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"startTime":null,"endTime":null,"cronExpression":"0/10 * * * * ?"}', 1);
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('SMS', N'短信作业', NULL, 'Applications.SMS.Job, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0/10 * * * * ?"}', 1);
 CREATE TABLE [dbo].[OutBox] (
     [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [mbno] NVarChar(50) NULL,
