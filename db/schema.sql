@@ -753,6 +753,8 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
 );
+-- the overdue-warning job of the approvals, run every 10 minutes by the site's scheduler
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('Evaluation', N'审批超时预警', NULL, 'JALSALIA.Applications.Evaluation.EvaluationJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"startTime":null,"endTime":null,"cronExpression":"0 0/10 * * * ?"}', 1);
 
 -- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
 CREATE TABLE dbo.E_Value_Compute_Model (

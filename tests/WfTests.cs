@@ -358,6 +358,54 @@ public class WfTests : IDisposable
         Assert.Equal("二○一○年三月五日", new DateTime(2010, 3, 5).ToChineseFormat());
         Assert.Equal("二○二六年十二月三十一日", new DateTime(2026, 12, 31).ToChineseFormat());
     }
+
+    // the scheduler's registry fires a job of this trigger once, now
+    public class Now : Basic_JobSchedulers.Trigger
+    {
+        public Now(string paramater) : base(paramater) { }
+    }
+
+    static object Sql(string sql, params object[] args)
+    {
+        using (SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
+        {
+            connection.Open();
+            return new SqlCommand(string.Format(sql, args), connection).ExecuteScalar();
+        }
+    }
+
+    [Fact]
+    public void C8_The_overdue_warning_job_run_by_the_scheduler_flags_late_approvals_and_queues_their_SMS()
+    {
+        Guid clerk = Guid.NewGuid(), leader = Guid.NewGuid(), item = Guid.NewGuid();
+        string past = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"), later = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
+        foreach (Guid member in new[] { clerk, leader })
+            Sql("INSERT INTO dbo.App_Member_User VALUES ('{0}', '', '{1}', '{1}', '', '{1}', '2000-01-01', '{1}', '{1}', '', '', '', '2000-01-01', '', '', '2000-01-01', '{1}', '', '2000-01-01', '{1}', '{1}', 0, '{1}', '', '2000-01-01', '2000-01-01', '', '', '{2}', '', '', '', '', '', NULL)", member, Guid.Empty, "1390000" + new Random().Next(1000, 9999));
+        Sql("insert into audt_item (id, deptId, number, name, [type], createTime, [status], dayCount, aheadDayCount, leaderId) values ('{0}', '{1}', '', '营业执照', '', getdate(), 1, 5, 3, '{2}')", item, Guid.NewGuid(), leader);
+        // an approval whose yellow card time has passed, and its step whose due-soon time has passed
+        Sql("insert into flow_audt_item (ownerId, parentId, flowId, itemId, itemName, [type], title, number, [password], createTime, receiveDept, receiveUser, [status], timeStatus, startTime, usedDayCount, enterTime, thingCount, dayCount, aheadDayCount, price, planTotalPrice, totalPrice, reference, condition, provideData, auditingProcess, other, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values (0, 0, '{0}', '{1}', '营业执照', 1, '张三的营业执照', '', '', getdate(), '{2}', '{3}', '', 1, getdate(), 0, getdate(), 0, 5, 3, 0, '0', 0, '', '', '', '', '', '{4}', 1, '{5}', 1)", Guid.NewGuid(), item, Guid.NewGuid(), clerk, past, later);
+        int id = Convert.ToInt32(Sql("select id from flow_audt_item where itemId = '{0}'", item));
+        Sql("update flow_audt_item set ownerId = id where id = {0}", id);
+        Sql("insert into flow_audt_process (itemInsId, stepId, stepName, receiveUser, receiveUserName, receiveDept, receiveDeptName, dayCount, aheadDayCount, usedDayCount, enterTime, timeStatus, result, comment, aheadDateTime, aheadCmpl, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values ({0}, '{1}', '受理', '{2}', '张三', '{1}', '窗口', 1, 1, 0, getdate(), 1, '', '', '{3}', 1, '{4}', 1, '{4}', 1)", id, Guid.NewGuid(), clerk, past, later);
+
+        string code = "C8-" + id;
+        Basic_JobSchedulers.JobSchedulers.InsertJob(new Basic_JobSchedulers.JobDetail(code)
+        {
+            Name = "审批超时预警", JobType = typeof(JALSALIA.Applications.Evaluation.EvaluationJob).AssemblyQualifiedName, JobParamater = "",
+            TriggerType = typeof(Now).AssemblyQualifiedName, TriggerParamater = "", Valid = true
+        });
+        for (int i = 0; i < 200 && Sql("select PreviousFireTime from Basic_JobSchedulers where Code = '{0}'", code) is DBNull; i++) System.Threading.Thread.Sleep(50);
+        Basic_JobSchedulers.JobSchedulers.DeleteJob(code);
+
+        Assert.Equal("2:1", Sql("select cast(aheadCmpl as varchar(10)) + ':' + cast(yellowCompl as varchar(10)) from flow_audt_process where itemInsId = {0}", id));
+        Assert.Equal("2:1", Sql("select cast(yellowCompl as varchar(10)) + ':' + cast(redCompl as varchar(10)) from flow_audt_item where id = {0}", id));
+        Assert.Equal(1, Convert.ToInt32(Sql("select count(*) from flow_audt_watch where itemInsId = {0} and [type] = '1' and userId = '{1}'", id, clerk)));
+        Assert.Equal(1, Convert.ToInt32(Sql("select count(*) from flow_audt_watch where itemInsId = {0} and [type] = '4'", id)));
+        Assert.Contains("快到期", (string)Sql("select Content from APP_SMS_OutBox where Receiver = '{0}'", clerk));
+        Assert.Contains("黄牌警告", (string)Sql("select Content from APP_SMS_OutBox where Receiver = '{0}'", leader));
+    }
 }
 
 public class WfSiteTests : IClassFixture<OrgSite>
