@@ -19,11 +19,14 @@ public class WfTests : IDisposable
 {
     // System.Web takes the configuration over when a request is made: the test's own is given back
     static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-    static readonly object testConfig = configSystem.GetValue(null);
+    readonly object testConfig;
 
     public WfTests()
     {
         TestDatabase.Start();
+        // a test that made a request may have left the web configuration in place: OrgTests takes the tests' own again
+        if (System.Configuration.ConfigurationManager.AppSettings["FileSavePath"] == null) new OrgTests();
+        testConfig = configSystem.GetValue(null);
     }
 
     public void Dispose()
@@ -53,7 +56,7 @@ public class WfTests : IDisposable
     }
 
     // a request of the site with a session of the member, its response kept
-    static StringWriter Request(Guid memid)
+    StringWriter Request(Guid memid)
     {
         StringWriter output = new StringWriter();
         HttpContext context = new HttpContext(new HttpRequest("FlowSave.aspx", "http://localhost/FlowSave.aspx", ""), new HttpResponse(output));
