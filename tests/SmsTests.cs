@@ -10,6 +10,10 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using Applications.SMS;
+using JALSALIA.Common;
+using JALSALIA.Extensions.Workflow;
+using JALSALIA.Members;
+using JALSALIA.Workflow;
 using Xunit;
 
 /// <summary>
@@ -212,5 +216,73 @@ public class SmsSiteTests : IClassFixture<OrgSite>
         Until(() => (int)Scalar("SELECT COUNT(*) FROM APP_SMS_InBox WHERE SenderTel = '" + tel + "'") == 1);
         Assert.Equal(true, Scalar("SELECT TaskState FROM APP_SMS_InBox WHERE SenderTel = '" + tel + "' AND Content = N'收到' AND TaskDescribe = N'D2 站点'"));
         Assert.Equal(0, Scalar("SELECT COUNT(*) FROM APP_SMS_Task WHERE ID = '4321'"));
+    }
+}
+
+public class SmsWorkflowTests : IDisposable
+{
+    // the workflow's handlers load System.Web, which takes the configuration over: the tests' own is given back
+    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+    readonly object testConfig = configSystem.GetValue(null);
+
+    public void Dispose()
+    {
+        configSystem.SetValue(null, testConfig);
+    }
+
+    public SmsWorkflowTests()
+    {
+        TestDatabase.Start();
+        TestSmsGateway.Start();
+        Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
+    }
+
+    [Fact]
+    public void D4_a_workflow_to_do_queues_its_sms_and_the_reply_submits_the_task()
+    {
+        string tel = "137" + new Random().Next(10000000, 99999999);
+        Station station = new Station() { Name = "办公室" };
+        JALSALIA.Members.Instance.GetRootDept().InsertStation(station);
+        Personnel clerk = new Personnel() { Name = "赵一", UserName = "s" + Guid.NewGuid().ToString("N"), Password = "1" };
+        Personnel head = new Personnel() { Name = "赵二", UserName = "s" + Guid.NewGuid().ToString("N"), Password = "1" };
+        station.InsertPersonnel(clerk);
+        station.InsertPersonnel(head);
+        SqlConnection db = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString);
+        db.Open();
+        Func<string, object> scalar = sql => new SqlCommand(sql, db).ExecuteScalar();
+        scalar(string.Format("INSERT INTO dbo.App_Member_User VALUES ('{0}', '', '{1}', '{1}', '', '{1}', '2000-01-01', '{1}', '{1}', '', '', '', '2000-01-01', '', '', '2000-01-01', '{1}', '', '2000-01-01', '{1}', '{1}', 0, '{1}', '', '2000-01-01', '2000-01-01', '', '', '{2}', '', '', '', '', '', NULL)", head.ID, Guid.Empty, tel));
+        Flow flow = FlowFactory.Instance().Create();
+        flow.Name = "收文";
+        flow.FirstStep = (HandcraftStep)flow.CreateStep(HandcraftStepFactory.Instance());
+        flow.FirstStep.Name = "批办";
+        flow.Update();
+        FlowInstance instance = flow.CreateInstance(Guid.NewGuid());
+        instance.Name = "关于年检的通知";
+        HandcraftTask task = (HandcraftTask)instance.CreateTask(flow.FirstStep);
+        task.SendUser = new SimpleMemberInfo(clerk.ID);
+        task.ReceiveUser = new SimpleMemberInfo(head.ID);
+        XElement form = XElement.Parse("<params><param name='task'><param name='id'/></param><param name='step'><param name='id'/></param><param name='group'><param name='id'/></param>"
+            + "<param name='user'><param name='id'/><param name='name'/></param><param name='disposetype'/><param name='hassign'/><param name='disposecontent'/></params>");
+
+        new WfSms().SendSms(new RuntimeEventArgs(new RuntimeContext() { FormParams = form }), task);
+        string serial = (string)scalar("SELECT TaskID FROM APP_SMS_OutBox WHERE ReceiverTel = '" + tel + "' AND Content = N'关于年检的通知-'");
+        string parameter = (string)scalar("SELECT Parameter FROM APP_SMS_Task WHERE ID = '" + serial + "' AND Type = 'JALSALIA.Extensions.Workflow.WfSms' AND Describe = N'流程 收文-批办-关于年检的通知'");
+        Assert.Equal(head.ID.ToString(), XElement.Parse(parameter).Elements().Single(p => (string)p.Attribute("name") == "user").Elements().First().Value);
+
+        // the reply, fetched by the SMS job on the scheduler's thread (no request), submits the task: the flow completes
+        TestSmsGateway.Reply(tel, serial, "同意");
+        Exception error = null;
+        System.Web.HttpContext.Current = null;     // a request another test left on this thread would pass to the job's
+        Thread thread = new Thread(() => { try { Manage.ReceivSMS(); } catch (Exception e) { error = e; } });
+        thread.Start();
+        thread.Join();
+        Assert.Null(error);
+        Assert.NotEqual(0, (int)(task.Status & TaskStatus.AlreadySubmit));
+        Assert.True(instance.IsCompleted);
+        Assert.Equal(true, scalar("SELECT TaskState FROM APP_SMS_InBox WHERE SenderTel = '" + tel + "' AND Sender = '" + head.ID + "' AND Receiver = '" + clerk.ID + "'"));
+        Assert.Equal(Environment.MachineName, scalar("SELECT Computer FROM JALSALIA_EventLog WHERE Opcode = N'完成流程实例' AND Data LIKE N'%关于年检的通知%'"));
+        // a task already submitted is not submitted again
+        Assert.False(new WfSms().Transact(serial, parameter, "同意").State);
+        db.Close();
     }
 }

@@ -121,6 +121,7 @@ namespace JALSALIA.Extensions.Workflow
             context.CompleteDeleted = CompleteDeletedType.SystemSetting;
             context.HasSign = formPara.HasSign == "1" ? true : false;
             context.Content = formPara.DisposeContent;
+            context.FormParams = tmpXE;
 
             XElement paramNode = context.FormParams.XPathSelectElement(".//params");
 
@@ -170,7 +171,7 @@ namespace JALSALIA.Extensions.Workflow
             {
                 UserName = UserName,
                 Title = Title,
-                Computer = HttpContext.Current.Request.ServerVariables["REMOTE_HOST"],
+                Computer = HttpContext.Current == null ? Environment.MachineName : HttpContext.Current.Request.ServerVariables["REMOTE_HOST"],
                 Data = Info,
                 Level = Type,
                 Opcode = Opcode,
