@@ -808,6 +808,8 @@ CREATE TABLE [dbo].[OutBox] (
 );
 CREATE TABLE [dbo].[SendedOutBox] (
     [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [senddate] NVarChar(50) NULL,
+    [SendTime] NVarChar(50) NULL,
     [mbno] NVarChar(50) NULL,
     [Msg] NVarChar(200) NULL
 );
