@@ -454,7 +454,7 @@ public static class Share
             {
                 if (!IsAbsolutePath(Path))
                 {
-                    IsRelativePath = (Path.IndexOf("\\") < 0);
+                    IsRelativePath = (Path.IndexOf("\\") < 0 && !System.IO.Directory.Exists(Path) && !System.IO.File.Exists(Path));
                 }
             }
             return IsRelativePath;
@@ -469,7 +469,7 @@ public static class Share
         {
             if (IsAbsolutePath(AbsolutePath))
             {
-                return AbsolutePath.Substring(RootPath.Length - 1).Replace(Separator, "/");
+                return AbsolutePath.Substring(RootPath.Length - 1).Replace("\\", "/");
             }
             else
                 return AbsolutePath;

@@ -24,6 +24,7 @@ namespace Applications.ArchivesCenter
 
             JALSALIA.Extensions.Member.OnDelete +=new JALSALIA.Extensions.Member.DeleteEventHandler(Member_OnDelete);
             JALSALIA.Extensions.Member.OnUpdate += new JALSALIA.Extensions.Member.UpdateEventHandler(Member_OnUpdate);
+            JALSALIA.Extensions.Member.OnInsert += delegate { UpdateXML(); };
         }
 
         /// <summary>
@@ -588,7 +589,7 @@ namespace Applications.ArchivesCenter
                         {
                             //创建一个文件夹
                             System.IO.Directory.CreateDirectory(tmpAccessoryAbPath);
-                            string tmpNewFileName = tmpAccessoryAbPath +"\\" +f.Name;
+                            string tmpNewFileName = tmpAccessoryAbPath +System.IO.Path.DirectorySeparatorChar +f.Name;
                             //如果包含则复制文件
                             f.CopyTo(tmpNewFileName);
                             //同时修改正文为相对地址

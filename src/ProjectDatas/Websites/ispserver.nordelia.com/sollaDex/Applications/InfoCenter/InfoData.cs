@@ -36,6 +36,7 @@ namespace Applications.InfoCenter
             UpdateXML();
             JALSALIA.Extensions.Member.OnDelete += new JALSALIA.Extensions.Member.DeleteEventHandler(Member_OnDelete);
             JALSALIA.Extensions.Member.OnUpdate += new JALSALIA.Extensions.Member.UpdateEventHandler(Member_OnUpdate);
+            JALSALIA.Extensions.Member.OnInsert += delegate { UpdateXML(); };
         }
 
         private static void Member_OnUpdate(object sender, JALSALIA.Extensions.Member.UpdateEventArgs e)
@@ -404,7 +405,7 @@ namespace Applications.InfoCenter
             }
             using (DataClassesDataContext dataBase = new DataClassesDataContext())
             {
-                var app_Dirs = (from d in dataBase.App_Info_Directory where d.ParentID.EndsWith(parentXElement.Attribute("ID").Value) select d).ToArray();
+                var app_Dirs = (from d in dataBase.App_Info_Directory where d.ParentID.EndsWith(parentXElement.Attribute("ID") == null ? string.Empty : parentXElement.Attribute("ID").Value) select d).ToArray();
                 for (int i = 0; i < tmpXElement.Count; i++)
                 {
                     app_Dirs.Where(d => d.ID.Equals(Share.ID.GetIdByString(tmpXElement[i].Attribute("ID").Value))).FirstOrDefault().Taxis = i;
@@ -498,14 +499,14 @@ namespace Applications.InfoCenter
                 if (Document.TextType.WORD.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), System.IO.Path.Combine(tmpfoldurl, "content.mht"), true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.WORD.ToString();
                 }
                 else if (Document.TextType.EXCEL.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), System.IO.Path.Combine(tmpfoldurl, "content.mht"), true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.EXCEL.ToString();
                 }
@@ -526,7 +527,7 @@ namespace Applications.InfoCenter
                             if (Regex.IsMatch(content, tmppatvir, RegexOptions.IgnoreCase))
                             {
                                 System.IO.Directory.CreateDirectory(tmpfoldurl);
-                                String tmppathVir = tmpfoldurl + "\\" + tmpfil.Name;
+                                String tmppathVir = System.IO.Path.Combine(tmpfoldurl, tmpfil.Name);
                                 tmpfil.CopyTo(tmppathVir);
                                 content = Regex.Replace(content, tmppatvir, IO.GetRelativePath(tmppathVir), RegexOptions.IgnoreCase);
                             }
@@ -682,14 +683,14 @@ namespace Applications.InfoCenter
                 if (Document.TextType.WORD.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), System.IO.Path.Combine(tmpfoldurl, "content.mht"), true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.WORD.ToString();
                 }
                 else if (Document.TextType.EXCEL.ToString().Equals(texttype, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.Directory.CreateDirectory(tmpfoldurl);
-                    File.Copy(IO.GetAbsolutePath(content), tmpfoldurl + "\\content.mht", true);
+                    File.Copy(IO.GetAbsolutePath(content), System.IO.Path.Combine(tmpfoldurl, "content.mht"), true);
                     wen.Content = string.Empty;
                     wen.TextType = Document.TextType.EXCEL.ToString();
                 }
