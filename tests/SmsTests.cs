@@ -33,6 +33,8 @@ public static class TestSmsGateway
         Type gateway = Assembly.LoadFrom(Path.Combine(top, "stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe")).GetType("SmsGateway.Gateway");
         _gateway = Activator.CreateInstance(gateway, 14331);
         gateway.GetMethod("Start").Invoke(_gateway, null);
+        // tests/App.config's proxy, also when a test before left System.Web's configuration in place
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:14331", true);
     }
 
     /// <summary>the messages sent through the gateway to this phone</summary>
