@@ -16,7 +16,12 @@ public class MailTests : IDisposable
 {
     // System.Web takes the configuration over when a request is first made: the other tests read the test's own again
     static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    static readonly object testConfig = configSystem.GetValue(null);
+    static readonly object testConfig;
+
+    static MailTests()
+    {
+        testConfig = configSystem.GetValue(null);
+    }
 
     public MailTests()
     {
@@ -69,5 +74,206 @@ public class MailTests : IDisposable
         Assert.Contains("window.open('/task'", block.Element("Row").Attribute("Click").Value);
         Messages.DeleteMessage(notice);
         Assert.Null(new MessagesItemObject().GetDataElement("待办任务", 5));
+    }
+
+    [Fact]
+    public void D5_Only_notices_in_their_valid_time_are_listed_and_a_removed_person_loses_his_notices()
+    {
+        Personnel p = Person("钱二");
+        Messages.Message future = Notice(p.ID, "明天"), past = Notice(p.ID, "昨天");
+        future.ValidTime = DateTime.Now.AddDays(1);
+        past.ValidTime = DateTime.Now.AddDays(-2);
+        past.DisabledTime = DateTime.Now.AddDays(-1);
+        Messages.InsertMessage(future);
+        Messages.InsertMessage(past);
+        Messages.InsertMessage(Notice(p.ID, "今天"));
+        Assert.Equal(new[] { "今天" }, Messages.GetUserValidMessages(p.ID, "待办任务", null, null).Select(m => m.Caption));
+        Assert.Equal(3, Messages.GetMessageTitleCount(p.ID, "待办任务"));
+        Dept dept = p.GetStations()[0].GetParentDepts().First();
+        XElement old = dept.ToXElement();
+        dept.Delete();
+        Member.OnDeleteEventHandler(new Member.DeleteEventArgs(old, new MemberCommon[] { JALSALIA.Members.Instance.GetRootDept() }));
+        Assert.Empty(Messages.FindMessages(null, null, null, p.ID, null, null, null));
+    }
+
+    [Fact]
+    public void D5_A_notice_needs_a_known_person_and_a_title()
+    {
+        Assert.Equal("无效的用户！", Assert.Throws<Exception>(() => Messages.InsertMessage(Notice(Guid.NewGuid(), "x"))).Message);
+        Messages.Message untitled = Notice(Person("孙三").ID, "x");
+        untitled.Title = " ";
+        Assert.Throws<Exception>(() => Messages.InsertMessage(untitled));
+    }
+}
+
+/// <summary>
+/// The site started with its database, the SMTP stand-in (Debian's aiosmtpd, keeping each message in a Maildir) on
+/// Web.config's mail port, and three people of one station: a sender and two recipients, each logged in
+/// </summary>
+public class MailSite : IDisposable
+{
+    public const string Root = "00000000-0000-0000-0000-000000000001";
+    public readonly string Site, Maildir, Files = "/tmp/JALSALIA/Files";
+    public readonly System.Data.SqlClient.SqlConnection Db;
+    public readonly string Sender, First, Second;
+    public readonly System.Net.CookieContainer SenderSession = new System.Net.CookieContainer(), FirstSession = new System.Net.CookieContainer(), SecondSession = new System.Net.CookieContainer();
+    readonly SqlServer.Server database = new SqlServer.Server();
+    readonly System.Diagnostics.Process host, smtp;
+
+    public MailSite()
+    {
+        string top = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
+        Start("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj", top).WaitForExit();
+        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
+        Maildir = Path.Combine(Path.GetTempPath(), "mail_" + Guid.NewGuid().ToString("N"));
+        smtp = Start("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox " + Maildir, top);
+        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        host = Start("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web", top);
+        Site = host.StandardOutput.ReadLine();
+        Db = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false");
+        Db.Open();
+        string admin = Guid.NewGuid().ToString();
+        Sql("INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('" + admin + "', 2, N'管理员', N'', 0, 'admin', 'pw')");
+        System.Net.CookieContainer adminSession = new System.Net.CookieContainer();
+        Post(adminSession, "Login.ashx", "ID", admin, "Password", "pw");
+        string station = Post(adminSession, "Member.ashx", "action", "InsertStation", "strName", "文员", "strDescription", "", "iParentDeptID", Root);
+        Sender = User(adminSession, station, "周发", SenderSession);
+        First = User(adminSession, station, "吴收", FirstSession);
+        Second = User(adminSession, station, "郑收", SecondSession);
+    }
+
+    string User(System.Net.CookieContainer admin, string station, string name, System.Net.CookieContainer session)
+    {
+        string id = Post(admin, "Member.ashx", "action", "InsertUser", "strName", name, "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        Post(session, "Login.ashx", "ID", id, "Password", "1");
+        return id;
+    }
+
+    static System.Diagnostics.Process Start(string file, string arguments, string directory)
+    {
+        System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo(file, arguments);
+        start.WorkingDirectory = directory;
+        start.UseShellExecute = false;
+        start.RedirectStandardOutput = true;
+        // Share.IO builds the file store's paths with backslashes: Mono maps them
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        return System.Diagnostics.Process.Start(start);
+    }
+
+    // a form posted to a page of the site in a session (its cookies); an error page is answered too
+    public string Post(System.Net.CookieContainer session, string page, params string[] form)
+    {
+        System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site + page);
+        request.CookieContainer = session;
+        request.Method = "POST";
+        request.ContentType = "application/x-www-form-urlencoded";
+        System.Collections.Specialized.NameValueCollection values = new System.Collections.Specialized.NameValueCollection();
+        for (int i = 0; i < form.Length; i += 2) values.Add(form[i], form[i + 1]);
+        byte[] body = System.Text.Encoding.UTF8.GetBytes(string.Join("&", values.AllKeys.Select(k => k + "=" + HttpUtility.UrlEncode(values[k])).ToArray()));
+        request.GetRequestStream().Write(body, 0, body.Length);
+        System.Net.WebResponse response;
+        try { response = request.GetResponse(); }
+        catch (System.Net.WebException e) { response = e.Response; }
+        using (response) return new StreamReader(response.GetResponseStream()).ReadToEnd();
+    }
+
+    public object Sql(string sql)
+    {
+        return new System.Data.SqlClient.SqlCommand(sql, Db).ExecuteScalar();
+    }
+
+    // a file put into the file store, at its path relative to the store
+    public string Upload(string folder, string name, string text)
+    {
+        string relative = "/Temp/" + Guid.NewGuid().ToString("N") + "/" + folder + "/";
+        Directory.CreateDirectory(Files + relative);
+        File.WriteAllText(Files + relative + name, text);
+        return relative;
+    }
+
+    public void Dispose()
+    {
+        host.Kill();
+        smtp.Kill();
+        Db.Dispose();
+        database.Stop();
+    }
+}
+
+public class MailSiteTests : IClassFixture<MailSite>
+{
+    readonly MailSite site;
+
+    public MailSiteTests(MailSite site)
+    {
+        this.site = site;
+    }
+
+    string Mail(System.Net.CookieContainer session, params string[] form)
+    {
+        return site.Post(session, "applications/email/Mail.ashx", form);
+    }
+
+    [Fact]
+    public void D6_An_external_mail_reaches_the_SMTP_server_with_its_body_and_attachment()
+    {
+        site.Sql("INSERT INTO dbo.App_Mail_Server (ID, MemberID, SMTPServer, MailAddress, UserName, Password, IsValid) VALUES (NEWID(), '" + site.Sender + "', 'localhost', 'zhou@example.org', 'zhou', 'pw', 1)");
+        string path = site.Upload("out", "report.txt", "quarterly figures");
+        Assert.Equal("", Mail(site.SenderSession, "action", "SendInternetMail", "to", "wu@example.org;not-an-address", "body", "<p>See the report</p>", "title", "Report", "exigence", "3", "path", path));
+        string message = File.ReadAllText(Directory.GetFiles(Path.Combine(site.Maildir, "new")).Single());
+        Assert.Contains("To: wu@example.org", message);
+        Assert.Contains("<p>See the report</p>", message);
+        Assert.Contains("report.txt", message);
+        Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("quarterly figures")), message);
+    }
+
+    [Fact]
+    public void D6_Without_a_valid_address_or_a_server_of_the_sender_nothing_is_sent()
+    {
+        Assert.Equal("你没有设置外部邮件地址，不能发送外部邮件！", Mail(site.FirstSession, "action", "SendInternetMail", "to", "zhou@example.org", "body", "x", "title", "x", "exigence", "3", "path", "/Temp/none/"));
+        site.Sql("INSERT INTO dbo.App_Mail_Server (ID, MemberID, SMTPServer, MailAddress, UserName, Password, IsValid) VALUES (NEWID(), '" + site.Second + "', 'localhost', 'zheng@example.org', 'zheng', 'pw', 1)");
+        Assert.Equal("邮件地址不正确，不能发送邮件！", Mail(site.SecondSession, "action", "SendInternetMail", "to", "a@b;x y@example.org", "body", "x", "title", "x", "exigence", "3", "path", "/Temp/none/"));
+    }
+
+    [Fact]
+    public void D7_An_internal_mail_lands_in_both_inboxes_with_a_notice_and_in_the_senders_outbox()
+    {
+        string id = Mail(site.SenderSession, "action", "Send", "to", site.First + ";" + site.Second + ";", "title", "周会", "body", "<p>周五开会</p>", "files", "");
+        Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM dbo.App_Mail_Index WHERE MailID = '" + id + "' AND InceptMember IN ('" + site.First + "', '" + site.Second + "') AND IsNew = 1")));
+        Assert.Equal("周会", site.Sql("SELECT Title FROM dbo.App_Mail_Send WHERE SendMember = '" + site.Sender + "' AND ReceiveID = '" + id + "'"));
+        Assert.Contains("周会", Mail(site.FirstSession, "action", "MessageCenter", "title", "电子邮件"));
+        Assert.Contains("MailReceiveContent.aspx?ID=" + id, Mail(site.SecondSession, "action", "MessageCenter", "title", "电子邮件"));
+    }
+
+    [Fact]
+    public void D7_An_attachment_is_stored_with_the_mail_and_counted_in_its_size()
+    {
+        string folder = site.Upload("up", "plan.txt", "第一季度计划");
+        string id = Mail(site.SenderSession, "action", "Send", "to", site.First + ";", "title", "计划", "body", "见附件", "files", folder + "plan.txt|");
+        string stored = site.Files + "/Accessories/" + DateTime.Today.ToString("yyyyMMdd") + "/MailReceive/" + id + "/plan.txt";
+        Assert.Equal("第一季度计划", File.ReadAllText(stored));
+        Assert.Equal("见附件".Length + new FileInfo(stored).Length, Convert.ToInt64(site.Sql("SELECT Size FROM dbo.App_Mail_Receive WHERE ID = '" + id + "'")));
+    }
+
+    [Fact]
+    public void D7_An_edited_draft_keeps_the_new_body()
+    {
+        string id = Mail(site.SenderSession, "action", "SaveMailDraft", "to", site.First, "title", "草稿", "body", "初稿", "files", "");
+        Assert.Equal(id, Mail(site.SenderSession, "action", "SaveMailDraft", "ID", id, "to", site.First, "title", "草稿", "body", "定稿", "files", ""));
+        Assert.Equal("定稿", site.Sql("SELECT Body FROM dbo.App_Mail_Draft WHERE ID = '" + id + "'"));
+    }
+
+    [Fact]
+    public void D7_The_mailbox_use_is_the_size_of_its_mails_and_a_full_one_is_reported()
+    {
+        site.Sql("INSERT INTO dbo.App_Mail_Size (MemberID, MaxSize) VALUES ('" + site.Second + "', 0)");
+        Assert.Equal(site.Second, Mail(site.SenderSession, "action", "SendInnerMail", "to", site.First + ";" + site.Second, "title", "通知", "body", "放假"));
+        long use = Convert.ToInt64(site.Sql("SELECT SUM(r.Size) FROM dbo.App_Mail_Receive r JOIN dbo.App_Mail_Index i ON i.MailID = r.ID WHERE i.InceptMember = '" + site.First + "'"));
+        Assert.Equal(use + ";104857600;False", Mail(site.FirstSession, "action", "MailBoxSize"));
+        Assert.EndsWith(";0;True", Mail(site.SecondSession, "action", "MailBoxSize"));
     }
 }

@@ -14,9 +14,10 @@ namespace SqlServer
         private int _size, _precision, _scale;
 
         /// <summary>
-        /// The SQL Server type of a column from its declared type, or from its values for a computed column
+        /// The SQL Server type of a column from its declared type, or from its values for a computed column (a bigint
+        /// when the statement sums a bigint column)
         /// </summary>
-        public static Column Of(string name, string declared, List<object[]> rows, int i)
+        public static Column Of(string name, string declared, List<object[]> rows, int i, bool bigSum)
         {
             Column c = new Column();
             c._name = name;
@@ -32,6 +33,7 @@ namespace SqlServer
                     if (vt == null || vt == t) continue;
                     t = t == "" ? vt : a >= 0 && b >= 0 ? numbers[Math.Max(a, b)] : "nvarchar";
                 }
+                if (t == "int" && bigSum) t = "bigint";
             }
             Match m = Regex.Match(t, @"^(\w+)\s*(?:\(\s*(\d+)\s*(?:,\s*(\d+))?)?");
             switch (m.Groups[1].Value)

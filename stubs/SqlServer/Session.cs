@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace SqlServer
@@ -257,11 +258,12 @@ namespace SqlServer
                         if (parameters != null)
                             foreach (KeyValuePair<string, object> p in parameters)
                                 cmd.Parameters.Add(new SqliteParameter(p.Key, TSql.ToSqlite(p.Value)));
+                        bool bigSum = SumsBigint(sql);
                         using (SqliteDataReader reader = cmd.ExecuteReader())
                         {
                             if (reader.FieldCount > 0)
                             {
-                                int rows = Result(reader);
+                                int rows = Result(reader, bigSum);
                                 Done(doneToken, DoneMore | DoneCount, 0xC1, rows);
                             }
                             else
@@ -284,9 +286,23 @@ namespace SqlServer
         }
 
         /// <summary>
+        /// True when the statement sums a column declared bigint: SQL Server's sum of it, and what is computed from that, is a bigint
+        /// </summary>
+        private bool SumsBigint(string sql)
+        {
+            foreach (Match m in Regex.Matches(sql, @"\bsum\s*\(\s*\[?(\w+)\]?\s*\)", RegexOptions.IgnoreCase))
+                using (SqliteCommand cmd = new SqliteCommand("SELECT COUNT(*) FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table' AND p.name = @c COLLATE NOCASE AND p.type = 'bigint' COLLATE NOCASE", _conn))
+                {
+                    cmd.Parameters.Add(new SqliteParameter("@c", m.Groups[1].Value));
+                    if (Convert.ToInt64(cmd.ExecuteScalar()) > 0) return true;
+                }
+            return false;
+        }
+
+        /// <summary>
         /// Writes COLMETADATA and the rows of a result set, typed by the declared column types or else by the values
         /// </summary>
-        private int Result(SqliteDataReader reader)
+        private int Result(SqliteDataReader reader, bool bigSum)
         {
             int count = reader.FieldCount;
             List<object[]> rows = new List<object[]>();
@@ -298,7 +314,7 @@ namespace SqlServer
             }
             Column[] columns = new Column[count];
             for (int i = 0; i < count; i++)
-                columns[i] = Column.Of(reader.GetName(i), reader.GetDataTypeName(i), rows, i);
+                columns[i] = Column.Of(reader.GetName(i), reader.GetDataTypeName(i), rows, i, bigSum);
             _out.Byte(0x81); _out.UShort(count);
             foreach (Column c in columns) c.WriteMeta(_out);
             foreach (object[] row in rows)

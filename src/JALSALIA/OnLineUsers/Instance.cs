@@ -15,11 +15,12 @@ namespace JALSALIA.OnLineUsers
             lock (_OnLineUsers) return _OnLineUsers.ToArray();
         }
 
-        /// <summary>用户上线：登记并存入其会话</summary>
+        /// <summary>用户上线：登记并存入其会话（Session["OnLineUser"]，其ID存于Session["MemID"]）</summary>
         public static void UserIn(OnLineUser user)
         {
             lock (_OnLineUsers) _OnLineUsers.Add(user);
             if (user.Session != null) user.Session["OnLineUser"] = user;
+            if (user.Session != null) user.Session["MemID"] = user.Personnel.ID;
         }
 
         /// <summary>用户下线：从列表和其会话中除去</summary>
@@ -27,6 +28,7 @@ namespace JALSALIA.OnLineUsers
         {
             lock (_OnLineUsers) _OnLineUsers.Remove(user);
             if (user.Session != null) user.Session.Remove("OnLineUser");
+            if (user.Session != null) user.Session.Remove("MemID");
         }
     }
 }

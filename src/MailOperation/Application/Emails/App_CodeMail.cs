@@ -97,6 +97,8 @@ namespace Applications.EMail {
 
                         }
 
+                        message.Body = eNote;
+                        message.IsBodyHtml = true;
                         message.From = new MailAddress(svr.MailAddress);
                         message.Subject = eTitle;
 
@@ -628,7 +630,7 @@ namespace Applications.EMail {
                         row.Exigence = draft.Exigence;
                         row.MailAddress = draft.MailAddress;
                         row.Date = draft.Date;
-                        row.Body = Share.IO.GetSaveHTML(AccessotyPath + "Image", accessoryUrl + "Image", row.Body);
+                        row.Body = Share.IO.GetSaveHTML(AccessotyPath + "Image", accessoryUrl + "Image", draft.Body);
 
                         row.Size = Share.IO.GetSize(accessoryUrl) + draft.Body.Length;
 
@@ -712,7 +714,7 @@ namespace Applications.EMail {
                         row.MailAddress = send.MailAddress;
                         row.Date = send.Date;
                         row.ReceiveID = send.ReceiveID;
-                        send.Body = Share.IO.GetSaveHTML(AccessoryPath + "Image", ePath + "Image", send.Body);
+                        row.Body = Share.IO.GetSaveHTML(AccessoryPath + "Image", ePath + "Image", send.Body);
                         row.Size = Share.IO.GetSize(ePath) + send.Body.Length;
 
                         database.SubmitChanges();
