@@ -697,42 +697,6 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [Status] int NOT NULL DEFAULT 0
 );
 
--- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
-CREATE TABLE dbo.E_Value_Compute_Model (
-    ID uniqueidentifier NOT NULL PRIMARY KEY,
-    CodeContent ntext NULL
-);
-CREATE TABLE dbo.E_ModelItem (
-    ItemID uniqueidentifier NOT NULL PRIMARY KEY,
-    ItemName nvarchar(200) NULL,
-    Comment nvarchar(1000) NULL,
-    Create_MemID uniqueidentifier NULL,
-    Create_DateTime datetime NULL,
-    Code nvarchar(100) NULL,
-    value_compute_model_id uniqueidentifier NULL,
-    Status int NOT NULL DEFAULT 0
-);
-CREATE TABLE dbo.ExamineRecord (
-    ID uniqueidentifier NOT NULL PRIMARY KEY,
-    Member nvarchar(100) NOT NULL,
-    Model_ID uniqueidentifier NOT NULL,
-    TakeDateTime datetime NOT NULL,
-    ValidFlag int NOT NULL DEFAULT 1
-);
-CREATE TABLE dbo.E_Task (
-    ID uniqueidentifier NOT NULL PRIMARY KEY,
-    number nvarchar(100) NOT NULL,
-    Model_ID uniqueidentifier NULL,
-    R_Value float NULL
-);
-CREATE TABLE dbo.E_Task_Details (
-    ID uniqueidentifier NOT NULL PRIMARY KEY,
-    Task_ID uniqueidentifier NOT NULL,
-    Parent_Model_ID uniqueidentifier NULL,
-    Child_Model_ID uniqueidentifier NULL,
-    [Value] float NULL
-);
-
 -- workflow jobs (wf): to-do messages of the workflow handlers; the approval fee and certificate tables of the progress update
 CREATE TABLE [dbo].[Basic_Message] (
     [ID] uniqueidentifier NOT NULL PRIMARY KEY,
@@ -789,6 +753,242 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
 );
+
+-- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
+CREATE TABLE dbo.E_Value_Compute_Model (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    CodeContent ntext NULL
+);
+CREATE TABLE dbo.E_ModelItem (
+    ItemID uniqueidentifier NOT NULL PRIMARY KEY,
+    ItemName nvarchar(200) NULL,
+    Comment nvarchar(1000) NULL,
+    Create_MemID uniqueidentifier NULL,
+    Create_DateTime datetime NULL,
+    Code nvarchar(100) NULL,
+    value_compute_model_id uniqueidentifier NULL,
+    Status int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.ExamineRecord (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Member nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NOT NULL,
+    TakeDateTime datetime NOT NULL,
+    ValidFlag int NOT NULL DEFAULT 1
+);
+CREATE TABLE dbo.E_Task (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    number nvarchar(100) NOT NULL,
+    Model_ID uniqueidentifier NULL,
+    R_Value float NULL
+);
+CREATE TABLE dbo.E_Task_Details (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Task_ID uniqueidentifier NOT NULL,
+    Parent_Model_ID uniqueidentifier NULL,
+    Child_Model_ID uniqueidentifier NULL,
+    [Value] float NULL
+);
+
+-- exam: the examination tables (helper.cs and the model pages, through OLE DB) and the Guid-keyed evaluation model (EModelHelper)
+CREATE TABLE dbo.app_examine_value_compute_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL
+);
+CREATE TABLE dbo.app_examine_value_compute_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    value_compute_model_id int NOT NULL,
+    segment_start_value float NOT NULL,
+    segment_end_value float NOT NULL,
+    expressions nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_examine_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    memo nvarchar(1000) NULL,
+    manager varchar(50) NULL,
+    create_datetime datetime NULL,
+    value_compute_model_id int NULL,
+    is_handcraft bit NOT NULL DEFAULT 0,
+    data_source nvarchar(200) NULL,
+    data_connection nvarchar(200) NULL,
+    data_sql nvarchar(4000) NULL,
+    handcraft_model_id int NULL,
+    handcraft_dict nvarchar(200) NULL,
+    is_filter_limit bit NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_model_bom (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    parent int NOT NULL,
+    child int NOT NULL,
+    scale float NOT NULL DEFAULT 100,
+    operater varchar(10) NULL,
+    sequence int NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_handcraft_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    memo nvarchar(1000) NULL,
+    designer varchar(50) NULL,
+    designer_datetime datetime NULL,
+    manager varchar(50) NULL,
+    link_relation bit NOT NULL DEFAULT 0
+);
+CREATE TABLE dbo.app_examine_handcraft_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    handcraft_model_id int NOT NULL,
+    sequence int NOT NULL DEFAULT 0,
+    member_type int NOT NULL DEFAULT 0,
+    member varchar(50) NULL,
+    scale float NULL,
+    memo nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_examine_task (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(200) NULL,
+    type int NOT NULL DEFAULT 0,
+    model_id int NOT NULL,
+    is_execute bit NOT NULL DEFAULT 0,
+    members varchar(8000) NULL,
+    is_expand bit NOT NULL DEFAULT 0,
+    task_content nvarchar(4000) NULL
+);
+CREATE TABLE dbo.app_examine_task_instance (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    task_id int NOT NULL,
+    instance_number varchar(50) NULL,
+    plan_member varchar(50) NULL,
+    plan_datetime datetime NULL,
+    member varchar(50) NULL,
+    value float NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL,
+    topic nvarchar(500) NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_model (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_id int NOT NULL,
+    parent_model_id int NOT NULL,
+    model_id int NOT NULL,
+    value float NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_model_details (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_model_id int NOT NULL,
+    value float NULL,
+    handcraft_model_details_id int NULL,
+    examine_member varchar(50) NULL
+);
+CREATE TABLE dbo.app_examine_task_map (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    topic nvarchar(500) NULL,
+    task_id int NOT NULL,
+    instance_id_s varchar(8000) NULL,
+    plan_member varchar(50) NULL,
+    plan_datetime datetime NULL,
+    flow_completed int NOT NULL DEFAULT 0,
+    flow_completedatetime datetime NULL
+);
+CREATE TABLE dbo.app_examine_task_instance_workflow_map (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    instance_id int NOT NULL,
+    handcraft_model_details_id int NOT NULL,
+    flow_id varchar(50) NULL,
+    step_id varchar(50) NULL
+);
+CREATE TABLE dbo.E_ModelItem_BOM (
+    ParentID uniqueidentifier NOT NULL,
+    ChildID uniqueidentifier NOT NULL,
+    [Index] int NOT NULL DEFAULT 0,
+    PRIMARY KEY (ParentID, ChildID)
+);
+CREATE TABLE dbo.E_TaskTemplate (
+    ID uniqueidentifier NOT NULL PRIMARY KEY,
+    Name nvarchar(200) NULL,
+    Type int NOT NULL DEFAULT 0,
+    Model_ID uniqueidentifier NOT NULL,
+    Status int NOT NULL DEFAULT 0,
+    Objects nvarchar(1000) NULL,
+    Comment nvarchar(1000) NULL,
+    is_Expand bit NOT NULL DEFAULT 0
+);
+
+-- the site's scheduled jobs: queued HTTP posts replayed every minute
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
+
+-- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
+INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
+INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
+
+-- info: archives center (公文中心), red heads; the root directories of the information and archives centers
+CREATE TABLE [dbo].[App_Archives_Directory] (
+    [ID] UniqueIdentifier NOT NULL,
+    [ParentID] VarChar(MAX) NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [Code] VarChar(100) NOT NULL,
+    [ChildDirAppend] VarChar(MAX) NOT NULL,
+    [DirManage] VarChar(MAX) NOT NULL,
+    [DirRead] VarChar(MAX) NOT NULL,
+    [DocRelease] VarChar(MAX) NOT NULL,
+    [Taxis] Int NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_Document] (
+    [ID] UniqueIdentifier NOT NULL,
+    [DirID] UniqueIdentifier NOT NULL,
+    [Title] VarChar(500) NOT NULL,
+    [ThemeWord] VarChar(500) NOT NULL,
+    [ArchivesWord] VarChar(500) NOT NULL,
+    [ArchivesNumber] VarChar(500) NOT NULL,
+    [ArchivesUnit] VarChar(500) NOT NULL,
+    [PDate] DateTime NOT NULL,
+    [Content] Text NOT NULL,
+    [ContentText] Text NOT NULL,
+    PRIMARY KEY ([ID])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_ReadLog] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ReadDate] DateTime NOT NULL,
+    [ReadPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([ArchivesID], [UserID], [ReadDate])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_ModifyLog] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [UserID] UniqueIdentifier NOT NULL,
+    [ModifiedDate] DateTime NOT NULL,
+    [ModifiedPersonName] VarChar(50) NOT NULL,
+    PRIMARY KEY ([ArchivesID], [UserID], [ModifiedDate])
+)
+GO
+CREATE TABLE [dbo].[App_Archives_Purview] (
+    [ArchivesID] UniqueIdentifier NOT NULL,
+    [MemberID] UniqueIdentifier NOT NULL,
+    PRIMARY KEY ([ArchivesID], [MemberID])
+)
+GO
+CREATE TABLE [dbo].[App_RedHead] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [name] VarChar(8000) NULL,
+    [depts] VarChar(8000) NULL,
+    [content] VarChar(8000) NULL,
+    [datetime] DateTime NULL,
+    [type] VarChar(8000) NULL,
+    [comment] VarChar(8000) NULL
+)
+GO
+-- each center's root directory, open to everyone (empty permission lists) until its managers are set
+INSERT INTO [dbo].[App_Info_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a1', '', '信息中心', 'InfoCenter', '', '', '', '', 1)
+GO
+INSERT INTO [dbo].[App_Archives_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a2', '', '公文中心', 'ArchivesCenter', '', '', '', '', 1)
+GO
 
 -- mail (Applications.EMail): members' SMTP servers and mailbox sizes, drafts, sent mails, received mails and their recipients
 CREATE TABLE [dbo].[App_Mail_Server] (

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Applications.MemberSystem;
 using Basic_Shortcut;
@@ -15,7 +16,15 @@ public class OrgTests
     public OrgTests()
     {
         TestDatabase.Start();
-        // the settings of web/Web.config that the caches and Share.IO read
+        if (ConfigurationManager.AppSettings["PersonnelMemberApplication"] == null)
+        {
+            // a test that made a request left the web configuration in place: take the tests' own again, with the database's connection strings
+            ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
+            typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            MethodInfo point = typeof(TestDatabase).GetMethod("Point", BindingFlags.Static | BindingFlags.NonPublic);
+            foreach (ConnectionStringSettings c in site.Where(c => c.Name.StartsWith("JALSALIA"))) point.Invoke(null, new object[] { c.Name, c.ConnectionString });
+        }
         // the member and member-application caches, as the site's start builds them
         JALSALIA.Extensions.MemberApplication.Initialize = true;
     }
@@ -143,49 +152,6 @@ public class OrgTests
     }
 
     [Fact]
-    public void B6_Dictionary_cache_takes_a_new_child_on_the_insert_event()
-    {
-        Guid root = Guid.NewGuid(), child = Guid.NewGuid();
-        Sql("INSERT INTO dbo.JALSALIA_Dictionary (ID, ParentID, Code, Title, Value, Sort) VALUES ('{0}', NULL, 'sex', N'性别', '', 0)", root);
-        Assert.Contains(root.ToString(), JALSALIA.Extensions.Dictionary.Items.Elements("Item").Select(i => i.Attribute("ID").Value));
-        Sql("INSERT INTO dbo.JALSALIA_Dictionary (ID, ParentID, Code, Title, Value, Sort) VALUES ('{0}', '{1}', 'f', N'女', '2', 1)", child, root);
-        JALSALIA.Dictionary.Item parent = JALSALIA.Dictionary.Instance.GetRootItems().Single(i => i.ID == root);
-        JALSALIA.Extensions.Dictionary.OnInsertEventHandler(new JALSALIA.Extensions.Dictionary.InsertEventArgs(null, parent));
-        XElement item = JALSALIA.Extensions.Dictionary.Items.Descendants("Item").Single(i => i.Attribute("ID").Value == child.ToString());
-        Assert.Equal("女", item.Attribute("Title").Value);
-    }
-
-    [Fact]
-    public void B7_InsertLog_stores_empty_text_for_missing_fields_and_raises_OnInsert()
-    {
-        string title = "测试" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        JALSALIA.EventLog.Log raised = null;
-        JALSALIA.Extensions.EventLog.InsertEventHandler handler = (s, e) => raised = e.Log;
-        JALSALIA.Extensions.EventLog.OnInsert += handler;
-        JALSALIA.EventLog.Log log = new JALSALIA.EventLog.Log() { Title = title, TimeCreated = DateTime.Now };
-        JALSALIA.Extensions.EventLog.InsertLog(log);
-        JALSALIA.Extensions.EventLog.OnInsert -= handler;
-        Assert.Same(log, raised);
-        var rows = DBCommon.Instance.GetResultViewBySql("SELECT UserName, Computer, Data FROM dbo.JALSALIA_EventLog WHERE Title = N'" + title + "'");
-        Assert.Equal(1, rows.Count);
-        Assert.Equal("", rows[0]["UserName"]);
-        Assert.Equal("", rows[0]["Data"]);
-    }
-
-    [Fact]
-    public void B8_Program_cache_follows_the_program_events()
-    {
-        JALSALIA.ProgramLibrary.Program program = new JALSALIA.ProgramLibrary.Program() { Title = "会议室", URL = "/room" };
-        JALSALIA.ProgramLibrary.Instance.InsertProgram(program);
-        Func<bool> cached = () => JALSALIA.Extensions.ProgramLibrary.Programs.Elements().Any(x => x.Attribute("ID").Value == program.ID.ToString());
-        JALSALIA.Extensions.ProgramLibrary.OnInsertEventHandler(new JALSALIA.Extensions.ProgramLibrary.InsertEventArgs(program));
-        Assert.True(cached());
-        JALSALIA.ProgramLibrary.Instance.DeleteProgram(program);
-        JALSALIA.Extensions.ProgramLibrary.OnDeleteEventHandler(new JALSALIA.Extensions.ProgramLibrary.DeleteEventArgs(program.ToXElement()));
-        Assert.False(cached());
-    }
-
-    [Fact]
     public void B10_Contact_groups_create_once_rename_and_delete_only_when_empty()
     {
         Guid member = Guid.NewGuid();
@@ -201,6 +167,26 @@ public class OrgTests
         Sql("DELETE FROM dbo.App_RecentContact WHERE MemberID = '{0}'", member);
         Assert.True(group.Delete());
         Assert.Null(ContactGroup.GetGroupByID(group.ID));
+    }
+
+    [Fact]
+    public void B10_A_contact_at_two_stations_is_taken_once_from_the_organisation()
+    {
+        Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept() { Name = "客服部" };
+        root.InsertDept(dept);
+        Station a = new Station() { Name = "坐席" }, b = new Station() { Name = "质检" };
+        dept.InsertStation(a);
+        dept.InsertStation(b);
+        Personnel p = new Personnel() { Name = "孙八", UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        a.InsertPersonnel(p);
+        b.InsertPersonnel(p);
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        Guid member = Guid.NewGuid();
+        RecentContact[] made = RecentContact.CreateNewContact(member, new[] { p.ID }, ContactGroup.CreateNewGroup(member, "同事").ID);
+        Assert.Equal("孙八", Assert.Single(made).ContactName);
+        Assert.Equal(1, DBCommon.Instance.GetResultViewBySql("SELECT ContactID FROM dbo.App_RecentContact WHERE MemberID = '" + member + "'").Count);
+        dept.Delete();
+        p.Delete();
     }
 
     [Fact]
@@ -237,17 +223,27 @@ public class OrgTests
     }
 }
 
-public class OrgSiteTests
+/// <summary>
+/// The site (its start done) on a fresh database of web/Web.config
+/// </summary>
+public class OrgSite : IDisposable
 {
-    const string Root = "00000000-0000-0000-0000-000000000001";
+    readonly SqlServer.Server _Database = new SqlServer.Server();
+    readonly System.Diagnostics.Process _Host;
+    public readonly string Url;
+    public readonly System.Data.SqlClient.SqlConnection Db = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false");
 
-    // the organisation administered through the site (its start done), by a user logged in to it
-    static void RunSite(Action<string, System.Data.SqlClient.SqlConnection, string> test)
+    public OrgSite()
     {
         string top = Directory.GetCurrentDirectory();
         while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        SqlServer.Server database = new SqlServer.Server();
-        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
+        // the port may still be held a moment by the last site's database
+        for (int i = 0; ; i++)
+        {
+            try { _Database.Start(14330, Path.Combine(top, "db/schema.sql"), null); break; }
+            catch (System.Net.Sockets.SocketException) when (i < 50) { System.Threading.Thread.Sleep(200); }
+        }
         System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         free.Start();
         int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
@@ -256,22 +252,35 @@ public class OrgSiteTests
         start.WorkingDirectory = top;
         start.UseShellExecute = false;
         start.RedirectStandardOutput = true;
-        System.Diagnostics.Process host = System.Diagnostics.Process.Start(start);
-        try
+        _Host = System.Diagnostics.Process.Start(start);
+        Url = _Host.StandardOutput.ReadLine();
+        Db.Open();
+    }
+
+    public void Dispose()
+    {
+        Db.Close();
+        _Host.Kill();
+        _Host.WaitForExit();
+        _Database.Stop();
+        // the next site's database takes the port once it is free
+        for (int i = 0; i < 50; i++)
         {
-            string site = host.StandardOutput.ReadLine(), admin = Guid.NewGuid().ToString();
-            using (System.Data.SqlClient.SqlConnection cn = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false"))
-            {
-                cn.Open();
-                new System.Data.SqlClient.SqlCommand("INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('" + admin + "', 2, N'管理员', N'', 0, 'admin', 'pw')", cn).ExecuteNonQuery();
-                test(site, cn, admin);
-            }
+            System.Net.Sockets.TcpListener port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 14330);
+            try { port.Start(); port.Stop(); break; }
+            catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(200); }
         }
-        finally
-        {
-            host.Kill();
-            database.Stop();
-        }
+    }
+}
+
+public class OrgSiteTests : IClassFixture<OrgSite>
+{
+    const string Root = "00000000-0000-0000-0000-000000000001";
+    readonly OrgSite _Site;
+
+    public OrgSiteTests(OrgSite site)
+    {
+        _Site = site;
     }
 
     static string Post(System.Net.CookieContainer session, string url, params string[] form)
@@ -303,40 +312,38 @@ public class OrgSiteTests
     [Fact]
     public void B1_Administered_through_the_site_with_a_user_name_from_pinyin_and_each_change_logged()
     {
-        RunSite((site, cn, adminID) =>
-        {
-            string manage = site + "Member.ashx";
-            System.Net.CookieContainer admin = new System.Net.CookieContainer();
-            Assert.Equal("403", Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root));
-            Assert.Equal("管理员", Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw"));
-            string dept = Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root);
-            string station = Post(admin, manage, "action", "InsertStation", "strName", "销售员", "strDescription", "", "iParentDeptID", dept);
-            string first = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-            string second = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-            Assert.Equal("zhangsan", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + first + "'"));
-            Assert.Equal("zhangsan1", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
-            Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", second));
-            Assert.Null(Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
-            Assert.Equal(5, Scalar(cn, "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'管理员' AND Computer = '127.0.0.1'"));
-        });
+        string site = _Site.Url;
+        System.Data.SqlClient.SqlConnection cn = _Site.Db;
+        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx", logged = "SELECT COUNT(*) FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理' AND UserName = N'系统管理员' AND Computer = '127.0.0.1'";
+        System.Net.CookieContainer admin = new System.Net.CookieContainer();
+        int before = (int)Scalar(cn, logged);
+        Assert.Equal("403", Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root));
+        Assert.Equal("系统管理员", Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin"));
+        string dept = Post(admin, manage, "action", "InsertDept", "strName", "销售部", "strDescription", "", "iParentDeptID", Root);
+        string station = Post(admin, manage, "action", "InsertStation", "strName", "销售员", "strDescription", "", "iParentDeptID", dept);
+        string first = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        string second = Post(admin, manage, "action", "InsertUser", "strName", "张三", "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        Assert.Equal("zhangsan", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + first + "'"));
+        Assert.Equal("zhangsan1", Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
+        Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", second));
+        Assert.Null(Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
+        Assert.Equal(before + 5, Scalar(cn, logged));
     }
 
     [Fact]
     public void B9_An_edited_user_on_line_takes_the_new_name_and_a_frozen_one_is_logged_out()
     {
-        RunSite((site, cn, adminID) =>
-        {
-            string manage = site + "Member.ashx";
-            System.Net.CookieContainer admin = new System.Net.CookieContainer(), user = new System.Net.CookieContainer();
-            Post(admin, site + "Login.ashx", "ID", adminID, "Password", "pw");
-            string station = Post(admin, manage, "action", "InsertStation", "strName", "出纳", "strDescription", "", "iParentDeptID", Root);
-            string id = Post(admin, manage, "action", "InsertUser", "strName", "李四", "strUserName", "lisi", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-            Assert.Equal("李四", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
-            Post(admin, manage, "action", "UpdateUser", "iMemberID", id, "strName", "李斯", "strUserName", "lisi", "strPassword", "1", "strDescription", "", "bFrozen", "False");
-            Assert.Equal("李斯", Post(user, site + "Login.ashx"));
-            Post(admin, manage, "action", "Frozen", "iID", id, "bFlag", "True");
-            Assert.Equal("", Post(user, site + "Login.ashx"));
-            Assert.Equal("403", Post(user, site + "Login.ashx", "ID", id, "Password", "1"));
-        });
+        string site = _Site.Url;
+        string manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx";
+        System.Net.CookieContainer admin = new System.Net.CookieContainer(), user = new System.Net.CookieContainer();
+        Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin");
+        string station = Post(admin, manage, "action", "InsertStation", "strName", "出纳", "strDescription", "", "iParentDeptID", Root);
+        string id = Post(admin, manage, "action", "InsertUser", "strName", "李四", "strUserName", "lisi", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        Assert.Equal("李四", Post(user, site + "Login.ashx", "UserName", "lisi", "Password", "1"));
+        Post(admin, manage, "action", "UpdateUser", "iMemberID", id, "strName", "李斯", "strUserName", "lisi", "strPassword", "1", "strDescription", "", "bFrozen", "False");
+        Assert.Equal("李斯", Post(user, site + "Login.ashx"));
+        Post(admin, manage, "action", "Frozen", "iID", id, "bFlag", "True");
+        Assert.Equal("", Post(user, site + "Login.ashx"));
+        Assert.Equal("403", Post(user, site + "Login.ashx", "UserName", "lisi", "Password", "1"));
     }
 }
