@@ -107,61 +107,46 @@ public class MailTests : IDisposable
 }
 
 /// <summary>
-/// The site started with its database, the SMTP stand-in (Debian's aiosmtpd, keeping each message in a Maildir) on
-/// Web.config's mail port, and three people of one station: a sender and two recipients, each logged in
+/// The site (OrgSite) with the SMTP stand-in (Debian's aiosmtpd, keeping each message in a Maildir) on Web.config's
+/// mail port, and three people of one station: a sender and two recipients, each logged in
 /// </summary>
 public class MailSite : IDisposable
 {
     public const string Root = "00000000-0000-0000-0000-000000000001";
-    public readonly string Site, Maildir, Files = "/tmp/JALSALIA/Files";
+    public readonly string Site, Maildir = Path.Combine(Path.GetTempPath(), "mail_" + Guid.NewGuid().ToString("N")), Files = "/tmp/JALSALIA/Files";
     public readonly System.Data.SqlClient.SqlConnection Db;
     public readonly string Sender, First, Second;
     public readonly System.Net.CookieContainer SenderSession = new System.Net.CookieContainer(), FirstSession = new System.Net.CookieContainer(), SecondSession = new System.Net.CookieContainer();
-    readonly SqlServer.Server database = new SqlServer.Server();
-    readonly System.Diagnostics.Process host, smtp;
+    readonly OrgSite site = new OrgSite();
+    readonly System.Diagnostics.Process smtp;
 
     public MailSite()
     {
-        string top = Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        Start("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj", top).WaitForExit();
-        database.Start(14330, Path.Combine(top, "db/schema.sql"), null);
-        Maildir = Path.Combine(Path.GetTempPath(), "mail_" + Guid.NewGuid().ToString("N"));
-        smtp = Start("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox " + Maildir, top);
-        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        host = Start("mono", "stubs/WebHost/bin/Debug/net48/WebHost.exe --port " + port + " --root web", top);
-        Site = host.StandardOutput.ReadLine();
-        Db = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false;Pooling=false");
-        Db.Open();
-        string admin = Guid.NewGuid().ToString();
-        Sql("INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('" + admin + "', 2, N'管理员', N'', 0, 'admin', 'pw')");
-        System.Net.CookieContainer adminSession = new System.Net.CookieContainer();
-        Post(adminSession, "Login.ashx", "ID", admin, "Password", "pw");
-        string station = Post(adminSession, "Member.ashx", "action", "InsertStation", "strName", "文员", "strDescription", "", "iParentDeptID", Root);
-        Sender = User(adminSession, station, "周发", SenderSession);
-        First = User(adminSession, station, "吴收", FirstSession);
-        Second = User(adminSession, station, "郑收", SecondSession);
+        Site = site.Url;
+        Db = site.Db;
+        smtp = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox " + Maildir) { UseShellExecute = false });
+        System.Net.CookieContainer admin = new System.Net.CookieContainer();
+        Post(admin, "Login.ashx", "UserName", "admin", "Password", "admin");
+        string station = Post(admin, Manage, "action", "InsertStation", "strName", "文员", "strDescription", "", "iParentDeptID", Root);
+        Sender = User(admin, station, "周发", SenderSession);
+        First = User(admin, station, "吴收", FirstSession);
+        Second = User(admin, station, "郑收", SecondSession);
+        // the SMTP stand-in is up once it takes a connection
+        for (int i = 0; i < 50; i++)
+        {
+            try { new System.Net.Sockets.TcpClient("127.0.0.1", 2525).Close(); break; }
+            catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(200); }
+        }
     }
+
+    const string Manage = "Applications/MemberSystem/OrganizeManage/Member.ashx";
 
     string User(System.Net.CookieContainer admin, string station, string name, System.Net.CookieContainer session)
     {
-        string id = Post(admin, "Member.ashx", "action", "InsertUser", "strName", name, "strUserName", "", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-        Post(session, "Login.ashx", "ID", id, "Password", "1");
+        string userName = "m" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        string id = Post(admin, Manage, "action", "InsertUser", "strName", name, "strUserName", userName, "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        Post(session, "Login.ashx", "UserName", userName, "Password", "1");
         return id;
-    }
-
-    static System.Diagnostics.Process Start(string file, string arguments, string directory)
-    {
-        System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo(file, arguments);
-        start.WorkingDirectory = directory;
-        start.UseShellExecute = false;
-        start.RedirectStandardOutput = true;
-        // Share.IO builds the file store's paths with backslashes: Mono maps them
-        start.EnvironmentVariables["MONO_IOMAP"] = "all";
-        return System.Diagnostics.Process.Start(start);
     }
 
     // a form posted to a page of the site in a session (its cookies); an error page is answered too
@@ -197,10 +182,8 @@ public class MailSite : IDisposable
 
     public void Dispose()
     {
-        host.Kill();
         smtp.Kill();
-        Db.Dispose();
-        database.Stop();
+        site.Dispose();
     }
 }
 
