@@ -15,5 +15,4 @@ until (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null; do
   kill -0 $SQL_PID
   sleep 0.2
 done
-# the file store's paths are built with backslashes (Share.IO): Mono maps them
-MONO_IOMAP=all mono stubs/WebHost/bin/Debug/net48/WebHost.exe --port "${PORT:-8080}" --root web
+mono stubs/WebHost/bin/Debug/net48/WebHost.exe --port "${PORT:-8080}" --root web
