@@ -1,47 +1,17 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Web;
-using System.Web.SessionState;
 using System.Xml.Linq;
 using Basic_Messages;
 using JALSALIA.Extensions;
 using JALSALIA.Members;
-using PlatformManage.HeadPageMagage;
 using Xunit;
 
-public class MailTests : IDisposable
+public class MailTests
 {
-    // System.Web takes the configuration over when a request is first made: the other tests read the test's own again
-    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    static readonly object testConfig;
-
-    static MailTests()
-    {
-        testConfig = configSystem.GetValue(null);
-    }
-
     public MailTests()
     {
         TestDatabase.Start();
-    }
-
-    public void Dispose()
-    {
-        HttpContext.Current = null;
-        configSystem.SetValue(null, testConfig);
-    }
-
-    // a request of the member's session
-    static void Session(Guid memID)
-    {
-        HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
-        SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
-            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-        HttpContext.Current.Session["MemID"] = memID;
-        configSystem.SetValue(null, testConfig);
     }
 
     // a person on a new station of a new department, in the member cache
@@ -60,20 +30,6 @@ public class MailTests : IDisposable
     static Messages.Message Notice(Guid userID, string caption)
     {
         return new Messages.Message() { Title = "待办任务", Code = "T1", Caption = caption, URL = "/task", Type = "", UserID = userID };
-    }
-
-    [Fact]
-    public void D5_A_notice_shows_in_the_head_page_block_of_its_member_until_removed()
-    {
-        Personnel p = Person("赵一");
-        Messages.Message notice = Notice(p.ID, "请审批");
-        Messages.InsertMessage(notice);
-        Session(p.ID);
-        XElement block = new MessagesItemObject().GetDataElement("待办任务", 5);
-        Assert.Equal(new[] { "请审批" }, block.Elements("Row").Select(r => r.Attribute("Caption").Value));
-        Assert.Contains("window.open('/task'", block.Element("Row").Attribute("Click").Value);
-        Messages.DeleteMessage(notice);
-        Assert.Null(new MessagesItemObject().GetDataElement("待办任务", 5));
     }
 
     [Fact]
@@ -158,7 +114,7 @@ public class MailSite : IDisposable
         request.ContentType = "application/x-www-form-urlencoded";
         System.Collections.Specialized.NameValueCollection values = new System.Collections.Specialized.NameValueCollection();
         for (int i = 0; i < form.Length; i += 2) values.Add(form[i], form[i + 1]);
-        byte[] body = System.Text.Encoding.UTF8.GetBytes(string.Join("&", values.AllKeys.Select(k => k + "=" + HttpUtility.UrlEncode(values[k])).ToArray()));
+        byte[] body = System.Text.Encoding.UTF8.GetBytes(string.Join("&", values.AllKeys.Select(k => k + "=" + Uri.EscapeDataString(values[k])).ToArray()));
         request.GetRequestStream().Write(body, 0, body.Length);
         System.Net.WebResponse response;
         try { response = request.GetResponse(); }
@@ -198,7 +154,18 @@ public class MailSiteTests : IClassFixture<MailSite>
 
     string Mail(System.Net.CookieContainer session, params string[] form)
     {
-        return site.Post(session, "applications/email/Mail.ashx", form);
+        return site.Post(session, "Applications/EMail/Mail.ashx", form);
+    }
+
+    [Fact]
+    public void D5_A_notice_shows_in_the_head_page_block_of_its_member_until_removed()
+    {
+        string id = Mail(site.SenderSession, "action", "InsertMessage", "title", "待办任务", "code", "T1", "caption", "请审批", "url", "/task", "user", site.First);
+        XElement block = XElement.Parse(Mail(site.FirstSession, "action", "MessageCenter", "title", "待办任务"));
+        Assert.Equal(new[] { "请审批" }, block.Elements("Row").Select(r => r.Attribute("Caption").Value));
+        Assert.Contains("window.open('/task'", block.Element("Row").Attribute("Click").Value);
+        Mail(site.SenderSession, "action", "DeleteMessage", "ID", id);
+        Assert.Equal("", Mail(site.FirstSession, "action", "MessageCenter", "title", "待办任务"));
     }
 
     [Fact]

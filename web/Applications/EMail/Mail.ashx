@@ -8,7 +8,7 @@ using Applications.EMail;
 
 /// <summary>
 /// 电子邮件：当前用户（Session["MemID"]，须先登录）按 action 发外部邮件、发内部邮件（并存入发件箱）、存草稿、查邮箱用量，
-/// 或取首页消息中心的一块；附件为文件保存目录下的相对路径；正文为HTML，表单不作请求验证
+/// 发或删系统通知，或取首页消息中心的一块；附件为文件保存目录下的相对路径；正文为HTML，表单不作请求验证
 /// </summary>
 public class MailHandler : IHttpHandler, IRequiresSessionState
 {
@@ -45,6 +45,14 @@ public class MailHandler : IHttpHandler, IRequiresSessionState
                 break;
             case "MailBoxSize":
                 context.Response.Write(Mail.GetMemberMailBoxUseSize(me) + ";" + Mail.GetMemberMailBoxMaxSize(me) + ";" + Mail.IsMailBoxFull(me));
+                break;
+            case "InsertMessage":
+                Basic_Messages.Messages.Message message = new Basic_Messages.Messages.Message() { Title = f["title"], Code = f["code"], Caption = f["caption"], URL = f["url"], Type = "", UserID = new Guid(f["user"]) };
+                Basic_Messages.Messages.InsertMessage(message);
+                context.Response.Write(message.ID);
+                break;
+            case "DeleteMessage":
+                Basic_Messages.Messages.DeleteMessage(new Guid(f["ID"]));
                 break;
             case "MessageCenter":
                 context.Response.Write(new PlatformManage.HeadPageMagage.MessagesItemObject().GetDataElement(f["title"], 10));
