@@ -753,6 +753,8 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
 );
+-- the overdue-warning job of the approvals, run every 10 minutes by the site's scheduler
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('Evaluation', N'审批超时预警', NULL, 'JALSALIA.Applications.Evaluation.EvaluationJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"startTime":null,"endTime":null,"cronExpression":"0 0/10 * * * ?"}', 1);
 
 -- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
 CREATE TABLE dbo.E_Value_Compute_Model (
@@ -923,6 +925,24 @@ INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
+
+-- sms: the SMS job (Applications.SMS.Job) run every 10 seconds by the site's scheduler; the SMS modem boxes of Applications.SMS2
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('SMS', N'短信作业', NULL, 'Applications.SMS.Job, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0/10 * * * * ?"}', 1);
+CREATE TABLE [dbo].[OutBox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL
+);
+CREATE TABLE [dbo].[SendedOutBox] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mbno] NVarChar(50) NULL,
+    [Msg] NVarChar(200) NULL
+);
+CREATE TABLE [dbo].[TXL] (
+    [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [username] NVarChar(50) NULL,
+    [mbno] NVarChar(50) NULL
+);
 
 -- info: archives center (公文中心), red heads; the root directories of the information and archives centers
 CREATE TABLE [dbo].[App_Archives_Directory] (
