@@ -23,7 +23,10 @@ public static class TestDatabase
             if (_server != null)
             {
                 // System.Web takes the configuration over when a test makes a request: the test's own is given back
-                if (ConfigurationManager.AppSettings["FileSavePath"] == null)
+                bool taken;
+                try { taken = ConfigurationManager.AppSettings["FileSavePath"] == null; }
+                catch (Exception) { taken = true; }
+                if (taken)
                 {
                     typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
                         Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
