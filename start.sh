@@ -14,7 +14,11 @@ SQL_PID=$!
 # the SMS gateway stand-in, the proxy of web/Web.config's system.net/defaultProxy
 mono stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe --port 14331 &
 SMS_PID=$!
-trap 'kill $SQL_PID $SMS_PID 2>/dev/null' EXIT
+# the mail server of web/Web.config's mailSettings (Debian's aiosmtpd): messages land in /tmp/JALSALIA/Mail/new
+mkdir -p /tmp/JALSALIA/Mail
+/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/JALSALIA/Mail &
+SMTP_PID=$!
+trap 'kill $SQL_PID $SMS_PID $SMTP_PID 2>/dev/null' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null; do
   kill -0 $SQL_PID
   sleep 0.2
