@@ -1071,3 +1071,12 @@ CREATE TABLE [dbo].[App_Mail_Index] (
     [IsFull] bit NOT NULL,
     PRIMARY KEY ([InceptMember], [MailID])
 );
+
+-- workflow: consigns
+CREATE TABLE [dbo].[Basic_WfConsign] (
+    [Id] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Consigner] uniqueidentifier NOT NULL,
+    [Consignee] uniqueidentifier NOT NULL,
+    [BeginDatetime] datetime NOT NULL,
+    [EndDatetime] datetime NOT NULL
+);

@@ -409,6 +409,26 @@ public class WfTests : IDisposable
         Assert.Contains("快到期", (string)Sql("select Content from APP_SMS_OutBox where Receiver = '{0}'", clerk));
         Assert.Contains("黄牌警告", (string)Sql("select Content from APP_SMS_OutBox where Receiver = '{0}'", leader));
     }
+
+    [Fact]
+    public void C12_A_member_lists_its_to_do_task_with_its_status_text_and_the_consigns_in_force_it_receives()
+    {
+        SimpleMemberInfo clerk = new SimpleMemberInfo(Guid.NewGuid()), head = new SimpleMemberInfo(Guid.NewGuid());
+        Flow flow = CreateFlow(clerk, head);
+        Task task = flow.CreateInstance(Guid.NewGuid()).CreateTask(flow.FirstStep);
+        task.Execute(Context(task, clerk.Id));
+        Task todo = head.GetTasks().Single();
+        Assert.Equal("批办", todo.Step.Name);
+        Assert.Equal("待处理", todo.GetTaskStatusComment());
+        Assert.Equal("完成", task.GetTaskStatusComment());
+        Assert.Empty(head.GetTasks(TaskStatus.Completed));
+
+        Sql("insert into Basic_WfConsign values ('{0}', '{1}', '{2}', dateadd(day, -1, getdate()), dateadd(day, 1, getdate())); "
+            + "insert into Basic_WfConsign values ('{3}', '{1}', '{2}', '2000-01-01', '2000-01-02')", Guid.NewGuid(), clerk.Id, head.Id, Guid.NewGuid());
+        Assert.Equal(clerk.Id, head.GetConsigns().Single().Consigner);
+        Assert.Empty(clerk.GetConsigns());
+        Assert.Equal(2, clerk.GetAllConsigns().Count());
+    }
 }
 
 public class WfSiteTests : IClassFixture<OrgSite>

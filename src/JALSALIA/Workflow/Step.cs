@@ -197,6 +197,22 @@ namespace JALSALIA.Workflow
             Worktime = GetSetting<int>(Settings, "worktime");
             _Handlers.AddRange(Flow.SplitIds(GetSetting<string>(Settings, "handlers")).Select(p => new SimpleMemberInfo(p)));
         }
+
+        /// <summary>
+        /// 步骤的选择单元：未选定后续步骤时为步骤的处理人创建任务
+        /// </summary>
+        internal HandcraftSelectionUnit GetSelectionUnit()
+        {
+            return new HandcraftSelectionUnit() { Step = this, DisposeTimeSpan = this.DisposeTimeSpan, Members = this.Handlers };
+        }
+
+        /// <summary>
+        /// 动态处理人类型的步骤在任务和人员下的处理人：步骤的选择单元所定的人员
+        /// </summary>
+        public IEnumerable<SimpleMemberInfo> GetDisposeUsers(Task thisTask, SimpleMemberInfo thisUser, object Parameter)
+        {
+            return GetSelectionUnit().Members;
+        }
     }
 
     /// <summary>

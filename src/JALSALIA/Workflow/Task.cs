@@ -146,7 +146,7 @@ namespace JALSALIA.Workflow
                 }
                 IEnumerable<HandcraftSelectionUnit> units = Context.SelectionUnits != null && Context.SelectionUnits.Count > 0
                     ? Context.SelectionUnits.SelectMany(p => p.GetHandcraftUnits())
-                    : this.Step.Nexts.Select(p => p.Next).OfType<HandcraftStep>().Select(p => new HandcraftSelectionUnit() { Step = p, DisposeTimeSpan = p.DisposeTimeSpan, Members = p.Handlers });
+                    : this.Step.Nexts.Select(p => p.Next).OfType<HandcraftStep>().Select(p => p.GetSelectionUnit());
                 foreach (HandcraftSelectionUnit unit in units.ToList())
                 {
                     Guid groupId = Guid.NewGuid();
@@ -362,8 +362,16 @@ namespace JALSALIA.Workflow
         /// </summary>
         public IEnumerable<HandcraftTask> GetTasks(SimpleMemberInfo User)
         {
+            return GetTasks<HandcraftStep>(User);
+        }
+
+        /// <summary>
+        /// 人员接收的、指定类型步骤的任务
+        /// </summary>
+        internal IEnumerable<HandcraftTask> GetTasks<T>(SimpleMemberInfo User) where T : Step
+        {
             WorkflowDataClassesDataContext dc = new WorkflowDataClassesDataContext();
-            return dc.Basic_WfTask.Where(p => p.ReceiveUser == User.Id).Select(p => p.Id).ToArray().Select(p => this.Load(p)).ToList();
+            return dc.Basic_WfTask.Where(p => p.ReceiveUser == User.Id).Select(p => p.Id).ToArray().Select(p => this.Load(p)).Where(p => p.Step is T).ToList();
         }
 
         /// <summary>
@@ -372,6 +380,56 @@ namespace JALSALIA.Workflow
         public IEnumerable<HandcraftTask> GetTasks(SimpleMemberInfo User, TaskStatus Status)
         {
             return GetTasks(User).Where(p => (p.Status & Status) != 0);
+        }
+    }
+
+    /// <summary>
+    /// 按步骤类型取人员接收的任务：各类步骤的任务同存于任务表。
+    /// </summary>
+    public abstract class StepTaskFactory<T> where T : Step
+    {
+        public IEnumerable<HandcraftTask> GetTasks(SimpleMemberInfo User)
+        {
+            return HandcraftTaskFactory.Instance().GetTasks<T>(User);
+        }
+
+        public IEnumerable<HandcraftTask> GetTasks(SimpleMemberInfo User, TaskStatus Status)
+        {
+            return GetTasks(User).Where(p => (p.Status & Status) != 0);
+        }
+    }
+
+    /// <summary>
+    /// 自动步骤的任务。
+    /// </summary>
+    public class AutoTaskFactory : StepTaskFactory<AutoStep>
+    {
+        private static AutoTaskFactory _Factory = null;
+
+        private AutoTaskFactory() { }
+
+        public static AutoTaskFactory Instance()
+        {
+            if (_Factory == null)
+                _Factory = new AutoTaskFactory();
+            return _Factory;
+        }
+    }
+
+    /// <summary>
+    /// 流程引用步骤的任务。
+    /// </summary>
+    public class FlowReferenceTaskFactory : StepTaskFactory<FlowReference>
+    {
+        private static FlowReferenceTaskFactory _Factory = null;
+
+        private FlowReferenceTaskFactory() { }
+
+        public static FlowReferenceTaskFactory Instance()
+        {
+            if (_Factory == null)
+                _Factory = new FlowReferenceTaskFactory();
+            return _Factory;
         }
     }
 }

@@ -24,6 +24,8 @@ namespace JALSALIA.Workflow
         public Table<Basic_WfFlowInstance> Basic_WfFlowInstance { get { return this.GetTable<Basic_WfFlowInstance>(); } }
 
         public Table<Basic_WfTask> Basic_WfTask { get { return this.GetTable<Basic_WfTask>(); } }
+
+        public Table<Consign> Basic_WfConsign { get { return this.GetTable<Consign>(); } }
     }
 
     [Table(Name = "dbo.Basic_WfFlow")]
@@ -81,5 +83,18 @@ namespace JALSALIA.Workflow
         [Column] public DateTime ReceiveDatetime;
         [Column] public DateTime? CompleteDatetime;
         [Column] public int Status;
+    }
+
+    /// <summary>
+    /// 委托：人员在一段时间内把自己接收的任务交给另一人员处理。
+    /// </summary>
+    [Table(Name = "dbo.Basic_WfConsign")]
+    public class Consign
+    {
+        [Column(IsPrimaryKey = true)] public Guid Id;
+        [Column] public Guid Consigner;
+        [Column] public Guid Consignee;
+        [Column] public DateTime BeginDatetime;
+        [Column] public DateTime EndDatetime;
     }
 }
