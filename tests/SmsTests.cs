@@ -282,7 +282,7 @@ public class SmsWorkflowTests : IDisposable
         Assert.NotEqual(0, (int)(task.Status & TaskStatus.AlreadySubmit));
         Assert.True(instance.IsCompleted);
         Assert.Equal(true, scalar("SELECT TaskState FROM APP_SMS_InBox WHERE SenderTel = '" + tel + "' AND Sender = '" + head.ID + "' AND Receiver = '" + clerk.ID + "'"));
-        Assert.Equal(Environment.MachineName, scalar("SELECT Computer FROM JALSALIA_EventLog WHERE Opcode = N'完成流程实例' AND Data LIKE N'%关于年检的通知%'"));
+        Assert.True(Convert.ToInt32(scalar("SELECT COUNT(*) FROM JALSALIA_EventLog WHERE Opcode = N'完成流程实例' AND Data LIKE N'%关于年检的通知%' AND Computer = '" + Environment.MachineName + "'")) > 0);
         // a task already submitted is not submitted again
         Assert.False(new WfSms().Transact(serial, parameter, "同意").State);
         db.Close();
