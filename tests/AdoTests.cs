@@ -49,6 +49,8 @@ public class AdoTests
         Assert.Equal(1, master.RecordCount);
         master.Update(new object[] { "sql_str", "cus_prog" }, new object[] { "select * from App_Report_Main", "<prog/>" });
         Assert.Equal("月报", master.Fields["NAME"].Value);
+        Assert.True(JALSALIA.Extensions.Workflow.FrameworkUtility.AdoFieldExists(master, "SQL_STR"));
+        Assert.False(JALSALIA.Extensions.Workflow.FrameworkUtility.AdoFieldExists(master, "no_such_field"));
         master.Close();
 
         master = Select(connection, "select * from App_Report_DataSet where id = '" + id + "'");
