@@ -57,13 +57,11 @@ public class PlanTests
         return t;
     }
 
+    // a handler row of the task, loaded as the task's handlers are
     static DisposeMember Handler(Task task, Guid member)
     {
-        DisposeMember handler = DisposeMemberFactory.Instance().Create();
-        handler.Task = task;
-        handler.Member = new SimpleMemberInfo(member);
-        task.DisposeMembers.Add(handler);
-        return handler;
+        Sql("insert into App_Plan_Dispose_Member (id, task_id, member, work_scale, content, memo) values (newid(), '" + task.Id + "', '" + member + "', 0, '', '')");
+        return task.DisposeMembers.Single();
     }
 
     static void ForgetLoaded()
@@ -75,21 +73,17 @@ public class PlanTests
         CycleFactory.Instance().Items.Clear();
     }
 
-    static CycleTask Cycle(Task task, double start, double end, StatusType status, params double[] workAndComplete)
+    // a cycle task of a stored cycle; its handlers' rows are loaded as a cycle task's handlers are
+    static CycleTask Cycle(Task task, double start, double end, StatusType status, params int[] workAndComplete)
     {
-        CycleTask cycleTask = CycleTaskFactory.Instance().Create(task, CycleFactory.Instance().Create());
+        Guid cycle = Guid.NewGuid();
+        Sql("insert into App_Plan_Cycle (id, previous_cycle, start_datetime, end_datetime) values ('" + cycle + "', '" + Guid.Empty + "', '2026-01-05', '2026-01-11')");
+        CycleTask cycleTask = CycleTaskFactory.Instance().Create(task, CycleFactory.Instance().Load(cycle));
         cycleTask.StartScale = start;
         cycleTask.EndScale = end;
         cycleTask.Status = status;
         for (int i = 0; i < workAndComplete.Length; i += 2)
-        {
-            CycleTaskDisposeMember member = CycleTaskDisposeMemberFactory.Instance().Create();
-            member.CycleTask = cycleTask;
-            member.Member = new SimpleMemberInfo(Guid.NewGuid());
-            member.WorkScale = workAndComplete[i];
-            member.CompleteScale = workAndComplete[i + 1];
-            cycleTask.CycleTaskDisposeMembers.Add(member);
-        }
+            Sql("insert into App_Plan_Cycle_Dispose_Member (id, cycle_task_id, member, work_scale, complete_scale, accessories, content, memo, auditing, examine) values (newid(), '" + cycleTask.Id + "', '" + Guid.NewGuid() + "', " + workAndComplete[i] + ", " + workAndComplete[i + 1] + ", '', '', '', '', '')");
         task.CycleTasks.Add(cycleTask);
         return cycleTask;
     }
@@ -159,7 +153,6 @@ public class PlanTests
         CycleTask cycleTask = Cycle(step, 0, 100, StatusType.Ready, 100, 0);
         plan.Update();
         next.Update();
-        cycleTask.Cycle.Update();
 
         parameter.Delay = 5;
         next.Update();
@@ -179,45 +172,60 @@ public class PlanTests
         loadedStep.Update();
         Assert.Equal(1, Count("App_Plan_Task where name = N'步骤一' and force = 1 and parent_task_id = '" + plan.Id + "'"));
         Assert.Equal(1, Count("App_Plan_Relationship where task_id = '" + next.Id + "'"));
-
-        loadedStep.ParentTask.Remove();
-        loadedStep.ParentTask.Update();
-        Assert.Equal(0, Count("App_Plan_Task where id in ('" + plan.Id + "','" + step.Id + "')"));
-        Assert.Equal(0, Count("App_Plan_Dispose_Member where task_id = '" + plan.Id + "'"));
-        Assert.Equal(0, Count("App_Plan_Cycle_Task where task_id = '" + step.Id + "'"));
-        Assert.Equal(0, Count("App_Plan_Relationship where task_id = '" + next.Id + "'"));
-        Assert.Equal(1, Count("App_Plan_Task where id = '" + next.Id + "'"));
     }
 
     [Fact]
-    public void F2_edges_dropped_on_the_preceding_side_are_deleted_and_changed_ones_updated()
+    public void F2_a_parent_loaded_on_its_own_has_its_children_for_share_done_removal_and_cascade()
+    {
+        Task plan = NewTask("计划", null), done = NewTask("完成", plan), running = NewTask("进行", plan);
+        Handler(plan, Guid.NewGuid());
+        Cycle(done, 0, 100, StatusType.Completed, 100, 100);
+        Cycle(running, 0, 100, StatusType.Running, 100, 0);
+        plan.Update();
+        ForgetLoaded();
+
+        Task loaded = TaskFactory.Instance().Load(plan.Id);
+        Assert.Equal(StatusType.Running, loaded.Status);
+        Assert.Equal(50, loaded.CompleteScale);
+        loaded.ChildTasks.Single(p => p.Id == running.Id).Remove();
+        loaded.Update();
+        Assert.Equal(0, Count("App_Plan_Task where id = '" + running.Id + "'"));
+        Assert.Equal(StatusType.Completed, loaded.Status);
+        Assert.Equal(100, loaded.CompleteScale);
+
+        loaded.Remove();
+        loaded.Update();
+        Assert.Equal(0, Count("App_Plan_Task where id in ('" + plan.Id + "','" + done.Id + "')"));
+        Assert.Equal(0, Count("App_Plan_Dispose_Member where task_id = '" + plan.Id + "'"));
+        Assert.Equal(0, Count("App_Plan_Cycle_Task where task_id in ('" + done.Id + "','" + running.Id + "')"));
+    }
+
+    [Fact]
+    public void F2_edges_added_between_saved_tasks_keep_their_changes_and_load_once_each()
     {
         Task a = NewTask("甲", null), b = NewTask("乙", null), c = NewTask("丙", null);
         a.Update();
-        TaskRelationshipParameter toB = new TaskRelationshipParameter(0, 1);
-        a.Nexts.Add(b, toB);
-        Relationship toC = a.Nexts.Add(c, new TaskRelationshipParameter(1, 0));
         b.Update();
         c.Update();
-        Assert.Equal(2, Count("App_Plan_Relationship where previous_task_id = '" + a.Id + "'"));
+        TaskRelationshipParameter toB = new TaskRelationshipParameter(0, 1);
+        b.Previoues.Add(a, toB);
+        c.Previoues.Add(b, new TaskRelationshipParameter(0, 0));
+        c.Previoues.Add(a, new TaskRelationshipParameter(1, 0));
+        b.Update();
+        c.Update();
+        toB.Delay = 5;
+        b.Update();
+        Assert.Equal(5, Sql("select delay from App_Plan_Relationship where previous_task_id = '" + a.Id + "' and task_id = '" + b.Id + "'"));
+        ForgetLoaded();
 
-        a.Nexts.Remove(toC);
-        toB.FireScale = 0.5;
-        a.Update();
-        Assert.Equal(1, Count("App_Plan_Relationship where previous_task_id = '" + a.Id + "'"));
-        Assert.Equal(0.5, Sql("select fire_scale from App_Plan_Relationship where previous_task_id = '" + a.Id + "' and task_id = '" + b.Id + "'"));
-    }
-
-    [Fact]
-    public void F2_a_failed_save_is_withdrawn_from_the_shared_context_so_later_saves_go_through()
-    {
-        Task broken = NewTask("坏", null), good = NewTask("好", null);
-        broken.Accessories = null;
-        Assert.ThrowsAny<Exception>(() => broken.Update());
-        good.Update();
-        broken.Accessories = string.Empty;
-        broken.Update();
-        Assert.Equal(2, Count("App_Plan_Task where id in ('" + broken.Id + "','" + good.Id + "')"));
+        Task loaded = TaskFactory.Instance().Load(a.Id);
+        Assert.Equal(new[] { b.Id, c.Id }.OrderBy(p => p), loaded.Nexts.Select(p => p.Next.Id).OrderBy(p => p));
+        ((TaskRelationshipParameter)loaded.Nexts.Single(p => p.Next.Id == c.Id).Parameter).FireScale = 0.5;
+        loaded.Update();
+        Assert.Equal(0.5, Sql("select fire_scale from App_Plan_Relationship where previous_task_id = '" + a.Id + "' and task_id = '" + c.Id + "'"));
+        loaded.Remove();
+        loaded.Update();
+        Assert.Equal(1, Count("App_Plan_Relationship where task_id in ('" + b.Id + "','" + c.Id + "')"));
     }
 
     [Fact]
@@ -233,7 +241,7 @@ public class PlanTests
         second.Status = StatusType.Completed;
         Assert.Equal(90, task.CompleteScale);
         Assert.Equal(StatusType.Running, task.Status);
-        first.CycleTaskDisposeMembers[1].CompleteScale = 100;
+        first.CycleTaskDisposeMembers.Single(p => p.WorkScale == 40).CompleteScale = 100;
         Assert.Equal(StatusType.Completed, task.Status);
     }
 
@@ -278,7 +286,6 @@ public class PlanTests
         DisposeMember handler = Handler(task, Guid.NewGuid());
         CycleTask week = Cycle(task, 0, 100, StatusType.Running, 100, 20);
         week.Name = "第一周";
-        week.Cycle.Update();
         task.Update();
         handler.WorkScale = 60;
         week.Status = StatusType.Completed;

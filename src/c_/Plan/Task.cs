@@ -481,6 +481,7 @@ namespace Applications.Plan
 
                         DbContext.App_Plan_Relationship.InsertOnSubmit(relationdto);
                         DbContext.SubmitChanges();
+                        relationship.SerializStatus = SerializStatusType.Created;
                     }
                     else
                     {

@@ -39,7 +39,7 @@ namespace Applications.Plan
         }
 
         /// <summary>
-        /// 子任务，加载或设置子任务的 ParentTask 时加入
+        /// 子任务，首次读取时从数据库加载；加载或设置子任务的 ParentTask 时加入
         /// </summary>
         public IList<Task> ChildTasks
         {
@@ -48,6 +48,7 @@ namespace Applications.Plan
                 if (_ChildTasks == null)
                 {
                     _ChildTasks = new NodeList<Task>(this);
+                    TaskFactory.Instance().LoadChildTasks(Id);
                 }
                 return _ChildTasks;
             }

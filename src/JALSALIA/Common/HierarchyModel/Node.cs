@@ -32,6 +32,11 @@ namespace JALSALIA.Common.HierarchyModel
         public SerializStatusType SerializStatus { get; set; }
 
         /// <summary>
+        /// 节点所在的列表，节点删除后从中移出
+        /// </summary>
+        internal System.Collections.IList OwnerList { get; set; }
+
+        /// <summary>
         /// 已保存的节点被修改：标记为已修改；新建或已移除的节点不变
         /// </summary>
         public void SetDirty()
@@ -63,6 +68,7 @@ namespace JALSALIA.Common.HierarchyModel
                     break;
                 case SerializStatusType.Deleted:
                     this.OnRemove();
+                    if (this.OwnerList != null) this.OwnerList.Remove(this);
                     break;
             }
             this.OnCustomUpdate();

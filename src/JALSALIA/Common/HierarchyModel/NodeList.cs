@@ -17,6 +17,7 @@ namespace JALSALIA.Common.HierarchyModel
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
+            if (item is Node) (item as Node).OwnerList = this;
             _Owner.SetDirty();
         }
 

@@ -45,6 +45,18 @@ namespace Applications.Plan
         }
 
         /// <summary>
+        /// 加载父任务的子任务；正在加载的子任务设置 ParentTask 时自行加入
+        /// </summary>
+        internal void LoadChildTasks(Guid ParentId)
+        {
+            foreach (App_Plan_Task entity in Context.DbContext.App_Plan_Task.Where(p => p.parent_task_id == ParentId).ToList())
+            {
+                if (!_Loading.Any(p => p.Id == entity.id))
+                    this.Load(entity.id);
+            }
+        }
+
+        /// <summary>
         /// 根据主键id获取任务
         /// </summary>
         protected override object GetEntity(Guid Id)
@@ -78,15 +90,16 @@ namespace Applications.Plan
             t.Force = tentity.force;
             _Loading.Add(t);
             t.ParentTask = tentity.parent_task_id != Guid.Empty ? this.Load(tentity.parent_task_id) : null;
-            //解析前后任务关系：另一端已加载时建立关系，否则加载另一端，由它建立
+            //解析前后任务关系：另一端已加载时建立关系（另一端加载时已建立的除外），否则加载另一端，由它建立
             foreach (App_Plan_Relationship r in Context.DbContext.App_Plan_Relationship.Where(p => p.task_id == t.Id || p.previous_task_id == t.Id).ToList())
             {
                 Guid otherId = r.task_id == t.Id ? r.previous_task_id : r.task_id;
                 Task other = this.FindByCache(otherId) ?? _Loading.FirstOrDefault(p => p.Id == otherId);
+                RelationshipList relationships = r.task_id == t.Id ? t.Previoues : t.Nexts;
                 if (other == null)
                     this.Load(otherId);
-                else
-                    (r.task_id == t.Id ? t.Previoues : t.Nexts).Add(other, new TaskRelationshipParameter(r.fire_scale, r.delay)).SerializStatus = SerializStatusType.Created;
+                else if (!relationships.Any(p => p.Previous == other || p.Next == other))
+                    relationships.Add(other, new TaskRelationshipParameter(r.fire_scale, r.delay)).SerializStatus = SerializStatusType.Created;
             }
             _Loading.Remove(t);
             //解析Manage_Members

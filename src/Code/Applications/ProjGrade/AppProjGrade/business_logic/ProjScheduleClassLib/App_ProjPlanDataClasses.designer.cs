@@ -38,28 +38,6 @@ namespace Applications.Plan
         {
         }
         
-        public override void SubmitChanges(System.Data.Linq.ConflictMode failureMode)
-        {
-            try
-            {
-                base.SubmitChanges(failureMode);
-            }
-            catch
-            {
-                //提交失败时撤销未提交的更改（新增的对象也移出标识缓存），共享的数据上下文才能继续提交
-                System.Data.Linq.ChangeSet changes = this.GetChangeSet();
-                object services = typeof(System.Data.Linq.DataContext).GetProperty("Services", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this, null);
-                foreach (object item in changes.Inserts)
-                {
-                    this.GetTable(item.GetType()).DeleteOnSubmit(item);
-                    services.GetType().GetMethod("RemoveCachedObjectLike").Invoke(services, new object[] { this.Mapping.GetMetaType(item.GetType()), item });
-                }
-                foreach (object item in changes.Deletes) this.GetTable(item.GetType()).InsertOnSubmit(item);
-                this.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, changes.Updates);
-                throw;
-            }
-        }
-        
         public System.Data.Linq.Table<App_Plan_Cycle> App_Plan_Cycle
         {
             get
