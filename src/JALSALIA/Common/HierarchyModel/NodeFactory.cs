@@ -21,7 +21,10 @@ namespace JALSALIA.Common.HierarchyModel
             get { return _Items; }
         }
 
-        public abstract T Create();
+        /// <summary>
+        /// 创建新节点，由各工厂重写
+        /// </summary>
+        public virtual T Create() { throw new NotSupportedException(); }
 
         protected abstract object GetEntity(Guid Id);
 

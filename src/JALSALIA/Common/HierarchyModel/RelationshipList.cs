@@ -34,20 +34,6 @@ namespace JALSALIA.Common.HierarchyModel
             return item;
         }
 
-        /// <summary>
-        /// 取消一个关系，两端节点随之需要保存
-        /// </summary>
-        public bool Remove(Relationship Item)
-        {
-            if (!_Items.Contains(Item))
-                return false;
-            Item.Previous.Nexts._Items.Remove(Item);
-            Item.Next.Previoues._Items.Remove(Item);
-            Item.Previous.SetDirty();
-            Item.Next.SetDirty();
-            return true;
-        }
-
         public IEnumerator<Relationship> GetEnumerator()
         {
             return _Items.GetEnumerator();
