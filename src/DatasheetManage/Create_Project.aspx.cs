@@ -41,10 +41,10 @@ namespace DatasheetManage
                     bool isTree = !string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(tableNode, "TblTreeParentFld")) && !string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld")) && !string.IsNullOrEmpty(strNexusTbl);
                     if (isTree && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(tableNode, "TblMasterTbl")))
                     {
-                        //树形表:框架、树与展开;节点的表就是本表时,在框架中查看、增加、修改、删除
+                        //树形表:框架、树与展开;节点的表就是本表时,在框架中查看、增加、修改、删除,并有主从表中主表记录链接的查看页
                         Create_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Frame_Script, ScriptBuilder.Create_Body_Script, ScriptBuilder.Create_Tree_Script, ScriptBuilder.Create_Tree_Expand_Script);
                         if (!strNexusTbl.Equals(strName)) continue;
-                        ScriptBuilder.Create_Main_Script(tablesNodeList, tableNode, fieldsNodeList);
+                        Create_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Main_Script, ScriptBuilder.Create_Table_View_Script);
                         Create_Edit_Scripts(tablesNodeList, tableNode, fieldsNodeList, ScriptBuilder.Create_Tree_AddNew_Script, ScriptBuilder.Create_Tree_AddNew_Save_Script, ScriptBuilder.Create_Tree_Edit_Script, ScriptBuilder.Create_Tree_Edit_Save_Script, ScriptBuilder.Create_Tree_Delete_Script);
                     }
                     else

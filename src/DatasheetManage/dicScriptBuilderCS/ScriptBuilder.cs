@@ -209,6 +209,7 @@ namespace DatasheetManage
             //显示关系表的内容
             fileString.Append("		<table id=\"" + relational_Table_Name + "_con\" name=\"" + relational_Table_Name + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"1\" cellpadding=\"1\" class=\"Border\">\r\n");
             fileString.Append("<%\r\n");
+            fileString.Append("DataRow drCurr = rs_" + relational_Table_Name + ".Rows[0];\r\n");
             fileString.Append(var_def_and_control_set.ToString());
             fileString.Append("%>\r\n");
             fileString.Append(ScriptSegment.CreateDataRow(treeNode, treeNode.SelectNodes("./Field"), "FldEdit", 2));
@@ -217,6 +218,7 @@ namespace DatasheetManage
             //显示编辑表的内容
             fileString.Append("		<table id=\"" + editTableName + "_con\" name=\"" + editTableName + "_con\" align=\"center\" width=\"95%\" border=\"0\" cellspacing=\"1\" cellpadding=\"1\" class=\"Border\">\r\n");
             fileString.Append("<%\r\n");
+            fileString.Append("drCurr = rs_" + editTableName + ".Rows[0];\r\n");
             fileString.Append(var_def_and_control_set_table.ToString());
             fileString.Append("%>\r\n");
             fileString.Append(ScriptSegment.CreateDataRow(tableNode, fieldsNodeList, "FldEdit", 3));
@@ -256,7 +258,7 @@ namespace DatasheetManage
             //得到编辑表名
             string table_name = tableNode.Attributes["TblName"].Value;
             string combs = ScriptSegment.CreateKeyCombs(tableNode);
-            string query = ScriptSegment.CreateKeyQueryString(tableNode);
+            string query = ScriptSegment.CreateKeyQueryString1(tableNode);
             string keysWhereString_old = ScriptSegment.CreateKeyWhereString(tableNode, "_old");
             string exceptionString = ScriptSegment.CreateException(tableNode);
             string KeyVarDefString = ScriptSegment.CreateKeyVarDef(tableNode);
@@ -299,7 +301,7 @@ namespace DatasheetManage
             //得到关联表名
             string relational_Table_Name = tree_Node.Attributes["TblName"].Value;
             string combs_tree = ScriptSegment.CreateKeyCombs(tree_Node);
-            string query_tree = ScriptSegment.CreateKeyQueryString(tree_Node);
+            string query_tree = ScriptSegment.CreateKeyQueryString1(tree_Node);
             string keysWhereString_old_tree = ScriptSegment.CreateKeyWhereString(tree_Node, "_old");
             string exceptionString_tree = ScriptSegment.CreateException(tree_Node);
             string KeyVarDefString_tree = ScriptSegment.CreateKeyVarDef(tree_Node);
@@ -370,7 +372,7 @@ namespace DatasheetManage
             fileString.Append("              rs.Update(Fields.ToArray(), FieldValues.ToArray());\r\n");
             fileString.Append("          }\r\n");
             fileString.Append("          rs.Close();\r\n");
-            fileString.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4},{5},{6}\") + \"\\\";parent.__tree.dynamic_edit('\" + {0}_{7} + \"','{0}_{7}','\" + {0}_{8} + \"','{0}_{8}','\" + {9}_{10} + \"','\" + context.Request[\"{0}_back_page\"] + \"');\\r\\n-->\\r\\n</script>\\r\\n\");",
+            fileString.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4},{5},{6}\") + \"\\\";parent.__tree.dynamic_edit('\" + {11}_{7} + \"','{11}_{7}','\" + {11}_{8} + \"','{11}_{8}','\" + {9}_{10} + \"','\" + context.Request[\"{0}_back_page\"] + \"');\\r\\n-->\\r\\n</script>\\r\\n\");",
             new object[]{
                         table_name,
                         query,
@@ -382,7 +384,8 @@ namespace DatasheetManage
                         tree_Node.Attributes["TblTreeParentFld"].Value,
                         tree_Node.Attributes["TblTreeChildFld"].Value,
                         tree_Node.Attributes["TblTreeNexusTbl"].Value,
-                        tree_Node.Attributes["TblTreeNexusChildTextFld"].Value
+                        tree_Node.Attributes["TblTreeNexusChildTextFld"].Value,
+                        relational_Table_Name
                       }));
             fileString.Append(ScriptSegment.CreateAshxFileFooter());
 

@@ -30,7 +30,7 @@ namespace DatasheetManage
                     sb.Append(tabStr + "{\r\n");
                     sb.Append(tabStr + "\tif (RootDictElement == null)\r\n");
                     sb.Append(tabStr + "\t\tRootDictElement = JALSALIA.Extensions.Dictionary.Items;\r\n");
-                    sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == " + controlNode.Attributes["DictCode"].Value + ").FirstOrDefault();\r\n");
+                    sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == \"" + controlNode.Attributes["DictCode"].Value + "\").FirstOrDefault();\r\n");
                     sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))\r\n");
                     sb.Append(tabStr + "\t{\r\n");
                     sb.Append(tabStr + "\t\tbool f = false;\r\n");
@@ -64,7 +64,7 @@ namespace DatasheetManage
                     sb.Append(tabStr + "{\r\n");
                     sb.Append(tabStr + "\tif (RootDictElement == null)\r\n");
                     sb.Append(tabStr + "\t\tRootDictElement = JALSALIA.Extensions.Dictionary.Items;\r\n");
-                    sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == " + controlNode.Attributes["DictCode"].Value + ").FirstOrDefault();\r\n");
+                    sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == \"" + controlNode.Attributes["DictCode"].Value + "\").FirstOrDefault();\r\n");
                     sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
                     sb.Append(tabStr + "\t{\r\n");
                     sb.Append(tabStr + "\t\tbool f = false;\r\n");
@@ -110,7 +110,7 @@ namespace DatasheetManage
                 sb.Append(tabStr + "if ((!(drCurr[\"" + FieldName + "\"] == null || drCurr[\"" + FieldName + "\"] == DBNull.Value)) && (!drCurr[\"" + FieldName + "\"].ToString().Equals(\"\")))\r\n");
                 sb.Append(tabStr + "{\r\n");
                 //组合查询列表
-                sb.Append(tabStr + "\t" + TableName + "_" + FieldName + "_list = \"\";\r\n");
+                sb.Append(tabStr + "\tstring " + TableName + "_" + FieldName + "_list = \"\";\r\n");
                 sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
                 sb.Append(tabStr + "\t{\r\n");
                 sb.Append(tabStr + "\t\tif (string.IsNullOrEmpty(" + TableName + "_" + FieldName + "_list))\r\n");
@@ -142,7 +142,6 @@ namespace DatasheetManage
                 sb.Append(tabStr + "\t}\r\n");
                 sb.Append(tabStr + "\telse\r\n");
                 sb.Append(tabStr + "\t\t" + TableName + "_" + FieldName + "_str = drCurr[\"" + FieldName + "\"].ToString();\r\n");
-                sb.Append(tabStr + "\trs_" + tempNumber + ".Close();\r\n");
                 sb.Append(tabStr + "\trs_" + tempNumber + " = null;\r\n");
                 sb.Append(tabStr + "}\r\n");
                 sb.Append(tabStr + "else\r\n");

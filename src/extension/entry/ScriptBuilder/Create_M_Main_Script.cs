@@ -48,8 +48,8 @@ namespace DatasheetManage
       strScript.Append("if (Request.QueryString.Count == 0)\r\n");
       strScript.Append("  Response.End();\r\n");
       strScript.Append("//得到联动字段值\r\n");
-      strScript.Append(string.Format("{0}_{1}=Request[\"{0}_{1}\"];\r\n", parenttableNode.Attributes["TblName"].Value, parenttableNode.Attributes["TblTreeParentFld"].Value));
-      strScript.Append(string.Format("{0}_{1}=Request[\"{0}_{1}\"];\r\n", parenttableNode.Attributes["TblName"].Value, parenttableNode.Attributes["TblTreeChildFld"].Value));
+      strScript.Append(string.Format("string {0}_{1}=Request[\"{0}_{1}\"];\r\n", parenttableNode.Attributes["TblName"].Value, parenttableNode.Attributes["TblTreeParentFld"].Value));
+      strScript.Append(string.Format("string {0}_{1}=Request[\"{0}_{1}\"];\r\n", parenttableNode.Attributes["TblName"].Value, parenttableNode.Attributes["TblTreeChildFld"].Value));
       strScript.Append("string strSQL = \"select * from " + strName + "\";\r\n");
       strScript.Append("string sSql_where = \"" + BaseFuncLib.GetAttributeValue(tableNode, "TblSQL") + "\";\r\n");
       strScript.Append(string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n", parenttableNode.Attributes["TblName"].Value, parenttableNode.Attributes["TblTreeChildFld"].Value));

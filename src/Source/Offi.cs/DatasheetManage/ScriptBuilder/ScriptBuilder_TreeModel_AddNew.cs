@@ -98,7 +98,7 @@ namespace DatasheetManage
         public static void Create_Tree_AddNew_Save_Script(XmlNodeList tablesNodeList, XmlNode tableNode, XmlNodeList fieldsNodeList)
         {
             string strKeyCombs = ScriptSegment.CreateKeyCombs(tableNode);
-            string strKeyQueryState = ScriptSegment.CreateKeyQueryString(tableNode);
+            string strKeyQueryState = ScriptSegment.CreateKeyQueryString1(tableNode);
             string strInitKeyScript = "";
             string strInitParameter = "";
             string strKeyWhereString = ScriptSegment.CreateKeyWhereString(tableNode);

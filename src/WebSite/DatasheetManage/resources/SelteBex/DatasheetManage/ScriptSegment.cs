@@ -32,7 +32,7 @@ namespace DatasheetManage
         {
             string _linkTableName = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkTbl");
             string _linkDataValueField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkFld");
-            string _linkDataTextField = "";
+            string _linkDataTextField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkDisplayFld");
             string _linkOrderBy = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkOrderByFld");
             string _linkOrderType = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkOrderType");
             string _linkFilterField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkFilterFld");
@@ -73,6 +73,9 @@ namespace DatasheetManage
                 if (BaseFuncLib.GetAttributeValue(xmlControlNode, "FldParentFld").Equals(xml_Link_Field.Attributes["FldName"].Value) && BaseFuncLib.GetAttributeValue(xmlControlNode, "DictCode").Equals(""))
                     codes_Temp.Append(GetLinkageClientScript(tableNode, xml_Link_Field, _fieldNode, tabs));
             }
+            codes_Temp.Append(strTabs + tableNode.Attributes["TblName"].Value + "_" + xml_Link_Field.Attributes["FldName"].Value + "_str += \"}\\r\\n\";\r\n");
+            codes_Temp.Append(strTabs + tableNode.Attributes["TblName"].Value + "_" + xml_Link_Field.Attributes["FldName"].Value + "_str += \"-->\\r\\n\";\r\n");
+            codes_Temp.Append(strTabs + tableNode.Attributes["TblName"].Value + "_" + xml_Link_Field.Attributes["FldName"].Value + "_str += \"</script>\\r\\n\";\r\n");
 
             return codes_Temp.ToString();
         }
@@ -88,7 +91,7 @@ namespace DatasheetManage
         {
             string _linkTableName = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkTbl");
             string _linkDataValueField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkFld");
-            string _linkDataTextField = "";
+            string _linkDataTextField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkDisplayFld");
             string _linkOrderBy = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkOrderByFld");
             string _linkOrderType = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkOrderType");
             string _linkFilterField = BaseFuncLib.GetAttributeValue(xml_Link_Control, "FldTagLnkFilterFld");
@@ -105,7 +108,7 @@ namespace DatasheetManage
             codes_Temp.Append(strTabs + "//" + _tableName + "_" + _fieldName + "\r\n");
 
             //设置初始值
-            codes_Temp.Append(strTabs + _tableName + "_" + _fieldName + "_str = \"\";\r\n");
+            codes_Temp.Append(strTabs + "string " + _tableName + "_" + _fieldName + "_str = \"\";\r\n");
 
             //获取临时变量编号
             string strNumber = BaseFuncLib.GetTempNumber();

@@ -13,7 +13,7 @@ namespace DatasheetManage
         {
             //变量与表达式定义
             string strKeyCombs = ScriptSegment.CreateKeyCombs(tableNode);
-            string strKeyQueryString = ScriptSegment.CreateKeyQueryString(tableNode);
+            string strKeyQueryString = ScriptSegment.CreateKeyQueryString1(tableNode);
             string strKeyVarDef = "";
             string strKeyExpression = "";
             string strKeyWhereString = ScriptSegment.CreateKeyWhereString(tableNode);
@@ -89,7 +89,7 @@ namespace DatasheetManage
             XmlNode tableNodeOne = tableNode.ParentNode.SelectSingleNode("./Table[@TblTreeNexusTbl='" + strMainTableName + "']");
             XmlNodeList fieldsNodeListOne = tableNodeOne.SelectNodes("./Field");
             string strKeyCombsOne = ScriptSegment.CreateKeyCombs(tableNodeOne);
-            string strKeyQueryStringOne = ScriptSegment.CreateKeyQueryString(tableNodeOne);
+            string strKeyQueryStringOne = ScriptSegment.CreateKeyQueryString1(tableNodeOne);
             string strTableNameOne = tableNodeOne.Attributes["TblName"].Value;
 
             string strTableKeyVarDefOne = "";
@@ -181,7 +181,7 @@ namespace DatasheetManage
                        "          rs.AddNew(Fields.ToArray(), FieldValues.ToArray());" +
                        "\r\n" +
                        strKeyExpression +
-                       "          string " + strTableNameOne + "_" + tableNodeOne.Attributes["TblTreeChildFld"].Value + " = rs.Fields[\"" + BaseFuncLib.GetAttributeValue(tableNodeOne, "TblTreeNexusChildFld") + "\"].Value.ToString();" +
+                       "          " + strTableNameOne + "_" + tableNodeOne.Attributes["TblTreeChildFld"].Value + " = rs.Fields[\"" + BaseFuncLib.GetAttributeValue(tableNodeOne, "TblTreeNexusChildFld") + "\"].Value.ToString();" +
                        "\r\n" +
                        "          //如果是逻辑关键字段" +
                        "\r\n" +
@@ -374,7 +374,7 @@ namespace DatasheetManage
         {
             //变量与表达式定义
             string strKeyCombs = ScriptSegment.CreateKeyCombs(tableNode);
-            string strKeyQueryString = ScriptSegment.CreateKeyQueryString(tableNode);
+            string strKeyQueryString = ScriptSegment.CreateKeyQueryString1(tableNode);
             string strKeyWhereString = ScriptSegment.CreateKeyWhereString(tableNode, "_old");
             string strFiledException = ScriptSegment.CreateException(tableNode);
             string strKeyVarDef = ScriptSegment.CreateKeyVarDef(tableNode);
