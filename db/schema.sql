@@ -1080,3 +1080,46 @@ CREATE TABLE [dbo].[Basic_WfConsign] (
     [BeginDatetime] datetime NOT NULL,
     [EndDatetime] datetime NOT NULL
 );
+
+-- ds: the tables of the sample datasheet project (web/DatasheetManage/Project/Sample.xml), whose generated pages open
+-- JALSALIAApplicationConnectionString(OleDb); the provinces and cities its select and checkbox fields look up; the root department of its tree
+CREATE TABLE dbo.Province (
+    ProvinceID int NOT NULL PRIMARY KEY,
+    ProvinceName nvarchar(50) NOT NULL
+);
+CREATE TABLE dbo.City (
+    CityID int NOT NULL PRIMARY KEY,
+    ProvinceID int NOT NULL,
+    CityName nvarchar(50) NOT NULL
+);
+CREATE TABLE dbo.Customer (
+    CustomerID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name nvarchar(100) NULL,
+    Province nvarchar(50) NULL,
+    City nvarchar(50) NULL,
+    Cities nvarchar(500) NULL,
+    JoinDate datetime NULL
+);
+CREATE TABLE dbo.Dept (
+    DeptID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ParentID int NULL,
+    DeptName nvarchar(100) NULL
+);
+CREATE TABLE dbo.Orders (
+    OrderID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    OrderNo nvarchar(50) NULL,
+    OrderDate datetime NULL
+);
+CREATE TABLE dbo.OrderItem (
+    ItemID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    OrderID int NULL,
+    Product nvarchar(100) NULL,
+    Quantity int NULL
+);
+INSERT INTO dbo.Province (ProvinceID, ProvinceName) VALUES (1, N'浙江');
+INSERT INTO dbo.Province (ProvinceID, ProvinceName) VALUES (2, N'江苏');
+INSERT INTO dbo.City (CityID, ProvinceID, CityName) VALUES (1, 1, N'杭州');
+INSERT INTO dbo.City (CityID, ProvinceID, CityName) VALUES (2, 1, N'宁波');
+INSERT INTO dbo.City (CityID, ProvinceID, CityName) VALUES (3, 2, N'南京');
+INSERT INTO dbo.City (CityID, ProvinceID, CityName) VALUES (4, 2, N'苏州');
+INSERT INTO dbo.Dept (ParentID, DeptName) VALUES (0, N'总部');

@@ -43,7 +43,7 @@ public class DatasheetTests : IDisposable
     }
 
     // the site's sample project, changed by the test
-    static XmlDocument Sample()
+    internal static XmlDocument Sample()
     {
         string root = Path.GetDirectoryName(new Uri(typeof(DatasheetTests).Assembly.CodeBase).LocalPath);
         while (!Directory.Exists(Path.Combine(root, "web"))) root = Path.GetDirectoryName(root);
@@ -52,30 +52,24 @@ public class DatasheetTests : IDisposable
         return xml;
     }
 
-    // generates the project; returns the written files, after checking that every page a file links to was written under that name
+    // generates the project; returns the written files
     static string[] Generate(XmlDocument project, out string log)
     {
         Session();
         string folder = Folder(), file = Path.Combine(folder, "project.xml");
         project.Save(file);
         log = Create_Project.Create(file, Path.Combine(folder, "out"));
-        string[] files = Directory.GetFiles(Path.Combine(folder, "out")).Select(Path.GetFileName).ToArray();
-        var links = files.SelectMany(f => Regex.Matches(File.ReadAllText(Path.Combine(folder, "out", f)), @"\w+\.as[hp]x?\b").Cast<Match>().Select(m => m.Value));
-        Assert.Empty(links.Distinct().Except(files));
         Assert.Null(ScriptBuilder.ProjectNode);
-        return files;
+        return Linked(Path.Combine(folder, "out"));
     }
 
-    [Fact]
-    public void H1_the_sample_project_generates_its_pages_under_the_names_their_links_use()
+    // the files of a generated project, after checking that every page a file links to was written under that name
+    internal static string[] Linked(string folder)
     {
-        string log;
-        string[] files = Generate(Sample(), out log);
-        Assert.Subset(files.ToHashSet(), new[] { "Default.aspx", "Customer_List.aspx", "Customer_View.aspx", "Customer_AddNew.aspx", "Customer_AddNew_Save.ashx",
-            "Customer_Edit.aspx", "Customer_Edit_Save.ashx", "Customer_Delete.ashx", "Customer_OrderBy.aspx", "Customer_Query.aspx", "Customer_Condition.aspx",
-            "Customer_Collect.aspx", "Customer_Province_City_Linkage.ashx", "Dept_List.aspx", "Dept_Body.aspx", "Dept_Tree.aspx", "Dept_Tree_Expand.ashx",
-            "Dept_Main.aspx", "Dept_AddNew.aspx", "Orders_OrderItem_List.aspx", "OrderItem_List.aspx" }.ToHashSet());
-        Assert.Contains("Dept_Tree_Expand.ashx", log);
+        string[] files = Directory.GetFiles(folder).Select(Path.GetFileName).ToArray();
+        var links = files.SelectMany(f => Regex.Matches(File.ReadAllText(Path.Combine(folder, f)), @"\w+\.as[hp]x?\b").Cast<Match>().Select(m => m.Value));
+        Assert.Empty(links.Distinct().Except(files));
+        return files;
     }
 
     [Fact]
@@ -98,24 +92,6 @@ public class DatasheetTests : IDisposable
         Assert.Contains("Dept_Expand.ashx", files);
         Assert.Contains("Orders_Dept_List.aspx", files);
         Assert.DoesNotContain("Dept_Tree.aspx", files);
-    }
-
-    [Fact]
-    public void H1_a_tree_over_another_table_gets_the_tree_frame_and_the_node_table_its_pages_in_the_frame()
-    {
-        XmlDocument project = Sample();
-        XmlElement dept = (XmlElement)project.SelectSingleNode("//Table[@TblName='Dept']");
-        XmlElement tree = (XmlElement)dept.CloneNode(true);
-        foreach (string attribute in new[] { "TblTreeParentFld", "TblTreeChildFld", "TblTreeNexusTbl" }) dept.SetAttribute(attribute, "");
-        tree.SetAttribute("TblName", "DeptTree");
-        tree.SetAttribute("TblKey", "DeptID");
-        tree.RemoveChild(tree.SelectSingleNode("Field[@FldName='DeptName']"));
-        ((XmlElement)tree.SelectSingleNode("Field[@FldName='ParentID']")).SetAttribute("FldList", "1");
-        dept.ParentNode.AppendChild(tree);
-        string log;
-        string[] files = Generate(project, out log);
-        Assert.Subset(files.ToHashSet(), new[] { "DeptTree_List.aspx", "DeptTree_Body.aspx", "DeptTree_Tree.aspx", "DeptTree_Tree_Expand.ashx",
-            "Dept_Main.aspx", "Dept_AddNew.aspx", "Dept_AddNew_Save.ashx", "Dept_Edit.aspx", "Dept_Edit_Save.ashx", "Dept_Delete.ashx", "Dept_List.aspx" }.ToHashSet());
     }
 
     [Fact]
@@ -185,5 +161,85 @@ public class DatasheetTests : IDisposable
         Assert.Equal("1", BaseFuncLib.GetTempNumber());
         Session();
         Assert.Equal("1", BaseFuncLib.GetTempNumber());
+    }
+}
+
+/// <summary>
+/// A datasheet project generated through the site's start page (DatasheetManage/Create_Project.aspx), its save handlers run
+/// </summary>
+public class DatasheetSiteTests : IClassFixture<OrgSite>
+{
+    readonly OrgSite _Site;
+
+    public DatasheetSiteTests(OrgSite site)
+    {
+        _Site = site;
+    }
+
+    string Post(string page, params string[] form)
+    {
+        System.Collections.Specialized.NameValueCollection values = new System.Collections.Specialized.NameValueCollection();
+        for (int i = 0; i < form.Length; i += 2) values.Add(form[i], form[i + 1]);
+        return System.Text.Encoding.UTF8.GetString(new System.Net.WebClient().UploadValues(_Site.Url + "DatasheetManage/Project/H1/" + page, values));
+    }
+
+    object Scalar(string sql)
+    {
+        return new System.Data.SqlClient.SqlCommand(sql, _Site.Db).ExecuteScalar();
+    }
+
+    [Fact]
+    public void H1_a_project_generated_through_the_start_page_saves_through_its_handlers_and_its_pages_declare_what_they_read()
+    {
+        // the sample (a tree table, a checkbox field, a master-detail pair), with the tree table the master of Orders,
+        // a checkbox of dictionary items in Orders and a tree over the customers (CustomerTree, its table made here)
+        XmlDocument project = DatasheetTests.Sample();
+        XmlNode database = project.SelectSingleNode("//DataBase");
+        XmlElement orders = (XmlElement)database.SelectSingleNode("Table[@TblName='Orders']");
+        foreach (string[] set in new[] { new[] { "TblMasterTbl", "Dept" }, new[] { "TblMasterFld", "DeptID" }, new[] { "TblDetailFld", "OrderID" } }) orders.SetAttribute(set[0], set[1]);
+        XmlElement grade = (XmlElement)orders.AppendChild(database.SelectSingleNode("Table/Field[@FldName='Cities']").CloneNode(true));
+        grade.SetAttribute("FldName", "Grade");
+        ((XmlElement)grade.FirstChild).SetAttribute("DictCode", "CustomerGrade");
+        XmlElement tree = (XmlElement)database.AppendChild(database.SelectSingleNode("Table[@TblName='Dept']").CloneNode(true));
+        foreach (string[] set in new[] { new[] { "TblName", "CustomerTree" }, new[] { "TblKey", "CustomerID" }, new[] { "TblTreeChildFld", "CustomerID" }, new[] { "TblTreeNexusTbl", "Customer" },
+            new[] { "TblTreeNexusChildFld", "CustomerID" }, new[] { "TblTreeNexusParentTextFld", "Name" }, new[] { "TblTreeNexusChildTextFld", "Name" } }) tree.SetAttribute(set[0], set[1]);
+        tree.RemoveChild(tree.SelectSingleNode("Field[@FldName='DeptID']"));
+        ((XmlElement)tree.SelectSingleNode("Field[@FldName='DeptName']")).SetAttribute("FldName", "CustomerID");
+        new System.Data.SqlClient.SqlCommand("CREATE TABLE dbo.CustomerTree (CustomerID int NOT NULL PRIMARY KEY, ParentID int NULL)", _Site.Db).ExecuteNonQuery();
+        string folder = Path.Combine(Path.GetDirectoryName(new Uri(project.BaseURI).LocalPath), "H1");
+        project.Save(folder + ".xml");
+        try
+        {
+            new System.Net.WebClient().DownloadString(_Site.Url + "DatasheetManage/Create_Project.aspx?project=Project/H1.xml&path=Project/H1");
+            Assert.Subset(DatasheetTests.Linked(folder).ToHashSet(), new[] { "Dept_Tree.aspx", "Dept_Tree_Expand.ashx", "Dept_Main.aspx", "Dept_View.aspx", "Dept_Orders_List.aspx",
+                "Orders_OrderItem_List.aspx", "CustomerTree_Tree.aspx", "Customer_Main.aspx", "Customer_Edit.aspx", "Customer_Edit_Save.ashx" }.ToHashSet());
+            // the tree table's handlers, and the node table's of the tree over it, write through ADODB and go back with the key
+            string added = Post("Dept_AddNew_Save.ashx", "Dept_ParentID", "1", "Dept_DeptName", "销售部", "Dept_back_page", "Dept_Main.aspx");
+            object dept = Scalar("SELECT DeptID FROM dbo.Dept WHERE ParentID = 1 AND DeptName = N'销售部'");
+            Assert.Contains("location.href=\"Dept_Main.aspx?Dept_DeptID=" + dept + "&", added);
+            Assert.Contains("修改成功", Post("Dept_Edit_Save.ashx", "Dept_DeptID_old", dept.ToString(), "Dept_ParentID", "1", "Dept_DeptName", "市场部", "Dept_back_page", "Dept_Main.aspx"));
+            Assert.Equal("市场部", Scalar("SELECT DeptName FROM dbo.Dept WHERE DeptID = " + dept));
+            added = Post("Customer_AddNew_Save.ashx", "Customer_Name", "甲公司", "Customer_Province", "1", "Customer_City", "1", "Customer_Cities", "1,2", "CustomerTree_ParentID", "0", "Customer_back_page", "Customer_Main.aspx");
+            object customer = Scalar("SELECT CustomerID FROM dbo.CustomerTree WHERE ParentID = 0");
+            Assert.Contains("location.href=\"Customer_Main.aspx?Customer_CustomerID=" + customer + "&CustomerTree_CustomerID=" + customer + "&", added);
+            Post("Customer_Edit_Save.ashx", "Customer_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID", customer.ToString(),
+                "CustomerTree_ParentID", "0", "Customer_Name", "乙公司", "Customer_Cities", "3", "Customer_back_page", "Customer_Main.aspx");
+            Assert.Equal("乙公司,3", Scalar("SELECT Name + ',' + Cities FROM dbo.Customer WHERE CustomerID = " + customer));
+            // the pages that open OLE DB themselves, read as code: each variable they read is declared, each script closed
+            Func<string, string> page = name => File.ReadAllText(Path.Combine(folder, name));
+            Assert.Contains("string Customer_Cities_list = \"\";", page("Customer_List.aspx"));
+            Assert.DoesNotMatch(@"rs_\d+\.Close\(\)", page("Customer_List.aspx"));
+            Assert.Contains("Value == \"CustomerGrade\")", page("Orders_List.aspx"));
+            Assert.Contains("string Customer_Cities_str = \"\";", page("Customer_Province_Cities_Linkage.ashx"));
+            Assert.Contains("\"select CityID, CityName from City where ProvinceID in (", page("Customer_Province_Cities_Linkage.ashx"));
+            Assert.Contains("Customer_City_str += \"</script>\\r\\n\";", page("Customer_Province_City_Linkage.ashx"));
+            Assert.Contains("string CustomerTree_ParentID=Request[\"CustomerTree_ParentID\"];", page("Customer_Main.aspx"));
+            Assert.Contains("DataRow drCurr = rs_CustomerTree.Rows[0];", page("Customer_Edit.aspx"));
+        }
+        finally
+        {
+            File.Delete(folder + ".xml");
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
     }
 }
