@@ -15,7 +15,7 @@ SQL_PID=$!
 mono stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe --port 14331 &
 SMS_PID=$!
 # the mail server of web/Web.config's mailSettings (Debian's aiosmtpd): messages land in /tmp/JALSALIA/Mail/new
-mkdir -p /tmp/JALSALIA/Mail
+mkdir -p /tmp/JALSALIA/Mail/{tmp,new,cur}
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/JALSALIA/Mail &
 SMTP_PID=$!
 trap 'kill $SQL_PID $SMS_PID $SMTP_PID 2>/dev/null' EXIT
