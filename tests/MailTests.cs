@@ -226,4 +226,37 @@ public class MailSiteTests : IClassFixture<MailSite>
         Assert.Equal(use + ";104857600;False", Mail(site.FirstSession, "action", "MailBoxSize"));
         Assert.EndsWith(";0;True", Mail(site.SecondSession, "action", "MailBoxSize"));
     }
+
+    const string Admin = "00000000-0000-0000-0000-000000000003";
+
+    [Fact]
+    public void D6_An_inline_image_is_embedded_and_the_body_refers_to_its_content_id()
+    {
+        System.Net.CookieContainer admin = new System.Net.CookieContainer();
+        site.Post(admin, "Login.ashx", "UserName", "admin", "Password", "admin");
+        site.Sql("INSERT INTO dbo.App_Mail_Server (ID, MemberID, SMTPServer, MailAddress, UserName, Password, IsValid) VALUES (NEWID(), '" + Admin + "', 'localhost', 'admin@example.org', 'admin', 'pw', 1)");
+        string path = site.Upload("Image", "logo.png", "PNG logo").Replace("Image/", "");
+        Assert.Equal("", Mail(admin, "action", "SendInternetMail", "to", "wu@example.org", "body", "<img src=\"" + path + "image/logo.png\">", "title", "Logo", "exigence", "3", "path", path));
+        // the one message of this test (the other D6 test counts the messages)
+        string file = Directory.GetFiles(Path.Combine(site.Maildir, "new")).Single(f => File.ReadAllText(f).Contains("Subject: Logo"));
+        string message = File.ReadAllText(file);
+        File.Delete(file);
+        string id = System.Text.RegularExpressions.Regex.Match(message, "(?i)content-id: <([^>]+)>").Groups[1].Value, html = message.Replace("=3D", "=");
+        Assert.Contains("<img src=\"cid:" + id + "\">", html);
+        Assert.DoesNotContain(path + "image/", html);
+        Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("PNG logo")), message);
+    }
+
+    [Fact]
+    public void D7_A_full_mailbox_is_marked_on_its_own_index_row_whichever_recipient_comes_first()
+    {
+        site.Sql("INSERT INTO dbo.App_Mail_Size (MemberID, MaxSize) VALUES ('" + Admin + "', 0)");
+        foreach (string to in new[] { Admin + ";" + site.First, site.First + ";" + Admin })
+        {
+            Assert.Equal(Admin, Mail(site.SenderSession, "action", "SendInnerMail", "to", to, "title", to, "body", "满"));
+            string full = "SELECT COUNT(*) FROM dbo.App_Mail_Index i JOIN dbo.App_Mail_Receive r ON r.ID = i.MailID WHERE r.Title = '" + to + "' AND i.IsFull = 1";
+            Assert.Equal(1L, Convert.ToInt64(site.Sql(full)));
+            Assert.Equal(1L, Convert.ToInt64(site.Sql(full + " AND i.InceptMember = '" + Admin + "'")));
+        }
+    }
 }

@@ -71,7 +71,7 @@ namespace Applications.EMail {
                         }
 
                         //处理图片
-                        accessoryPath = accessoryPath + "\\Image";
+                        accessoryPath = Path.Combine(accessoryPath, "Image");
                         di = new DirectoryInfo(accessoryPath);
 
                         if (di.Exists) {
@@ -79,20 +79,22 @@ namespace Applications.EMail {
 
                             string identifer = System.Web.HttpContext.Current.Server.HtmlEncode(ePath + "image/");
 
-                            AlternateView avHtml = AlternateView.CreateAlternateViewFromString(eNote, new ContentType("text/html"));
+                            List<LinkedResource> images = new List<LinkedResource>();
 
                             foreach (FileInfo fi in files) {
 
                                 if (eNote.IndexOf(identifer + fi.Name) > 0) {
                                     LinkedResource lrImage = new LinkedResource(fi.FullName);
-                                    lrImage.ContentId = "cid:" + Guid.NewGuid().ToString();
+                                    lrImage.ContentId = Guid.NewGuid().ToString();
                                     lrImage.TransferEncoding = TransferEncoding.Base64;
-                                    avHtml.LinkedResources.Add(lrImage);
+                                    images.Add(lrImage);
 
-                                    eNote = eNote.Replace(identifer + fi.Name, lrImage.ContentId);
+                                    eNote = eNote.Replace(identifer + fi.Name, "cid:" + lrImage.ContentId);
                                 }
                             }
 
+                            AlternateView avHtml = AlternateView.CreateAlternateViewFromString(eNote, new ContentType("text/html"));
+                            images.ForEach(avHtml.LinkedResources.Add);
                             message.AlternateViews.Add(avHtml);
 
                         }
@@ -819,7 +821,7 @@ namespace Applications.EMail {
                                 MailID = mailreceive.ID,
                                 InceptMember = new Guid(memID),
                                 IsNew = true,
-                                IsFull = receive.BeFull.Contains(inceptMemID.ToString()) ? true : false
+                                IsFull = receive.BeFull.Contains(memID) ? true : false
                             });
                         }
 
@@ -843,6 +845,9 @@ namespace Applications.EMail {
                     else {
                         if (WillBeFull(inceptMemID, mailreceive.Size)) {
                             mailreceive.BeFull = mailreceive.BeFull + inceptMemID.ToString() + ";";
+                            database.App_Mail_Receive.Single(row => row.ID == mailreceive.ID).BeFull = mailreceive.BeFull;
+                            database.App_Mail_Index.Single(row => row.MailID == mailreceive.ID && row.InceptMember == inceptMemID).IsFull = true;
+                            database.SubmitChanges();
                         }
                     }
 
