@@ -918,7 +918,7 @@ CREATE TABLE dbo.E_TaskTemplate (
 );
 
 -- the site's scheduled jobs: queued HTTP posts replayed every minute
-INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
 
 -- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);

@@ -160,4 +160,14 @@ public class JobSchedulerTests
         Assert.NotNull(System.Xml.Linq.XElement.Load(kept).Element("Exceptions").Element("Exception"));
         System.IO.Directory.Delete(path, true);
     }
+
+    [Fact]
+    public void D8_the_replay_job_disables_itself_on_an_empty_queue()
+    {
+        TestDatabase.Start();
+        string path = Share.IO.GetAbsolutePath(Share.IO.GetDatabaseRelativePath("WebClient"));
+        if (System.IO.Directory.Exists(path)) System.IO.Directory.Delete(path, true);
+        new JALSALIA.Net.WebClientJob().Execute(new Basic_JobSchedulers.JobExecutionContext());
+        Assert.False(Basic_JobSchedulers.JobSchedulers.GetJob("WebClientJob").Valid);
+    }
 }
