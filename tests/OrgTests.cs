@@ -221,6 +221,15 @@ public class OrgTests
             Assert.Single(db.Basic_ShortcutTemplate.Like("TName", tag));
         }
     }
+
+    [Fact]
+    public void B10_A_new_recent_contact_is_listed_with_its_default_date()
+    {
+        Guid member = Guid.NewGuid(), admin = new Guid("00000000-0000-0000-0000-000000000003");
+        RecentContact.CreateNewContact(member, new[] { admin }, ContactGroup.CreateNewGroup(member, "常用").ID);
+        RecentContact contact = Assert.Single(RecentContact.GetRecentContactList(member));
+        Assert.Equal(new DateTime(1753, 1, 1, 12, 0, 0), contact.ContatctDate);
+    }
 }
 
 /// <summary>

@@ -105,8 +105,8 @@ namespace SqlServer
                     break;
                 case 0x6F:
                     DateTime t = v is DateTime ? (DateTime)v : DateTime.Parse(v.ToString(), CultureInfo.InvariantCulture);
-                    TimeSpan span = t - new DateTime(1900, 1, 1);
-                    o.Byte(8); o.Int(span.Days); o.Int((int)Math.Round((span - TimeSpan.FromDays(span.Days)).TotalMilliseconds * 0.3));
+                    TimeSpan span = t.Date - new DateTime(1900, 1, 1);
+                    o.Byte(8); o.Int(span.Days); o.Int((int)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3));
                     break;
                 case 0x24: o.Byte(16); o.Bytes((v is Guid ? (Guid)v : new Guid(v.ToString())).ToByteArray()); break;
                 default:
