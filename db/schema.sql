@@ -765,10 +765,10 @@ CREATE TABLE dbo.E_ModelItem (
     ItemID uniqueidentifier NOT NULL PRIMARY KEY,
     ItemName nvarchar(200) NULL,
     Comment nvarchar(1000) NULL,
-    Create_MemID uniqueidentifier NULL,
+    Create_MemID uniqueidentifier NOT NULL,
     Create_DateTime datetime NULL,
     Code nvarchar(100) NULL,
-    value_compute_model_id uniqueidentifier NULL,
+    value_compute_model_id uniqueidentifier NOT NULL,
     Status int NOT NULL DEFAULT 0
 );
 CREATE TABLE dbo.ExamineRecord (

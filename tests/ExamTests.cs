@@ -77,4 +77,22 @@ public class ExamTests
             Assert.Empty(db.GetTable<flow_audt_item>().Where(p => p.yellowCompl == 0 && p.redDateTime < DateTime.Now && p.itemId == id).ToList());
         }
     }
+
+    [Fact]
+    public void E8_A_copied_model_is_read_back_with_its_creator_and_value_compute_model()
+    {
+        Guid root = Guid.NewGuid(), leaf = Guid.NewGuid(), creator = Guid.NewGuid(), compute = Guid.NewGuid();
+        using (EvaluationDataClassesDataContext db = new EvaluationDataClassesDataContext())
+        {
+            foreach (Guid id in new[] { root, leaf })
+                db.E_ModelItem.InsertOnSubmit(new E_ModelItem() { ItemID = id, ItemName = "季度考核", Create_MemID = creator, Create_DateTime = DateTime.Now, value_compute_model_id = compute });
+            db.E_ModelItem_BOM.InsertOnSubmit(new E_ModelItem_BOM() { ParentID = root, ChildID = leaf, Index = 1 });
+            db.SubmitChanges();
+        }
+        var copies = EModelHelper.CopyExamineNode(root);
+        using (EvaluationDataClassesDataContext db = new EvaluationDataClassesDataContext())
+        {
+            Assert.Equal(new[] { creator, compute, creator, compute }, db.E_ModelItem.Where(p => p.ItemID == copies[root] || p.ItemID == copies[leaf]).ToList().SelectMany(p => new[] { p.Create_MemID, p.value_compute_model_id }));
+        }
+    }
 }

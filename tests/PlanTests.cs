@@ -106,7 +106,7 @@ public class PlanTests
     {
         Guid item = Guid.NewGuid(), sameCode = Guid.NewGuid(), task = Guid.NewGuid(), month = Guid.NewGuid();
         string code = "c" + item.ToString("N").Substring(0, 8), member = Guid.NewGuid().ToString();
-        Sql("insert into E_ModelItem (ItemID, Code, Comment) values ('" + item + "', '" + code + "', ' " + code.ToUpper() + " '), ('" + sameCode + "', '" + code + "', '')");
+        Sql("insert into E_ModelItem (ItemID, Code, Comment, Create_MemID, value_compute_model_id) values ('" + item + "', '" + code + "', ' " + code.ToUpper() + " ', newid(), newid()), ('" + sameCode + "', '" + code + "', '', newid(), newid())");
         Sql("insert into ExamineRecord (ID, Member, Model_ID, TakeDateTime, ValidFlag) values (newid(), '" + member + "', '" + item + "', '2026-01-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-31 18:00', 1), " +
             "(newid(), '" + member + "', '" + sameCode + "', '2026-01-10', 1), (newid(), '" + member + "', '" + item + "', '2026-02-01', 1), (newid(), '" + member + "', '" + item + "', '2026-01-10', 0), (newid(), 'x', '" + item + "', '2026-01-10', 1)");
         Sql("insert into E_Task_Details (ID, Task_ID, Parent_Model_ID, [Value]) values (newid(), '" + task + "', '" + item + "', -5), (newid(), '" + task + "', '" + item + "', 2), (newid(), '" + task + "', '" + item + "', null), (newid(), '" + task + "', '" + sameCode + "', 9)");

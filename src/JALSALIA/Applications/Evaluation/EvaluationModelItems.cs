@@ -40,8 +40,8 @@ namespace JALSALIA.Applications.Evaluation
         [Column(DbType = "NVarChar(1000)")]
         public string Comment { get; set; }
 
-        [Column(DbType = "UniqueIdentifier")]
-        public Guid? Create_MemID { get; set; }
+        [Column(DbType = "UniqueIdentifier NOT NULL")]
+        public Guid Create_MemID { get; set; }
 
         [Column(DbType = "DateTime NOT NULL")]
         public DateTime Create_DateTime { get; set; }
@@ -49,8 +49,8 @@ namespace JALSALIA.Applications.Evaluation
         [Column(DbType = "NVarChar(100)")]
         public string Code { get; set; }
 
-        [Column(DbType = "UniqueIdentifier")]
-        public Guid? value_compute_model_id { get; set; }
+        [Column(DbType = "UniqueIdentifier NOT NULL")]
+        public Guid value_compute_model_id { get; set; }
 
         [Column(DbType = "Int NOT NULL")]
         public int Status { get; set; }
