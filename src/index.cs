@@ -547,10 +547,11 @@ namespace JALSALIA.Extensions
             bool boReturn = false;
             Personnel tmpPersonnel = JALSALIA.Members.Instance.GetMember(PersonnelID) as Personnel;
             Station[] tmpStations = tmpPersonnel.GetStations();
+            Dept tmpDept = tmpStations[0].GetParentDepts()[0];
             XElement[] oldData = (from s in tmpStations select s.ToXElement()).ToArray();
             oldData.Elements().Remove();
             string strStation = string.Join(";", (from it in tmpStations select it.ID.ToString()).ToArray());
-            XElement[] newData = new XElement[] { tmpPersonnel.ToXElement() };
+            XElement[] newData = new XElement[] { tmpPersonnel.ToXElement(), tmpDept.ToXElement() }.Concat(from s in tmpStations select s.ToXElement()).ToArray();
             foreach (Guid id in ID.GetIdArrayByStringArray(StationList.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries)))
             {
                 MemberCommon tmpStation = JALSALIA.Members.Instance.GetMember(id);
@@ -560,7 +561,7 @@ namespace JALSALIA.Extensions
                     level++;
                 }
             }
-            OnUpdateEventHandler(new UpdateEventArgs(tmpStations, newData, UpdateAction.SetOrder));
+            OnUpdateEventHandler(new UpdateEventArgs(new MemberCommon[] { tmpPersonnel, tmpDept }.Concat(tmpPersonnel.GetStations()).ToArray(), newData, UpdateAction.SetSection));
             boReturn = true;
             if (boReturn)
             {
@@ -621,7 +622,7 @@ namespace JALSALIA.Extensions
                     level++;
                 }
             }
-            OnUpdateEventHandler(new UpdateEventArgs(newData.ToArray(), oldData.ToArray(), UpdateAction.SetOrder));
+            OnUpdateEventHandler(new UpdateEventArgs(newData.ToArray(), oldData.ToArray(), newData.Count > 1 ? UpdateAction.SetOrder : UpdateAction.Edit));
             XElement tmpNOXE = tmpDept.ToXElement();
             tmpNOXE.Elements(MemberType.Dept.ToString()).Remove();
             tmpNOXE.Elements().Elements().Remove();
@@ -930,6 +931,7 @@ namespace JALSALIA.Extensions
             List<XElement> newData = new List<XElement>();
             List<MemberCommon> tmpNewMC = new List<MemberCommon>();
             newData.Add(ToStation.ToXElement());
+            newData.Add(ToStation.GetParentDepts()[0].ToXElement());
             Guid[] uList = (from p in strUserList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries) select new Guid(p)).Distinct().ToArray();
             List<Guid> Tmp = new List<Guid>();
             foreach (Personnel p in ToStation.GetPersonnels())
@@ -954,6 +956,7 @@ namespace JALSALIA.Extensions
                 }
             }
             tmpNewMC.Add(ToStation);
+            tmpNewMC.Add(ToStation.GetParentDepts()[0]);
             foreach (Personnel p in ToStation.GetPersonnels())tmpNewMC.Add(p);
             OnUpdateEventHandler(new UpdateEventArgs(tmpNewMC.ToArray(), newData.ToArray(), UpdateAction.SetPersonnel));
             boReturn = true;

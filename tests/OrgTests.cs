@@ -230,6 +230,49 @@ public class OrgTests
         RecentContact contact = Assert.Single(RecentContact.GetRecentContactList(member));
         Assert.Equal(new DateTime(1753, 1, 1, 12, 0, 0), contact.ContatctDate);
     }
+
+    [Fact]
+    public void B3_Parse_reads_the_events_of_a_stations_users_a_users_station_order_and_a_departments_governors()
+    {
+        Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept() { Name = "审计部" };
+        root.InsertDept(dept);
+        Station a = new Station() { Name = "审计员" }, b = new Station() { Name = "复核员" };
+        dept.InsertStation(a);
+        dept.InsertStation(b);
+        Personnel p = new Personnel() { Name = "钱九", UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        a.InsertPersonnel(p);
+        b.InsertPersonnel(p);
+        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        // the administrator's request (the tests' configuration kept): each change is logged with its address and user
+        FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+        object testConfig = configSystem.GetValue(null);
+        System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://localhost/", ""), new System.Web.HttpResponse(TextWriter.Null));
+        configSystem.SetValue(null, testConfig);
+        System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("b3", new System.Web.SessionState.SessionStateItemCollection(),
+            new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+        JALSALIA.OnLineUsers.Instance.UserIn(new JALSALIA.OnLineUser((Personnel)JALSALIA.Members.Instance.GetMember(new Guid("00000000-0000-0000-0000-000000000003"))));
+        var parsed = new System.Collections.Generic.List<Parse.MemberUpdateEventArgsParseStructure>();
+        Member.UpdateEventHandler handler = (sender, e) => parsed.Add(Parse.Parse(e));
+        Member.OnUpdate += handler;
+        try
+        {
+            Member.SetStationUser(a.ID, p.ID.ToString());
+            Member.SetStationLevel(p.ID, b.ID + "," + a.ID);
+            Member.SetDeptStationLevel(dept.ID, b.ID.ToString(), a.ID.ToString(), "");
+        }
+        finally
+        {
+            Member.OnUpdate -= handler;
+            System.Web.HttpContext.Current = null;
+            // the log of the members' changes as a fresh database has it (B7 reads its own entry back)
+            Sql("DELETE FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理'");
+        }
+        var users = (Parse.SetPersonnelForStation)parsed[0];
+        Assert.Equal(new[] { a.ID, dept.ID, p.ID }, new MemberCommon[] { users.Station, users.Dept }.Concat(users.NewPersonnels).Select(m => m.ID));
+        var order = (Parse.SetStationForPersonnel)parsed[1];
+        Assert.Equal(new[] { p.ID, dept.ID, b.ID, a.ID }, new MemberCommon[] { order.Personnel, order.Dept }.Concat(order.NewStations).Select(m => m.ID));
+        Assert.Equal(dept.ID, ((Parse.EditDept)parsed[2]).Dept.ID);
+    }
 }
 
 /// <summary>
