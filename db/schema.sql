@@ -765,10 +765,10 @@ CREATE TABLE dbo.E_ModelItem (
     ItemID uniqueidentifier NOT NULL PRIMARY KEY,
     ItemName nvarchar(200) NULL,
     Comment nvarchar(1000) NULL,
-    Create_MemID uniqueidentifier NULL,
+    Create_MemID uniqueidentifier NOT NULL,
     Create_DateTime datetime NULL,
     Code nvarchar(100) NULL,
-    value_compute_model_id uniqueidentifier NULL,
+    value_compute_model_id uniqueidentifier NOT NULL,
     Status int NOT NULL DEFAULT 0
 );
 CREATE TABLE dbo.ExamineRecord (
@@ -918,7 +918,7 @@ CREATE TABLE dbo.E_TaskTemplate (
 );
 
 -- the site's scheduled jobs: queued HTTP posts replayed every minute
-INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
+INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
 
 -- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
