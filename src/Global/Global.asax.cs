@@ -22,14 +22,6 @@ public class Global : HttpApplication
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
     }
 
-    protected void Session_Start(object sender, EventArgs e)
-    {
-    }
-
-    protected void Session_End(object sender, EventArgs e)
-    {
-    }
-
     /// <summary>
     /// 为站点请求中执行的每个任务注册标准的运行时事件处理（处理结果写入请求的响应）
     /// </summary>
