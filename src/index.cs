@@ -7,6 +7,7 @@ using JALSALIA.Members;
 using System.Diagnostics;
 using JALSALIA.EventLog;
 using JALSALIA.Common;
+using ID = Share.ID;
 namespace JALSALIA.Extensions
 {
     public static class Member

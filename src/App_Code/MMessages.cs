@@ -169,7 +169,7 @@ namespace Basic_Messages
                 {
                     qu = qu.Where(m => m.Type.Contains(Type));
                 }
-                if (!UserID.Equals(JALSALIA.Common.ID.Empty))
+                if (!UserID.Equals(Share.ID.Empty))
                 {
                     qu = qu.Where(m => m.UserID.Equals(UserID));
                 }
@@ -220,7 +220,7 @@ namespace Basic_Messages
         /// <param name="message">系统通知信息</param>
         public static void InsertMessage(Message message)
         {
-            if (!message.ID.Equals(JALSALIA.Common.ID.Empty))
+            if (!message.ID.Equals(Share.ID.Empty))
             {
                 throw new NotImplementedException();
             }
@@ -245,7 +245,7 @@ namespace Basic_Messages
                         throw new Exception("无效的用户！");
                     }
                     Basic_Message bMessage = new Basic_Message();
-                    bMessage.ID = JALSALIA.Common.ID.NewID();
+                    bMessage.ID = Share.ID.NewID();
                     bMessage.Caption = message.Caption;
                     bMessage.Code = message.Code.Trim();
                     bMessage.Content = message.Content;
@@ -299,7 +299,7 @@ namespace Basic_Messages
                     if (!string.IsNullOrEmpty(n))
                     {
                         Basic_Message bMessage = new Basic_Message();
-                        bMessage.ID = JALSALIA.Common.ID.NewID();
+                        bMessage.ID = Share.ID.NewID();
                         bMessage.Caption = templateMessage.Caption;
                         bMessage.Code = templateMessage.Code.Trim();
                         bMessage.Content = templateMessage.Content;
@@ -326,12 +326,12 @@ namespace Basic_Messages
         /// <param name="message">系统通知</param>
         public static void DeleteMessage(Message message)
         {
-            if (message.ID.Equals(JALSALIA.Common.ID.Empty))
+            if (message.ID.Equals(Share.ID.Empty))
             {
                 throw new NotImplementedException();
             }
             DeleteMessage(new Guid[] { message.ID });
-            message.ID = JALSALIA.Common.ID.Empty;
+            message.ID = Share.ID.Empty;
         }
 
         /// <summary>
@@ -352,7 +352,7 @@ namespace Basic_Messages
             DeleteMessage(message.Select(m => m.ID).ToArray());
             foreach (Message m in message)
             {
-                m.ID = JALSALIA.Common.ID.Empty;
+                m.ID = Share.ID.Empty;
             }
         }
 
@@ -534,7 +534,7 @@ namespace Basic_Messages
             public Message()
                 : this(new Basic_Message())
             {
-                this.ID = JALSALIA.Common.ID.Empty;
+                this.ID = Share.ID.Empty;
                 this.DisabledTime = System.DateTime.MaxValue;
                 this.ValidTime = System.DateTime.Now;
             }

@@ -19,7 +19,7 @@ namespace Basic_Shortcut
             var tmpApplication = Applications.Elements("Dept").Where(d => tmpMemberList.Contains(d.Attribute("ID").Value)).DescendantsAndSelf("Application").Select(a => a.Attribute("ID").Value).ToList();
             tmpApplication.AddRange(Applications.Elements("Station").Where(s => tmpMemberList.Contains(s.Attribute("ID").Value)).DescendantsAndSelf("Application").Select(a => a.Attribute("ID").Value));
             tmpApplication.AddRange(Applications.Elements("Personnel").DescendantsAndSelf("Application").Select(a => a.Attribute("ID").Value));
-            var tmpAppID = JALSALIA.Common.ID.GetIdArrayByStringArray(tmpApplication.ToArray());
+            var tmpAppID = Share.ID.GetIdArrayByStringArray(tmpApplication.ToArray());
             PersonnelShortcut tmpPersonnelShortcut = new PersonnelShortcut();
             tmpPersonnelShortcut.Personnel = personnel;
             using (Basic_ShortcutDataClassesDataContext dc = new Basic_ShortcutDataClassesDataContext())

@@ -13,6 +13,7 @@ namespace Applications.EMail {
     using JALSALIA.EventLog;
     using JALSALIA.Members;
     using JALSALIA.Common;
+    using ID = Share.ID;
 
     using JALSALIA.Extensions;
 

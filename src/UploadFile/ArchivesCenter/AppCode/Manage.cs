@@ -140,9 +140,9 @@ namespace Applications.ArchivesCenter
         /// <returns></returns>
         public static Guid GetDirectoryIdByCode(string code)
         {
-            if (string.IsNullOrEmpty(code)) { return JALSALIA.Common.ID.Empty; }
+            if (string.IsNullOrEmpty(code)) { return Share.ID.Empty; }
             code = code.Trim();
-            if (string.IsNullOrEmpty(code)) { return JALSALIA.Common.ID.Empty; }
+            if (string.IsNullOrEmpty(code)) { return Share.ID.Empty; }
             return tmpDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("Code").Value.Equals(code)).Select(d => new Guid(d.Attribute("ID").Value)).FirstOrDefault();
         }
 

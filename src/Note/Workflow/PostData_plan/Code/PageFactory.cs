@@ -258,7 +258,7 @@ namespace PlatformApplications.PageDesigner
 
         public static string GenFormTitle()
         {
-            Guid _MemId = JALSALIA.Common.ID.GetIdByString(HttpContext.Current.Session["MemID"].ToString());
+            Guid _MemId = Share.ID.GetIdByString(HttpContext.Current.Session["MemID"].ToString());
 
             string DeptName = Member.Members.DescendantsAndSelf().FirstOrDefault().Attribute("Name").Value;
 

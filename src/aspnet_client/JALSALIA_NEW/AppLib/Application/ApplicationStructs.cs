@@ -12,6 +12,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using Basic_Application;
 using JALSALIA.Common;
+using ID = Share.ID;
 namespace Basic_Application
 {
     /// <summary>
@@ -160,9 +161,9 @@ namespace Basic_Application
                     throw new Exception("模板名称已存在!");
                 //生成新的应用模板
                 itemTemplate = new Basic_ApplicationTemplate();
-                itemTemplate.TID = JALSALIA.Common.ID.NewID();
+                itemTemplate.TID = Share.ID.NewID();
                 itemTemplate.TName = templateName;
-                itemTemplate.AppID = JALSALIA.Common.ID.NewID();
+                itemTemplate.AppID = Share.ID.NewID();
                 DB.Basic_ApplicationTemplate.InsertOnSubmit(itemTemplate);
                 Basic_AppTemplateLibrary item = new Basic_AppTemplateLibrary();
                 item.AppID = itemTemplate.AppID;
@@ -172,7 +173,7 @@ namespace Basic_Application
                 item.IP = "";
                 item.OpenMode = "";
                 item.Parameter = "";
-                item.StyleID = JALSALIA.Common.ID.Empty;
+                item.StyleID = Share.ID.Empty;
                 item.Title = templateName;
                 DB.Basic_AppTemplateLibrary.InsertOnSubmit(item);
                 DB.SubmitChanges();

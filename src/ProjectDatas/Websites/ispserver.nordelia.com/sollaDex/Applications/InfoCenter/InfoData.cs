@@ -130,12 +130,12 @@ namespace Applications.InfoCenter
         {
             if (string.IsNullOrEmpty(code))
             {
-                return JALSALIA.Common.ID.Empty;
+                return Share.ID.Empty;
             }
             code = code.Trim();
             if (string.IsNullOrEmpty(code))
             {
-                return JALSALIA.Common.ID.Empty;
+                return Share.ID.Empty;
             }
             return tmpDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("Code").Value.Equals(code)).Select(d => new Guid(d.Attribute("ID").Value)).FirstOrDefault();
         }
