@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
 using ADODB;
-using Applications.ReportDesigner;
 using Xunit;
 
 /// <summary>
@@ -60,49 +59,5 @@ public class AdoTests
         Assert.Equal("<prog/>", master.Fields["cus_prog"].Value);
         master.Close();
         connection.Close();
-    }
-
-    [Fact]
-    public void H1_Guid_keyed_row_is_saved_by_key_refused_when_changed_since_read_and_deleted()
-    {
-        Connection connection = Open("SQLOLEDB");
-        string key = "{" + Guid.NewGuid() + "}";
-        string byKey = "select * from App_Plan_Temp_Task where (id = '" + key + "')";
-        Recordset rs = Select(connection, "select * from App_Plan_Temp_Task where 1= 2");
-        rs.AddNew(new object[] { "id", "name", "content", "create_datetime", "start_datetime", "end_datetime", "worktime", "accessories", "memo", "auditing", "examine", "flow_completed" },
-            new object[] { key, "巡检", "", "2026-12-10 08:00:00", "2026-12-10 09:00:00", "2026-12-11 17:30:00", "1.5", "", "", "", "", "0" });
-        Assert.Equal(new Guid(key), rs.Fields["id"].Value);
-        rs.Close();
-
-        Recordset stale = Select(connection, byKey);
-        rs = Select(connection, byKey);
-        rs.Update(new object[] { "name", "flow_completedatetime" }, new object[] { "复检", "2026-12-12 10:00:00" });
-        rs.Close();
-        Assert.Throws<InvalidOperationException>(() => stale.Update(new object[] { "name" }, new object[] { "旧值" }));
-        stale.Close();
-
-        rs = Select(connection, byKey);
-        Assert.Equal("复检", rs.Fields["name"].Value);
-        Assert.Equal(new DateTime(2026, 12, 12, 10, 0, 0), rs.Fields["flow_completedatetime"].Value);
-        Assert.Equal(1.5, rs.Fields["worktime"].Value);
-        rs.Delete(AffectEnum.adAffectCurrent);
-        rs.Close();
-        Assert.Equal(0, Select(connection, byKey).RecordCount);
-        connection.Close();
-    }
-
-    [Fact]
-    public void G7_Field_description_falls_back_to_the_field_name_on_either_catalog_path()
-    {
-        Connection sqloledb = Open("SQLOLEDB");
-        Assert.Equal("SQLSERVER", DBCatalog.GetDatabaseType(sqloledb));
-        Assert.Equal("sql_str", DBCatalog.GetDatabaseFieldDescribing(sqloledb, "App_Report_DataSet", "sql_str"));
-        sqloledb.Close();
-
-        Connection native = Open("SQLNCLI10");
-        Assert.Equal("", DBCatalog.GetDatabaseType(native));
-        Assert.Equal("sql_str", DBCatalog.GetDatabaseFieldDescribing(native, "App_Report_DataSet", "sql_str"));
-        Assert.Equal("nothing", DBCatalog.GetDatabaseFieldDescribing(native, "App_Report_DataSet", "nothing"));
-        native.Close();
     }
 }

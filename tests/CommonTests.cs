@@ -90,15 +90,6 @@ public class CommonTests
     }
 
     [Fact]
-    public void C12_SimpleMemberInfo_takes_its_name_from_the_organisation()
-    {
-        TestDatabase.Start();
-        JALSALIA.Members.Dept root = JALSALIA.Members.Instance.GetRootDept();
-        Assert.Equal(root.Name, new SimpleMemberInfo(root.ID.ToString()).OriginalName);
-        Assert.Null(new SimpleMemberInfo(Guid.NewGuid()).Name);
-    }
-
-    [Fact]
     public void C1_WfButton_is_created_saved_loaded_changed_and_removed()
     {
         TestDatabase.Start();

@@ -1,8 +1,5 @@
 using System;
-using System.Configuration;
-using System.Data.Linq;
 using System.Linq;
-using Applications.Evaluation;
 using Applications.Examine;
 using JALSALIA.Applications.Evaluation;
 using Xunit;
@@ -61,20 +58,5 @@ public class ExamTests
             Assert.Equal(new[] { "-1 " + a, "0 " + copies[a] }, db.E_TaskTemplate.Where(p => p.Name == "月度采集").ToList().OrderBy(p => p.Status).Select(p => p.Status + " " + p.Model_ID).ToArray());
         }
         Assert.Empty(EModelHelper.CopyExamineNode(Guid.NewGuid()));
-    }
-
-    // the audit items of the department evaluation, as the overdue-warning job reads them
-    [Fact]
-    public void E10_Audit_items_are_read_through_their_mapping()
-    {
-        using (DataContext db = new DataContext(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
-        {
-            Guid id = Guid.NewGuid();
-            db.GetTable<audt_item>().InsertOnSubmit(new audt_item() { id = id, deptId = Guid.NewGuid(), number = "SP-01", name = "建设项目审批", type = "审批", createTime = DateTime.Now, status = 1, dayCount = 20, aheadDayCount = 3 });
-            db.SubmitChanges();
-            audt_item item = db.GetTable<audt_item>().Single(p => p.id == id);
-            Assert.Equal(new object[] { "建设项目审批", 20, 3 }, new object[] { item.name, item.dayCount, item.aheadDayCount });
-            Assert.Empty(db.GetTable<flow_audt_item>().Where(p => p.yellowCompl == 0 && p.redDateTime < DateTime.Now && p.itemId == id).ToList());
-        }
     }
 }

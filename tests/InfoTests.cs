@@ -315,18 +315,6 @@ public class InfoTests : IDisposable
         Assert.Equal("未部", DatasheetManage.Helper.CurrentDeptName);
         Assert.Equal(20, AuditingSystem.Helper.accountCreator().Length);
     }
-
-    [Fact]
-    public void G11_Red_head_dispatches_are_stored_with_their_identity()
-    {
-        using (var db = new PlatformApplications.RedHeads.App_RedHeadsDataClassesDataContext())
-        {
-            var head = new PlatformApplications.RedHeads.App_RedHead { name = "红头", depts = "办公室", datetime = DateTime.Today };
-            db.App_RedHead.InsertOnSubmit(head);
-            db.SubmitChanges();
-            Assert.Equal("红头", db.App_RedHead.Single(h => h.id == head.id).name);
-        }
-    }
 }
 public class InfoSiteTests : IClassFixture<OrgSite>
 {

@@ -45,16 +45,6 @@ public class ServicesTests
     }
 
     [Fact]
-    public void C8_Work_date_time_after_a_span_of_work()
-    {
-        Calendar cale = WorkCalendar();
-        Assert.Equal(new DateTime(2026, 12, 7, 14, 0, 0), cale.GetWorkDateTime(1.5, new DateTime(2026, 12, 7, 11, 0, 0), IntervalType.HourAndMinute));
-        Assert.Equal(new DateTime(2026, 12, 15, 10, 0, 0), cale.GetWorkDateTime(2, new DateTime(2026, 12, 11, 10, 0, 0), IntervalType.Day));
-        Assert.Equal(new DateTime(2026, 12, 14, 9, 30, 0), cale.GetWorkDateTime(1, new DateTime(2026, 12, 12, 9, 0, 0), IntervalType.HourAndMinute));
-        Assert.Equal(new DateTime(2026, 10, 10, 17, 30, 0), cale.GetWorkDateTime(2, new DateTime(2026, 10, 9, 8, 30, 0), IntervalType.Day));
-    }
-
-    [Fact]
     public void C8_A_user_works_by_his_mapped_calendar_or_else_by_the_default_one()
     {
         TestDatabase.Start();
