@@ -331,6 +331,20 @@ public class OrgSiteTests : IClassFixture<OrgSite>
     }
 
     [Fact]
+    public void S1_A_person_deleted_after_the_sites_start_loses_his_notices()
+    {
+        string site = _Site.Url, manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx";
+        System.Net.CookieContainer admin = new System.Net.CookieContainer();
+        Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin");
+        string station = Post(admin, manage, "action", "InsertStation", "strName", "收发员", "strDescription", "", "iParentDeptID", Root);
+        string id = Post(admin, manage, "action", "InsertUser", "strName", "周九", "strUserName", "zhoujiu", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        // written to the table, so that nothing of the site has used the notices since its start
+        Scalar(_Site.Db, "INSERT INTO dbo.Basic_Message (ID, Title, UserID, ValidTime, DisabledTime) VALUES (NEWID(), N'待办任务', '" + id + "', '2026-01-01 00:00:00', '9999-12-31 00:00:00')");
+        Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", id));
+        Assert.Equal(0, Scalar(_Site.Db, "SELECT COUNT(*) FROM dbo.Basic_Message WHERE UserID = '" + id + "'"));
+    }
+
+    [Fact]
     public void B9_An_edited_user_on_line_takes_the_new_name_and_a_frozen_one_is_logged_out()
     {
         string site = _Site.Url;

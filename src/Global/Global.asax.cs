@@ -20,6 +20,7 @@ public class Global : HttpApplication
         JALSALIA.Workflow.Task.Executing += RegisterWorkflowEvents;
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.InfoCenter.Manage).TypeHandle);
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Applications.ArchivesCenter.Manage).TypeHandle);
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Basic_Messages.Messages).TypeHandle);
     }
 
     /// <summary>
