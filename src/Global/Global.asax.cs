@@ -24,20 +24,19 @@ public class Global : HttpApplication
     }
 
     /// <summary>
-    /// 为站点请求中执行的每个任务注册标准的运行时事件处理（处理结果写入请求的响应）
+    /// 为站点请求中执行的每个任务注册标准的运行时事件处理（处理结果写入请求的响应）；
+    /// 流程实例的开始与任务的保存由执行任务的流程保存页面（FlowSave）自己的事件处理记录，此处不再注册
     /// </summary>
     private static void RegisterWorkflowEvents(object sender, JALSALIA.Workflow.RuntimeEventArgs e)
     {
         if (HttpContext.Current == null) return;
         JALSALIA.Workflow.Task task = (JALSALIA.Workflow.Task)sender;
-        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceStartedEvent(task.FlowInstance);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterFlowInstanceCompletedEvent(task.FlowInstance);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackingEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskBackedEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackingEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskForceBackedEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavingEvent(task);
-        JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSavedEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmittingEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskSubmitedEvent(task);
         JALSALIA.Extensions.Workflow.WfEventLibrary.RegisterTaskCallBackingEvent(task);
