@@ -13,6 +13,12 @@ namespace WebHost
 {
     public class Host : MarshalByRefObject
     {
+        public Host()
+        {
+            // 同 IIS：应用程序的动态目录（AppDomain.DynamicDirectory）在站点启动前建好
+            Directory.CreateDirectory(AppDomain.CurrentDomain.DynamicDirectory);
+        }
+
         public override object InitializeLifetimeService()
         {
             return null;
