@@ -105,6 +105,24 @@ public class OrgTests
     }
 
     [Fact]
+    public void B4_A_deleted_department_takes_its_application_out_of_the_cache_and_out_of_the_shortcut_templates()
+    {
+        PlatformManage.Applications.Init();
+        Dept dept = new Dept() { Name = "车队" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(dept);
+        Guid app = Guid.NewGuid();
+        string template = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        Sql("INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{0}', NULL, '{1}', '{2}', 0)\n" +
+            "INSERT INTO dbo.Basic_ShortcutTemplate (TID, TName, SAppID, SName, SICON, SOrder) VALUES (NEWID(), N'{3}', '{0}', N'车队', '', 1)", app, dept.ID, Guid.Empty, template);
+        JALSALIA.Extensions.MemberApplication.OnUpdateEventHandler(new JALSALIA.Extensions.MemberApplication.UpdateEventArgs(dept, null, null));
+        Func<bool> cached = () => JALSALIA.Extensions.MemberApplication.Application.Descendants("Application").Any(a => a.Attribute("ID").Value == app.ToString());
+        Assert.True(cached());
+        dept.Delete();
+        Assert.False(cached());
+        Assert.Empty(ShortcutTemplate.GetShortcutTemplate(template).Shortcuts);
+    }
+
+    [Fact]
     public void B5_Personnel_shortcuts_keep_the_granted_applications_in_order()
     {
         Dept dept = new Dept() { Name = "研发部" };

@@ -250,7 +250,12 @@ namespace JALSALIA.Members
         public virtual void Delete()
         {
             JALSALIA.MemberApplication.Application application = this.GetApplication();
-            if (application != null) application.Delete();
+            if (application != null)
+            {
+                XElement old = application.ToXElement();
+                application.Delete();
+                Extensions.MemberApplication.OnDeleteEventHandler(new Extensions.MemberApplication.DeleteEventArgs(this, old));
+            }
             using (MembersDataContext dc = new MembersDataContext())
             {
                 dc.App_Member_Relation.DeleteAllOnSubmit(dc.App_Member_Relation.Where(r => r.ParentID == this.ID || r.MemberID == this.ID));
