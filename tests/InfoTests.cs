@@ -51,10 +51,10 @@ public class InfoTests : IDisposable
         configSystem.SetValue(null, testConfig);
     }
 
-    // a request of its own for the user (logged in when given)
+    // a request of its own, from this machine, for the user (logged in when given)
     static void Request(Personnel user)
     {
-        HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+        HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("/", Path.GetTempPath(), "", "", TextWriter.Null));
         configSystem.SetValue(null, testConfig);
         SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
@@ -97,11 +97,12 @@ public class InfoTests : IDisposable
         return users.Select(u => u.ID.ToString()).ToArray();
     }
 
+    // a temporary folder of the file store, by its site-relative path, holding the file
     static string Folder(string file)
     {
-        string folder = Path.Combine(Path.GetTempPath(), "info_" + Guid.NewGuid().ToString("N"));
-        System.IO.Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, file), file);
+        string folder = Share.IO.GetNewTempRelativePath("info");
+        System.IO.Directory.CreateDirectory(Share.IO.GetAbsolutePath(folder));
+        File.WriteAllText(Share.IO.GetAbsolutePath(folder + file), file);
         return folder;
     }
 
@@ -314,6 +315,23 @@ public class InfoTests : IDisposable
         Assert.Equal("未", DatasheetManage.Helper.CurrentMemName);
         Assert.Equal("未部", DatasheetManage.Helper.CurrentDeptName);
         Assert.Equal(20, AuditingSystem.Helper.accountCreator().Length);
+    }
+
+    [Fact]
+    public void B7_An_error_met_by_a_logged_in_user_is_logged_with_his_name_and_address()
+    {
+        Request(User("申"));
+        JALSALIA.Extensions.Workflow.LogUtility.AddNewErrorLog(new Exception("磁盘已满"));
+        Assert.Equal("127.0.0.1", Scalar("SELECT Computer FROM dbo.JALSALIA_EventLog WHERE Title = N'运行环境' AND UserName = N'申' AND Data LIKE N'%磁盘已满%'"));
+    }
+
+    [Fact]
+    public void B11_After_login_the_message_page_takes_the_theme_and_a_download_path_keeps_its_capitals()
+    {
+        Request(User("酉"));
+        Assert.Contains("href='/Themes/Default/CSS/Share.css'", Share.Message("提示", "已保存"));
+        string file = Share.IO.GetNewTempRelativePath("b11") + "Report.TXT";
+        Assert.Equal(file, Share.IO.DecryptoRelativePath(Share.IO.EncryptoRelativePath(file)));
     }
 }
 public class InfoSiteTests : IClassFixture<OrgSite>

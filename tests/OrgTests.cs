@@ -216,6 +216,8 @@ public class OrgTests
         string relative = Share.IO.GetAccessoryRelativePath(new DateTime(2026, 1, 2), "doc", "7");
         Assert.Equal("/Accessories/20260102/doc/7/", relative);
         Assert.Equal(relative, Share.IO.GetRelativePath(Share.IO.GetAbsolutePath(relative)));
+        // a site-relative path stays one, whatever this disk holds at its name: it may not leave the file store
+        Assert.Throws<ArgumentException>(() => Share.IO.GetAbsolutePath("/../../../etc"));
     }
 
     [Fact]

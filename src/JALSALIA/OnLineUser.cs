@@ -15,6 +15,7 @@ namespace JALSALIA
             this.Personnel = personnel;
             this.Cache = new Hashtable();
             if (HttpContext.Current != null) this.Session = HttpContext.Current.Session;
+            if (HttpContext.Current != null) this.Cache["IP"] = HttpContext.Current.Request.UserHostAddress;
         }
 
         public Guid ID { get; private set; }

@@ -454,7 +454,7 @@ public static class Share
             {
                 if (!IsAbsolutePath(Path))
                 {
-                    IsRelativePath = (Path.IndexOf("\\") < 0 && !System.IO.Directory.Exists(Path) && !System.IO.File.Exists(Path));
+                    IsRelativePath = (Path.IndexOf("\\") < 0);
                 }
             }
             return IsRelativePath;
@@ -742,7 +742,7 @@ public static class Share
 
                 if (!string.IsNullOrEmpty(key))
                 {
-                    return JALSALIA.Common.Cryptography.GetStringByByte(Convert.FromBase64String(JALSALIA.Common.Cryptography.Encrypto(RelativePath.ToLower(), key)));
+                    return JALSALIA.Common.Cryptography.GetStringByByte(Convert.FromBase64String(JALSALIA.Common.Cryptography.Encrypto(RelativePath, key)));
                 }
             }
             return "";
