@@ -586,6 +586,9 @@ CREATE TABLE [dbo].[JALSALIA_CalendarMap] (
 );
 INSERT INTO [dbo].[JALSALIA_Calendar] ([ID], [HoliDay], [WorkTime], [Days]) VALUES ('6c0e2c1a-5b1d-4f3e-9a57-1d2b3c4d5e6f', '5,6', '08:30-12:00,13:30-17:30', '<days />');
 INSERT INTO [dbo].[JALSALIA_CalendarMap] ([MemberID], [CalendarID]) VALUES ('00000000-0000-0000-0000-000000000000', '6c0e2c1a-5b1d-4f3e-9a57-1d2b3c4d5e6f');
+-- the root item of the data dictionary: the top-level items are added under it, so that the insert event of one names
+-- a parent that the dictionary cache (JALSALIA.Extensions.Dictionary) holds
+INSERT INTO [dbo].[JALSALIA_Dictionary] ([ID], [ParentID], [Code], [Title], [Value], [Sort]) VALUES ('00000000-0000-0000-0000-0000000000d1', NULL, 'Dictionary', N'数据字典', '', 0);
 
 -- JALSALIA.Members: the organisation (departments, stations, personnel, roles), its relations and member applications
 CREATE TABLE dbo.App_Member (

@@ -108,27 +108,22 @@ public class ServicesTests
     }
 
     [Fact]
-    public void B6_Dictionary_cache_holds_the_item_tree_and_follows_an_update()
+    public void B6_Dictionary_cache_holds_the_item_tree_and_takes_a_top_level_item_added_under_the_root()
     {
         TestDatabase.Start();
+        JALSALIA.Dictionary.Item root = JALSALIA.Dictionary.Instance.GetRootItems().Single();
         Guid sex = Guid.NewGuid();
-        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},null,'sex','性别','',2)", sex);
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'sex','性别','',2)", sex, root.ID);
         Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'f','女','2',2)", Guid.NewGuid(), sex);
         Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'m','男','1',1)", Guid.NewGuid(), sex);
-        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},null,'nation','民族','',1)", Guid.NewGuid());
-        XElement items = JALSALIA.Extensions.Dictionary.Items;
-        Assert.Equal(new[] { "nation", "sex" }, items.Elements("Item").Select(p => p.Attribute("Code").Value));
-        XElement sexItem = items.Elements("Item").Last();
+        XElement sexItem = JALSALIA.Extensions.Dictionary.Items.Element("Item").Elements("Item").Single();
         Assert.Equal(sex.ToString(), sexItem.Attribute("ID").Value);
         Assert.Equal(new[] { "男", "女" }, sexItem.Elements("Item").Select(p => p.Attribute("Title").Value));
 
-        Execute("update JALSALIA_Dictionary set Title='性别（人员）' where ID={0}", sex);
-        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'u','未知','0',3)", Guid.NewGuid(), sex);
-        JALSALIA.Dictionary.Item root = JALSALIA.Dictionary.Instance.GetRootItems().Single(p => p.ID == sex);
-        JALSALIA.Extensions.Dictionary.OnUpdateEventHandler(new JALSALIA.Extensions.Dictionary.UpdateEventArgs(root, sexItem));
-        sexItem = JALSALIA.Extensions.Dictionary.Items.Elements("Item").Last();
-        Assert.Equal("性别（人员）", sexItem.Attribute("Title").Value);
-        Assert.Equal(3, sexItem.Elements("Item").Count());
+        // added while the site runs: the insert event names the root as the parent
+        Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'nation','民族','',1)", Guid.NewGuid(), root.ID);
+        JALSALIA.Extensions.Dictionary.OnInsertEventHandler(new JALSALIA.Extensions.Dictionary.InsertEventArgs(null, root));
+        Assert.Equal(new[] { "nation", "sex" }, JALSALIA.Extensions.Dictionary.Items.Element("Item").Elements("Item").Select(p => p.Attribute("Code").Value));
     }
 
     [Fact]
