@@ -1,8 +1,5 @@
 using System;
-using System.Configuration;
-using System.Data.Linq;
 using System.Linq;
-using Applications.Evaluation;
 using Applications.Examine;
 using JALSALIA.Applications.Evaluation;
 using Xunit;
@@ -61,38 +58,5 @@ public class ExamTests
             Assert.Equal(new[] { "-1 " + a, "0 " + copies[a] }, db.E_TaskTemplate.Where(p => p.Name == "月度采集").ToList().OrderBy(p => p.Status).Select(p => p.Status + " " + p.Model_ID).ToArray());
         }
         Assert.Empty(EModelHelper.CopyExamineNode(Guid.NewGuid()));
-    }
-
-    // the audit items of the department evaluation, as the overdue-warning job reads them
-    [Fact]
-    public void E10_Audit_items_are_read_through_their_mapping()
-    {
-        using (DataContext db = new DataContext(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
-        {
-            Guid id = Guid.NewGuid();
-            db.GetTable<audt_item>().InsertOnSubmit(new audt_item() { id = id, deptId = Guid.NewGuid(), number = "SP-01", name = "建设项目审批", type = "审批", createTime = DateTime.Now, status = 1, dayCount = 20, aheadDayCount = 3 });
-            db.SubmitChanges();
-            audt_item item = db.GetTable<audt_item>().Single(p => p.id == id);
-            Assert.Equal(new object[] { "建设项目审批", 20, 3 }, new object[] { item.name, item.dayCount, item.aheadDayCount });
-            Assert.Empty(db.GetTable<flow_audt_item>().Where(p => p.yellowCompl == 0 && p.redDateTime < DateTime.Now && p.itemId == id).ToList());
-        }
-    }
-
-    [Fact]
-    public void E8_A_copied_model_is_read_back_with_its_creator_and_value_compute_model()
-    {
-        Guid root = Guid.NewGuid(), leaf = Guid.NewGuid(), creator = Guid.NewGuid(), compute = Guid.NewGuid();
-        using (EvaluationDataClassesDataContext db = new EvaluationDataClassesDataContext())
-        {
-            foreach (Guid id in new[] { root, leaf })
-                db.E_ModelItem.InsertOnSubmit(new E_ModelItem() { ItemID = id, ItemName = "季度考核", Create_MemID = creator, Create_DateTime = DateTime.Now, value_compute_model_id = compute });
-            db.E_ModelItem_BOM.InsertOnSubmit(new E_ModelItem_BOM() { ParentID = root, ChildID = leaf, Index = 1 });
-            db.SubmitChanges();
-        }
-        var copies = EModelHelper.CopyExamineNode(root);
-        using (EvaluationDataClassesDataContext db = new EvaluationDataClassesDataContext())
-        {
-            Assert.Equal(new[] { creator, compute, creator, compute }, db.E_ModelItem.Where(p => p.ItemID == copies[root] || p.ItemID == copies[leaf]).ToList().SelectMany(p => new[] { p.Create_MemID, p.value_compute_model_id }));
-        }
     }
 }

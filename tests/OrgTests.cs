@@ -105,6 +105,24 @@ public class OrgTests
     }
 
     [Fact]
+    public void B4_A_deleted_department_takes_its_application_out_of_the_cache_and_out_of_the_shortcut_templates()
+    {
+        PlatformManage.Applications.Init();
+        Dept dept = new Dept() { Name = "车队" };
+        JALSALIA.Members.Instance.GetRootDept().InsertDept(dept);
+        Guid app = Guid.NewGuid();
+        string template = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        Sql("INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('{0}', NULL, '{1}', '{2}', 0)\n" +
+            "INSERT INTO dbo.Basic_ShortcutTemplate (TID, TName, SAppID, SName, SICON, SOrder) VALUES (NEWID(), N'{3}', '{0}', N'车队', '', 1)", app, dept.ID, Guid.Empty, template);
+        JALSALIA.Extensions.MemberApplication.OnUpdateEventHandler(new JALSALIA.Extensions.MemberApplication.UpdateEventArgs(dept, null, null));
+        Func<bool> cached = () => JALSALIA.Extensions.MemberApplication.Application.Descendants("Application").Any(a => a.Attribute("ID").Value == app.ToString());
+        Assert.True(cached());
+        dept.Delete();
+        Assert.False(cached());
+        Assert.Empty(ShortcutTemplate.GetShortcutTemplate(template).Shortcuts);
+    }
+
+    [Fact]
     public void B5_Personnel_shortcuts_keep_the_granted_applications_in_order()
     {
         Dept dept = new Dept() { Name = "研发部" };
@@ -198,6 +216,8 @@ public class OrgTests
         string relative = Share.IO.GetAccessoryRelativePath(new DateTime(2026, 1, 2), "doc", "7");
         Assert.Equal("/Accessories/20260102/doc/7/", relative);
         Assert.Equal(relative, Share.IO.GetRelativePath(Share.IO.GetAbsolutePath(relative)));
+        // a site-relative path stays one, whatever this disk holds at its name: it may not leave the file store
+        Assert.Throws<ArgumentException>(() => Share.IO.GetAbsolutePath("/../../../etc"));
     }
 
     [Fact]
@@ -380,6 +400,20 @@ public class OrgSiteTests : IClassFixture<OrgSite>
         Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", second));
         Assert.Null(Scalar(cn, "SELECT UserName FROM dbo.App_Member WHERE ID = '" + second + "'"));
         Assert.Equal(before + 5, Scalar(cn, logged));
+    }
+
+    [Fact]
+    public void S1_A_person_deleted_after_the_sites_start_loses_his_notices()
+    {
+        string site = _Site.Url, manage = site + "Applications/MemberSystem/OrganizeManage/Member.ashx";
+        System.Net.CookieContainer admin = new System.Net.CookieContainer();
+        Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin");
+        string station = Post(admin, manage, "action", "InsertStation", "strName", "收发员", "strDescription", "", "iParentDeptID", Root);
+        string id = Post(admin, manage, "action", "InsertUser", "strName", "周九", "strUserName", "zhoujiu", "strPassword", "1", "bFrozen", "False", "iStationID", station);
+        // written to the table, so that nothing of the site has used the notices since its start
+        Scalar(_Site.Db, "INSERT INTO dbo.Basic_Message (ID, Title, UserID, ValidTime, DisabledTime) VALUES (NEWID(), N'待办任务', '" + id + "', '2026-01-01 00:00:00', '9999-12-31 00:00:00')");
+        Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", id));
+        Assert.Equal(0, Scalar(_Site.Db, "SELECT COUNT(*) FROM dbo.Basic_Message WHERE UserID = '" + id + "'"));
     }
 
     [Fact]
