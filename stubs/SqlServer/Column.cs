@@ -12,6 +12,7 @@ namespace SqlServer
         private string _name;
         private byte _type;     // INTN, BITN, FLTN, DECIMALN, DATETIMN, GUID, NVARCHAR or BIGVARBINARY
         private int _size, _precision, _scale;
+        private ushort _flags = 0x0001 | 0x0008;   // nullable, updatability unknown
 
         /// <summary>
         /// The SQL Server type of a column from its declared type, or from its values for a computed column (a bigint
@@ -58,6 +59,15 @@ namespace SqlServer
             return c;
         }
 
+        /// <summary>
+        /// 浏览模式下按表的定义标出列：键列与 NOT NULL 列不可为空，自增列为 IDENTITY
+        /// </summary>
+        public void Keys(System.Data.DataRow schema)
+        {
+            if (false.Equals(schema["AllowDBNull"]) || true.Equals(schema["IsKey"])) _flags &= 0xFFFE;
+            if (true.Equals(schema["IsAutoIncrement"])) _flags |= 0x0010;
+        }
+
         private static string Kind(object v)
         {
             if (v is DBNull) return null;
@@ -69,7 +79,7 @@ namespace SqlServer
 
         public void WriteMeta(Tds o)
         {
-            o.Int(0); o.UShort(0x0001 | 0x0008); o.Byte(_type);
+            o.Int(0); o.UShort(_flags); o.Byte(_type);
             if (_type == 0xE7 || _type == 0xA5) o.UShort(0xFFFF);
             else o.Byte((byte)_size);
             if (_type == 0x6A) { o.Byte((byte)_precision); o.Byte((byte)_scale); }

@@ -1,6 +1,7 @@
 // A stand-in for SQL Server: one client's TDS 7.4 session (prelogin, login, batches, RPCs, transactions).
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -20,6 +21,8 @@ namespace SqlServer
         private SqliteConnection _conn;
         private int _packetSize = 4096;
         private bool _inTran;
+        private bool _browse;   // SET NO_BROWSETABLE ON: 结果集带上列所在的表与键（SqlClient 的 CommandBehavior.KeyInfo）
+        private bool _fmtOnly;  // SET FMTONLY ON: 结果集只有列，没有行（CommandBehavior.SchemaOnly）
         private long _tranId;
         private Tds _out = new Tds();
 
@@ -249,6 +252,9 @@ namespace SqlServer
         {
             foreach (string statement in TSql.Split(text))
             {
+                Match set = Regex.Match(statement, @"^SET\s+(NO_BROWSETABLE|FMTONLY)\s+(ON|OFF)$", RegexOptions.IgnoreCase);
+                if (set.Success && set.Groups[1].Value.ToUpperInvariant() == "FMTONLY") _fmtOnly = set.Groups[2].Value.ToUpperInvariant() == "ON";
+                else if (set.Success) _browse = set.Groups[2].Value.ToUpperInvariant() == "ON";
                 string sql = TSql.Rewrite(statement, parameters);
                 if (sql == null) { Done(doneToken, DoneMore, 0, 0); continue; }
                 try
@@ -300,6 +306,32 @@ namespace SqlServer
         }
 
         /// <summary>
+        /// 浏览模式：TABNAME（结果集各列所在的表）与 COLINFO（每列的表号、是否键列、是否表达式、原列名）
+        /// </summary>
+        private void Browse(DataTable schema, int count)
+        {
+            List<string> tables = new List<string>();
+            Tds names = new Tds(), info = new Tds();
+            for (int i = 0; i < count; i++)
+            {
+                DataRow column = schema.Rows[i];
+                string table = column["BaseTableName"] as string, name = column["BaseColumnName"] as string;
+                if (string.IsNullOrEmpty(table)) table = null;
+                else if (!tables.Contains(table))
+                {
+                    tables.Add(table);
+                    names.Byte(1); names.UShort(table.Length); names.Bytes(Encoding.Unicode.GetBytes(table));
+                }
+                bool renamed = table != null && !string.IsNullOrEmpty(name) && name != (string)column["ColumnName"];
+                info.Byte((byte)(i + 1)); info.Byte((byte)(tables.IndexOf(table) + 1));
+                info.Byte((byte)((table == null ? 0x04 : 0) | (true.Equals(column["IsKey"]) ? 0x08 : 0) | (renamed ? 0x20 : 0)));
+                if (renamed) info.BVarChar(name);
+            }
+            _out.Byte(0xA4); _out.UShort(names.Length); _out.Bytes(names.ToArray());
+            _out.Byte(0xA5); _out.UShort(info.Length); _out.Bytes(info.ToArray());
+        }
+
+        /// <summary>
         /// Writes COLMETADATA and the rows of a result set, typed by the declared column types or else by the values
         /// </summary>
         private int Result(SqliteDataReader reader, bool bigSum)
@@ -313,10 +345,16 @@ namespace SqlServer
                 rows.Add(row);
             }
             Column[] columns = new Column[count];
+            DataTable schema = _browse ? reader.GetSchemaTable() : null;
             for (int i = 0; i < count; i++)
+            {
                 columns[i] = Column.Of(reader.GetName(i), reader.GetDataTypeName(i), rows, i, bigSum);
+                if (schema != null) columns[i].Keys(schema.Rows[i]);
+            }
             _out.Byte(0x81); _out.UShort(count);
             foreach (Column c in columns) c.WriteMeta(_out);
+            if (schema != null) Browse(schema, count);
+            if (_fmtOnly) rows.Clear();   // 计算列仍按读到的值定类型
             foreach (object[] row in rows)
             {
                 _out.Byte(0xD1);
