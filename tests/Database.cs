@@ -32,6 +32,7 @@ public static class TestDatabase
                         Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
                     Point("JALSALIAApplicationConnectionString", _connection);
                     Point("JALSALIAConnectionString", _connection);
+                    Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + _connection);
                 }
                 return;
             }
@@ -43,6 +44,7 @@ public static class TestDatabase
             string connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false";
             Point("JALSALIAApplicationConnectionString", connection);
             Point("JALSALIAConnectionString", connection);
+            Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + connection);
             _server = server;
             _connection = connection;
         }

@@ -174,14 +174,17 @@ public class WfTests : IDisposable
     }
 
     [Fact]
-    public void C3_Business_tables_of_a_flow_are_bound_with_the_master_marked()
+    public void C3_Business_tables_of_a_flow_are_bound_with_the_master_marked_and_their_key_types_read()
     {
         Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
         flow.InstallWfDataSet(new[] {
-            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "flow_doc"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
-            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "flow_doc_item"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "item_id")) });
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "flow_audt_item"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "audt_fee"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "id")) });
         WfDataSetFactory.Instance().Items.Clear();
-        Assert.Equal(new[] { "flow_doc:id:True", "flow_doc_item:item_id:False" }, flow.GetWfDataSets().OrderBy(p => p.DataSet).Select(p => p.DataSet + ":" + p.PrimaryKey + ":" + p.IsMaster));
+        Assert.Equal(new[] { "audt_fee:id:False:Guid", "flow_audt_item:id:True:Int32" },
+            flow.GetWfDataSets().OrderBy(p => p.DataSet).Select(p => p.DataSet + ":" + p.PrimaryKey + ":" + p.IsMaster + ":" + p.PrimaryKeyDataType.Name));
+        // the master's int key is carried as a Guid
+        Assert.Equal("5", flow.ConvertMasterDataSetPrimaryKeyValue(5.ToGuid().ToString()));
         flow.InstallWfDataSet(new[] { new XElement("d", new XAttribute("connection", "c"), new XAttribute("dataset", "t"), new XAttribute("ismaster", "yes"), new XAttribute("primarykey", "k")) });
         Assert.True(flow.GetWfDataSets().Single().IsMaster);
     }
@@ -440,28 +443,66 @@ public class WfSiteTests : IClassFixture<OrgSite>
         _Site = site;
     }
 
-    string Post(string form)
+    string _Cookie = "";
+
+    // a POST to a page of the site in one session (its cookie kept)
+    string Post(string page, string form)
     {
         using (WebClient client = new WebClient())
         {
             client.Encoding = Encoding.UTF8;
             client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            return client.UploadString(_Site.Url + "FlowSave.aspx", form);
+            client.Headers[HttpRequestHeader.Cookie] = _Cookie;
+            string response = client.UploadString(_Site.Url + page, form);
+            _Cookie = (client.ResponseHeaders[HttpResponseHeader.SetCookie] ?? _Cookie).Split(';')[0];
+            return response;
         }
     }
 
-    [Fact]
-    public void C5_The_flow_save_page_stops_a_form_without_a_master_table_and_a_task_closed_by_its_group()
+    // the rows of a query on the site's database, the values of each joined by ':'
+    string[] Rows(string sql)
     {
-        // a flow, an instance and a task closed because another of its group handled it
-        Guid flow = Guid.NewGuid(), instance = Guid.NewGuid(), task = Guid.NewGuid();
-        new SqlCommand("insert into Basic_WfFlow (Id, Name) values ('" + flow + "', '收文'); "
-            + "insert into Basic_WfFlowInstance (Id, FlowId, Name, IsCompleted, CreateDatetime) values ('" + instance + "', '" + flow + "', '年检', 0, getdate()); "
-            + "insert into Basic_WfTask (Id, FlowInstanceId, StepId, GroupId, ReceiveDatetime, Status) values ('" + task + "', '" + instance + "', '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', getdate(), " + (int)(TaskStatus.Completed | TaskStatus.一人处理即可) + ")", _Site.Db).ExecuteNonQuery();
-        string flowParam = "<param name='flow'><param name='id'>" + flow + "</param></param>";
-        Assert.Contains("其他人先于你处理完成，你的处理将不被系统保存",
-            Post("sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "<param name='task'><param name='id'>" + task + "</param></param></params>")));
-        Assert.Contains("参数不够，流程执行过程终止",
-            Post("sys_params=" + HttpUtility.UrlEncode("<params>" + flowParam + "</params>")));
+        List<string> rows = new List<string>();
+        using (SqlDataReader reader = new SqlCommand(sql, _Site.Db).ExecuteReader())
+            while (reader.Read()) rows.Add(string.Join(":", Enumerable.Range(0, reader.FieldCount).Select(i => reader[i].ToString())));
+        return rows.ToArray();
+    }
+
+    [Fact]
+    public void C5_A_form_saved_through_the_flow_save_page_writes_its_master_row_and_grid_rows_and_sends_the_task_on()
+    {
+        // a flow of two steps of the administrator, its master table bound through the OLE DB connection
+        Guid flow = Guid.NewGuid(), first = Guid.NewGuid(), second = Guid.NewGuid();
+        string admin = "00000000-0000-0000-0000-000000000003", settings = "<settings disposescale=\"100\" handlers=\"" + admin + "\" />";
+        new SqlCommand("insert into Basic_WfFlow (Id, Name, FirstStepId) values ('" + flow + "', '报表审批', '" + first + "'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Nexts, Settings) values ('" + first + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '填报', '" + second + "', '" + settings + "'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Sequence, Settings) values ('" + second + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '审核', 1, '" + settings + "'); "
+            + "insert into Basic_WfDataSet (Id, FlowId, Connection, DataSet, PrimaryKey, IsMaster) values ('" + Guid.NewGuid() + "', '" + flow + "', 'JALSALIAApplicationConnectionString(OleDb)', 'App_Report_DataSet', 'id', 1)", _Site.Db).ExecuteNonQuery();
+        string fields = string.Concat(new[] { "id", "p_id", "name" }.Select(p => "<param name='field'><param name='name'>" + p + "</param><param name='datatype'>" + (p == "name" ? "string" : "int") + "</param><param name='controltype'>text</param></param>"));
+        string param = "<params><param name='flow'><param name='id'>" + flow + "</param></param><param name='step'><param name='id'>" + first + "</param></param>"
+            + "<param name='user'><param name='id'>" + admin + "</param></param><param name='topic'>App_Report_DataSet.name</param><param name='disposetype'>submit</param>"
+            + "<param name='dataset'><param name='name'>App_Report_DataSet</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>" + fields + "</param></param></params>";
+        string grid = "<DataGrid><Database>JALSALIAApplicationConnectionString(OleDb)<sTable>App_Report_Table</sTable><sKey>App_Report_Table.id</sKey><sAssociated>App_Report_Table.p_id</sAssociated></Database>"
+            + "<Row Delete='0'><ID>-1</ID><table_name>App_Plan_Task</table_name><fields>name,content</fields></Row><Row Delete='0'><ID>-1</ID><table_name>App_Plan_Cycle</table_name></Row></DataGrid>";
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        string response = Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=&p_id=7&name=" + HttpUtility.UrlEncode("季报") + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
+
+        int id = Convert.ToInt32(Rows("select id from App_Report_DataSet where name = N'季报' and p_id = 7").Single());
+        Guid instance = id.ToGuid();
+        Assert.StartsWith(instance + "<br/>", response);
+        Assert.Contains("工作已发送", response);
+        string[] rows = Rows("select id, table_name, fields from App_Report_Table where p_id = " + id + " order by table_name");
+        Assert.Equal(new[] { ":App_Plan_Cycle:", ":App_Plan_Task:name,content" }, rows.Select(p => p.Substring(p.IndexOf(':'))));
+        Assert.Equal(new[] { "季报:" + flow }, Rows("select Name, FlowId from Basic_WfFlowInstance where Id = '" + instance + "'"));
+        // the first task done, the next one received by the handler of the second step
+        Assert.Equal(new[] { second + ":" + admin + ":0", first + ":" + admin + ":1" },
+            Rows("select StepId, ReceiveUser, case when CompleteDatetime is null then 0 else 1 end from Basic_WfTask where FlowInstanceId = '" + instance + "' order by CompleteDatetime"));
+
+        // saved again at the second step: a grid row changed, the other deleted
+        string task = Rows("select Id from Basic_WfTask where StepId = '" + second + "'").Single();
+        param = param.Replace(first.ToString(), second + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task).Replace("submit", "save");
+        grid = grid.Substring(0, grid.IndexOf("<Row")) + "<Row Delete='0'><ID>" + rows[1].Split(':')[0] + "</ID><fields>name</fields></Row><Row Delete='1'><ID>" + rows[0].Split(':')[0] + "</ID></Row></DataGrid>";
+        Assert.Contains("工作已保存", Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid)));
+        Assert.Equal(new[] { "App_Plan_Task:name" }, Rows("select table_name, fields from App_Report_Table where p_id = " + id));
     }
 }
