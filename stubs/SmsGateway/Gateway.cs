@@ -1,9 +1,8 @@
-// A stand-in for the EUCP HTTP SMS gateway (/sdkproxy/*.action) that Applications.SMS.HttpUrlChannelInterface posts
-// to. The site reaches it as its HTTP proxy (Web.config's system.net/defaultProxy), so the gateway's host named in
-// the code comes here. It keeps each message sent, answers each call with <error>code</error> as the client parses
-// it, and serves the incoming messages (MO) that a person or a test queues:
-//   POST /mo   srctermid=PHONE&msgcontent=TEXT&addSerialRev=SERIAL   queues a reply to the message sent with SERIAL
-//   GET  /sent                                                         the messages sent so far
+// 替代品：Applications.SMS.HttpUrlChannelInterface 所调用的 EUCP HTTP 短信网关（/sdkproxy/*.action）。
+// 站点以它为 HTTP 代理（Web.config 的 system.net/defaultProxy），代码中写明的网关主机因而到达这里。
+// 它记下发出的每条短信，按客户端的解析方式以 <error>代码</error> 回答，并提供由人或测试排入的上行短信（MO）：
+//   POST /mo   srctermid=手机号&msgcontent=内容&addSerialRev=序号   排入对以该序号发出的短信的回复
+//   GET  /sent                                                        已发出的短信
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -20,7 +19,7 @@ namespace SmsGateway
     public class Gateway
     {
         readonly TcpListener listener;
-        // each sent or queued message: srctermid (phone), msgcontent (text), addSerialRev (serial)
+        // 发出或排入的每条短信：srctermid（手机号）、msgcontent（内容）、addSerialRev（序号）
         readonly List<XElement> sent = new List<XElement>(), incoming = new List<XElement>();
 
         public Gateway(int port)
@@ -51,16 +50,16 @@ namespace SmsGateway
             using (TcpClient client = (TcpClient)state)
             using (NetworkStream stream = client.GetStream())
             {
-                // the request line names the whole address when the gateway is the caller's proxy
+                // 网关作为调用方的代理时，请求行给出完整地址
                 string path = new Uri(new Uri("http://localhost"), ReadLine(stream).Split(' ')[1]).AbsolutePath;
-                int length = 0;     // (a client that asks to be told to go on, Expect: 100-continue, sends its body when none comes)
+                int length = 0;     // （带 Expect: 100-continue 的客户端等不到答复时自行发送正文）
                 for (string header; (header = ReadLine(stream)) != string.Empty; )
                 {
                     if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(header.Substring(15).Trim());
                 }
                 byte[] body = new byte[length];
                 for (int read = 0, n; read < length && (n = stream.Read(body, read, length - read)) > 0; read += n) ;
-                // the form: key=value pairs, UTF-8 percent-encoded, a space as +
+                // 表单：key=value 对，UTF-8 百分号编码，空格为 +
                 NameValueCollection form = new NameValueCollection();
                 foreach (string[] pair in Encoding.UTF8.GetString(body).Split('&').Select(p => p.Split(new char[] { '=' }, 2)).Where(p => p.Length == 2))
                     form[Uri.UnescapeDataString(pair[0].Replace('+', ' '))] = Uri.UnescapeDataString(pair[1].Replace('+', ' '));
@@ -96,11 +95,6 @@ namespace SmsGateway
                         answer.Add(incoming.Count == 0 ? new[] { new XElement("message") } : incoming.ToArray());
                         incoming.Clear();
                     }
-                    break;
-                case "/sdkproxy/regist.action":
-                case "/sdkproxy/registdetailinfo.action":
-                case "/sdkproxy/logout.action":
-                    answer.SetElementValue("error", string.IsNullOrEmpty(form["cdkey"]) ? 100 : 0);
                     break;
                 case "/mo":
                     Queue(form["srctermid"], form["msgcontent"], form["addSerialRev"]);

@@ -1,5 +1,5 @@
-// A stand-in for the EUCP HTTP SMS gateway (see Gateway.cs): mono SmsGateway.exe --port N
-// prints its address, then each message sent through it
+// 替代品：EUCP HTTP 短信网关（见 Gateway.cs）：mono SmsGateway.exe --port N
+// 先输出自己的地址，然后输出经由它发出的每条短信
 using System;
 using System.Threading;
 

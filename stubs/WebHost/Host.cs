@@ -1,6 +1,5 @@
-// A stand-in for IIS: the part of the web host that lives in the site's ASP.NET application domain. It runs one
-// request through HttpRuntime (method, path and query, headers and cookies, the posted body) and gives back
-// the status, the response headers and the body.
+// 替代品：IIS 中位于站点 ASP.NET 应用程序域内的部分。它经 HttpRuntime 处理一个请求（方法、路径与查询、
+// 请求头与 Cookie、提交的正文），交回状态、响应头与正文。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,12 +63,13 @@ namespace WebHost
         }
 
         public override string GetHttpVerbName() { return verb; }
-        // the whole path is the page's: SimpleWorkerRequest would take what follows its first folder as path info
+        // 整个路径都是页面的：SimpleWorkerRequest 会把第一级目录之后的部分当作 PathInfo
         public override string GetUriPath() { return path; }
         public override string GetFilePath() { return path; }
         public override string GetPathInfo() { return string.Empty; }
         public override string GetFilePathTranslated() { return Path.Combine(HttpRuntime.AppDomainAppPath, path.TrimStart('/')); }
-        public override string GetHttpVersion() { return "HTTP/1.1"; }
+        // 回答整体交给侦听器写出：以 HTTP/1.0 交给运行时，不缓冲的响应（Response.Buffer=false）也就不分块编码
+        public override string GetHttpVersion() { return "HTTP/1.0"; }
         public override int GetLocalPort() { return port; }
 
         public override string GetKnownRequestHeader(int index)
@@ -137,7 +137,7 @@ namespace WebHost
             Output.Write(buffer, 0, buffer.Length);
         }
 
-        // Mono ends a request by a final flush, by closing the connection (an error before the page) or both
+        // Mono 以最后一次刷新、关闭连接（页面之前的错误）或两者结束一个请求
         public override void FlushResponse(bool finalFlush)
         {
             if (finalFlush)

@@ -1,6 +1,5 @@
-// A stand-in for IIS (Debian's xsp4 dies at start on Mono 6.8): an HttpListener on a loopback port that hands
-// each request to the ASP.NET runtime (System.Web.Hosting.ApplicationHost) with the site's folder as the
-// application root.   mono WebHost.exe --port N [--root web]
+// 替代品：IIS（Debian 的 xsp4 在 Mono 6.8 上启动即退出）：回环端口上的 HttpListener，把每个请求交给
+// ASP.NET 运行时（System.Web.Hosting.ApplicationHost），以站点目录为应用程序根。   mono WebHost.exe --port N [--root web]
 using System;
 using System.IO;
 using System.Net;
@@ -20,13 +19,12 @@ namespace WebHost
             port = int.Parse(args[Array.IndexOf(args, "--port") + 1]);
             root = Path.GetFullPath(Array.IndexOf(args, "--root") < 0 ? "web" : args[Array.IndexOf(args, "--root") + 1]);
 
-            // no file watching: Mono crashes when it takes the application's domain down after a change in
-            // bin or Web.config; the host is started again after a build instead
+            // 不监视文件：bin 或 Web.config 改动后 Mono 卸载应用程序域时会崩溃；生成后重新启动宿主即可
             Environment.SetEnvironmentVariable("MONO_MANAGED_WATCHER", "disabled");
-            // ApplicationHost loads the host's own assembly from the application's bin folder
+            // ApplicationHost 从应用程序的 bin 目录加载宿主自己的程序集
             string self = typeof(Program).Assembly.Location, copy = Path.Combine(root, "bin", Path.GetFileName(self));
             Directory.CreateDirectory(Path.Combine(root, "bin"));
-            File.Delete(copy);  // a new file, not one written over: another host may have the old one loaded
+            File.Delete(copy);  // 新建文件而不覆盖：别的宿主可能已加载旧文件
             File.Copy(self, copy);
             host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", root);
 
@@ -64,7 +62,7 @@ namespace WebHost
                         case "transfer-encoding":
                         case "connection":
                         case "keep-alive":
-                            break;  // the listener writes these
+                            break;  // 这些由侦听器写出
                         case "content-type":
                             response.ContentType = header[1];
                             break;
