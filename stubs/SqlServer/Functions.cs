@@ -82,6 +82,17 @@ namespace SqlServer
             }
         }
 
+        [SqliteFunction(Name = "right", Arguments = 2, FuncType = FunctionType.Scalar)]
+        private class Right : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                if (args[0] is DBNull || args[1] is DBNull) return DBNull.Value;
+                string s = Convert.ToString(args[0], CultureInfo.InvariantCulture);
+                return s.Substring(Math.Max(s.Length - Convert.ToInt32(args[1]), 0));
+            }
+        }
+
         [SqliteFunction(Name = "charindex", Arguments = -1, FuncType = FunctionType.Scalar)]
         private class CharIndex : SqliteFunction
         {
