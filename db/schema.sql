@@ -1015,6 +1015,101 @@ GO
 INSERT INTO [dbo].[App_Archives_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a2', '', '公文中心', 'ArchivesCenter', '', '', '', '', 1)
 GO
 
+-- info: assets, through OLE DB (Conn): asset parameters and types (trees by parentid), devices and their mend, part
+-- change, transfer, disposal and depreciation logs; t10, the dictionary that the device lists read (f1 the item, f2
+-- ending in its parent's f1, f3 the name, f5 the value, f7 the order)
+CREATE TABLE dbo.app_assets_parameter (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    parametername nvarchar(100) NULL,
+    parametertype int NULL,
+    parameterunit nvarchar(50) NULL,
+    varcharlength int NULL,
+    enumeratevalues nvarchar(1000) NULL,
+    parentid int NOT NULL,
+    selectflag int NULL
+);
+CREATE TABLE dbo.app_assets_type (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    parentid int NOT NULL
+);
+CREATE TABLE dbo.app_assets_device (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    DeviceName nvarchar(100) NULL,
+    DeviceNumber nvarchar(50) NULL,
+    Dept nvarchar(100) NULL,
+    BuyDate datetime NULL,
+    UseName nvarchar(50) NULL,
+    DeviceType int NULL,
+    MendName nvarchar(50) NULL,
+    MendTel nvarchar(50) NULL,
+    InvoiceNumber nvarchar(50) NULL,
+    MendDate datetime NULL,
+    BuyMode nvarchar(50) NULL,
+    OutDate datetime NULL,
+    MarkeUnit nvarchar(100) NULL,
+    Place nvarchar(50) NULL,
+    Model nvarchar(100) NULL,
+    Accessories nvarchar(500) NULL
+);
+CREATE TABLE dbo.app_assets_mendlog (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    deviceid int NOT NULL,
+    applydate datetime NULL,
+    description nvarchar(1000) NULL,
+    menddate datetime NULL,
+    mendfee money NULL,
+    planfee money NULL,
+    planflag int NULL,
+    mendflag int NULL,
+    mendcompleted int NULL,
+    remark nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_assets_changelog (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    deviceid int NOT NULL,
+    changedate datetime NULL,
+    changemode nvarchar(50) NULL,
+    partname nvarchar(100) NULL,
+    partcount int NULL,
+    partunit nvarchar(50) NULL,
+    ChangeFee money NULL,
+    remark nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_assets_transferlog (
+    id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    deviceid int NOT NULL,
+    usedept nvarchar(100) NULL,
+    usename nvarchar(50) NULL,
+    transferdate datetime NULL,
+    remark nvarchar(1000) NULL
+);
+CREATE TABLE dbo.app_assets_Disposal (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Device_ID int NOT NULL,
+    Disposal_Residuals money NULL,
+    Disposal_Datetime datetime NULL,
+    Disposal_Reason nvarchar(1000) NULL,
+    Disposal_Member nvarchar(50) NULL,
+    Disposal_Way nvarchar(50) NULL,
+    Remark nvarchar(1000) NULL
+);
+CREATE TABLE dbo.App_Assets_Deduct (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Device_ID int NOT NULL,
+    Deduct_Money money NULL,
+    Deduct_Datetime datetime NULL,
+    Deduct_Reason nvarchar(1000) NULL,
+    Deduct_Member nvarchar(50) NULL,
+    Remark nvarchar(1000) NULL
+);
+CREATE TABLE dbo.t10 (
+    f1 uniqueidentifier NOT NULL PRIMARY KEY,
+    f2 varchar(max) NULL,
+    f3 nvarchar(100) NULL,
+    f5 nvarchar(100) NULL,
+    f7 int NULL
+);
+
 -- mail (Applications.EMail): members' SMTP servers and mailbox sizes, drafts, sent mails, received mails and their recipients
 CREATE TABLE [dbo].[App_Mail_Server] (
     [ID] uniqueidentifier NOT NULL PRIMARY KEY,

@@ -307,6 +307,41 @@ public class InfoTests : IDisposable
     }
 
     [Fact]
+    public void G8_An_asset_parameter_or_type_expands_to_its_whole_subtree_and_a_parameter_is_deleted_with_it()
+    {
+        parameter parameters = new parameter();
+        Func<string, long, long> add = (name, parent) => { parameters.AddNew(name, 1, "米", 0, "", parent, 1); return Convert.ToInt64(Scalar("SELECT MAX(id) FROM app_assets_parameter")); };
+        long size = add("尺寸", 0), length = add("长", size), inner = add("内长", length), weight = add("重量", size);
+        Assert.Equal(string.Join(",", size, length, inner, weight), new Parameter1().GetSubParameterId(size.ToString()));
+        Assert.Equal(1, parameters.Modiyf("长", 1, "厘米", 0, "", 0, length.ToString()));
+        Assert.Equal("厘米", Scalar("SELECT parameterunit FROM app_assets_parameter WHERE id = " + length));
+        Assert.Equal(2, parameters.Delete(length.ToString()));
+        Assert.Equal(size + "," + weight, new Parameter1().GetSubParameterId(size.ToString()));
+
+        Func<long, long> type = parent => Convert.ToInt64(Scalar("INSERT INTO app_assets_type (parentid) VALUES (" + parent + "); SELECT SCOPE_IDENTITY()"));
+        long office = type(0), printer = type(office), laser = type(printer);
+        Assert.Equal(string.Join(",", office, printer, laser), new AssetsType().GetSubTypeId(office.ToString()));
+        Assert.Equal(laser.ToString(), new AssetsType().GetSubTypeId(laser.ToString()));
+    }
+
+    [Fact]
+    public void G8_A_device_is_registered_with_its_mend_part_transfer_disposal_and_depreciation_records()
+    {
+        device devices = new device();
+        Assert.Equal(1, devices.AddNew("打印机", "P-01", "办公室", "2020-01-02", "张三", "3", "", "", "", "2022-01-02", "采购", "2019-12-01", "惠普", "中国", "M1", ""));
+        string id = Scalar("SELECT MAX(id) FROM app_assets_device").ToString();
+        Assert.Equal(1, devices.AddNewMend(id, "2021-01-01", "卡纸", "2021-01-03", "", "20.5", "1", "1", "1", ""));
+        Assert.Equal(1, devices.AddNewChange(id, "2021-01-03", "更换", "搓纸轮", "2", "个", "", ""));
+        Assert.Equal(1, devices.AddNewTransfer(id, "财务科", "李四", "2021-05-01", ""));
+        Assert.Equal(1, devices.AddNewDisposal(id, "100", "2023-01-01", "老化", "王五", "变卖", ""));
+        Assert.Equal(1, devices.AddNewDeduct(id, "50.5", "2022-12-31", "年度折旧", "王五", ""));
+        Assert.Equal(new DateTime(2020, 1, 2), Scalar("SELECT BuyDate FROM app_assets_device WHERE id = " + id));
+        // an empty fee is none
+        Assert.Equal(0m, Convert.ToDecimal(Scalar("SELECT mendfee FROM app_assets_mendlog WHERE deviceid = " + id)));
+        Assert.Equal(150.5m, Convert.ToDecimal(Scalar("SELECT d.Disposal_Residuals + c.Deduct_Money FROM app_assets_Disposal d, App_Assets_Deduct c WHERE d.Device_ID = " + id + " AND c.Device_ID = " + id)));
+    }
+
+    [Fact]
     public void G10_The_current_user_and_department_from_the_session()
     {
         Personnel user = User("未");
@@ -341,6 +376,25 @@ public class InfoSiteTests : IClassFixture<OrgSite>
     public InfoSiteTests(OrgSite site)
     {
         this.site = site;
+    }
+
+    [Fact]
+    public void G8_The_device_handler_answers_the_date_of_the_next_transfer_and_the_options_of_a_dictionary()
+    {
+        Guid state = Guid.NewGuid();
+        new System.Data.SqlClient.SqlCommand("insert into app_assets_transferlog (deviceid, usedept, transferdate) values (7, N'财务科', '2021-05-01'); "
+            + "insert into app_assets_transferlog (deviceid, usedept, transferdate) values (8, N'总务科', '2021-09-01'); "
+            + "insert into app_assets_transferlog (deviceid, usedept, transferdate) values (7, N'人事科', '2022-06-01'); "
+            + "insert into t10 (f1, f2, f3, f5, f7) values ('" + state + "', '', N'设备状态', '', 0); "
+            + "insert into t10 (f1, f2, f3, f5, f7) values ('" + Guid.NewGuid() + "', '" + state + "', N'在用', 'U', 2); "
+            + "insert into t10 (f1, f2, f3, f5, f7) values ('" + Guid.NewGuid() + "', '" + state + "', N'闲置', 'I', 1)", site.Db).ExecuteNonQuery();
+        Func<string, string> scalar = sql => new System.Data.SqlClient.SqlCommand(sql, site.Db).ExecuteScalar().ToString();
+        System.Net.WebClient client = new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 };
+        string handler = site.Url + "Ashx/GetDeviceUseEndDate.ashx?DeviceId=7&RecordId=";
+        Assert.Equal(new DateTime(2022, 6, 1), DateTime.Parse(client.DownloadString(handler + scalar("select min(id) from app_assets_transferlog where deviceid = 7"))));
+        Assert.Equal("", client.DownloadString(handler + scalar("select max(id) from app_assets_transferlog where deviceid = 7")));
+        Assert.Equal("<option value=''>==请选择==</option><option value='I'>闲置</option><option value='U' selected>在用</option>",
+            client.DownloadString(site.Url + "Ashx/GetDeviceUseEndDate.ashx?id=" + Uri.EscapeDataString("设备状态") + "&DefaultValue=u"));
     }
 
     [Fact]
