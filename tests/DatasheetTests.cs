@@ -140,6 +140,16 @@ public class DatasheetTests : IDisposable
     }
 
     [Fact]
+    public void H3_Conn_executes_SQL_on_either_database_and_closes_its_connection_again()
+    {
+        TestDatabase.Start();
+        Assert.Equal(2, Conn.ExecuteSql("update dbo.City set CityName = CityName where ProvinceID = 2"));
+        Assert.Equal(1, Conn.ExecuteSqlJalsalia("update dbo.JALSALIA_Dictionary set Title = Title where Code = 'Dictionary'"));
+        Assert.Equal(System.Data.ConnectionState.Closed, Conn.conn.State);
+        Assert.Equal(System.Data.ConnectionState.Closed, Conn.connJalsalia.State);
+    }
+
+    [Fact]
     public void H3_CopyDirectory_copies_a_folder_with_its_subfolders_into_another()
     {
         string from = Folder(), to = Folder();

@@ -231,6 +231,19 @@ public class OrgTests
     }
 
     [Fact]
+    public void B12_ProgRunLib_executes_SQL_and_reads_a_table_on_an_OLE_DB_connection()
+    {
+        Conn.Open();
+        Assert.True(DatasheetManage.ProgRunLib.ExecSQL(Conn.conn, "insert into dbo.Province (ProvinceID, ProvinceName) values (99, N'安徽')"));
+        Conn.Close();
+        Assert.Equal("安徽", DatasheetManage.ProgRunLib.GetTable(Conn.conn, "select ProvinceName from dbo.Province where ProvinceID = 99").Rows[0]["ProvinceName"]);
+        Conn.Open();
+        DatasheetManage.ProgRunLib.ExecSQL(Conn.conn, "delete dbo.Province where ProvinceID = 99");
+        Conn.Close();
+        Assert.Equal(0, DatasheetManage.ProgRunLib.GetTable(Conn.conn, "select ProvinceName from dbo.Province where ProvinceID = 99").Rows.Count);
+    }
+
+    [Fact]
     public void B14_Like_filters_by_a_property_name_in_SQL()
     {
         using (Basic_ShortcutDataClassesDataContext db = new Basic_ShortcutDataClassesDataContext())
