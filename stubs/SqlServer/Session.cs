@@ -234,7 +234,10 @@ namespace SqlServer
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 for (int i = 2; i < args.Count; i++) parameters[args[i].Key] = args[i].Value;
+                // 动态 SQL 中的 SET 在其返回时还原，如 SQL Server（SqlClient 带参数的 FillSchema 不再另发 SET ... OFF）
+                bool fmtOnly = _fmtOnly, browse = _browse;
                 failed = !Execute((string)args[0].Value, parameters, 0xFF);
+                _fmtOnly = fmtOnly; _browse = browse;
             }
             else
             {
