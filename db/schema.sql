@@ -919,6 +919,9 @@ CREATE TABLE dbo.E_TaskTemplate (
     Comment nvarchar(1000) NULL,
     is_Expand bit NOT NULL DEFAULT 0
 );
+-- the buttons helper.CreateFlow and CreateMergeFlow put on each scoring step (sequences 2 and 3): save the scores, send them on
+INSERT INTO [dbo].[Basic_WfButton] ([Id], [Name], [Sequence], [Comment]) VALUES ('1206d303-c34a-4997-a888-1ca9345c311a', N'保存', 2, N'考核步骤：保存评分');
+INSERT INTO [dbo].[Basic_WfButton] ([Id], [Name], [Sequence], [Comment]) VALUES ('888591a6-0335-4fc6-88bc-fdf319b3a3bd', N'发送', 3, N'考核步骤：发送评分');
 
 -- the site's scheduled jobs: queued HTTP posts replayed every minute
 INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
