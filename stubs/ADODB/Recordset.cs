@@ -63,11 +63,6 @@ namespace ADODB
             }
         }
 
-        public void MoveNext()
-        {
-            _Position++;
-        }
-
         /// <summary>
         /// 插入一条记录并使之成为当前记录；自增字段取回新值（服务器标明的自增字段，
         /// 否则为插入时未给值的第一个整数字段）

@@ -55,12 +55,6 @@ namespace SqlServer
             public override object Invoke(object[] args) { return Text(DateTime.Now); }
         }
 
-        [SqliteFunction(Name = "getutcdate", Arguments = 0, FuncType = FunctionType.Scalar)]
-        private class GetUtcDate : SqliteFunction
-        {
-            public override object Invoke(object[] args) { return Text(DateTime.UtcNow); }
-        }
-
         [SqliteFunction(Name = "newid", Arguments = 0, FuncType = FunctionType.Scalar)]
         private class NewId : SqliteFunction
         {
