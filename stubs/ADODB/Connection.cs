@@ -1,5 +1,5 @@
-// Stand-in for the ADO COM interop assembly (ADODB): the connection, opened over System.Data.SqlClient
-// on the OLE DB connection string the site keeps (Provider=SQLOLEDB;Data Source=...;Initial Catalog=...).
+// 替代品：ADO 的 COM 互操作程序集（ADODB）：连接，按站点保存的 OLE DB 连接字符串
+// （Provider=SQLOLEDB;Data Source=...;Initial Catalog=...）经 System.Data.SqlClient 打开。
 namespace ADODB
 {
     using System.Data.SqlClient;

@@ -1,5 +1,5 @@
-// Stand-in for the ADO COM interop assembly (ADODB): the enumerations the site uses, with the values of
-// the ADO type library.
+// 替代品：ADO 的 COM 互操作程序集（ADODB）：站点用到的枚举，
+// 取值同 ADO 类型库。
 namespace ADODB
 {
     public enum CursorTypeEnum

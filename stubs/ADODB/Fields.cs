@@ -1,4 +1,4 @@
-// Stand-in for the ADO COM interop assembly (ADODB): the fields of a recordset, as the SELECT returned them.
+// 替代品：ADO 的 COM 互操作程序集（ADODB）：记录集的字段，即 SELECT 返回的列。
 namespace ADODB
 {
     using System;

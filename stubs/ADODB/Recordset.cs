@@ -1,7 +1,7 @@
-// Stand-in for the ADO COM interop assembly (ADODB): the recordset, over System.Data.SqlClient.
-// Open reads the rows of the SELECT (keyset and static cursors alike); AddNew and Update with a field list
-// and values, and Delete, write to the table at once, as ADO does in immediate update mode. The current row
-// is found again by the identity column the server marks, or else by all the values it was read with (optimistic locking).
+// 替代品：ADO 的 COM 互操作程序集（ADODB）：记录集，基于 System.Data.SqlClient。
+// Open 读出 SELECT 的各行（键集游标与静态游标相同）；带字段列表与值的 AddNew、Update 以及 Delete
+// 立即写入表，同 ADO 的立即更新模式。当前记录按服务器标明的自增列重新找到，否则按读出时的
+// 全部值（开放式锁定）。
 namespace ADODB
 {
     using System;

@@ -1,7 +1,7 @@
-// Stand-in for the ADO Ext. COM interop assembly (ADOX): the catalog of the database an ADODB connection is
-// open on, as far as the site reads it (a table, a column of it, the column's description). The columns are
-// read through an ADODB recordset on the table; the database here keeps no column descriptions, so
-// "Description" is empty.
+// 替代品：ADO Ext. 的 COM 互操作程序集（ADOX）：ADODB 连接所打开的数据库的目录，以站点读取的为限
+// （表、表中的列、列的说明）。列经该表上的 ADODB 记录集读出。
+// 这里的数据库不保存列说明，
+// 因此 "Description" 为空。
 namespace ADOX
 {
     using System;

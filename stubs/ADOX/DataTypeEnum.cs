@@ -1,5 +1,5 @@
-// Stand-in for the ADO Ext. COM interop assembly (ADOX): the data types the site uses, with the values of
-// the ADOX type library.
+// 替代品：ADO Ext. 的 COM 互操作程序集（ADOX）：站点用到的数据类型，
+// 取值同 ADOX 类型库。
 namespace ADOX
 {
     public enum DataTypeEnum

@@ -1,7 +1,7 @@
-// Stand-in for ChineseChar of ChnCharInfo.dll (Microsoft.International.Converters.PinYinConverter): the
-// members the site calls. The readings are Unihan's kMandarin, as Debian's unicode-data ships them
-// (/usr/share/unicode/Unihan_Readings.txt.bz2); a reading "zhāng" is given as "zhang1" (the tone as a
-// last digit, 5 for the neutral tone, ü as v).
+// 替代品：ChnCharInfo.dll（Microsoft.International.Converters.PinYinConverter）中的 ChineseChar：
+// 站点调用的成员。读音取自 Unihan 的 kMandarin，即 Debian 的 unicode-data 所带的
+// （/usr/share/unicode/Unihan_Readings.txt.bz2）；读音 "zhāng" 写作 "zhang1"（声调为末位
+// 数字，轻声为 5，ü 写作 v）。
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

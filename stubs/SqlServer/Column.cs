@@ -1,4 +1,4 @@
-// A stand-in for SQL Server: a result column, typed as SQL Server would type it, written as COLMETADATA and ROW values.
+// 替代品：SQL Server：结果列，按 SQL Server 的方式定类型，写成 COLMETADATA 与 ROW 中的值。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,13 +10,13 @@ namespace SqlServer
     internal class Column
     {
         private string _name;
-        private byte _type;     // INTN, BITN, FLTN, DECIMALN, DATETIMN, GUID, NVARCHAR or BIGVARBINARY
+        private byte _type;     // INTN、BITN、FLTN、DECIMALN、DATETIMN、GUID、NVARCHAR 或 BIGVARBINARY
         private int _size, _precision, _scale;
-        private ushort _flags = 0x0001 | 0x0008;   // nullable, updatability unknown
+        private ushort _flags = 0x0001 | 0x0008;   // 可为空，可否更新未知
 
         /// <summary>
-        /// The SQL Server type of a column from its declared type, or from its values for a computed column (a bigint
-        /// when the statement sums a bigint column)
+        /// 列的 SQL Server 类型：按声明的类型；计算列按其值
+        /// （语句对 bigint 列求和时为 bigint）
         /// </summary>
         public static Column Of(string name, string declared, List<object[]> rows, int i, bool bigSum)
         {
@@ -25,7 +25,7 @@ namespace SqlServer
             string t = (declared ?? "").ToLowerInvariant();
             if (t == "")
             {
-                // a computed column: the narrowest type that holds every value
+                // 计算列：取容得下全部值的最窄类型
                 string[] numbers = { "int", "bigint", "float" };
                 foreach (object[] row in rows)
                 {

@@ -1,4 +1,4 @@
-// A stand-in for SQL Server: the T-SQL functions that SQLite lacks, registered with Mono.Data.Sqlite.
+// 替代品：SQL Server：SQLite 没有的 T-SQL 函数，注册到 Mono.Data.Sqlite。
 using System;
 using System.Globalization;
 using Mono.Data.Sqlite;
@@ -18,7 +18,7 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// The one sortable text form that datetimes are kept in
+        /// 日期时间统一保存成的可排序文本形式
         /// </summary>
         public static string Text(DateTime t)
         {

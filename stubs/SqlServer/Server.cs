@@ -1,4 +1,4 @@
-// A stand-in for SQL Server: listens on a loopback port, speaks TDS 7.4 to SqlClient and keeps the data in SQLite.
+// 替代品：SQL Server：在回环端口上监听，与 SqlClient 以 TDS 7.4 通信，数据存于 SQLite。
 using System;
 using System.IO;
 using System.Net;
@@ -15,18 +15,18 @@ namespace SqlServer
         private bool _temporary;
 
         /// <summary>
-        /// The port the server listens on
+        /// 服务器监听的端口
         /// </summary>
         public int Port { get; private set; }
 
         /// <summary>
-        /// The SQLite file that holds the data
+        /// 存放数据的 SQLite 文件
         /// </summary>
         public string DatabaseFile { get { return _dbFile; } }
 
         /// <summary>
-        /// Starts the server on the loopback port (0: a free one). Without a database file, a fresh one is made from the schema;
-        /// a database file that does not exist yet is made from the schema too.
+        /// 在回环端口（0：任一空闲端口）上启动服务器。未给数据库文件时按架构脚本新建一个；
+        /// 给出的数据库文件尚不存在时也按架构脚本建立。
         /// </summary>
         public void Start(int port, string schemaPath, string dbFile)
         {

@@ -1,4 +1,4 @@
-// A stand-in for SQL Server: one client's TDS 7.4 session (prelogin, login, batches, RPCs, transactions).
+// 替代品：SQL Server：一个客户端的 TDS 7.4 会话（预登录、登录、批处理、RPC、事务）。
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -65,7 +65,7 @@ namespace SqlServer
                     Send(_out.ToArray());
                 }
             }
-            catch (Exception) { }  // the client went away
+            catch (Exception) { }  // 客户端已断开
             finally
             {
                 if (_conn != null) _conn.Dispose();
@@ -135,7 +135,7 @@ namespace SqlServer
 
         private void Prelogin()
         {
-            // VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS
+            // VERSION、ENCRYPTION（不支持）、INSTOPT、THREADID、MARS
             byte[][] options = { new byte[] { 11, 0, 0x08, 0x34, 0, 0 }, new byte[] { 2 }, new byte[] { 0 }, new byte[4], new byte[] { 0 } };
             int offset = options.Length * 5 + 1;
             for (int i = 0; i < options.Length; i++)
@@ -249,7 +249,7 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// Runs the statements of a batch, writing a result set or row count for each; false when one failed
+        /// 执行批处理中的各语句，每句写出结果集或行数；有一句失败时为 false
         /// </summary>
         private bool Execute(string text, Dictionary<string, object> parameters, byte doneToken)
         {
@@ -295,7 +295,7 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// True when the statement sums a column declared bigint: SQL Server's sum of it, and what is computed from that, is a bigint
+        /// 语句对声明为 bigint 的列求和时为 true：SQL Server 对它求和及由此算出的值都是 bigint
         /// </summary>
         private bool SumsBigint(string sql)
         {
@@ -335,7 +335,7 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// Writes COLMETADATA and the rows of a result set, typed by the declared column types or else by the values
+        /// 写出结果集的 COLMETADATA 与各行，类型按列声明的类型，否则按值
         /// </summary>
         private int Result(SqliteDataReader reader, bool bigSum)
         {

@@ -1,4 +1,4 @@
-// A stand-in for SQL Server: writing and reading the TDS data types (tokens, TYPE_INFO, values).
+// 替代品：SQL Server：TDS 数据类型（令牌、TYPE_INFO、值）的写与读。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +21,7 @@ namespace SqlServer
         public void BVarChar(string s) { Byte((byte)s.Length); Bytes(Encoding.Unicode.GetBytes(s)); }
 
         /// <summary>
-        /// Reads a request: parameter names, TYPE_INFO and values
+        /// 读请求：参数名、TYPE_INFO 与值
         /// </summary>
         internal class Reader
         {
@@ -39,7 +39,7 @@ namespace SqlServer
 
             public int[] TypeInfo()
             {
-                // type, length kind (0 fixed, 1 byte, 2 ushort, 4 int, 8 plp), fixed size, scale, code page
+                // 类型、长度形式（0 定长，1 byte，2 ushort，4 int，8 plp）、定长大小、小数位数、代码页
                 int type = Byte(), kind = 1, size = 0, scale = 0, codePage = 1200;
                 switch (type)
                 {
