@@ -502,7 +502,9 @@ public class WfSiteTests : IClassFixture<OrgSite>
         string task = Rows("select Id from Basic_WfTask where StepId = '" + second + "'").Single();
         param = param.Replace(first.ToString(), second + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task).Replace("submit", "save");
         grid = grid.Substring(0, grid.IndexOf("<Row")) + "<Row Delete='0'><ID>" + rows[1].Split(':')[0] + "</ID><fields>name</fields></Row><Row Delete='1'><ID>" + rows[0].Split(':')[0] + "</ID></Row></DataGrid>";
-        Assert.Contains("工作已保存", Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid)));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
         Assert.Equal(new[] { "App_Plan_Task:name" }, Rows("select table_name, fields from App_Report_Table where p_id = " + id));
+        // the start, the submit and the save each logged once
+        Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
     }
 }
