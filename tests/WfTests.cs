@@ -315,6 +315,22 @@ public class WfTests : IDisposable
     }
 
     [Fact]
+    public void C6_Form_data_of_an_instance_holds_its_master_row_and_an_empty_row_of_each_other_table()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        flow.InstallWfDataSet(new[] {
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "App_Report_DataSet"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "audt_fee"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "id")) });
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (9, '年报'); select scope_identity()"));
+        System.Data.DataSet data = flow.CreateInstance(id.ToGuid()).GetData();
+        Assert.Equal(id + ":9:年报", string.Join(":", data.Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3)));
+        // the columns that may not be null are given their empty values
+        Assert.Equal(Guid.Empty + ":" + Guid.Empty + "::0", string.Join(":", data.Tables["audt_fee"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3).Concat(new[] { data.Tables["audt_fee"].Rows[0]["price"] })));
+        // the flow's own: an empty master row
+        Assert.Equal(DBNull.Value, flow.GetData().Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single()["name"]);
+    }
+
+    [Fact]
     public void C10_Flow_page_code_follows_the_form_controls_and_the_page_is_installed_as_a_program()
     {
         List<PlatformApplications.PageDesigner.JALSALIAFlowControl> controls = PlatformApplications.PageDesigner.PageFactory.FromJson<PlatformApplications.PageDesigner.JALSALIAFlowControl>(

@@ -234,7 +234,10 @@ namespace SqlServer
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 for (int i = 2; i < args.Count; i++) parameters[args[i].Key] = args[i].Value;
+                bool fmtOnly = _fmtOnly, browse = _browse;
                 failed = !Execute((string)args[0].Value, parameters, 0xFF);
+                // 与 SQL Server 同：sp_executesql 里的 SET 在它结束时复原（SqlClient 把带参数命令的 SET FMTONLY ON 放进 sp_executesql，不再发 OFF）
+                _fmtOnly = fmtOnly; _browse = browse;
             }
             else
             {
