@@ -484,20 +484,37 @@ public class WfSiteTests : IClassFixture<OrgSite>
         return rows.ToArray();
     }
 
+    const string Admin = "00000000-0000-0000-0000-000000000003";
+
+    // a flow of two steps of the administrator (the second with the settings given), the topic's table its master, bound through the
+    // OLE DB connection; the sys_params of its form submitted at the first step, with the fields given (name:datatype)
+    string Flow(string name, string topic, string settings, out Guid[] steps, params string[] fields)
+    {
+        Guid flow = Guid.NewGuid();
+        steps = new[] { Guid.NewGuid(), Guid.NewGuid() };
+        string table = topic.Split('.')[0], handlers = "<settings disposescale=\"100\" handlers=\"" + Admin + "\"";
+        new SqlCommand("insert into Basic_WfFlow (Id, Name, FirstStepId) values ('" + flow + "', '" + name + "', '" + steps[0] + "'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Nexts, Settings) values ('" + steps[0] + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '填报', '" + steps[1] + "', '" + handlers + " />'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Sequence, Settings) values ('" + steps[1] + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '审核', 1, '" + handlers + settings + " />'); "
+            + "insert into Basic_WfDataSet (Id, FlowId, Connection, DataSet, PrimaryKey, IsMaster) values ('" + Guid.NewGuid() + "', '" + flow + "', 'JALSALIAApplicationConnectionString(OleDb)', '" + table + "', 'id', 1)", _Site.Db).ExecuteNonQuery();
+        return "<params><param name='flow'><param name='id'>" + flow + "</param></param><param name='step'><param name='id'>" + steps[0] + "</param></param>"
+            + "<param name='user'><param name='id'>" + Admin + "</param></param><param name='topic'>" + topic + "</param><param name='disposetype'>submit</param>"
+            + "<param name='dataset'><param name='name'>" + table + "</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>"
+            + string.Concat(fields.Select(p => "<param name='field'><param name='name'>" + p.Split(':')[0] + "</param><param name='datatype'>" + p.Split(':')[1] + "</param><param name='controltype'>text</param></param>")) + "</param></param></params>";
+    }
+
+    // the sys_params of the form at the second step, for the instance's task there
+    string AtSecondStep(string param, Guid[] steps, Guid instance)
+    {
+        string task = Rows("select Id from Basic_WfTask where StepId = '" + steps[1] + "'").Single();
+        return param.Replace(steps[0].ToString(), steps[1] + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task);
+    }
+
     [Fact]
     public void C5_A_form_saved_through_the_flow_save_page_writes_its_master_row_and_grid_rows_and_sends_the_task_on()
     {
-        // a flow of two steps of the administrator, its master table bound through the OLE DB connection
-        Guid flow = Guid.NewGuid(), first = Guid.NewGuid(), second = Guid.NewGuid();
-        string admin = "00000000-0000-0000-0000-000000000003", settings = "<settings disposescale=\"100\" handlers=\"" + admin + "\" />";
-        new SqlCommand("insert into Basic_WfFlow (Id, Name, FirstStepId) values ('" + flow + "', '报表审批', '" + first + "'); "
-            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Nexts, Settings) values ('" + first + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '填报', '" + second + "', '" + settings + "'); "
-            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Sequence, Settings) values ('" + second + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '审核', 1, '" + settings + "'); "
-            + "insert into Basic_WfDataSet (Id, FlowId, Connection, DataSet, PrimaryKey, IsMaster) values ('" + Guid.NewGuid() + "', '" + flow + "', 'JALSALIAApplicationConnectionString(OleDb)', 'App_Report_DataSet', 'id', 1)", _Site.Db).ExecuteNonQuery();
-        string fields = string.Concat(new[] { "id", "p_id", "name" }.Select(p => "<param name='field'><param name='name'>" + p + "</param><param name='datatype'>" + (p == "name" ? "string" : "int") + "</param><param name='controltype'>text</param></param>"));
-        string param = "<params><param name='flow'><param name='id'>" + flow + "</param></param><param name='step'><param name='id'>" + first + "</param></param>"
-            + "<param name='user'><param name='id'>" + admin + "</param></param><param name='topic'>App_Report_DataSet.name</param><param name='disposetype'>submit</param>"
-            + "<param name='dataset'><param name='name'>App_Report_DataSet</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>" + fields + "</param></param></params>";
+        Guid[] steps;
+        string param = Flow("报表审批", "App_Report_DataSet.name", "", out steps, "id:int", "p_id:int", "name:string");
         string grid = "<DataGrid><Database>JALSALIAApplicationConnectionString(OleDb)<sTable>App_Report_Table</sTable><sKey>App_Report_Table.id</sKey><sAssociated>App_Report_Table.p_id</sAssociated></Database>"
             + "<Row Delete='0'><ID>-1</ID><table_name>App_Plan_Task</table_name><fields>name,content</fields></Row><Row Delete='0'><ID>-1</ID><table_name>App_Plan_Cycle</table_name></Row></DataGrid>";
         Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
@@ -509,16 +526,15 @@ public class WfSiteTests : IClassFixture<OrgSite>
         Assert.Contains("工作已发送", response);
         string[] rows = Rows("select id, table_name, fields from App_Report_Table where p_id = " + id + " order by table_name");
         Assert.Equal(new[] { ":App_Plan_Cycle:", ":App_Plan_Task:name,content" }, rows.Select(p => p.Substring(p.IndexOf(':'))));
-        Assert.Equal(new[] { "季报:" + flow }, Rows("select Name, FlowId from Basic_WfFlowInstance where Id = '" + instance + "'"));
+        Assert.Equal(new[] { "季报" }, Rows("select Name from Basic_WfFlowInstance where Id = '" + instance + "'"));
         // the first task done, the next one received by the handler of the second step
-        Assert.Equal(new[] { second + ":" + admin + ":0", first + ":" + admin + ":1" },
+        Assert.Equal(new[] { steps[1] + ":" + Admin + ":0", steps[0] + ":" + Admin + ":1" },
             Rows("select StepId, ReceiveUser, case when CompleteDatetime is null then 0 else 1 end from Basic_WfTask where FlowInstanceId = '" + instance + "' order by CompleteDatetime"));
 
-        // saved again at the second step: a grid row changed, the other deleted
-        string task = Rows("select Id from Basic_WfTask where StepId = '" + second + "'").Single();
-        param = param.Replace(first.ToString(), second + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task).Replace("submit", "save");
+        // saved again at the second step: the master row changed, a grid row changed, the other deleted
         grid = grid.Substring(0, grid.IndexOf("<Row")) + "<Row Delete='0'><ID>" + rows[1].Split(':')[0] + "</ID><fields>name</fields></Row><Row Delete='1'><ID>" + rows[0].Split(':')[0] + "</ID></Row></DataGrid>";
-        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(AtSecondStep(param, steps, instance).Replace("submit", "save")) + "&id=" + id + "&p_id=8&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
+        Assert.Equal(new[] { "8:季报" }, Rows("select p_id, name from App_Report_DataSet where id = " + id));
         Assert.Equal(new[] { "App_Plan_Task:name" }, Rows("select table_name, fields from App_Report_Table where p_id = " + id));
         // the start, the submit and the save each logged once
         Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
