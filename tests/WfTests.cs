@@ -539,4 +539,39 @@ public class WfSiteTests : IClassFixture<OrgSite>
         // the start, the submit and the save each logged once
         Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
     }
+
+    [Fact]
+    public void C7_A_form_submitted_for_archiving_is_uploaded_to_the_archive_server_with_its_files()
+    {
+        Guid[] steps;
+        string param = Flow("归档", "audt_fee.name", "", out steps, "id:guid")
+            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>公文/2026</param></param></param><param name='user'>")
+            .Replace("</params>", "<param name='documentbody'>&lt;img src='http://localhost/a.png'/&gt;</param></params>");
+        Guid id = Guid.NewGuid();
+        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '年检')", _Site.Db).ExecuteNonQuery();
+        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/归档/" + id + "/files/";
+        Directory.CreateDirectory(files);
+        File.WriteAllText(files + "正文.txt", "公文");
+        // the site's archive server (ArchiveExternalDocument)
+        HttpListener archive = new HttpListener();
+        archive.Prefixes.Add("http://127.0.0.1:8011/");
+        archive.Start();
+        try
+        {
+            IAsyncResult upload = archive.BeginGetContext(null, null);
+            Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+            Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+            Assert.True(upload.AsyncWaitHandle.WaitOne(20000));
+            HttpListenerContext context = archive.EndGetContext(upload);
+            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            context.Response.Close();
+            Assert.Equal("/ArchiveExternalDocument", context.Request.Url.AbsolutePath);
+            foreach (string field in new[] { "purview\"\r\n\r\n00000000-0000-0000-0000-000000000001", "promulgator\"\r\n\r\n" + Admin, "title\"\r\n\r\n年检", "dircode\"\r\n\r\n公文/2026", "content\"\r\n\r\n<img src='/a.png'/>\r\n", "正文.txt\"; filename=\"正文.txt\"" })
+                Assert.Contains("name=\"" + field, body);
+        }
+        finally
+        {
+            archive.Stop();
+        }
+    }
 }

@@ -61,7 +61,7 @@ namespace JALSALIA.Extensions.Workflow
                 {
                     if (item.FullName.ToLower().IndexOf(System.Configuration.ConfigurationManager.AppSettings["FileSavePath"].ToLower()) == 0)
                     {
-                        string p_relativePath = item.FullName.ToLower().Substring(System.Configuration.ConfigurationManager.AppSettings["FileSavePath"].Length).Replace("\\", "/");
+                        string p_relativePath = item.FullName.Substring(System.Configuration.ConfigurationManager.AppSettings["FileSavePath"].Length).Replace("\\", "/");
                         //替换下载路径
                         string p_oldFile = Share.IO.GetDownloadUrl(p_relativePath);
                         p_documentBody = p_documentBody.Replace(p_oldFile, item.FullName);
