@@ -574,4 +574,22 @@ public class WfSiteTests : IClassFixture<OrgSite>
             archive.Stop();
         }
     }
+
+    [Fact]
+    public void C8_A_send_back_closes_the_step_s_progress_and_sets_the_approval_s_time_going_again()
+    {
+        Guid[] steps;
+        string param = Flow("审批", "flow_audt_item.title", " onbackafterevent=\"exec://AfterBack\"", out steps, "id:int");
+        // an approval whose time is stopped, two of its three days left, with its progress at the second step; another before it
+        // (a flow instance takes its master row's key: here not that of the other flows' instances)
+        int id = Convert.ToInt32(new SqlCommand(string.Concat(Enumerable.Repeat("insert into flow_audt_item (ownerId, parentId, flowId, itemId, itemName, [type], title, number, [password], createTime, receiveDept, receiveUser, [status], timeStatus, startTime, usedDayCount, enterTime, thingCount, dayCount, aheadDayCount, price, planTotalPrice, totalPrice, reference, condition, provideData, auditingProcess, other, Flow_Completed, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values (0, 0, '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', '营业执照', 1, '张三的营业执照', '', '', getdate(), '', '" + Admin + "', '', 0, getdate(), 1, getdate(), 0, 5, 3, 0, '0', 0, '', '', '', '', '', 0, getdate(), 0, getdate(), 0); ", 2)) + "select scope_identity()", _Site.Db).ExecuteScalar());
+        new SqlCommand("update flow_audt_item set ownerId = id where id = " + id + "; insert into flow_audt_process (itemInsId, stepId, stepName, receiveUser, receiveUserName, receiveDept, receiveDeptName, dayCount, aheadDayCount, usedDayCount, enterTime, timeStatus, result, comment, aheadDateTime, aheadCmpl, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values (" + id + ", '" + steps[1] + "', '', '" + Admin + "', '', '', '', 1, 1, 0, getdate(), 0, '', '', getdate(), 1, getdate(), 1, getdate(), 1)", _Site.Db).ExecuteNonQuery();
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        Assert.Contains("工作已退回", Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(AtSecondStep(param, steps, id.ToGuid()).Replace("submit", "back")) + "&id=" + id));
+        Assert.Equal(new[] { "审核:系统管理员:1:3" }, Rows("select stepName, receiveUserName, timeStatus, aheadCmpl from flow_audt_process where itemInsId = " + id + " and endTime is not null"));
+        Assert.Equal(new[] { "1:1" }, Rows("select timeStatus, case when endTime > getdate() then 1 else 0 end from flow_audt_item where id = " + id));
+    }
 }

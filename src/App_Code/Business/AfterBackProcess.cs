@@ -158,7 +158,6 @@ public class AfterBackProcess
                 "') then 1 else 2 end),* from flow_audt_process where stepId='" + curStep.Id.ToString() + 
                 "' and (endTime is null) and (itemInsId in (select id from flow_audt_item where ownerId=" + rowCurData["id"].ToString() + ")) order by sortIndex,enterTime desc");
         }
-        if (drProcess.Count == 0) return false;
         //对应父案卷的审批进度
         drParent = dbc.GetResultViewBySql("select top 1 * from flow_audt_item where id=" + drProcess[0]["itemInsId"].ToString());
         if (drParent.Count > 0)
@@ -384,6 +383,7 @@ public class AfterBackProcess
                     }
                 }
             }
+            bIsFinishedTotal = true;
             #endregion
             if (bIsFinishedTotal)
             {
