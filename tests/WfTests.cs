@@ -354,6 +354,33 @@ public class WfTests : IDisposable
     }
 
     [Fact]
+    public void C10_Grid_data_are_the_rows_of_the_grid_table_under_the_master_key_within_the_condition()
+    {
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (1, '月报'); select scope_identity()"));
+        Sql("insert into App_Report_Table (p_id, table_name, fields) values ({0}, 'App_Plan_Task', 'name'); insert into App_Report_Table (p_id, table_name) values ({0}, 'App_Plan_Cycle')", id);
+        XElement row = XElement.Parse(PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", id.ToString(), "fields is not null")).Elements("Row").Single();
+        Assert.Equal("1:App_Plan_Task:name:", row.Attribute("index").Value + ":" + row.Element("table_name").Value + ":" + row.Element("fields").Value + ":" + row.Element("relation").Value);
+        // a value of another type than the key's: no data
+        Assert.Equal("", PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", "x", null));
+    }
+
+    [Fact]
+    public void C11_The_pager_counts_the_rows_and_keeps_the_page_within_its_pages()
+    {
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (2, '周报'); select scope_identity()"));
+        Sql("insert into App_Report_Table (p_id) values ({0}); insert into App_Report_Table (p_id) values ({0}); insert into App_Report_Table (p_id) values ({0})", id);
+        int page = 5;
+        string pager = PublicFunction.GetPagerString("App_Report_Table", 2, ref page, "p_id = " + id, "/list.aspx", "&t=1");
+        Assert.Equal(2, page);
+        Assert.Contains("共3条记录", pager);
+        Assert.Contains("<font color='red'><b>2</b></font>/2", pager);
+        Assert.Contains("<a href='/list.aspx?PageNumber=1&t=1'>上一页</a>", pager);
+        Assert.Contains("<option value='2' selected>2</option>", pager);
+        // one page: no pager
+        Assert.Equal(string.Empty, PublicFunction.GetPagerString("App_Report_Table", 3, ref page, "p_id = " + id, "/list.aspx", ""));
+    }
+
+    [Fact]
     public void C11_Viewer_helpers_name_departments_and_cut_long_text()
     {
         Dept a = new Dept() { Name = "档案科" }, b = new Dept() { Name = "法规科" };
