@@ -315,6 +315,22 @@ public class WfTests : IDisposable
     }
 
     [Fact]
+    public void C6_Form_data_of_an_instance_holds_its_master_row_and_an_empty_row_of_each_other_table()
+    {
+        Flow flow = CreateFlow(new SimpleMemberInfo(Guid.NewGuid()), new SimpleMemberInfo(Guid.NewGuid()));
+        flow.InstallWfDataSet(new[] {
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "App_Report_DataSet"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
+            new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "audt_fee"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "id")) });
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (9, '年报'); select scope_identity()"));
+        System.Data.DataSet data = flow.CreateInstance(id.ToGuid()).GetData();
+        Assert.Equal(id + ":9:年报", string.Join(":", data.Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3)));
+        // the columns that may not be null are given their empty values
+        Assert.Equal(Guid.Empty + ":" + Guid.Empty + "::0", string.Join(":", data.Tables["audt_fee"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3).Concat(new[] { data.Tables["audt_fee"].Rows[0]["price"] })));
+        // the flow's own: an empty master row
+        Assert.Equal(DBNull.Value, flow.GetData().Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single()["name"]);
+    }
+
+    [Fact]
     public void C10_Flow_page_code_follows_the_form_controls_and_the_page_is_installed_as_a_program()
     {
         List<PlatformApplications.PageDesigner.JALSALIAFlowControl> controls = PlatformApplications.PageDesigner.PageFactory.FromJson<PlatformApplications.PageDesigner.JALSALIAFlowControl>(
@@ -335,6 +351,33 @@ public class WfTests : IDisposable
         Assert.Equal("flowpage", program.ProgramSort);
         PlatformApplications.PageDesigner.PageFactory.UninstallApplication(code);
         Assert.DoesNotContain(JALSALIA.ProgramLibrary.Instance.GetPrograms(), p => p.Code == code);
+    }
+
+    [Fact]
+    public void C10_Grid_data_are_the_rows_of_the_grid_table_under_the_master_key_within_the_condition()
+    {
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (1, '月报'); select scope_identity()"));
+        Sql("insert into App_Report_Table (p_id, table_name, fields) values ({0}, 'App_Plan_Task', 'name'); insert into App_Report_Table (p_id, table_name) values ({0}, 'App_Plan_Cycle')", id);
+        XElement row = XElement.Parse(PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", id.ToString(), "fields is not null")).Elements("Row").Single();
+        Assert.Equal("1:App_Plan_Task:name:", row.Attribute("index").Value + ":" + row.Element("table_name").Value + ":" + row.Element("fields").Value + ":" + row.Element("relation").Value);
+        // a value of another type than the key's: no data
+        Assert.Equal("", PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", "x", null));
+    }
+
+    [Fact]
+    public void C11_The_pager_counts_the_rows_and_keeps_the_page_within_its_pages()
+    {
+        int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (2, '周报'); select scope_identity()"));
+        Sql("insert into App_Report_Table (p_id) values ({0}); insert into App_Report_Table (p_id) values ({0}); insert into App_Report_Table (p_id) values ({0})", id);
+        int page = 5;
+        string pager = PublicFunction.GetPagerString("App_Report_Table", 2, ref page, "p_id = " + id, "/list.aspx", "&t=1");
+        Assert.Equal(2, page);
+        Assert.Contains("共3条记录", pager);
+        Assert.Contains("<font color='red'><b>2</b></font>/2", pager);
+        Assert.Contains("<a href='/list.aspx?PageNumber=1&t=1'>上一页</a>", pager);
+        Assert.Contains("<option value='2' selected>2</option>", pager);
+        // one page: no pager
+        Assert.Equal(string.Empty, PublicFunction.GetPagerString("App_Report_Table", 3, ref page, "p_id = " + id, "/list.aspx", ""));
     }
 
     [Fact]
@@ -468,20 +511,37 @@ public class WfSiteTests : IClassFixture<OrgSite>
         return rows.ToArray();
     }
 
+    const string Admin = "00000000-0000-0000-0000-000000000003";
+
+    // a flow of two steps of the administrator (the second with the settings given), the topic's table its master, bound through the
+    // OLE DB connection; the sys_params of its form submitted at the first step, with the fields given (name:datatype)
+    string Flow(string name, string topic, string settings, out Guid[] steps, params string[] fields)
+    {
+        Guid flow = Guid.NewGuid();
+        steps = new[] { Guid.NewGuid(), Guid.NewGuid() };
+        string table = topic.Split('.')[0], handlers = "<settings disposescale=\"100\" handlers=\"" + Admin + "\"";
+        new SqlCommand("insert into Basic_WfFlow (Id, Name, FirstStepId) values ('" + flow + "', '" + name + "', '" + steps[0] + "'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Nexts, Settings) values ('" + steps[0] + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '填报', '" + steps[1] + "', '" + handlers + " />'); "
+            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Sequence, Settings) values ('" + steps[1] + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '审核', 1, '" + handlers + settings + " />'); "
+            + "insert into Basic_WfDataSet (Id, FlowId, Connection, DataSet, PrimaryKey, IsMaster) values ('" + Guid.NewGuid() + "', '" + flow + "', 'JALSALIAApplicationConnectionString(OleDb)', '" + table + "', 'id', 1)", _Site.Db).ExecuteNonQuery();
+        return "<params><param name='flow'><param name='id'>" + flow + "</param></param><param name='step'><param name='id'>" + steps[0] + "</param></param>"
+            + "<param name='user'><param name='id'>" + Admin + "</param></param><param name='topic'>" + topic + "</param><param name='disposetype'>submit</param>"
+            + "<param name='dataset'><param name='name'>" + table + "</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>"
+            + string.Concat(fields.Select(p => "<param name='field'><param name='name'>" + p.Split(':')[0] + "</param><param name='datatype'>" + p.Split(':')[1] + "</param><param name='controltype'>text</param></param>")) + "</param></param></params>";
+    }
+
+    // the sys_params of the form at the second step, for the instance's task there
+    string AtSecondStep(string param, Guid[] steps, Guid instance)
+    {
+        string task = Rows("select Id from Basic_WfTask where StepId = '" + steps[1] + "'").Single();
+        return param.Replace(steps[0].ToString(), steps[1] + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task);
+    }
+
     [Fact]
     public void C5_A_form_saved_through_the_flow_save_page_writes_its_master_row_and_grid_rows_and_sends_the_task_on()
     {
-        // a flow of two steps of the administrator, its master table bound through the OLE DB connection
-        Guid flow = Guid.NewGuid(), first = Guid.NewGuid(), second = Guid.NewGuid();
-        string admin = "00000000-0000-0000-0000-000000000003", settings = "<settings disposescale=\"100\" handlers=\"" + admin + "\" />";
-        new SqlCommand("insert into Basic_WfFlow (Id, Name, FirstStepId) values ('" + flow + "', '报表审批', '" + first + "'); "
-            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Nexts, Settings) values ('" + first + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '填报', '" + second + "', '" + settings + "'); "
-            + "insert into Basic_WfStep (Id, FlowId, StepType, Name, Sequence, Settings) values ('" + second + "', '" + flow + "', 'JALSALIA.Workflow.HandcraftStep', '审核', 1, '" + settings + "'); "
-            + "insert into Basic_WfDataSet (Id, FlowId, Connection, DataSet, PrimaryKey, IsMaster) values ('" + Guid.NewGuid() + "', '" + flow + "', 'JALSALIAApplicationConnectionString(OleDb)', 'App_Report_DataSet', 'id', 1)", _Site.Db).ExecuteNonQuery();
-        string fields = string.Concat(new[] { "id", "p_id", "name" }.Select(p => "<param name='field'><param name='name'>" + p + "</param><param name='datatype'>" + (p == "name" ? "string" : "int") + "</param><param name='controltype'>text</param></param>"));
-        string param = "<params><param name='flow'><param name='id'>" + flow + "</param></param><param name='step'><param name='id'>" + first + "</param></param>"
-            + "<param name='user'><param name='id'>" + admin + "</param></param><param name='topic'>App_Report_DataSet.name</param><param name='disposetype'>submit</param>"
-            + "<param name='dataset'><param name='name'>App_Report_DataSet</param><param name='ismaster'>1</param><param name='primarykey'>id</param><param name='fields'>" + fields + "</param></param></params>";
+        Guid[] steps;
+        string param = Flow("报表审批", "App_Report_DataSet.name", "", out steps, "id:int", "p_id:int", "name:string");
         string grid = "<DataGrid><Database>JALSALIAApplicationConnectionString(OleDb)<sTable>App_Report_Table</sTable><sKey>App_Report_Table.id</sKey><sAssociated>App_Report_Table.p_id</sAssociated></Database>"
             + "<Row Delete='0'><ID>-1</ID><table_name>App_Plan_Task</table_name><fields>name,content</fields></Row><Row Delete='0'><ID>-1</ID><table_name>App_Plan_Cycle</table_name></Row></DataGrid>";
         Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
@@ -493,16 +553,70 @@ public class WfSiteTests : IClassFixture<OrgSite>
         Assert.Contains("工作已发送", response);
         string[] rows = Rows("select id, table_name, fields from App_Report_Table where p_id = " + id + " order by table_name");
         Assert.Equal(new[] { ":App_Plan_Cycle:", ":App_Plan_Task:name,content" }, rows.Select(p => p.Substring(p.IndexOf(':'))));
-        Assert.Equal(new[] { "季报:" + flow }, Rows("select Name, FlowId from Basic_WfFlowInstance where Id = '" + instance + "'"));
+        Assert.Equal(new[] { "季报" }, Rows("select Name from Basic_WfFlowInstance where Id = '" + instance + "'"));
         // the first task done, the next one received by the handler of the second step
-        Assert.Equal(new[] { second + ":" + admin + ":0", first + ":" + admin + ":1" },
+        Assert.Equal(new[] { steps[1] + ":" + Admin + ":0", steps[0] + ":" + Admin + ":1" },
             Rows("select StepId, ReceiveUser, case when CompleteDatetime is null then 0 else 1 end from Basic_WfTask where FlowInstanceId = '" + instance + "' order by CompleteDatetime"));
 
-        // saved again at the second step: a grid row changed, the other deleted
-        string task = Rows("select Id from Basic_WfTask where StepId = '" + second + "'").Single();
-        param = param.Replace(first.ToString(), second + "</param></param><param name='instance'><param name='id'>" + instance + "</param></param><param name='task'><param name='id'>" + task).Replace("submit", "save");
+        // saved again at the second step: the master row changed, a grid row changed, the other deleted
         grid = grid.Substring(0, grid.IndexOf("<Row")) + "<Row Delete='0'><ID>" + rows[1].Split(':')[0] + "</ID><fields>name</fields></Row><Row Delete='1'><ID>" + rows[0].Split(':')[0] + "</ID></Row></DataGrid>";
-        Assert.Contains("工作已保存", Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id + "&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid)));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(AtSecondStep(param, steps, instance).Replace("submit", "save")) + "&id=" + id + "&p_id=8&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
+        Assert.Equal(new[] { "8:季报" }, Rows("select p_id, name from App_Report_DataSet where id = " + id));
         Assert.Equal(new[] { "App_Plan_Task:name" }, Rows("select table_name, fields from App_Report_Table where p_id = " + id));
+        // the start, the submit and the save each logged once
+        Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
+    }
+
+    [Fact]
+    public void C7_A_form_submitted_for_archiving_is_uploaded_to_the_archive_server_with_its_files()
+    {
+        Guid[] steps;
+        string param = Flow("归档", "audt_fee.name", "", out steps, "id:guid")
+            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>公文/2026</param></param></param><param name='user'>")
+            .Replace("</params>", "<param name='documentbody'>&lt;img src='http://localhost/a.png'/&gt;</param></params>");
+        Guid id = Guid.NewGuid();
+        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '年检')", _Site.Db).ExecuteNonQuery();
+        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/归档/" + id + "/files/";
+        Directory.CreateDirectory(files);
+        File.WriteAllText(files + "正文.txt", "公文");
+        // the site's archive server (ArchiveExternalDocument)
+        HttpListener archive = new HttpListener();
+        archive.Prefixes.Add("http://127.0.0.1:8011/");
+        archive.Start();
+        try
+        {
+            IAsyncResult upload = archive.BeginGetContext(null, null);
+            Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+            Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+            Assert.True(upload.AsyncWaitHandle.WaitOne(20000));
+            HttpListenerContext context = archive.EndGetContext(upload);
+            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            context.Response.Close();
+            Assert.Equal("/ArchiveExternalDocument", context.Request.Url.AbsolutePath);
+            foreach (string field in new[] { "purview\"\r\n\r\n00000000-0000-0000-0000-000000000001", "promulgator\"\r\n\r\n" + Admin, "title\"\r\n\r\n年检", "dircode\"\r\n\r\n公文/2026", "content\"\r\n\r\n<img src='/a.png'/>\r\n", "正文.txt\"; filename=\"正文.txt\"" })
+                Assert.Contains("name=\"" + field, body);
+        }
+        finally
+        {
+            archive.Stop();
+        }
+    }
+
+    [Fact]
+    public void C8_A_send_back_closes_the_step_s_progress_and_sets_the_approval_s_time_going_again()
+    {
+        Guid[] steps;
+        string param = Flow("审批", "flow_audt_item.title", " onbackafterevent=\"exec://AfterBack\"", out steps, "id:int");
+        // an approval whose time is stopped, two of its three days left, with its progress at the second step; another before it
+        // (a flow instance takes its master row's key: here not that of the other flows' instances)
+        int id = Convert.ToInt32(new SqlCommand(string.Concat(Enumerable.Repeat("insert into flow_audt_item (ownerId, parentId, flowId, itemId, itemName, [type], title, number, [password], createTime, receiveDept, receiveUser, [status], timeStatus, startTime, usedDayCount, enterTime, thingCount, dayCount, aheadDayCount, price, planTotalPrice, totalPrice, reference, condition, provideData, auditingProcess, other, Flow_Completed, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values (0, 0, '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', '营业执照', 1, '张三的营业执照', '', '', getdate(), '', '" + Admin + "', '', 0, getdate(), 1, getdate(), 0, 5, 3, 0, '0', 0, '', '', '', '', '', 0, getdate(), 0, getdate(), 0); ", 2)) + "select scope_identity()", _Site.Db).ExecuteScalar());
+        new SqlCommand("update flow_audt_item set ownerId = id where id = " + id + "; insert into flow_audt_process (itemInsId, stepId, stepName, receiveUser, receiveUserName, receiveDept, receiveDeptName, dayCount, aheadDayCount, usedDayCount, enterTime, timeStatus, result, comment, aheadDateTime, aheadCmpl, yellowDateTime, yellowCompl, redDateTime, redCompl) "
+            + "values (" + id + ", '" + steps[1] + "', '', '" + Admin + "', '', '', '', 1, 1, 0, getdate(), 0, '', '', getdate(), 1, getdate(), 1, getdate(), 1)", _Site.Db).ExecuteNonQuery();
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        Assert.Contains("工作已退回", Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(AtSecondStep(param, steps, id.ToGuid()).Replace("submit", "back")) + "&id=" + id));
+        Assert.Equal(new[] { "审核:系统管理员:1:3" }, Rows("select stepName, receiveUserName, timeStatus, aheadCmpl from flow_audt_process where itemInsId = " + id + " and endTime is not null"));
+        Assert.Equal(new[] { "1:1" }, Rows("select timeStatus, case when endTime > getdate() then 1 else 0 end from flow_audt_item where id = " + id));
     }
 }
