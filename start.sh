@@ -1,20 +1,20 @@
 #!/bin/bash
-# Starts the site on this machine: builds, starts the SQL Server stand-in (a fresh database from db/schema.sql,
-# or the database file given, kept between starts) and the web host, and prints the site's address.
-# Ctrl+C stops both.      ./start.sh [database-file]      (the site's port: PORT, default 8080)
+# 在本机启动站点：生成，启动 SQL Server 替代品（由 db/schema.sql 新建数据库，或用给出的数据库文件，
+# 多次启动间保留）、短信网关与邮件服务器的替代品和 Web 宿主，并输出站点地址。
+# Ctrl+C 全部停止。      ./start.sh [数据库文件]      （站点端口：PORT，默认 8080）
 set -euo pipefail
 cd "$(dirname "$0")"
-SQL_PORT=14330   # the port of web/Web.config's connection strings
+SQL_PORT=14330   # web/Web.config 中连接字符串的端口
 dotnet build src/Site.csproj
 dotnet build stubs/SqlServer/SqlServer.csproj
 dotnet build stubs/WebHost/WebHost.csproj
 dotnet build stubs/SmsGateway/SmsGateway.csproj
 mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe --port $SQL_PORT --schema db/schema.sql ${1:+--db "$1"} &
 SQL_PID=$!
-# the SMS gateway stand-in, the proxy of web/Web.config's system.net/defaultProxy
+# 短信网关替代品，即 web/Web.config 中 system.net/defaultProxy 的代理
 mono stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe --port 14331 &
 SMS_PID=$!
-# the mail server of web/Web.config's mailSettings (Debian's aiosmtpd): messages land in /tmp/JALSALIA/Mail/new
+# web/Web.config 中 mailSettings 的邮件服务器（Debian 的 aiosmtpd）：邮件存入 /tmp/JALSALIA/Mail/new
 mkdir -p /tmp/JALSALIA/Mail/{tmp,new,cur}
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/JALSALIA/Mail &
 SMTP_PID=$!

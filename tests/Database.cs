@@ -27,13 +27,12 @@ public static class TestDatabase
                 try { taken = ConfigurationManager.AppSettings["FileSavePath"] == null; }
                 catch (Exception) { taken = true; }
                 if (taken)
-                {
                     typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
                         Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-                    Point("JALSALIAApplicationConnectionString", _connection);
-                    Point("JALSALIAConnectionString", _connection);
-                    Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + _connection);
-                }
+                // also where a test gave back a configuration read before the database was pointed at
+                Point("JALSALIAApplicationConnectionString", _connection);
+                Point("JALSALIAConnectionString", _connection);
+                Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + _connection);
                 return;
             }
             string root = Path.GetDirectoryName(new Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);

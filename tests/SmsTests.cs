@@ -185,6 +185,9 @@ public class SmsSiteTests : IClassFixture<OrgSite>
     {
         _site = site;
         TestSmsGateway.Start();
+        // the tests' own scheduler is not to fetch the incoming messages that the site's job waits for
+        TestDatabase.Start();
+        Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
     }
 
     object Scalar(string sql)

@@ -322,7 +322,10 @@ public class WfTests : IDisposable
             new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "App_Report_DataSet"), new XAttribute("ismaster", "1"), new XAttribute("primarykey", "id")),
             new XElement("d", new XAttribute("connection", "JALSALIAApplicationConnectionString(OleDb)"), new XAttribute("dataset", "audt_fee"), new XAttribute("ismaster", "0"), new XAttribute("primarykey", "id")) });
         int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (9, '年报'); select scope_identity()"));
-        System.Data.DataSet data = flow.CreateInstance(id.ToGuid()).GetData();
+        FlowInstance instance = flow.CreateInstance(id.ToGuid());
+        System.Data.DataSet data = instance.GetData();
+        // never saved, the instance leaves the factory's list: no later test meets its number
+        FlowInstanceFactory.Instance().Items.Remove(instance);
         Assert.Equal(id + ":9:年报", string.Join(":", data.Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3)));
         // the columns that may not be null are given their empty values
         Assert.Equal(Guid.Empty + ":" + Guid.Empty + "::0", string.Join(":", data.Tables["audt_fee"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3).Concat(new[] { data.Tables["audt_fee"].Rows[0]["price"] })));
