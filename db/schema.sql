@@ -1,7 +1,7 @@
--- Schema of the application database (SQL Server, T-SQL), with the seed rows a fresh site needs.
--- Each part adds its tables in its own block below.
+-- 应用数据库的结构（SQL Server，T-SQL），及新站点所需的初始数据。
+-- 各部分在下面各自的段中添加其表。
 
--- tables of the first commit's data classes
+-- 首次提交的数据类的表
 CREATE TABLE [dbo].[App_Info_ModifyLog] (
     [InfoID] UniqueIdentifier NOT NULL,
     [UserID] UniqueIdentifier NOT NULL,
@@ -543,7 +543,7 @@ CREATE TABLE [dbo].[App_RecentContact_Group] (
 )
 GO
 
--- JALSALIA services: event log, data dictionary, program library, work calendars
+-- JALSALIA 服务：事件日志、数据字典、程序库、工作日历
 CREATE TABLE [dbo].[JALSALIA_EventLog] (
     [ID] uniqueidentifier NOT NULL PRIMARY KEY,
     [UserName] nvarchar(50) NOT NULL,
@@ -579,18 +579,18 @@ CREATE TABLE [dbo].[JALSALIA_Calendar] (
     [WorkTime] nvarchar(200) NOT NULL,
     [Days] nvarchar(max) NULL
 );
--- MemberID 00000000-0000-0000-0000-000000000000 maps the default calendar
+-- MemberID 00000000-0000-0000-0000-000000000000 对应默认日历
 CREATE TABLE [dbo].[JALSALIA_CalendarMap] (
     [MemberID] uniqueidentifier NOT NULL PRIMARY KEY,
     [CalendarID] uniqueidentifier NOT NULL
 );
 INSERT INTO [dbo].[JALSALIA_Calendar] ([ID], [HoliDay], [WorkTime], [Days]) VALUES ('6c0e2c1a-5b1d-4f3e-9a57-1d2b3c4d5e6f', '5,6', '08:30-12:00,13:30-17:30', '<days />');
 INSERT INTO [dbo].[JALSALIA_CalendarMap] ([MemberID], [CalendarID]) VALUES ('00000000-0000-0000-0000-000000000000', '6c0e2c1a-5b1d-4f3e-9a57-1d2b3c4d5e6f');
--- the root item of the data dictionary: the top-level items are added under it, so that the insert event of one names
--- a parent that the dictionary cache (JALSALIA.Extensions.Dictionary) holds
+-- 数据字典的根项：顶层项都添加在其下，使顶层项的插入事件所给的
+-- 父项在字典缓存（JALSALIA.Extensions.Dictionary）中
 INSERT INTO [dbo].[JALSALIA_Dictionary] ([ID], [ParentID], [Code], [Title], [Value], [Sort]) VALUES ('00000000-0000-0000-0000-0000000000d1', NULL, 'Dictionary', N'数据字典', '', 0);
 
--- JALSALIA.Members: the organisation (departments, stations, personnel, roles), its relations and member applications
+-- JALSALIA.Members：组织机构（部门、岗位、人员、角色）及其关系与成员应用
 CREATE TABLE dbo.App_Member (
     ID uniqueidentifier NOT NULL PRIMARY KEY,
     Type int NOT NULL,
@@ -614,13 +614,13 @@ CREATE TABLE dbo.App_Member_Application (
     ProgramID uniqueidentifier NOT NULL,
     Taxis int NOT NULL DEFAULT 0
 );
--- the root department of a fresh site
+-- 新站点的根部门
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000001', 0, N'组织机构', N'', 0);
--- the personnel application setting named by the site's appSetting PersonnelMemberApplication
+-- 站点的 appSetting PersonnelMemberApplication 所指的人员应用设置
 INSERT INTO dbo.App_Member_Application (ID, ParentID, MemberID, ProgramID, Taxis) VALUES ('3f1c9d2e-6b4a-4e8f-9a71-2c5d8e0b4f16', NULL, NULL, '00000000-0000-0000-0000-000000000000', 0);
 
--- workflow engine (JALSALIA.Workflow): flows, their steps, flow instances and tasks;
--- with the buttons, field configurations and business tables of the steps and flows (JALSALIA.Extensions.Workflow)
+-- 工作流引擎（JALSALIA.Workflow）：流程及其步骤、流程实例与任务；
+-- 以及步骤与流程的按钮、字段配置与业务表（JALSALIA.Extensions.Workflow）
 CREATE TABLE [dbo].[Basic_WfButton] (
     [Id] uniqueidentifier NOT NULL PRIMARY KEY,
     [Name] varchar(1000) NULL,
@@ -700,7 +700,7 @@ CREATE TABLE [dbo].[Basic_WfTask] (
     [Status] int NOT NULL DEFAULT 0
 );
 
--- workflow jobs (wf): to-do messages of the workflow handlers; the approval fee and certificate tables of the progress update
+-- 工作流作业（wf）：工作流处理程序的待办消息；进度更新所用的审批费用表与证书表
 CREATE TABLE [dbo].[Basic_Message] (
     [ID] uniqueidentifier NOT NULL PRIMARY KEY,
     [Title] nvarchar(200) NULL,
@@ -756,10 +756,10 @@ CREATE TABLE [dbo].[flow_audt_cert] (
     [comment] varchar(8000) NULL,
     [isUse] int NOT NULL
 );
--- the overdue-warning job of the approvals, run every 10 minutes by the site's scheduler
+-- 审批的超时预警作业，由站点的调度器每 10 分钟运行一次
 INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('Evaluation', N'审批超时预警', NULL, 'JALSALIA.Applications.Evaluation.EvaluationJob, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"startTime":null,"endTime":null,"cronExpression":"0 0/10 * * * ?"}', 1);
 
--- plan: the evaluation calculator models (CalculatorHelper) and the tables their generated code reads
+-- plan：评价计算器的模型（CalculatorHelper）及其生成的代码所读的表
 CREATE TABLE dbo.E_Value_Compute_Model (
     ID uniqueidentifier NOT NULL PRIMARY KEY,
     CodeContent ntext NULL
@@ -795,7 +795,7 @@ CREATE TABLE dbo.E_Task_Details (
     [Value] float NULL
 );
 
--- exam: the examination tables (helper.cs and the model pages, through OLE DB) and the Guid-keyed evaluation model (EModelHelper)
+-- exam：考核表（helper.cs 与模型页面经 OLE DB 读写）及以 Guid 为键的评价模型（EModelHelper）
 CREATE TABLE dbo.app_examine_value_compute_model (
     id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     name nvarchar(200) NULL
@@ -919,20 +919,20 @@ CREATE TABLE dbo.E_TaskTemplate (
     Comment nvarchar(1000) NULL,
     is_Expand bit NOT NULL DEFAULT 0
 );
--- the buttons helper.CreateFlow and CreateMergeFlow put on each scoring step (sequences 2 and 3): save the scores, send them on
+-- helper.CreateFlow 与 CreateMergeFlow 放在每个评分步骤上的按钮（序号 2 与 3）：保存评分、发送评分
 INSERT INTO [dbo].[Basic_WfButton] ([Id], [Name], [Sequence], [Comment]) VALUES ('1206d303-c34a-4997-a888-1ca9345c311a', N'保存', 2, N'考核步骤：保存评分');
 INSERT INTO [dbo].[Basic_WfButton] ([Id], [Name], [Sequence], [Comment]) VALUES ('888591a6-0335-4fc6-88bc-fdf319b3a3bd', N'发送', 3, N'考核步骤：发送评分');
 
--- the site's scheduled jobs: queued HTTP posts replayed every minute
+-- 站点的定时作业：每分钟重发排队的 HTTP 提交
 INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('WebClientJob', N'重发 HTTP 提交', NULL, 'JALSALIA.Net.WebClientJob', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0 * * * * ?"}', 1);
 
--- organisation and platform: the administrator of a fresh site (station 系统管理 under the root department; user name admin, password admin)
+-- 组织机构与平台：新站点的管理员（根部门下的岗位 系统管理；用户名 admin，密码 admin）
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen) VALUES ('00000000-0000-0000-0000-000000000002', 1, N'系统管理', N'', 0);
 INSERT INTO dbo.App_Member (ID, Type, Name, Explain, Frozen, UserName, Password) VALUES ('00000000-0000-0000-0000-000000000003', 2, N'系统管理员', N'', 0, 'admin', 'admin');
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000001', '00000000-0000-0000-0000-000000000002', 2, 1);
 INSERT INTO dbo.App_Member_Relation (ParentID, MemberID, Taxis, ParentTaxis) VALUES ('00000000-0000-0000-0000-000000000002', '00000000-0000-0000-0000-000000000003', 1, 1);
 
--- sms: the SMS job (Applications.SMS.Job) run every 10 seconds by the site's scheduler; the SMS modem boxes of Applications.SMS2
+-- sms：短信作业（Applications.SMS.Job），由站点的调度器每 10 秒运行一次；Applications.SMS2 的短信猫
 INSERT INTO [dbo].[Basic_JobSchedulers] ([Code], [Name], [PreviousFireTime], [JobType], [JobParamater], [TriggerType], [TriggerParamater], [Valid]) VALUES ('SMS', N'短信作业', NULL, 'Applications.SMS.Job, JALSALIA.Site', '', 'Basic_JobSchedulers.CronTrigger, JALSALIA.Site', '{"cronExpression":"0/10 * * * * ?"}', 1);
 CREATE TABLE [dbo].[OutBox] (
     [ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -952,7 +952,7 @@ CREATE TABLE [dbo].[TXL] (
     [mbno] NVarChar(50) NULL
 );
 
--- info: archives center (公文中心), red heads; the root directories of the information and archives centers
+-- info：公文中心、红头；信息中心与公文中心的根目录
 CREATE TABLE [dbo].[App_Archives_Directory] (
     [ID] UniqueIdentifier NOT NULL,
     [ParentID] VarChar(MAX) NOT NULL,
@@ -1012,15 +1012,15 @@ CREATE TABLE [dbo].[App_RedHead] (
     [comment] VarChar(8000) NULL
 )
 GO
--- each center's root directory, open to everyone (empty permission lists) until its managers are set
+-- 各中心的根目录，在设置其管理者之前对所有人开放（权限列表为空）
 INSERT INTO [dbo].[App_Info_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a1', '', '信息中心', 'InfoCenter', '', '', '', '', 1)
 GO
 INSERT INTO [dbo].[App_Archives_Directory] ([ID], [ParentID], [Title], [Code], [ChildDirAppend], [DirManage], [DirRead], [DocRelease], [Taxis]) VALUES ('00000000-0000-0000-0000-0000000000a2', '', '公文中心', 'ArchivesCenter', '', '', '', '', 1)
 GO
 
--- info: assets, through OLE DB (Conn): asset parameters and types (trees by parentid), devices and their mend, part
--- change, transfer, disposal and depreciation logs; t10, the dictionary that the device lists read (f1 the item, f2
--- ending in its parent's f1, f3 the name, f5 the value, f7 the order)
+-- info：资产，经 OLE DB（Conn）：资产参数与类型（按 parentid 成树），设备及其维修、配件
+-- 更换、转移、处置与折旧记录；t10，设备列表所读的字典（f1 为项，f2
+-- 以其父项的 f1 结尾，f3 为名称，f5 为值，f7 为次序）
 CREATE TABLE dbo.app_assets_parameter (
     id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     parametername nvarchar(100) NULL,
@@ -1113,7 +1113,7 @@ CREATE TABLE dbo.t10 (
     f7 int NULL
 );
 
--- mail (Applications.EMail): members' SMTP servers and mailbox sizes, drafts, sent mails, received mails and their recipients
+-- 邮件（Applications.EMail）：成员的 SMTP 服务器与邮箱容量、草稿、已发邮件、收到的邮件及其收件人
 CREATE TABLE [dbo].[App_Mail_Server] (
     [ID] uniqueidentifier NOT NULL PRIMARY KEY,
     [MemberID] uniqueidentifier NOT NULL,
@@ -1173,7 +1173,7 @@ CREATE TABLE [dbo].[App_Mail_Index] (
     PRIMARY KEY ([InceptMember], [MailID])
 );
 
--- workflow: consigns
+-- 工作流：委托
 CREATE TABLE [dbo].[Basic_WfConsign] (
     [Id] uniqueidentifier NOT NULL PRIMARY KEY,
     [Consigner] uniqueidentifier NOT NULL,
@@ -1182,8 +1182,8 @@ CREATE TABLE [dbo].[Basic_WfConsign] (
     [EndDatetime] datetime NOT NULL
 );
 
--- ds: the tables of the sample datasheet project (web/DatasheetManage/Project/Sample.xml), whose generated pages open
--- JALSALIAApplicationConnectionString(OleDb); the provinces and cities its select and checkbox fields look up; the root department of its tree
+-- ds：示例数据表项目（web/DatasheetManage/Project/Sample.xml）的表，其生成的页面打开
+-- JALSALIAApplicationConnectionString(OleDb)；其下拉框与多选框字段所查的省份与城市；其树形表的根部门
 CREATE TABLE dbo.Province (
     ProvinceID int NOT NULL PRIMARY KEY,
     ProvinceName nvarchar(50) NOT NULL

@@ -10,7 +10,7 @@ using Xunit;
 
 public class CommonTests
 {
-    // a node that records which save step Update() took
+    // 记录 Update() 执行了哪一步保存的节点
     class Step : LinkedNode
     {
         public readonly List<string> Calls = new List<string>();

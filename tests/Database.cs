@@ -3,12 +3,12 @@ using System.Configuration;
 using System.IO;
 using System.Reflection;
 
-// the tests share one database: run them one at a time
+// 各测试共用一个数据库：逐个运行
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the SQL Server stand-in (stubs/SqlServer) once, in-process, with a fresh database from db/schema.sql,
-/// and points the site's connection strings at it
+/// 在本进程内启动一次 SQL Server 替代品（stubs/SqlServer），数据库由 db/schema.sql 新建，
+/// 并将站点的连接字符串指向它
 /// </summary>
 public static class TestDatabase
 {
@@ -22,14 +22,14 @@ public static class TestDatabase
         {
             if (_server != null)
             {
-                // System.Web takes the configuration over when a test makes a request: the test's own is given back
+                // 测试发出请求时 System.Web 接管配置：交还测试自己的配置
                 bool taken;
                 try { taken = ConfigurationManager.AppSettings["FileSavePath"] == null; }
                 catch (Exception) { taken = true; }
                 if (taken)
                     typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
                         Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-                // also where a test gave back a configuration read before the database was pointed at
+                // 测试交还的配置若读于数据库指向之前，也在此重新指向
                 Point("JALSALIAApplicationConnectionString", _connection);
                 Point("JALSALIAConnectionString", _connection);
                 Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + _connection);

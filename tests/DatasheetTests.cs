@@ -12,7 +12,7 @@ using Xunit;
 
 public class DatasheetTests : IDisposable
 {
-    // System.Web takes the configuration over when a request is first made: the other tests read the test's own again
+    // 首次发出请求时 System.Web 接管配置：其后的测试重新用测试自己的配置
     static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
     static readonly object testConfig;
 
@@ -27,7 +27,7 @@ public class DatasheetTests : IDisposable
         configSystem.SetValue(null, testConfig);
     }
 
-    // the generators keep their state in the session of the current request
+    // 生成器将其状态保存在当前请求的会话中
     static void Session()
     {
         HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
@@ -42,7 +42,7 @@ public class DatasheetTests : IDisposable
         return folder;
     }
 
-    // the site's sample project, changed by the test
+    // 站点的示例项目，供测试修改
     internal static XmlDocument Sample()
     {
         string root = Path.GetDirectoryName(new Uri(typeof(DatasheetTests).Assembly.CodeBase).LocalPath);
@@ -52,7 +52,7 @@ public class DatasheetTests : IDisposable
         return xml;
     }
 
-    // generates the project; returns the written files
+    // 生成项目；返回所写的文件
     static string[] Generate(XmlDocument project, out string log)
     {
         Session();
@@ -63,7 +63,7 @@ public class DatasheetTests : IDisposable
         return Linked(Path.Combine(folder, "out"));
     }
 
-    // the files of a generated project, after checking that every page a file links to was written under that name
+    // 生成项目的文件，先检查各文件所链接的页面都已以该名称写出
     internal static string[] Linked(string folder)
     {
         string[] files = Directory.GetFiles(folder).Select(Path.GetFileName).ToArray();
@@ -79,7 +79,7 @@ public class DatasheetTests : IDisposable
         XmlElement customer = (XmlElement)project.SelectSingleNode("//Table[@TblName='Customer']");
         customer.SetAttribute("TblAdd", "0");
         customer.SetAttribute("TblDelete", "0");
-        // a tree table under a master is listed with expandable rows, and the master's detail page expands it
+        // 主表下的树形表以可展开的行列出，主表的明细页将其展开
         XmlElement dept = (XmlElement)project.SelectSingleNode("//Table[@TblName='Dept']");
         dept.SetAttribute("TblMasterTbl", "Orders");
         dept.SetAttribute("TblMasterFld", "OrderID");
@@ -104,7 +104,7 @@ public class DatasheetTests : IDisposable
         string script = ScriptSegment.GetLoadClientScript(table, province, table.SelectSingleNode("Field[@FldName='City']"), 1);
         Assert.Contains("\tfor (var i = 0;i < controls.length;i++)\r\n\t{\r\n", script);
         Assert.EndsWith("\t}\r\n\tCustomer_Province_onchange(values);\r\n", script);
-        // a page size that is not a number pages by 10
+        // 页大小不是数字时每页 10 条
         string head = NavigatorTool.CreateNavigatorHead("Customer", "rs_Customer", "Customer", "many", 0);
         Assert.Contains("string back_page = \"Customer_List.aspx\";", head);
         Assert.Contains("Record = string.IsNullOrEmpty(Request[\"Customer_pagesize\"]) ? 10 :", head);
@@ -175,7 +175,7 @@ public class DatasheetTests : IDisposable
 }
 
 /// <summary>
-/// A datasheet project generated through the site's start page (DatasheetManage/Create_Project.aspx), its save handlers run
+/// 经站点的开始页面（DatasheetManage/Create_Project.aspx）生成的数据表项目，并运行其保存处理程序
 /// </summary>
 public class DatasheetSiteTests : IClassFixture<OrgSite>
 {
@@ -201,8 +201,8 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
     [Fact]
     public void H1_a_project_generated_through_the_start_page_saves_through_its_handlers_and_its_pages_declare_what_they_read()
     {
-        // the sample (a tree table, a checkbox field, a master-detail pair), with the tree table the master of Orders,
-        // a checkbox of dictionary items in Orders and a tree over the customers (CustomerTree, its table made here)
+        // 示例项目（树形表、多选框字段、主从表），其树形表作为 Orders 的主表，
+        // Orders 中一个字典项的多选框，以及客户上的树（CustomerTree，其表在此新建）
         XmlDocument project = DatasheetTests.Sample();
         XmlNode database = project.SelectSingleNode("//DataBase");
         XmlElement orders = (XmlElement)database.SelectSingleNode("Table[@TblName='Orders']");
@@ -223,7 +223,7 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             new System.Net.WebClient().DownloadString(_Site.Url + "DatasheetManage/Create_Project.aspx?project=Project/H1.xml&path=Project/H1");
             Assert.Subset(DatasheetTests.Linked(folder).ToHashSet(), new[] { "Dept_Tree.aspx", "Dept_Tree_Expand.ashx", "Dept_Main.aspx", "Dept_View.aspx", "Dept_Orders_List.aspx",
                 "Orders_OrderItem_List.aspx", "CustomerTree_Tree.aspx", "Customer_Main.aspx", "Customer_Edit.aspx", "Customer_Edit_Save.ashx" }.ToHashSet());
-            // the tree table's handlers, and the node table's of the tree over it, write through ADODB and go back with the key
+            // 树形表的处理程序，及其上的树的节点表的处理程序，经 ADODB 写入并带键返回
             string added = Post("Dept_AddNew_Save.ashx", "Dept_ParentID", "1", "Dept_DeptName", "销售部", "Dept_back_page", "Dept_Main.aspx");
             object dept = Scalar("SELECT DeptID FROM dbo.Dept WHERE ParentID = 1 AND DeptName = N'销售部'");
             Assert.Contains("location.href=\"Dept_Main.aspx?Dept_DeptID=" + dept + "&", added);
@@ -235,7 +235,7 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             Post("Customer_Edit_Save.ashx", "Customer_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID", customer.ToString(),
                 "CustomerTree_ParentID", "0", "Customer_Name", "乙公司", "Customer_Cities", "3", "Customer_back_page", "Customer_Main.aspx");
             Assert.Equal("乙公司,3", Scalar("SELECT Name + ',' + Cities FROM dbo.Customer WHERE CustomerID = " + customer));
-            // the pages that open OLE DB themselves, read as code: each variable they read is declared, each script closed
+            // 自行打开 OLE DB 的页面，作为代码读取：所读的变量都已声明，script 都已闭合
             Func<string, string> page = name => File.ReadAllText(Path.Combine(folder, name));
             Assert.Contains("string Customer_Cities_list = \"\";", page("Customer_List.aspx"));
             Assert.DoesNotMatch(@"rs_\d+\.Close\(\)", page("Customer_List.aspx"));

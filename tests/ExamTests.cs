@@ -24,7 +24,7 @@ public class ExamTests : IDisposable
         HttpContext.Current = null;
     }
 
-    // the expressions of the value segments (helper.ComputeConvertValue): a null method leaves the value unchanged
+    // 数值段的表达式（helper.ComputeConvertValue）：方法为 null 时值不变
     [Fact]
     public void E1_Segment_expressions_give_doubles_and_compile_without_usings()
     {
@@ -43,7 +43,7 @@ public class ExamTests : IDisposable
         return id;
     }
 
-    // model R with the children A (with the leaf A1) and B; a task template on A
+    // 模型 R，其子项为 A（含叶子 A1）与 B；A 上有任务模板
     [Fact]
     public void E8_A_model_tree_is_copied_and_found_from_a_leaf()
     {
@@ -73,7 +73,7 @@ public class ExamTests : IDisposable
         Assert.Empty(EModelHelper.CopyExamineNode(Guid.NewGuid()));
     }
 
-    // a statement on the site's database, its first value back
+    // 在站点数据库上执行一条语句，返回第一个值
     static object Sql(string sql, params object[] args)
     {
         using (SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
@@ -83,7 +83,7 @@ public class ExamTests : IDisposable
         }
     }
 
-    // an examination page of the site
+    // 站点的考核页面
     class ExamPage : MyPage
     {
         public DataTable Query(string sql) { return RunQuery(sql); }
@@ -94,7 +94,7 @@ public class ExamTests : IDisposable
     [Fact]
     public void E9_Pages_insert_a_row_back_with_its_identity_update_it_by_key_and_read_it()
     {
-        // made without Page's constructor, which reads a web configuration that no web host gives here
+        // 不经 Page 的构造函数创建：它读取 Web 配置，而此处没有 Web 宿主提供
         ExamPage page = (ExamPage)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ExamPage));
         int id = Convert.ToInt32(page.Insert("app_examine_handcraft_model", new List<DataItem> { new DataItem("name", "互评"), new DataItem("link_relation", 1) }, "id"));
         page.Update("app_examine_handcraft_model", new List<DataItem> { new DataItem("memo", "年度"), new DataItem("designer_datetime", new DateTime(2024, 5, 1)) }, new List<DataItem> { new DataItem("id", id) });
@@ -102,20 +102,20 @@ public class ExamTests : IDisposable
         Assert.Equal("互评:年度:2024-05-01:True", row["name"] + ":" + row["memo"] + ":" + ((DateTime)row["designer_datetime"]).ToString("yyyy-MM-dd") + ":" + row["link_relation"]);
     }
 
-    // a row of an examination table, its id back (null as NULL, text as N'...')
+    // 考核表的一行，返回其 id（null 为 NULL，文本为 N'...'）
     static int Row(string table, string columns, params object[] values)
     {
         return Convert.ToInt32(Sql("insert into " + table + " (" + columns + ") values (" + string.Join(", ", values.Select(v => v == null ? "null" : v is string ? "N'" + v + "'" : Convert.ToString(v is bool ? ((bool)v ? 1 : 0) : v, System.Globalization.CultureInfo.InvariantCulture))) + "); select scope_identity()"));
     }
 
-    // the root of the model tree, under which every model hangs (the first model made makes it)
+    // 模型树的根，所有模型都挂在其下（由第一个创建的模型创建）
     static int Root()
     {
         object root = Sql("select top 1 parent from app_examine_model_bom where parent not in (select child from app_examine_model_bom)");
         return root == null ? Row("app_examine_model", "name", "考核评价属性") : Convert.ToInt32(root);
     }
 
-    // a model under parent in the model tree (0: under the root), after the parent's other children
+    // 模型树中 parent 下的模型（0：根下），排在 parent 的其他子项之后
     static int Model(int parent, string operater, double scale, string columns, params object[] values)
     {
         if (parent == 0) parent = Root();
@@ -124,7 +124,7 @@ public class ExamTests : IDisposable
         return id;
     }
 
-    // a department under a parent (null: the root) with a station of the given persons
+    // parent 下的部门（null：根），含由给出的人员组成的岗位
     static Dept Department(Dept parent, string name, params string[] persons)
     {
         Dept dept = new Dept() { Name = name };
@@ -135,7 +135,7 @@ public class ExamTests : IDisposable
         return dept;
     }
 
-    // the request of a member's session, which CreateFlow executes the first task as
+    // 成员会话的请求，CreateFlow 以其身份执行第一个任务
     static void Session(Guid memid)
     {
         HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new System.IO.StringWriter()));
@@ -145,7 +145,7 @@ public class ExamTests : IDisposable
         TestDatabase.Start();
     }
 
-    // 年度考核 = 40% 出勤 (automatic) + 60% 互评 (manual: two items, the first with its highest and lowest scores dropped, the second at half)
+    // 年度考核 = 40% 出勤（自动）+ 60% 互评（手工：两项，第一项去掉最高分与最低分，第二项按一半计）
     [Fact]
     public void E2_The_score_of_an_instance_folds_its_model_tree_converts_it_and_is_kept()
     {
@@ -163,7 +163,7 @@ public class ExamTests : IDisposable
         foreach (int score in new[] { 70, 90, 100, 50 }) Row("app_examine_task_instance_model_details", "instance_model_id, value, handcraft_model_details_id", ib, score, hd1);
         Row("app_examine_task_instance_model_details", "instance_model_id, value, handcraft_model_details_id", ib, 80, hd2);
 
-        // 36 + 60% of (80 + 40) = 108, capped at 100
+        // 36 + (80 + 40) 的 60% = 108，以 100 为上限
         Assert.Equal(100, helper.GetTaskInstanceValue(instance));
         Assert.Equal("100:1", Sql("select value from app_examine_task_instance where id = {0}", instance) + ":" + Sql("select flow_completed from app_examine_task_instance where id = {0}", instance));
         Assert.Equal(new[] { 100.0, 90, 120 }, new[] { im, ia, ib }.Select(i => Convert.ToDouble(Sql("select value from app_examine_task_instance_model where id = {0}", i))));
@@ -178,13 +178,13 @@ public class ExamTests : IDisposable
         int m = Model(0, "+", 100, "name, value_compute_model_id", "等级考核", vc), plain = Model(0, "+", 100, "name", "原值");
         Assert.Equal(0, helper.ComputeConvertValue(m, 59.5));
         Assert.Equal(60.5, helper.ComputeConvertValue(m, 60));
-        // an expression that does not compile, no segment, no value-compute model
+        // 不能编译的表达式、无数值段、无值计算模型
         Assert.Equal(85, helper.ComputeConvertValue(m, 85));
         Assert.Equal(100, helper.ComputeConvertValue(m, 100));
         Assert.Equal(59.5, helper.ComputeConvertValue(plain, 59.5));
     }
 
-    // children in sequence: + 50% of 80, * 2, - 30, / 50% of 10; a manual leaf not yet scored leaves its parent open
+    // 子项依次计算：+ 80 的 50%，* 2，- 30，/ 10 的 50%；未评分的手工叶子使其父项未完成
     [Fact]
     public void E2_Children_fold_in_sequence_with_their_operators_and_an_unscored_leaf_leaves_the_score_open()
     {
@@ -217,7 +217,7 @@ public class ExamTests : IDisposable
         Assert.Equal(2.5, helper.ComputeAutoValue(Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, Root(), m)));
     }
 
-    // an unknown connection name, a query without rows or without a value column: no value
+    // 未知的连接名、无行或无值列的查询：无值
     [Fact]
     public void E3_A_query_that_gives_no_value_gives_NaN()
     {
@@ -231,7 +231,7 @@ public class ExamTests : IDisposable
         Assert.True(double.IsNaN(helper.ComputeAutoValue(-1)));
     }
 
-    // the instances of a task run, "member:plan_member" each
+    // 一次任务运行的实例，各为 "member:plan_member"
     static string[] Instances(Guid number)
     {
         return helper.RunQuery("select member, plan_member from app_examine_task_instance where instance_number = '" + number + "' order by id").Rows.Cast<DataRow>().Select(r => r["member"] + ":" + r["plan_member"]).ToArray();
@@ -255,7 +255,7 @@ public class ExamTests : IDisposable
         }
     }
 
-    // several members: one instance each; a department expanded by department: one per child department; a virtual task: one without member
+    // 多个成员：每人一个实例；按部门展开的部门：每个子部门一个；虚拟任务：一个无成员的实例
     [Fact]
     public void E4_Instances_follow_the_task_type_and_how_its_members_expand()
     {
@@ -291,7 +291,7 @@ public class ExamTests : IDisposable
         DataTable map = helper.RunQuery("select handcraft_model_details_id, flow_id, step_id from app_examine_task_instance_workflow_map where instance_id = " + instance + " order by id");
         Flow flow = FlowFactory.Instance().Load((string)map.Rows[0]["flow_id"]);
         Assert.Equal(topic, flow.Name);
-        // started, chained 发起考核 > 考核1 > 考核2, each scoring step with its handlers and the buttons to save and send the scores
+        // 已启动，依次为 发起考核 > 考核1 > 考核2，每个评分步骤带其处理人及保存、发送评分的按钮
         HandcraftStep first = (HandcraftStep)flow.FirstStep, one = (HandcraftStep)first.Nexts.Single().Next, two = (HandcraftStep)one.Nexts.Single().Next;
         Assert.Equal("发起考核:考核1:考核2", first.Name + ":" + one.Name + ":" + two.Name);
         Assert.Equal(new[] { d1 + ":" + one.Id, d2 + ":" + two.Id }, map.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[2]));
@@ -301,7 +301,7 @@ public class ExamTests : IDisposable
         Assert.Equal(topic + ":" + admin, Sql("select i.Name + ':' + cast(t.ReceiveUser as varchar(36)) from Basic_WfFlowInstance i, Basic_WfTask t where t.FlowInstanceId = i.Id and i.Id = '{0}' and t.StepId = '{1}'", instance.ToGuid(), first.Id));
     }
 
-    // persons of two departments in one merged run: one flow per department, whose scorers are that department's people
+    // 一次合并运行中两个部门的人员：每个部门一个流程，其评分人为该部门的人员
     [Fact]
     public void E5_A_merged_run_gets_one_flow_per_department_of_its_instances()
     {
@@ -326,7 +326,7 @@ public class ExamTests : IDisposable
         }
     }
 
-    // the values of a data set's rows, joined by ':' each
+    // 数据集各行的值，每行以 ':' 连接
     static string[] Rows(DataSet data, params string[] columns)
     {
         return data.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(":", columns.Select(c => Convert.ToString(r[c], System.Globalization.CultureInfo.InvariantCulture)))).ToArray();
@@ -350,7 +350,7 @@ public class ExamTests : IDisposable
         model_body.insert_child_model_body(parent, speed, 40.5, "-");
         model_body.update_child_model_body(parent, speed, null, 40, "+");
         Assert.Equal(new[] { "质量:60:+:1", "效率:40:+:2" }, Rows(model_body.get_all_child_model_bodys(parent), "name", "scale", "operater", "sequence"));
-        // the pages list the models under the root with their value-compute model, and the leaves
+        // 页面列出根下的模型及其值计算模型，以及叶子
         Assert.Contains("绩效:百分制", Rows(model_body.get_all_model_bodys(), "name", "value_compute_model_name"));
         Assert.DoesNotContain(Root().ToString(), Rows(model_body.get_all_model_bodys(), "id"));
         Assert.Equal(new[] { quality.ToString(), speed.ToString() }, Rows(model_body.get_all_model_bodys1(), "id").Where(p => p == quality.ToString() || p == speed.ToString() || p == parent.ToString()));

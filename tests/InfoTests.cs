@@ -18,7 +18,7 @@ using Document = Applications.InfoCenter.Document;
 
 public class InfoTests : IDisposable
 {
-    // System.Web takes the configuration over when a request is made: the test's own is put back at once
+    // 发出请求时 System.Web 接管配置：立即放回测试自己的配置
     static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
     static readonly object testConfig;
     static readonly Guid InfoRoot = new Guid("00000000-0000-0000-0000-0000000000a1"), ArchivesRoot = new Guid("00000000-0000-0000-0000-0000000000a2");
@@ -28,7 +28,7 @@ public class InfoTests : IDisposable
         TestDatabase.Start();
         testConfig = configSystem.GetValue(null);
         if (testConfig.GetType().Name == "ClientConfigurationSystem") return;
-        // a test before left System.Web's configuration: read the test's own again, with the database's connection strings
+        // 之前的测试留下了 System.Web 的配置：重新读取测试自己的配置，带上数据库的连接字符串
         ConnectionStringSettings[] database = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
         testConfig = Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
         configSystem.SetValue(null, testConfig);
@@ -51,7 +51,7 @@ public class InfoTests : IDisposable
         configSystem.SetValue(null, testConfig);
     }
 
-    // a request of its own, from this machine, for the user (logged in when given)
+    // 本测试自己的请求，来自本机，给出用户时以其登录
     static void Request(Personnel user)
     {
         HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("/", Path.GetTempPath(), "", "", TextWriter.Null));
@@ -61,7 +61,7 @@ public class InfoTests : IDisposable
         if (user != null) JALSALIA.OnLineUsers.Instance.UserIn(new OnLineUser(user));
     }
 
-    // a user in a station of a new department under the root, in the member caches
+    // 根下新部门的岗位中的用户，已加入成员缓存
     static Personnel User(string name)
     {
         Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept { Name = name + "部" };
@@ -97,7 +97,7 @@ public class InfoTests : IDisposable
         return users.Select(u => u.ID.ToString()).ToArray();
     }
 
-    // a temporary folder of the file store, by its site-relative path, holding the file
+    // 文件存储中的临时文件夹（按站点相对路径），内有该文件
     static string Folder(string file)
     {
         string folder = Share.IO.GetNewTempRelativePath("info");
@@ -336,7 +336,7 @@ public class InfoTests : IDisposable
         Assert.Equal(1, devices.AddNewDisposal(id, "100", "2023-01-01", "老化", "王五", "变卖", ""));
         Assert.Equal(1, devices.AddNewDeduct(id, "50.5", "2022-12-31", "年度折旧", "王五", ""));
         Assert.Equal(new DateTime(2020, 1, 2), Scalar("SELECT BuyDate FROM app_assets_device WHERE id = " + id));
-        // an empty fee is none
+        // 费用为空即无费用
         Assert.Equal(0m, Convert.ToDecimal(Scalar("SELECT mendfee FROM app_assets_mendlog WHERE deviceid = " + id)));
         Assert.Equal(150.5m, Convert.ToDecimal(Scalar("SELECT d.Disposal_Residuals + c.Deduct_Money FROM app_assets_Disposal d, App_Assets_Deduct c WHERE d.Device_ID = " + id + " AND c.Device_ID = " + id)));
     }

@@ -28,7 +28,7 @@ public class JobSchedulerTests
     public void D9_simple_trigger_runs_the_job_once_with_its_code_and_paramater()
     {
         var scheduler = new Scheduler();
-        // a trigger without parameters is the simple trigger: it fires once, now
+        // 无参数的触发器即简单触发器：立即运行一次
         scheduler.ScheduleJob("D9-simple", typeof(Probe), "p=1", new Basic_JobSchedulers.CronTrigger().ToITrigger());
         JobExecutionContext run = null;
         for (int i = 0; i < 100 && !Probe.Runs.TryGetValue("D9-simple", out run); i++) Thread.Sleep(50);
@@ -82,7 +82,7 @@ public class JobSchedulerTests
     [Fact]
     public void D9_registered_job_runs_its_failure_is_logged_and_PreviousFireTime_is_stored()
     {
-        // one connection, opened before the job runs, reads what the job stores
+        // 在作业运行前打开的同一个连接，读取作业所存的内容
         using (var connection = Open())
         {
             Basic_JobSchedulers.JobSchedulers.InsertJob(new Basic_JobSchedulers.JobDetail("D9-registry")
@@ -94,7 +94,7 @@ public class JobSchedulerTests
             for (int i = 0; i < 100 && (stored = Scalar(connection, "SELECT PreviousFireTime FROM Basic_JobSchedulers WHERE Code = 'D9-registry'")) is DBNull; i++) Thread.Sleep(50);
             Assert.Equal(1, Failing.Runs);
             Assert.True((DateTime.Now - (DateTime)stored).TotalSeconds < 10);
-            // the datetime column keeps the fire time to 1/300 s
+            // datetime 列保存的运行时间精确到 1/300 秒
             Assert.True(Math.Abs(((DateTime)stored - Basic_JobSchedulers.JobSchedulers.GetJob("D9-registry").PreviousFireTime.Value).TotalMilliseconds) < 5);
             Assert.Equal(1, Scalar(connection, "SELECT COUNT(*) FROM JALSALIA_EventLog WHERE Opcode = 'D9 registry' AND Data LIKE '%D9 p=2%'"));
             Basic_JobSchedulers.JobSchedulers.DeleteJob("D9-registry");

@@ -14,7 +14,7 @@ public class MailTests
         TestDatabase.Start();
     }
 
-    // a person on a new station of a new department, in the member cache
+    // 新部门新岗位上的人员，已加入成员缓存
     static Personnel Person(string name)
     {
         Dept dept = new Dept() { Name = name + "部" };
@@ -63,8 +63,8 @@ public class MailTests
 }
 
 /// <summary>
-/// The site (OrgSite) with the SMTP stand-in (Debian's aiosmtpd, keeping each message in a Maildir) on Web.config's
-/// mail port, and three people of one station: a sender and two recipients, each logged in
+/// 站点（OrgSite），带 Web.config 邮件端口上的 SMTP 替代品（Debian 的 aiosmtpd，每封邮件存入 Maildir），
+/// 及同一岗位的三个人：一个发件人与两个收件人，均已登录
 /// </summary>
 public class MailSite : IDisposable
 {
@@ -87,7 +87,7 @@ public class MailSite : IDisposable
         Sender = User(admin, station, "周发", SenderSession);
         First = User(admin, station, "吴收", FirstSession);
         Second = User(admin, station, "郑收", SecondSession);
-        // the SMTP stand-in is up once it takes a connection
+        // SMTP 替代品接受连接即已启动
         for (int i = 0; i < 50; i++)
         {
             try { new System.Net.Sockets.TcpClient("127.0.0.1", 2525).Close(); break; }
@@ -105,7 +105,7 @@ public class MailSite : IDisposable
         return id;
     }
 
-    // a form posted to a page of the site in a session (its cookies); an error page is answered too
+    // 在会话（其 Cookie）中向站点页面提交表单；错误页面也照样返回
     public string Post(System.Net.CookieContainer session, string page, params string[] form)
     {
         System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site + page);
@@ -127,7 +127,7 @@ public class MailSite : IDisposable
         return new System.Data.SqlClient.SqlCommand(sql, Db).ExecuteScalar();
     }
 
-    // a file put into the file store, at its path relative to the store
+    // 放入文件存储的文件，返回其相对于存储的路径
     public string Upload(string folder, string name, string text)
     {
         string relative = "/Temp/" + Guid.NewGuid().ToString("N") + "/" + folder + "/";
@@ -237,7 +237,7 @@ public class MailSiteTests : IClassFixture<MailSite>
         site.Sql("INSERT INTO dbo.App_Mail_Server (ID, MemberID, SMTPServer, MailAddress, UserName, Password, IsValid) VALUES (NEWID(), '" + Admin + "', 'localhost', 'admin@example.org', 'admin', 'pw', 1)");
         string path = site.Upload("Image", "logo.png", "PNG logo").Replace("Image/", "");
         Assert.Equal("", Mail(admin, "action", "SendInternetMail", "to", "wu@example.org", "body", "<img src=\"" + path + "image/logo.png\">", "title", "Logo", "exigence", "3", "path", path));
-        // the one message of this test (the other D6 test counts the messages)
+        // 本测试的那一封邮件（另一个 D6 测试统计邮件数）
         string file = Directory.GetFiles(Path.Combine(site.Maildir, "new")).Single(f => File.ReadAllText(f).Contains("Subject: Logo"));
         string message = File.ReadAllText(file);
         File.Delete(file);

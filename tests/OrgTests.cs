@@ -18,14 +18,14 @@ public class OrgTests
         TestDatabase.Start();
         if (ConfigurationManager.AppSettings["PersonnelMemberApplication"] == null)
         {
-            // a test that made a request left the web configuration in place: take the tests' own again, with the database's connection strings
+            // 发出过请求的测试留下了 Web 配置：重新取测试自己的配置，带上数据库的连接字符串
             ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
             typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
                 .SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             MethodInfo point = typeof(TestDatabase).GetMethod("Point", BindingFlags.Static | BindingFlags.NonPublic);
             foreach (ConnectionStringSettings c in site.Where(c => c.Name.StartsWith("JALSALIA"))) point.Invoke(null, new object[] { c.Name, c.ConnectionString });
         }
-        // the member and member-application caches, as the site's start builds them
+        // 成员与成员应用的缓存，同站点启动时所建
         JALSALIA.Extensions.MemberApplication.Initialize = true;
     }
 
@@ -216,7 +216,7 @@ public class OrgTests
         string relative = Share.IO.GetAccessoryRelativePath(new DateTime(2026, 1, 2), "doc", "7");
         Assert.Equal("/Accessories/20260102/doc/7/", relative);
         Assert.Equal(relative, Share.IO.GetRelativePath(Share.IO.GetAbsolutePath(relative)));
-        // a site-relative path stays one, whatever this disk holds at its name: it may not leave the file store
+        // 站点相对路径始终是站点相对路径，无论本机磁盘上同名处有什么：不得离开文件存储
         Assert.Throws<ArgumentException>(() => Share.IO.GetAbsolutePath("/../../../etc"));
     }
 
@@ -276,7 +276,7 @@ public class OrgTests
         a.InsertPersonnel(p);
         b.InsertPersonnel(p);
         Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
-        // the administrator's request (the tests' configuration kept): each change is logged with its address and user
+        // 管理员的请求（保留测试的配置）：每次变更都连同其地址与用户记入日志
         FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
         object testConfig = configSystem.GetValue(null);
         System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://localhost/", ""), new System.Web.HttpResponse(TextWriter.Null));
@@ -297,7 +297,7 @@ public class OrgTests
         {
             Member.OnUpdate -= handler;
             System.Web.HttpContext.Current = null;
-            // the log of the members' changes as a fresh database has it (B7 reads its own entry back)
+            // 成员变更日志恢复为新数据库的样子（B7 读回其自己的记录）
             Sql("DELETE FROM dbo.JALSALIA_EventLog WHERE Title = N'成员管理'");
         }
         var users = (Parse.SetPersonnelForStation)parsed[0];
@@ -309,7 +309,7 @@ public class OrgTests
 }
 
 /// <summary>
-/// The site (its start done) on a fresh database of web/Web.config
+/// 站点（已完成启动），使用 web/Web.config 的新数据库
 /// </summary>
 public class OrgSite : IDisposable
 {
@@ -323,7 +323,7 @@ public class OrgSite : IDisposable
         string top = Directory.GetCurrentDirectory();
         while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
-        // the port may still be held a moment by the last site's database
+        // 端口可能仍被上一个站点的数据库占用片刻
         for (int i = 0; ; i++)
         {
             try { _Database.Start(14330, Path.Combine(top, "db/schema.sql"), null); break; }
@@ -348,7 +348,7 @@ public class OrgSite : IDisposable
         _Host.Kill();
         _Host.WaitForExit();
         _Database.Stop();
-        // the next site's database takes the port once it is free
+        // 端口空闲后，下一个站点的数据库才能占用
         for (int i = 0; i < 50; i++)
         {
             System.Net.Sockets.TcpListener port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 14330);
@@ -423,7 +423,7 @@ public class OrgSiteTests : IClassFixture<OrgSite>
         Post(admin, site + "Login.ashx", "UserName", "admin", "Password", "admin");
         string station = Post(admin, manage, "action", "InsertStation", "strName", "收发员", "strDescription", "", "iParentDeptID", Root);
         string id = Post(admin, manage, "action", "InsertUser", "strName", "周九", "strUserName", "zhoujiu", "strPassword", "1", "bFrozen", "False", "iStationID", station);
-        // written to the table, so that nothing of the site has used the notices since its start
+        // 直接写入表中：站点启动以来没有任何部分用过这些通知
         Scalar(_Site.Db, "INSERT INTO dbo.Basic_Message (ID, Title, UserID, ValidTime, DisabledTime) VALUES (NEWID(), N'待办任务', '" + id + "', '2026-01-01 00:00:00', '9999-12-31 00:00:00')");
         Assert.Equal("True", Post(admin, manage, "action", "DeleteUser", "iMemberID", id));
         Assert.Equal(0, Scalar(_Site.Db, "SELECT COUNT(*) FROM dbo.Basic_Message WHERE UserID = '" + id + "'"));

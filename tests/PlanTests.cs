@@ -34,7 +34,7 @@ public class PlanTests
         return Convert.ToInt32(Sql("select count(*) from " + sql));
     }
 
-    // stores the code that CalculatorHelper generates for a kind from its settings, e.g. "fValue", "2"
+    // 保存 CalculatorHelper 按设置为某种类生成的代码，如 "fValue", "2"
     static Guid StoreModel(int kind, params string[] settings)
     {
         XElement element = new XElement("model");
@@ -57,7 +57,7 @@ public class PlanTests
         return t;
     }
 
-    // a handler row of the task, loaded as the task's handlers are
+    // 任务的一个处理人行，按任务处理人的方式加载
     static DisposeMember Handler(Task task, Guid member)
     {
         Sql("insert into App_Plan_Dispose_Member (id, task_id, member, work_scale, content, memo) values (newid(), '" + task.Id + "', '" + member + "', 0, '', '')");
@@ -73,7 +73,7 @@ public class PlanTests
         CycleFactory.Instance().Items.Clear();
     }
 
-    // a cycle task of a stored cycle; its handlers' rows are loaded as a cycle task's handlers are
+    // 已保存周期的周期任务；其处理人行按周期任务处理人的方式加载
     static CycleTask Cycle(Task task, double start, double end, StatusType status, params int[] workAndComplete)
     {
         Guid cycle = Guid.NewGuid();
@@ -108,7 +108,7 @@ public class PlanTests
         Sql("insert into E_Task_Details (ID, Task_ID, Child_Model_ID, [Value]) values (newid(), '" + month + "', '" + sameCode + "', 70)");
         Dictionary<string, object> env = new Dictionary<string, object>() { { "examineObject", member }, { "examineModelID", item.ToString() }, { "startDate", "2026-01-01" }, { "endDate", "2026-01-31" }, { "taskID", task.ToString() } };
 
-        // kind 0 is the code as written; an interface beside the calculator is passed over
+        // 种类 0 即所写的代码；计算器旁的接口被跳过
         Assert.Equal(5, CalculatorHelper.Compute(StoreModel(0, "codeContent", "using System.Collections.Generic; using JALSALIA.Applications.Evaluation; public interface IOther { } public class Count : Calculator { public override double Compute(Dictionary<string, object> envParams) { return envParams.Count; } }"), env));
         Assert.Equal(-6, CalculatorHelper.Compute(StoreModel(1, "fValue", "2"), env));
         Assert.Equal(6, CalculatorHelper.Compute(StoreModel(2, "fValue", "2"), env));
@@ -130,8 +130,8 @@ public class PlanTests
 
         Guid model = StoreModel(0, "codeContent", "public class NoCalculator { public double Compute(System.Collections.Generic.Dictionary<string, object> envParams) { return 1; } }");
         Assert.Equal(0, CalculatorHelper.Compute(model, null));
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null)); // does not compile
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>())); // throws: no examineObject
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null)); // 不能编译
+        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>())); // 抛出异常：没有 examineObject
 
         Guid constant = StoreModel(6, "fValue", "1");
         Assert.Equal(1, CalculatorHelper.Compute(constant, null));
@@ -329,7 +329,7 @@ public class PlanTests
         HttpContext.Current.Session["memid"] = user.ID;
         try
         {
-            // with a request the configuration is the web one: give it the site's connection strings
+            // 有请求时配置为 Web 配置：给它站点的连接字符串
             ConnectionStringSettingsCollection web = ConfigurationManager.ConnectionStrings;
             typeof(ConfigurationElement).GetField("readOnly", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(web, false);
             foreach (ConnectionStringSettings item in site) if (web[item.Name] == null) web.Add(new ConnectionStringSettings(item.Name, item.ConnectionString, item.ProviderName));

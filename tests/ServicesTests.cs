@@ -120,7 +120,7 @@ public class ServicesTests
         Assert.Equal(sex.ToString(), sexItem.Attribute("ID").Value);
         Assert.Equal(new[] { "男", "女" }, sexItem.Elements("Item").Select(p => p.Attribute("Title").Value));
 
-        // added while the site runs: the insert event names the root as the parent
+        // 站点运行时添加：插入事件以根项为父项
         Execute("insert into JALSALIA_Dictionary(ID,ParentID,Code,Title,Value,Sort) values({0},{1},'nation','民族','',1)", Guid.NewGuid(), root.ID);
         JALSALIA.Extensions.Dictionary.OnInsertEventHandler(new JALSALIA.Extensions.Dictionary.InsertEventArgs(null, root));
         Assert.Equal(new[] { "nation", "sex" }, JALSALIA.Extensions.Dictionary.Items.Element("Item").Elements("Item").Select(p => p.Attribute("Code").Value));

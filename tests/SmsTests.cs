@@ -17,8 +17,8 @@ using JALSALIA.Workflow;
 using Xunit;
 
 /// <summary>
-/// The SMS gateway stand-in (stubs/SmsGateway) in this process, on port 14331: the proxy of tests/App.config and
-/// web/Web.config
+/// 本进程内的短信网关替代品（stubs/SmsGateway），端口 14331：即 tests/App.config 与
+/// web/Web.config 的代理
 /// </summary>
 public static class TestSmsGateway
 {
@@ -33,17 +33,17 @@ public static class TestSmsGateway
         Type gateway = Assembly.LoadFrom(Path.Combine(top, "stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe")).GetType("SmsGateway.Gateway");
         _gateway = Activator.CreateInstance(gateway, 14331);
         gateway.GetMethod("Start").Invoke(_gateway, null);
-        // tests/App.config's proxy, also when a test before left System.Web's configuration in place
+        // tests/App.config 的代理，之前的测试留下了 System.Web 的配置时也是
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:14331", true);
     }
 
-    /// <summary>the messages sent through the gateway to this phone</summary>
+    /// <summary>经网关发往此电话的短信</summary>
     public static XElement[] Sent(string phone)
     {
         return XElement.Parse(new WebClient().DownloadString("http://127.0.0.1:14331/sent")).Elements().Where(m => (string)m.Element("srctermid") == phone).ToArray();
     }
 
-    /// <summary>an incoming message from this phone replying to the message sent with this serial</summary>
+    /// <summary>此电话发来的短信，回复以此序号发出的短信</summary>
     public static void Reply(string phone, string serial, string text)
     {
         new WebClient { Encoding = System.Text.Encoding.UTF8 }.UploadString("http://127.0.0.1:14331/mo", "srctermid=" + phone + "&addSerialRev=" + serial + "&msgcontent=" + Uri.EscapeDataString(text));
@@ -53,17 +53,17 @@ public static class TestSmsGateway
 public class SmsTests
 {
     readonly SqlConnection _db;
-    // the reply task that always succeeds is internal to the site's assembly
+    // 总是成功的回复任务是站点程序集内部的（internal）
     static readonly Type TaskNone = typeof(Send).Assembly.GetType("Applications.SMS.TaskNone");
 
     public SmsTests()
     {
         TestDatabase.Start();
         TestSmsGateway.Start();
-        // the seeded SMS job runs in any process that loads the job registry: here the tests run the job
+        // 初始数据中的短信作业在任何加载作业注册表的进程中运行：此处由测试运行该作业
         Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
-        // once a test has used System.Web, this process reads ASP.NET's configuration, without tests/App.config's
-        // sections: the channel is then built by the site's handler from the same section
+        // 测试用过 System.Web 后，本进程读取 ASP.NET 的配置，其中没有 tests/App.config 的
+        // 节：此时通道由站点的处理程序按同一节构建
         if (Manage.channelInterface == null)
         {
             XmlDocument config = new XmlDocument();
@@ -79,7 +79,7 @@ public class SmsTests
         return new SqlCommand(string.Format(sql, args), _db).ExecuteScalar();
     }
 
-    /// <summary>a member's file (App_Member_User) with these numbers</summary>
+    /// <summary>带这些号码的成员档案（App_Member_User）</summary>
     Guid User(string moveTel, string tel)
     {
         Guid id = Guid.NewGuid();
@@ -99,7 +99,7 @@ public class SmsTests
         Guid sender = Guid.NewGuid(), receiver = User(" " + tel + " ", "010-1234");
         Assert.True(Send.Append(sender, receiver, "D1 会议通知"));
         Assert.Equal(tel, Scalar("SELECT ReceiverTel FROM APP_SMS_OutBox WHERE Receiver = '{0}' AND TaskID = '' AND Code = ''", receiver));
-        // a member with neither number, or no file: nothing is queued
+        // 两个号码都没有或没有档案的成员：不排队
         Assert.False(Send.Append(sender, User("", ""), "D1"));
         Assert.False(Send.Append(sender, Guid.NewGuid(), "D1"));
         Assert.Equal(1, Scalar("SELECT COUNT(*) FROM APP_SMS_OutBox WHERE Content LIKE 'D1%'"));
@@ -142,7 +142,7 @@ public class SmsTests
         new Applications.SMS.Job().Execute(null);
         Assert.Equal(new string('长', 71), (string)TestSmsGateway.Sent(tel).Single().Element("msgcontent"));
         Assert.Equal(2, Scalar("SELECT SplitCount FROM APP_SMS_SendedOutBox WHERE ReceiverTel = '{0}' AND TaskDescribe = ''", tel));
-        // the gateway's answer 107 (no number): the row goes to bad, with its task's describe; the task is dropped
+        // 网关回答 107（无号码）：该行转入 bad 表，带其任务的描述；任务被删除
         Assert.Equal(107, Scalar("SELECT [Return] FROM APP_SMS_BadOutBox WHERE Receiver = '{0}' AND TaskDescribe = 'D2 坏'", receiver));
         Assert.Equal(0, Scalar("SELECT COUNT(*) FROM APP_SMS_Task WHERE ID IN ('{0}', '{1}')", bad, expired));
         Assert.Equal(2, Scalar("SELECT COUNT(*) FROM APP_SMS_OutBox WHERE Receiver = '{0}'", receiver));
@@ -185,7 +185,7 @@ public class SmsSiteTests : IClassFixture<OrgSite>
     {
         _site = site;
         TestSmsGateway.Start();
-        // the tests' own scheduler is not to fetch the incoming messages that the site's job waits for
+        // 测试自己的调度器不得取走站点作业所等待的来信
         TestDatabase.Start();
         Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
     }
@@ -209,7 +209,7 @@ public class SmsSiteTests : IClassFixture<OrgSite>
         string tel = "13" + new Random().Next(100000000, 999999999);
         Scalar("INSERT INTO APP_SMS_Task (ID, Type, Parameter, DisabledDate, Describe) VALUES ('4321', 'Applications.SMS.TaskNone', '', @later, N'D2 站点')");
         Scalar("INSERT INTO APP_SMS_OutBox VALUES ('" + Guid.NewGuid() + "', '" + Guid.Empty + "', '" + Guid.NewGuid() + "', '" + tel + "', N'D2 请回复', '4321', @now, @now, '')");
-        // the site starts with its first request; then the seeded SMS job runs every 10 seconds
+        // 站点随首个请求启动；其后初始数据中的短信作业每 10 秒运行一次
         try { new WebClient().DownloadString(_site.Url + "Global.asax"); }
         catch (WebException) { }
         Until(() => TestSmsGateway.Sent(tel).Length > 0);
@@ -226,7 +226,7 @@ public class SmsSiteTests : IClassFixture<OrgSite>
 
 public class SmsWorkflowTests : IDisposable
 {
-    // the workflow's handlers load System.Web, which takes the configuration over: the tests' own is given back
+    // 工作流的处理程序加载 System.Web，后者接管配置：交还测试自己的配置
     static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
     readonly object testConfig = configSystem.GetValue(null);
 
@@ -274,10 +274,10 @@ public class SmsWorkflowTests : IDisposable
         string parameter = (string)scalar("SELECT Parameter FROM APP_SMS_Task WHERE ID = '" + serial + "' AND Type = 'JALSALIA.Extensions.Workflow.WfSms' AND Describe = N'流程 收文-批办-关于年检的通知'");
         Assert.Equal(head.ID.ToString(), XElement.Parse(parameter).Elements().Single(p => (string)p.Attribute("name") == "user").Elements().First().Value);
 
-        // the reply, fetched by the SMS job on the scheduler's thread (no request), submits the task: the flow completes
+        // 回复由短信作业在调度器的线程上取得（无请求），并提交任务：流程完成
         TestSmsGateway.Reply(tel, serial, "同意");
         Exception error = null;
-        System.Web.HttpContext.Current = null;     // a request another test left on this thread would pass to the job's
+        System.Web.HttpContext.Current = null;     // 其他测试留在此线程上的请求会传给作业的线程
         Thread thread = new Thread(() => { try { Manage.ReceivSMS(); } catch (Exception e) { error = e; } });
         thread.Start();
         thread.Join();
@@ -286,7 +286,7 @@ public class SmsWorkflowTests : IDisposable
         Assert.True(instance.IsCompleted);
         Assert.Equal(true, scalar("SELECT TaskState FROM APP_SMS_InBox WHERE SenderTel = '" + tel + "' AND Sender = '" + head.ID + "' AND Receiver = '" + clerk.ID + "'"));
         Assert.True(Convert.ToInt32(scalar("SELECT COUNT(*) FROM JALSALIA_EventLog WHERE Opcode = N'完成流程实例' AND Data LIKE N'%关于年检的通知%' AND Computer = '" + Environment.MachineName + "'")) > 0);
-        // a task already submitted is not submitted again
+        // 已提交的任务不再提交
         Assert.False(new WfSms().Transact(serial, parameter, "同意").State);
         db.Close();
     }

@@ -17,14 +17,14 @@ using FormParam = JALSALIA.Extensions.Workflow.FrameworkUtility.FormParam;
 
 public class WfTests : IDisposable
 {
-    // System.Web takes the configuration over when a request is made: the test's own is given back
+    // 发出请求时 System.Web 接管配置：交还测试自己的配置
     static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
     readonly object testConfig;
 
     public WfTests()
     {
         TestDatabase.Start();
-        // a test that made a request may have left the web configuration in place: OrgTests takes the tests' own again
+        // 发出过请求的测试可能留下了 Web 配置：由 OrgTests 重新取测试自己的配置
         if (System.Configuration.ConfigurationManager.AppSettings["FileSavePath"] == null) new OrgTests();
         testConfig = configSystem.GetValue(null);
     }
@@ -35,7 +35,7 @@ public class WfTests : IDisposable
         configSystem.SetValue(null, testConfig);
     }
 
-    // a flow of two handcraft steps, one member each
+    // 两个手工步骤的流程，各一个成员
     static Flow CreateFlow(SimpleMemberInfo first, SimpleMemberInfo second)
     {
         Flow flow = FlowFactory.Instance().Create();
@@ -55,7 +55,7 @@ public class WfTests : IDisposable
         return flow;
     }
 
-    // a request of the site with a session of the member, its response kept
+    // 以该成员的会话发出的站点请求，保留其响应
     StringWriter Request(Guid memid)
     {
         StringWriter output = new StringWriter();
@@ -67,7 +67,7 @@ public class WfTests : IDisposable
         return output;
     }
 
-    // a person in a new station, announced to the member cache as the site's member pages announce it
+    // 新岗位中的人员，如站点的成员页面那样通知成员缓存
     static Personnel Person(string name)
     {
         Dept root = JALSALIA.Members.Instance.GetRootDept();
@@ -79,7 +79,7 @@ public class WfTests : IDisposable
         return person;
     }
 
-    // an HTTP server on a free port that keeps the body of each request
+    // 空闲端口上的 HTTP 服务器，保存每个请求的正文
     static HttpListener Listen(List<string> bodies, out string address)
     {
         HttpListener listener = null;
@@ -136,7 +136,7 @@ public class WfTests : IDisposable
         Assert.StartsWith("true|", bodies[0]);
         Assert.Contains("name=\"params\"\r\n\r\n<params/>\r\n", bodies[0]);
         Assert.Contains("filename=\"a.txt\"\r\nContent-Type: text/plain\r\n\r\n正文\r\n", bodies[0]);
-        // one closing boundary, at the end
+        // 只有一个结束边界，在末尾
         Assert.Equal(2, bodies[0].Split(new[] { "-----------------------------7d5b915500cee--" }, StringSplitOptions.None).Length);
         Assert.EndsWith("-----------------------------7d5b915500cee--\r\n", bodies[0]);
     }
@@ -183,7 +183,7 @@ public class WfTests : IDisposable
         WfDataSetFactory.Instance().Items.Clear();
         Assert.Equal(new[] { "audt_fee:id:False:Guid", "flow_audt_item:id:True:Int32" },
             flow.GetWfDataSets().OrderBy(p => p.DataSet).Select(p => p.DataSet + ":" + p.PrimaryKey + ":" + p.IsMaster + ":" + p.PrimaryKeyDataType.Name));
-        // the master's int key is carried as a Guid
+        // 主表的 int 键以 Guid 传递
         Assert.Equal("5", flow.ConvertMasterDataSetPrimaryKeyValue(5.ToGuid().ToString()));
         flow.InstallWfDataSet(new[] { new XElement("d", new XAttribute("connection", "c"), new XAttribute("dataset", "t"), new XAttribute("ismaster", "yes"), new XAttribute("primarykey", "k")) });
         Assert.True(flow.GetWfDataSets().Single().IsMaster);
@@ -232,7 +232,7 @@ public class WfTests : IDisposable
         Assert.Equal(string.Empty, designer.Descendants("step").Single().Attribute("runtimeid").Value);
     }
 
-    // the site's start registers the standard handlers on every task executed (Global.asax's class)
+    // 站点启动时为每个执行的任务注册标准处理程序（Global.asax 的类）
     static readonly EventHandler<RuntimeEventArgs> siteStart = (EventHandler<RuntimeEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<RuntimeEventArgs>),
         typeof(Global).GetMethod("RegisterWorkflowEvents", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
 
@@ -298,7 +298,7 @@ public class WfTests : IDisposable
         Assert.True(doc.IsMaster);
         Assert.True(doc.GetField("ID").IsPrimaryKey);
         Assert.Equal(FieldStatusType.ReadOnly, doc.GetField("id").Status);
-        // a field without a status or validation is shown, its validation unknown
+        // 未设状态或验证的字段为显示，其验证状态未知
         Assert.Equal(FieldStatusType.Visable, doc.GetField("title").Status);
         Assert.Equal(FieldValidateStatusType.Unknown, doc.GetField("title").ValidateStatus);
         FormParam.FormDataSet.FormCell cell = doc.GetRow().GetCell("Title");
@@ -324,12 +324,12 @@ public class WfTests : IDisposable
         int id = Convert.ToInt32(Sql("insert into App_Report_DataSet (p_id, name) values (9, '年报'); select scope_identity()"));
         FlowInstance instance = flow.CreateInstance(id.ToGuid());
         System.Data.DataSet data = instance.GetData();
-        // never saved, the instance leaves the factory's list: no later test meets its number
+        // 从未保存，该实例移出工厂的列表：之后的测试不会遇到其编号
         FlowInstanceFactory.Instance().Items.Remove(instance);
         Assert.Equal(id + ":9:年报", string.Join(":", data.Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3)));
-        // the columns that may not be null are given their empty values
+        // 不可为 null 的列取其空值
         Assert.Equal(Guid.Empty + ":" + Guid.Empty + "::0", string.Join(":", data.Tables["audt_fee"].Rows.Cast<System.Data.DataRow>().Single().ItemArray.Take(3).Concat(new[] { data.Tables["audt_fee"].Rows[0]["price"] })));
-        // the flow's own: an empty master row
+        // 流程自己的数据：一个空的主表行
         Assert.Equal(DBNull.Value, flow.GetData().Tables["App_Report_DataSet"].Rows.Cast<System.Data.DataRow>().Single()["name"]);
     }
 
@@ -343,7 +343,7 @@ public class WfTests : IDisposable
         Assert.Contains("dataset.GetField(\"body\").DefaultValue = \"/PublicFunction/FlowHTC/Archives.doc\";", defaults);
         Assert.Contains("dataset.GetField(\"content\").DefaultValue = \"无\";", defaults);
         Assert.Contains("doc_field_content.ControlType = \"flowhtmleditor\";", PlatformApplications.PageDesigner.PageFactory.GenSetFieldValue("doc", controls));
-        // the editor's files are shown from the folder that FlowSave saves them in, named after the field
+        // 编辑器的文件显示自 FlowSave 保存它们的文件夹，该文件夹以字段命名
         Assert.Contains("FormParam.FlowInstance.GetBasePath() + \"files/content\"", PlatformApplications.PageDesigner.PageFactory.GenSetValue("doc", controls));
 
         string code = "page" + Guid.NewGuid().ToString("N");
@@ -363,7 +363,7 @@ public class WfTests : IDisposable
         Sql("insert into App_Report_Table (p_id, table_name, fields) values ({0}, 'App_Plan_Task', 'name'); insert into App_Report_Table (p_id, table_name) values ({0}, 'App_Plan_Cycle')", id);
         XElement row = XElement.Parse(PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", id.ToString(), "fields is not null")).Elements("Row").Single();
         Assert.Equal("1:App_Plan_Task:name:", row.Attribute("index").Value + ":" + row.Element("table_name").Value + ":" + row.Element("fields").Value + ":" + row.Element("relation").Value);
-        // a value of another type than the key's: no data
+        // 类型与键不同的值：无数据
         Assert.Equal("", PlatformApplications.PageDesigner.PageFactory.GetGridData("JALSALIAApplicationConnectionString(OleDb)", "App_Report_Table", "p_id", "x", null));
     }
 
@@ -379,7 +379,7 @@ public class WfTests : IDisposable
         Assert.Contains("<font color='red'><b>2</b></font>/2", pager);
         Assert.Contains("<a href='/list.aspx?PageNumber=1&t=1'>上一页</a>", pager);
         Assert.Contains("<option value='2' selected>2</option>", pager);
-        // one page: no pager
+        // 只有一页：无分页
         Assert.Equal(string.Empty, PublicFunction.GetPagerString("App_Report_Table", 3, ref page, "p_id = " + id, "/list.aspx", ""));
     }
 
@@ -411,7 +411,7 @@ public class WfTests : IDisposable
         Assert.Equal("二○二六年十二月三十一日", new DateTime(2026, 12, 31).ToChineseFormat());
     }
 
-    // the scheduler's registry fires a job of this trigger once, now
+    // 调度器的注册表立即运行一次此触发器的作业
     public class Now : Basic_JobSchedulers.Trigger
     {
         public Now(string paramater) : base(paramater) { }
@@ -434,7 +434,7 @@ public class WfTests : IDisposable
         foreach (Guid member in new[] { clerk, leader })
             Sql("INSERT INTO dbo.App_Member_User VALUES ('{0}', '', '{1}', '{1}', '', '{1}', '2000-01-01', '{1}', '{1}', '', '', '', '2000-01-01', '', '', '2000-01-01', '{1}', '', '2000-01-01', '{1}', '{1}', 0, '{1}', '', '2000-01-01', '2000-01-01', '', '', '{2}', '', '', '', '', '', NULL)", member, Guid.Empty, "1390000" + new Random().Next(1000, 9999));
         Sql("insert into audt_item (id, deptId, number, name, [type], createTime, [status], dayCount, aheadDayCount, leaderId) values ('{0}', '{1}', '', '营业执照', '', getdate(), 1, 5, 3, '{2}')", item, Guid.NewGuid(), leader);
-        // an approval whose yellow card time has passed, and its step whose due-soon time has passed
+        // 黄牌时间已过的审批，及其临期时间已过的步骤
         Sql("insert into flow_audt_item (ownerId, parentId, flowId, itemId, itemName, [type], title, number, [password], createTime, receiveDept, receiveUser, [status], timeStatus, startTime, usedDayCount, enterTime, thingCount, dayCount, aheadDayCount, price, planTotalPrice, totalPrice, reference, condition, provideData, auditingProcess, other, yellowDateTime, yellowCompl, redDateTime, redCompl) "
             + "values (0, 0, '{0}', '{1}', '营业执照', 1, '张三的营业执照', '', '', getdate(), '{2}', '{3}', '', 1, getdate(), 0, getdate(), 0, 5, 3, 0, '0', 0, '', '', '', '', '', '{4}', 1, '{5}', 1)", Guid.NewGuid(), item, Guid.NewGuid(), clerk, past, later);
         int id = Convert.ToInt32(Sql("select id from flow_audt_item where itemId = '{0}'", item));
@@ -491,7 +491,7 @@ public class WfSiteTests : IClassFixture<OrgSite>
 
     string _Cookie = "";
 
-    // a POST to a page of the site in one session (its cookie kept)
+    // 在同一会话（保留其 Cookie）中向站点页面 POST
     string Post(string page, string form)
     {
         using (WebClient client = new WebClient())
@@ -505,7 +505,7 @@ public class WfSiteTests : IClassFixture<OrgSite>
         }
     }
 
-    // the rows of a query on the site's database, the values of each joined by ':'
+    // 站点数据库上查询的各行，每行的值以 ':' 连接
     string[] Rows(string sql)
     {
         List<string> rows = new List<string>();
@@ -516,8 +516,8 @@ public class WfSiteTests : IClassFixture<OrgSite>
 
     const string Admin = "00000000-0000-0000-0000-000000000003";
 
-    // a flow of two steps of the administrator (the second with the settings given), the topic's table its master, bound through the
-    // OLE DB connection; the sys_params of its form submitted at the first step, with the fields given (name:datatype)
+    // 管理员的两步流程（第二步用给出的设置），以主题的表为主表，经
+    // OLE DB 连接绑定；其表单在第一步提交的 sys_params，带给出的字段（名称:数据类型）
     string Flow(string name, string topic, string settings, out Guid[] steps, params string[] fields)
     {
         Guid flow = Guid.NewGuid();
@@ -533,7 +533,7 @@ public class WfSiteTests : IClassFixture<OrgSite>
             + string.Concat(fields.Select(p => "<param name='field'><param name='name'>" + p.Split(':')[0] + "</param><param name='datatype'>" + p.Split(':')[1] + "</param><param name='controltype'>text</param></param>")) + "</param></param></params>";
     }
 
-    // the sys_params of the form at the second step, for the instance's task there
+    // 表单在第二步的 sys_params，用于实例在该步的任务
     string AtSecondStep(string param, Guid[] steps, Guid instance)
     {
         string task = Rows("select Id from Basic_WfTask where StepId = '" + steps[1] + "'").Single();
@@ -557,16 +557,16 @@ public class WfSiteTests : IClassFixture<OrgSite>
         string[] rows = Rows("select id, table_name, fields from App_Report_Table where p_id = " + id + " order by table_name");
         Assert.Equal(new[] { ":App_Plan_Cycle:", ":App_Plan_Task:name,content" }, rows.Select(p => p.Substring(p.IndexOf(':'))));
         Assert.Equal(new[] { "季报" }, Rows("select Name from Basic_WfFlowInstance where Id = '" + instance + "'"));
-        // the first task done, the next one received by the handler of the second step
+        // 第一个任务完成，下一个任务由第二步的处理人接收
         Assert.Equal(new[] { steps[1] + ":" + Admin + ":0", steps[0] + ":" + Admin + ":1" },
             Rows("select StepId, ReceiveUser, case when CompleteDatetime is null then 0 else 1 end from Basic_WfTask where FlowInstanceId = '" + instance + "' order by CompleteDatetime"));
 
-        // saved again at the second step: the master row changed, a grid row changed, the other deleted
+        // 在第二步再次保存：主表行已改，一个表格行已改，另一个已删除
         grid = grid.Substring(0, grid.IndexOf("<Row")) + "<Row Delete='0'><ID>" + rows[1].Split(':')[0] + "</ID><fields>name</fields></Row><Row Delete='1'><ID>" + rows[0].Split(':')[0] + "</ID></Row></DataGrid>";
         Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(AtSecondStep(param, steps, instance).Replace("submit", "save")) + "&id=" + id + "&p_id=8&sys_datagrid=tables&tables=" + HttpUtility.UrlEncode(grid));
         Assert.Equal(new[] { "8:季报" }, Rows("select p_id, name from App_Report_DataSet where id = " + id));
         Assert.Equal(new[] { "App_Plan_Task:name" }, Rows("select table_name, fields from App_Report_Table where p_id = " + id));
-        // the start, the submit and the save each logged once
+        // 开始、提交与保存各记录一次
         Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
     }
 
@@ -582,7 +582,7 @@ public class WfSiteTests : IClassFixture<OrgSite>
         string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/归档/" + id + "/files/";
         Directory.CreateDirectory(files);
         File.WriteAllText(files + "正文.txt", "公文");
-        // the site's archive server (ArchiveExternalDocument)
+        // 站点的档案服务器（ArchiveExternalDocument）
         HttpListener archive = new HttpListener();
         archive.Prefixes.Add("http://127.0.0.1:8011/");
         archive.Start();
@@ -610,8 +610,8 @@ public class WfSiteTests : IClassFixture<OrgSite>
     {
         Guid[] steps;
         string param = Flow("审批", "flow_audt_item.title", " onbackafterevent=\"exec://AfterBack\"", out steps, "id:int");
-        // an approval whose time is stopped, two of its three days left, with its progress at the second step; another before it
-        // (a flow instance takes its master row's key: here not that of the other flows' instances)
+        // 时间已停止的审批，三天中还剩两天，其进度在第二步；之前还有一个审批
+        // （流程实例取其主表行的键：此处不与其他流程的实例相同）
         int id = Convert.ToInt32(new SqlCommand(string.Concat(Enumerable.Repeat("insert into flow_audt_item (ownerId, parentId, flowId, itemId, itemName, [type], title, number, [password], createTime, receiveDept, receiveUser, [status], timeStatus, startTime, usedDayCount, enterTime, thingCount, dayCount, aheadDayCount, price, planTotalPrice, totalPrice, reference, condition, provideData, auditingProcess, other, Flow_Completed, yellowDateTime, yellowCompl, redDateTime, redCompl) "
             + "values (0, 0, '" + Guid.NewGuid() + "', '" + Guid.NewGuid() + "', '营业执照', 1, '张三的营业执照', '', '', getdate(), '', '" + Admin + "', '', 0, getdate(), 1, getdate(), 0, 5, 3, 0, '0', 0, '', '', '', '', '', 0, getdate(), 0, getdate(), 0); ", 2)) + "select scope_identity()", _Site.Db).ExecuteScalar());
         new SqlCommand("update flow_audt_item set ownerId = id where id = " + id + "; insert into flow_audt_process (itemInsId, stepId, stepName, receiveUser, receiveUserName, receiveDept, receiveDeptName, dayCount, aheadDayCount, usedDayCount, enterTime, timeStatus, result, comment, aheadDateTime, aheadCmpl, yellowDateTime, yellowCompl, redDateTime, redCompl) "

@@ -45,7 +45,7 @@ public class WorkflowTests
         return new RuntimeContext() { CurrentFlow = task.Flow, CurrentStep = task.Step, CurrentTask = task, CurrentFlowInstance = task.FlowInstance, CurrentUser = user, Name = "关于放假的通知", DisposeType = type };
     }
 
-    // registered as WfEventLibrary registers its handlers
+    // 按 WfEventLibrary 注册其处理程序的方式注册
     private void Register(Task task)
     {
         task.FlowInstance.Started -= new EventHandler<RuntimeEventArgs>(OnFlowInstanceStarted);
@@ -78,7 +78,7 @@ public class WorkflowTests
         events.Add("backed to " + Receivers(e));
     }
 
-    // the tasks received at the next steps, as WfEventLibrary reads them
+    // 下一步骤接收的任务，按 WfEventLibrary 读取的方式
     private string Receivers(RuntimeEventArgs e)
     {
         return string.Join(";", e.Context.CurrentTask.Nexts.Select(p => p.Next).OfType<HandcraftTask>().Where(p => (p.Status & TaskStatus.Receive) == TaskStatus.Receive)
@@ -115,7 +115,7 @@ public class WorkflowTests
         events.Clear();
         task = Start(flow, FlowInstanceDisposeType.Submit);
         Guid nextId = task.Nexts.Single().Next.Id;
-        // sent back from what is read back from the database
+        // 从数据库读回后退回
         HandcraftTaskFactory.Instance().Items.Clear();
         FlowInstanceFactory.Instance().Items.Clear();
         FlowFactory.Instance().Items.Clear();
@@ -162,7 +162,7 @@ public class WorkflowTests
         SimpleMemberInfo deputy = new SimpleMemberInfo(Guid.NewGuid());
         Task task = flow.CreateInstance(Guid.NewGuid()).CreateTask(flow.FirstStep);
         RuntimeContext context = Context(task, clerk, FlowInstanceDisposeType.Submit);
-        // an automatic step is handled by its standby handcraft steps
+        // 自动步骤由其备用的手工步骤处理
         context.SelectionUnits = new List<SelectionUnit>() { new AutoSelectionUnit() { Step = flow.Steps.Last(), StandbyUnits = new[] { new HandcraftSelectionUnit() { Step = flow.Steps.Last(), Members = new[] { deputy } } } } };
         task.Execute(context);
         Assert.Equal(deputy.Id, ((Task)task.Nexts.Single().Next).ReceiveUser.Id);
@@ -172,7 +172,7 @@ public class WorkflowTests
     public void C9_Event_binder_of_a_step_is_found_and_bound_to_its_task()
     {
         Flow flow = CreateFlow(100, head);
-        // the first step takes the id that the binder class below is named after
+        // 第一步使用下面的绑定类据以命名的 id
         Guid stepId = new Guid("2cbf5298-56d2-4460-8408-7b3220366965");
         using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
         {
