@@ -40,6 +40,10 @@ public class CommonTests
         Assert.Equal(SerializStatusType.Modified, b.SerializStatus);
         Assert.Equal(0.5, ((TaskRelationshipParameter)b.Previoues.Single().Parameter).FireScale);
         Assert.Equal(3, ((TaskRelationshipParameter)b.Previoues.Single().Parameter).Delay);
+
+        Assert.True(b.Previoues.Remove(r));
+        Assert.Equal(0, a.Nexts.Count);
+        Assert.Equal(SerializStatusType.Modified, a.SerializStatus);
     }
 
     [Fact]

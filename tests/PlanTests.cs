@@ -283,13 +283,26 @@ public class PlanTests
     public void F5_handlers_and_cycle_task_results_are_saved_changed_reloaded_and_removed()
     {
         Task task = NewTask("周报", null);
-        DisposeMember handler = Handler(task, Guid.NewGuid());
-        CycleTask week = Cycle(task, 0, 100, StatusType.Running, 100, 20);
+        DisposeMember handler = DisposeMemberFactory.Instance().Create();
+        handler.Task = task;
+        handler.Member = new SimpleMemberInfo(Guid.NewGuid());
+        task.DisposeMembers.Add(handler);
+        Cycle cycle = CycleFactory.Instance().Create();
+        cycle.Update();
+        CycleTask week = CycleTaskFactory.Instance().Create(task, cycle);
         week.Name = "第一周";
+        week.EndScale = 100;
+        week.Status = StatusType.Running;
+        task.CycleTasks.Add(week);
+        CycleTaskDisposeMember result = CycleTaskDisposeMemberFactory.Instance().Create();
+        result.CycleTask = week;
+        result.Member = handler.Member;
+        result.WorkScale = 100;
+        week.CycleTaskDisposeMembers.Add(result);
         task.Update();
         handler.WorkScale = 60;
         week.Status = StatusType.Completed;
-        week.CycleTaskDisposeMembers.Single().CompleteScale = 80;
+        result.CompleteScale = 80;
         task.Update();
         ForgetLoaded();
 
@@ -302,6 +315,29 @@ public class PlanTests
         loadedWeek.Update();
         Assert.Equal(0, Count("App_Plan_Cycle_Dispose_Member where cycle_task_id = '" + week.Id + "'"));
         Assert.Empty(CycleTaskDisposeMemberFactory.Instance().Items);
+    }
+
+    [Fact]
+    public void F7_an_edge_removed_loses_its_row_and_a_removed_task_leaves_its_neighbours()
+    {
+        Task a = NewTask("甲", null), b = NewTask("乙", null), c = NewTask("丙", null);
+        a.Update();
+        b.Update();
+        c.Update();
+        b.Previoues.Add(a, new TaskRelationshipParameter(0, 0));
+        c.Previoues.Add(b, new TaskRelationshipParameter(0, 0));
+        c.Previoues.Add(a, new TaskRelationshipParameter(0, 0));
+        b.Update();
+        c.Update();
+        Assert.True(a.Nexts.Remove(a.Nexts.Single(p => p.Next == c)));
+        a.Update();
+        Assert.Equal(0, Count("App_Plan_Relationship where previous_task_id = '" + a.Id + "' and task_id = '" + c.Id + "'"));
+
+        b.Remove();
+        b.Update();
+        Assert.Empty(a.Nexts);
+        Assert.Empty(c.Previoues);
+        Assert.Equal(0, Count("App_Plan_Relationship where task_id in ('" + b.Id + "','" + c.Id + "')"));
     }
 
     [Fact]

@@ -164,6 +164,14 @@ namespace JALSALIA.Workflow
             return _Factory;
         }
 
+        public override FlowInstance Create()
+        {
+            FlowInstance item = new FlowInstance(Guid.NewGuid());
+            item.SerializStatus = SerializStatusType.NEW;
+            this.Items.Add(item);
+            return item;
+        }
+
         internal FlowInstance Create(Flow Flow, Guid Id)
         {
             FlowInstance item = new FlowInstance(Id);

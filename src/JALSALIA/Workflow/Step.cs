@@ -238,6 +238,11 @@ namespace JALSALIA.Workflow
     {
         internal StepBuilder() { }
 
+        public override Step Create()
+        {
+            return HandcraftStepFactory.Instance().Create();
+        }
+
         /// <summary>
         /// 连同同一流程的其他步骤一起加载，以便连接前后步骤
         /// </summary>

@@ -103,6 +103,16 @@ namespace Applications.Plan
             return _Factory;
         }
 
+        public override Cycle Create()
+        {
+            Cycle cycle = new Cycle();
+            cycle.StartDatetime = DateTime.Today;
+            cycle.EndDatetime = DateTime.Today;
+            cycle.SerializStatus = SerializStatusType.Added;
+            this.Items.Add(cycle);
+            return cycle;
+        }
+
         protected override object GetEntity(Guid Id)
         {
             return Context.DbContext.App_Plan_Cycle.FirstOrDefault(p => p.id == Id);

@@ -21,6 +21,19 @@ namespace Applications.Plan
             return _Factory;
         }
 
+        public override CycleTaskDisposeMember Create()
+        {
+            CycleTaskDisposeMember member = new CycleTaskDisposeMember();
+            member.Accessories = string.Empty;
+            member.Auditing = string.Empty;
+            member.Content = string.Empty;
+            member.Examine = string.Empty;
+            member.Memo = string.Empty;
+            member.SerializStatus = SerializStatusType.Added;
+            this.Items.Add(member);
+            return member;
+        }
+
         /// <summary>
         /// 根据主键id获取处理结果成员
         /// </summary>

@@ -21,6 +21,16 @@ namespace Applications.Plan
             return _Factory;
         }
 
+        public override DisposeMember Create()
+        {
+            DisposeMember member = new DisposeMember();
+            member.Content = string.Empty;
+            member.Memo = string.Empty;
+            member.SerializStatus = SerializStatusType.Added;
+            this.Items.Add(member);
+            return member;
+        }
+
         /// <summary>
         /// 根据主键id获取处理人
         /// </summary>

@@ -69,6 +69,8 @@ namespace JALSALIA.Common.HierarchyModel
                 case SerializStatusType.Deleted:
                     this.OnRemove();
                     if (this.OwnerList != null) this.OwnerList.Remove(this);
+                    LinkedNode linked = this as LinkedNode;
+                    if (linked != null) { linked.Previoues.Clear(); linked.Nexts.Clear(); }
                     break;
             }
             this.OnCustomUpdate();

@@ -21,10 +21,7 @@ namespace JALSALIA.Common.HierarchyModel
             get { return _Items; }
         }
 
-        /// <summary>
-        /// 创建新节点，由各工厂重写
-        /// </summary>
-        public virtual T Create() { throw new NotSupportedException(); }
+        public abstract T Create();
 
         protected abstract object GetEntity(Guid Id);
 

@@ -34,6 +34,32 @@ namespace JALSALIA.Common.HierarchyModel
             return item;
         }
 
+        /// <summary>
+        /// 取消一个关系，两端节点随之需要保存
+        /// </summary>
+        public bool Remove(Relationship Item)
+        {
+            if (!_Items.Contains(Item))
+                return false;
+            Item.Previous.Nexts._Items.Remove(Item);
+            Item.Next.Previoues._Items.Remove(Item);
+            Item.Previous.SetDirty();
+            Item.Next.SetDirty();
+            return true;
+        }
+
+        /// <summary>
+        /// 节点删除后，其关系从两端节点中移出
+        /// </summary>
+        internal void Clear()
+        {
+            foreach (Relationship item in _Items.ToArray())
+            {
+                item.Previous.Nexts._Items.Remove(item);
+                item.Next.Previoues._Items.Remove(item);
+            }
+        }
+
         public IEnumerator<Relationship> GetEnumerator()
         {
             return _Items.GetEnumerator();
