@@ -480,6 +480,47 @@ public class WfTests : IDisposable
     }
 }
 
+/// <summary>
+/// 本进程内的任务服务引擎替代品（stubs/TaskServiceEngine），端口 8011：即 web/Web.config 的
+/// TaskServiceEnginePort 与 ArchiveExternalDocument
+/// </summary>
+public static class TestTaskServiceEngine
+{
+    private static Type _type;
+    private static object _engine;
+
+    public static void Start()
+    {
+        if (_engine != null) return;
+        if (_type == null)
+        {
+            string top = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/TaskServiceEngine/TaskServiceEngine.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
+            _type = System.Reflection.Assembly.LoadFrom(Path.Combine(top, "stubs/TaskServiceEngine/bin/Debug/net48/TaskServiceEngine.exe")).GetType("TaskServiceEngine.Engine");
+        }
+        _engine = Activator.CreateInstance(_type, 8011);
+        _type.GetMethod("Start").Invoke(_engine, null);
+    }
+
+    public static void Stop()
+    {
+        if (_engine != null) _type.GetMethod("Stop").Invoke(_engine, null);
+        _engine = null;
+    }
+
+    /// <summary>引擎收到的、字段 name 为 value 的表单，至多等待 seconds 秒</summary>
+    public static XElement Received(string name, string value, int seconds)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(seconds); ; System.Threading.Thread.Sleep(200))
+        {
+            XElement post = XElement.Parse(new WebClient { Encoding = Encoding.UTF8 }.DownloadString("http://127.0.0.1:8011/received")).Elements()
+                .FirstOrDefault(p => p.Elements("field").Any(f => f.Attribute("name").Value == name && f.Value == value));
+            if (post != null || DateTime.Now > end) return post;
+        }
+    }
+}
+
 public class WfSiteTests : IClassFixture<OrgSite>
 {
     readonly OrgSite _Site;
@@ -582,27 +623,44 @@ public class WfSiteTests : IClassFixture<OrgSite>
         string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/归档/" + id + "/files/";
         Directory.CreateDirectory(files);
         File.WriteAllText(files + "正文.txt", "公文");
-        // 站点的档案服务器（ArchiveExternalDocument）
-        HttpListener archive = new HttpListener();
-        archive.Prefixes.Add("http://127.0.0.1:8011/");
-        archive.Start();
-        try
-        {
-            IAsyncResult upload = archive.BeginGetContext(null, null);
-            Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
-            Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
-            Assert.True(upload.AsyncWaitHandle.WaitOne(20000));
-            HttpListenerContext context = archive.EndGetContext(upload);
-            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-            context.Response.Close();
-            Assert.Equal("/ArchiveExternalDocument", context.Request.Url.AbsolutePath);
-            foreach (string field in new[] { "purview\"\r\n\r\n00000000-0000-0000-0000-000000000001", "promulgator\"\r\n\r\n" + Admin, "title\"\r\n\r\n年检", "dircode\"\r\n\r\n公文/2026", "content\"\r\n\r\n<img src='/a.png'/>\r\n", "正文.txt\"; filename=\"正文.txt\"" })
-                Assert.Contains("name=\"" + field, body);
-        }
-        finally
-        {
-            archive.Stop();
-        }
+        TestTaskServiceEngine.Start();
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        // 站点的档案服务器（ArchiveExternalDocument）：任务服务引擎
+        XElement upload = TestTaskServiceEngine.Received("dircode", "公文/2026", 20);
+        Assert.Equal("/ArchiveExternalDocument", (string)upload.Attribute("path"));
+        Assert.Equal(new[] { "purview:00000000-0000-0000-0000-000000000001", "promulgator:" + Admin, "title:年检", "dircode:公文/2026", "content:<img src='/a.png'/>" },
+            upload.Elements("field").Take(5).Select(p => p.Attribute("name").Value + ":" + p.Value));
+        Assert.Equal("正文.txt:6", upload.Element("file").Attribute("name").Value + ":" + upload.Element("file").Attribute("size").Value);
+    }
+
+    [Fact]
+    public void D8_An_archive_upload_failed_while_the_engine_is_down_is_queued_and_replayed_by_the_site_s_job_once_it_listens()
+    {
+        Guid[] steps;
+        string param = Flow("重发", "audt_fee.name", "", out steps, "id:guid")
+            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>公文/重发</param></param></param><param name='user'>")
+            .Replace("</params>", "<param name='documentbody'>重发</param></params>");
+        Guid id = Guid.NewGuid();
+        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '重发')", _Site.Db).ExecuteNonQuery();
+        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/重发/" + id + "/files/", queue = "/tmp/JALSALIA/Files/Database/WebClient/";
+        Directory.CreateDirectory(files);
+        File.WriteAllText(files + "正文.txt", "公文");
+        TestTaskServiceEngine.Stop();
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        // 引擎未监听：上传连同其异常与文件排入 WebClientJob 的队列
+        string queued = null;
+        for (int i = 0; i < 200 && queued == null; i++, System.Threading.Thread.Sleep(100))
+            queued = Directory.Exists(queue) ? Directory.GetFiles(queue, "1_*.xml").FirstOrDefault(p => File.ReadAllText(p).Contains("公文/重发")) : null;
+        Assert.NotNull(XElement.Load(queued).Element("Exceptions").Element("Exception"));
+        Assert.True(File.Exists(queued.Replace(".xml", "/正文.txt")));
+        // 站点的调度器每分钟运行该作业（失败过一次的每两分钟）：重发后队列为空，作业失效
+        TestTaskServiceEngine.Start();
+        Assert.Equal("正文.txt:6", TestTaskServiceEngine.Received("dircode", "公文/重发", 150).Elements("file").Select(p => p.Attribute("name").Value + ":" + p.Attribute("size").Value).Single());
+        for (int i = 0; i < 50 && Rows("select Valid from Basic_JobSchedulers where Code = 'WebClientJob'")[0] == "True"; i++) System.Threading.Thread.Sleep(100);
+        Assert.False(File.Exists(queued));
+        Assert.Equal(new[] { "False" }, Rows("select Valid from Basic_JobSchedulers where Code = 'WebClientJob'"));
     }
 
     [Fact]

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
+using Basic_JobSchedulers;
 
 namespace JALSALIA.Net
 {
@@ -48,7 +50,7 @@ namespace JALSALIA.Net
         }
 
         /// <summary>
-        /// 后台提交，失败时记入事件日志。
+        /// 后台提交，失败时排入 WebClientJob 的队列，由它重发。
         /// </summary>
         private void SendAsync(Uri url)
         {
@@ -58,7 +60,37 @@ namespace JALSALIA.Net
             }
             catch (Exception ex)
             {
-                JALSALIA.Extensions.EventLog.InsertLog(new JALSALIA.EventLog.Log() { Title = "WebClient", Opcode = "提交", Level = EventLogEntryType.Error, Data = url + "\r\n" + ex.Message });
+                Queue(url, ex);
+            }
+        }
+
+        /// <summary>
+        /// 将提交写入队列：数据库目录 WebClient 下的 1_{guid}.xml 及存放其文件的目录 1_{guid}，并使 WebClientJob 作业重新有效。
+        /// </summary>
+        private void Queue(Uri url, Exception ex)
+        {
+            string path = global::Share.IO.GetAbsolutePath(global::Share.IO.GetDatabaseRelativePath("WebClient"));
+            string strName = "1_" + Guid.NewGuid().ToString();
+            Directory.CreateDirectory(path + strName);
+            foreach (FileInfo file in Files)
+            {
+                file.CopyTo(Path.Combine(path + strName, file.Name));
+            }
+            new XElement("WebClient",
+                new XElement("Url", url.ToString()),
+                new XElement("Headers", Headers.AllKeys.Select(p => new XElement("Header", new XElement("Name", p), new XElement("Value", Headers[p])))),
+                new XElement("Timeout", Timeout),
+                new XElement("Values", Values.AllKeys.Select(p => new XElement("Value", new XElement("Name", p), new XElement("Value", Values[p])))),
+                new XElement("Exceptions", new XElement("Exception",
+                    new XAttribute("Date", DateTime.Now),
+                    new XElement("Source", new XCData(ex.Source)),
+                    new XElement("StackTrace", new XCData(ex.StackTrace)),
+                    new XElement("Message", new XCData(ex.Message))))).Save(path + strName + ".xml");
+            JobDetail detail = Basic_JobSchedulers.JobSchedulers.GetJobs().Where(j => j.JobType == typeof(WebClientJob).FullName && !j.Valid).FirstOrDefault();
+            if (detail != null)
+            {
+                detail.Valid = true;
+                Basic_JobSchedulers.JobSchedulers.UpdateJob(detail);
             }
         }
 
