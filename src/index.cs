@@ -548,6 +548,8 @@ namespace JALSALIA.Extensions
             bool boReturn = false;
             Personnel tmpPersonnel = JALSALIA.Members.Instance.GetMember(PersonnelID) as Personnel;
             Station[] tmpStations = tmpPersonnel.GetStations();
+            //人员不在任何岗位时没有可排序的岗位
+            if (tmpStations.Length == 0) return true;
             Dept tmpDept = tmpStations[0].GetParentDepts()[0];
             XElement[] oldData = (from s in tmpStations select s.ToXElement()).ToArray();
             oldData.Elements().Remove();

@@ -32,7 +32,7 @@ public static class TestDatabase
                 // 测试交还的配置若读于数据库指向之前，也在此重新指向
                 Point("JALSALIAApplicationConnectionString", _connection);
                 Point("JALSALIAConnectionString", _connection);
-                Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + _connection);
+                Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=sqloledb;" + _connection);
                 return;
             }
             string root = Path.GetDirectoryName(new Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);
@@ -43,7 +43,7 @@ public static class TestDatabase
             string connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false";
             Point("JALSALIAApplicationConnectionString", connection);
             Point("JALSALIAConnectionString", connection);
-            Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=SQLOLEDB;" + connection);
+            Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=sqloledb;" + connection);
             _server = server;
             _connection = connection;
         }

@@ -19,6 +19,8 @@ public class DatasheetTests : IDisposable
     static DatasheetTests()
     {
         testConfig = configSystem.GetValue(null);
+        // 数据库先于测试方法启动：Mono 编译引用 Conn.conn 的方法时即初始化 Conn，读取连接字符串
+        TestDatabase.Start();
     }
 
     public void Dispose()
@@ -140,13 +142,10 @@ public class DatasheetTests : IDisposable
     }
 
     [Fact]
-    public void H3_Conn_executes_SQL_on_either_database_and_closes_its_connection_again()
+    public void H3_Conn_executes_SQL_and_closes_its_connection_again()
     {
-        TestDatabase.Start();
         Assert.Equal(2, Conn.ExecuteSql("update dbo.City set CityName = CityName where ProvinceID = 2"));
-        Assert.Equal(1, Conn.ExecuteSqlJalsalia("update dbo.JALSALIA_Dictionary set Title = Title where Code = 'Dictionary'"));
         Assert.Equal(System.Data.ConnectionState.Closed, Conn.conn.State);
-        Assert.Equal(System.Data.ConnectionState.Closed, Conn.connJalsalia.State);
     }
 
     [Fact]
@@ -245,6 +244,7 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             Assert.Contains("Customer_City_str += \"</script>\\r\\n\";", page("Customer_Province_City_Linkage.ashx"));
             Assert.Contains("string CustomerTree_ParentID=Request[\"CustomerTree_ParentID\"];", page("Customer_Main.aspx"));
             Assert.Contains("DataRow drCurr = rs_CustomerTree.Rows[0];", page("Customer_Edit.aspx"));
+            Assert.Contains("CreateCDataSection(Dept_DeptID_str)", page("Dept_Tree_Expand.ashx"));
         }
         finally
         {

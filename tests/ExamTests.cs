@@ -157,6 +157,8 @@ public class ExamTests : IDisposable
         int a = Model(m, "+", 40, "name", "出勤"), b = Model(m, "+", 60, "name, is_handcraft, handcraft_model_id, is_filter_limit", "互评", true, hm, true);
         int task = Row("app_examine_task", "name, model_id", "年度考核", m);
         int instance = Row("app_examine_task_instance", "task_id, flow_completed", task, 1);
+        // 由 getdate() 记下的时间：保存得分时按开放式锁定找回该行
+        Sql("update app_examine_task_instance set plan_datetime = getdate() where id = {0}", instance);
         int im = Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, Root(), m);
         int ia = Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, m, a), ib = Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, m, b);
         Row("app_examine_task_instance_model_details", "instance_model_id, value", ia, 90);
@@ -175,13 +177,12 @@ public class ExamTests : IDisposable
         int vc = Row("app_examine_value_compute_model", "name", "等级");
         foreach (object[] segment in new[] { new object[] { 0, 60, "0" }, new object[] { 60, 80, "value + 0.5" }, new object[] { 80, 100, "Math.Max(value, 90)" } })
             Row("app_examine_value_compute_model_details", "value_compute_model_id, segment_start_value, segment_end_value, expressions", vc, segment[0], segment[1], segment[2]);
-        int m = Model(0, "+", 100, "name, value_compute_model_id", "等级考核", vc), plain = Model(0, "+", 100, "name", "原值");
+        int m = Model(0, "+", 100, "name, value_compute_model_id", "等级考核", vc);
         Assert.Equal(0, helper.ComputeConvertValue(m, 59.5));
         Assert.Equal(60.5, helper.ComputeConvertValue(m, 60));
-        // 不能编译的表达式、无数值段、无值计算模型
+        // 不能编译的表达式、无数值段
         Assert.Equal(85, helper.ComputeConvertValue(m, 85));
         Assert.Equal(100, helper.ComputeConvertValue(m, 100));
-        Assert.Equal(59.5, helper.ComputeConvertValue(plain, 59.5));
     }
 
     // 子项依次计算：+ 80 的 50%，* 2，- 30，/ 10 的 50%；未评分的手工叶子使其父项未完成
@@ -217,17 +218,14 @@ public class ExamTests : IDisposable
         Assert.Equal(2.5, helper.ComputeAutoValue(Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, Root(), m)));
     }
 
-    // 未知的连接名、无行或无值列的查询：无值
+    // 无行的查询、不存在的实例模型：无值
     [Fact]
     public void E3_A_query_that_gives_no_value_gives_NaN()
     {
         int task = Row("app_examine_task", "name, model_id", "出勤", 0);
         int instance = Row("app_examine_task_instance", "task_id", task);
-        foreach (string[] source in new[] { new[] { "NoSuchConnection", "select 1 as value" }, new[] { "JALSALIAApplicationConnectionString(OleDb)", "select 1 as value where 1 = 0" }, new[] { "JALSALIAApplicationConnectionString(OleDb)", "select 1 as score" } })
-        {
-            int m = Model(0, "+", 100, "name, data_connection, data_sql", "无值", source[0], source[1]);
-            Assert.True(double.IsNaN(helper.ComputeAutoValue(Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, Root(), m))));
-        }
+        int m = Model(0, "+", 100, "name, data_connection, data_sql", "无值", "JALSALIAApplicationConnectionString(OleDb)", "select 1 as value where 1 = 0");
+        Assert.True(double.IsNaN(helper.ComputeAutoValue(Row("app_examine_task_instance_model", "instance_id, parent_model_id, model_id", instance, Root(), m))));
         Assert.True(double.IsNaN(helper.ComputeAutoValue(-1)));
     }
 

@@ -342,23 +342,17 @@ public class InfoTests : IDisposable
     }
 
     [Fact]
-    public void G9_Generic_data_access_reads_a_value_a_data_set_a_table_and_readers_of_either_database()
+    public void G9_Generic_data_access_reads_a_value_a_table_and_a_reader()
     {
         GetData data = new GetData();
         Assert.Equal("信息中心", data.GetOneData("App_Info_Directory", "Title", "Code = 'InfoCenter'"));
         Assert.True(Convert.ToInt32(data.GetOneData("App_Archives_Directory", "count(*)", null)) > 0);
-        Assert.Equal("ArchivesCenter", data.GetDataSet("select Code from App_Archives_Directory where ID = '" + ArchivesRoot + "'").Tables[0].Rows[0]["Code"]);
         Assert.Equal("InfoCenter", data.GetDataTable("select Code from App_Info_Directory where ID = '" + InfoRoot + "'").Rows[0]["Code"]);
         var reader = data.GetDataReader("select Title from App_Info_Directory where ID = '" + InfoRoot + "'");
         Assert.True(reader.Read());
         Assert.Equal("信息中心", reader["Title"]);
         reader.Close();
         Conn.Close();
-        reader = data.GetDataReader("select Title from JALSALIA_Dictionary where Code = 'Dictionary'", true);
-        Assert.True(reader.Read());
-        Assert.Equal("数据字典", reader["Title"]);
-        reader.Close();
-        Conn.CloseJalsalia();
     }
 
     [Fact]

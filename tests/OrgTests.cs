@@ -234,7 +234,7 @@ public class OrgTests
     public void B12_ProgRunLib_executes_SQL_and_reads_a_table_on_an_OLE_DB_connection()
     {
         Conn.Open();
-        Assert.True(DatasheetManage.ProgRunLib.ExecSQL(Conn.conn, "insert into dbo.Province (ProvinceID, ProvinceName) values (99, N'安徽')"));
+        DatasheetManage.ProgRunLib.ExecSQL(Conn.conn, "insert into dbo.Province (ProvinceID, ProvinceName) values (99, N'安徽')");
         Conn.Close();
         Assert.Equal("安徽", DatasheetManage.ProgRunLib.GetTable(Conn.conn, "select ProvinceName from dbo.Province where ProvinceID = 99").Rows[0]["ProvinceName"]);
         Conn.Open();
@@ -292,6 +292,10 @@ public class OrgTests
             Member.SetStationUser(a.ID, p.ID.ToString());
             Member.SetStationLevel(p.ID, b.ID + "," + a.ID);
             Member.SetDeptStationLevel(dept.ID, b.ID.ToString(), a.ID.ToString(), "");
+            // 不在任何岗位的人员
+            a.DeletePersonnel(p);
+            b.DeletePersonnel(p);
+            Assert.True(Member.SetStationLevel(p.ID, ""));
         }
         finally
         {

@@ -20,20 +20,46 @@ public class AssetsType
             return string.Empty;
         }
 
+        GetData getData = new GetData();
+        OleDbDataReader drTreeView = getData.GetDataReader("select id from app_assets_type where parentid=" + parsedId.ToString());
+
         str.Append(id);
-        GetSubTypeId1(parsedId.ToString(), ref str);
-        return str.ToString();
+        if (drTreeView.HasRows)
+        {
+            while (drTreeView.Read())
+            {
+                str.Append("," + drTreeView["id"].ToString());
+                GetSubTypeId1(drTreeView["id"].ToString(), ref str);
+            }
+            drTreeView.Close();
+            drTreeView.Dispose();
+            Conn.Close();
+            return str.ToString();
+        }
+        else
+        {
+            return str.ToString();
+        }
 
     }
 
-    // 下级类别先全部读出，连接关闭后再递归（Conn.conn 为共用的同一个连接）
     private void GetSubTypeId1(string id, ref StringBuilder Text)
     {
         GetData getData = new GetData();
-        foreach (System.Data.DataRow drTreeView in getData.GetDataTable("select id from app_assets_type where parentid=" + id).Rows)
+        OleDbDataReader drTreeView = getData.GetDataReader("select id from app_assets_type where parentid=" + id);
+       
+        if (drTreeView.HasRows)
         {
-            Text.Append("," + drTreeView["id"].ToString());
-            GetSubTypeId1(drTreeView["id"].ToString(), ref Text);
+            while (drTreeView.Read())
+            {
+               
+                    Text.Append("," + drTreeView["id"].ToString());
+              
+                GetSubTypeId1(drTreeView["id"].ToString(), ref Text);
+            }
+            drTreeView.Close();
+            drTreeView.Dispose();
+            
         }
     }
 }

@@ -1,5 +1,5 @@
 // 替代品：ADO 的 COM 互操作程序集（ADODB）：连接，按站点保存的 OLE DB 连接字符串
-// （Provider=SQLOLEDB;Data Source=...;Initial Catalog=...）经 System.Data.SqlClient 打开。
+// （Provider=sqloledb;Data Source=...;Initial Catalog=...）经 System.Data.SqlClient 打开。
 namespace ADODB
 {
     using System.Data.SqlClient;

@@ -1,4 +1,4 @@
-// 代替 System.Data.OleDb（Windows 的 OLE DB，本机没有）：命令与参数。命令在执行时交给 System.Data.SqlClient：
+// 替代品：System.Data.OleDb（Windows 的 OLE DB，本机没有）：命令与参数。命令在执行时交给 System.Data.SqlClient：
 // OLE DB 的位置标记 ? 依次换成 @p1、@p2……并按参数的次序绑定；没有 ? 的命令照参数名（@x）传，与 SqlClient 相同。
 namespace System.Data.OleDb
 {
@@ -36,24 +36,48 @@ namespace System.Data.OleDb
         public override void Prepare() { }
         protected override DbParameter CreateDbParameter() { return new OleDbParameter(); }
 
-        public new OleDbDataReader ExecuteReader() { return new OleDbDataReader(SqlCommand().ExecuteReader()); }
-        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) { return SqlCommand().ExecuteReader(behavior); }
-        public override int ExecuteNonQuery() { return SqlCommand().ExecuteNonQuery(); }
-        public override object ExecuteScalar() { return SqlCommand().ExecuteScalar(); }
+        public new OleDbDataReader ExecuteReader() { return new OleDbDataReader((SqlDataReader)ExecuteDbDataReader(CommandBehavior.Default)); }
+        public override int ExecuteNonQuery() { SqlCommand command = SqlCommand(); try { return command.ExecuteNonQuery(); } finally { Release(command); } }
+        public override object ExecuteScalar() { SqlCommand command = SqlCommand(); try { return command.ExecuteScalar(); } finally { Release(command); } }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            SqlCommand command = SqlCommand();
+            if (command.Connection != Connection._SqlConnection)
+            {
+                return command.ExecuteReader(behavior | CommandBehavior.CloseConnection);
+            }
+            return Connection._Reader = command.ExecuteReader(behavior);
+        }
 
         /// <summary>
-        /// 交给 SqlClient 执行的命令（字符串常量与 [名称] 中的 ? 不是标记）
+        /// 交给 SqlClient 执行的命令（字符串常量与 [名称] 中的 ? 不是标记）。连接上已有未关闭的读取器时，
+        /// 同 SQL Server 的 OLE DB 提供程序，命令在另开的一个连接上执行
         /// </summary>
         private SqlCommand SqlCommand()
         {
             int n = 0;
             string text = Regex.Replace(CommandText, @"'(?:[^']|'')*'|\[[^\]]*\]|\?", m => m.Value == "?" ? "@p" + ++n : m.Value);
-            SqlCommand command = new SqlCommand(text, Connection._SqlConnection, (SqlTransaction)Transaction);
+            SqlConnection connection = Connection._SqlConnection;
+            if (Connection._Reader != null && !Connection._Reader.IsClosed)
+            {
+                connection = new OleDbConnection(Connection.ConnectionString)._SqlConnection;
+                connection.Open();
+            }
+            SqlCommand command = new SqlCommand(text, connection, (SqlTransaction)Transaction);
             command.CommandType = CommandType;
             command.CommandTimeout = CommandTimeout;
             for (int i = 0; i < _Parameters.Count; i++)
                 command.Parameters.AddWithValue(i < n ? "@p" + (i + 1) : _Parameters[i].ParameterName, _Parameters[i].Value ?? DBNull.Value);
             return command;
+        }
+
+        /// <summary>
+        /// 另开的连接用完即关
+        /// </summary>
+        private void Release(SqlCommand command)
+        {
+            if (command.Connection != Connection._SqlConnection) command.Connection.Close();
         }
     }
 

@@ -1,5 +1,5 @@
-// 代替 System.Data.OleDb（Windows 的 OLE DB，本机没有；Mono 的 OleDb 未实现）：连接。站点保存的 OLE DB 连接字符串
-// （Provider=SQLOLEDB;Data Source=...;Initial Catalog=...）去掉 Provider 后交给 System.Data.SqlClient 打开。
+// 替代品：System.Data.OleDb（Windows 的 OLE DB，本机没有；Mono 的 OleDb 未实现）：连接。站点保存的 OLE DB 连接字符串
+// （Provider=sqloledb;Data Source=...;Initial Catalog=...）去掉 Provider 后交给 System.Data.SqlClient 打开。
 // 这些文件编译进站点的程序集（src/Site.csproj），其类型优先于 System.Data 中的同名类型。
 namespace System.Data.OleDb
 {
@@ -10,6 +10,7 @@ namespace System.Data.OleDb
     public sealed class OleDbConnection : DbConnection
     {
         internal SqlConnection _SqlConnection = new SqlConnection();
+        internal SqlDataReader _Reader; // 本连接上最近打开的读取器
 
         public OleDbConnection()
         {

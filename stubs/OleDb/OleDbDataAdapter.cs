@@ -1,4 +1,4 @@
-// 代替 System.Data.OleDb（Windows 的 OLE DB，本机没有）：数据适配器与命令生成器。Fill、FillSchema、Update 由
+// 替代品：System.Data.OleDb（Windows 的 OLE DB，本机没有）：数据适配器与命令生成器。Fill、FillSchema、Update 由
 // System.Data.Common 的 DbDataAdapter 完成；OleDbCommandBuilder 由 DbCommandBuilder 按 SELECT 的键信息
 // （SqlClient 以 CommandBehavior.KeyInfo 读出的表名与键列）写出单表的 INSERT/UPDATE/DELETE，参数标记为 ?。
 namespace System.Data.OleDb

@@ -1,4 +1,4 @@
-// 代替 System.Data.OleDb（Windows 的 OLE DB，本机没有）：数据读取器，读 SqlClient 执行命令得到的行。
+// 替代品：System.Data.OleDb（Windows 的 OLE DB，本机没有）：数据读取器，读 SqlClient 执行命令得到的行。
 namespace System.Data.OleDb
 {
     using System.Data.SqlClient;

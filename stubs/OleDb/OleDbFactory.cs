@@ -1,4 +1,4 @@
-// 代替 System.Data.OleDb（Windows 的 OLE DB，本机没有）：提供程序工厂。Dao 按 OLE DB 连接字符串的 providerName 向
+// 替代品：System.Data.OleDb（Windows 的 OLE DB，本机没有）：提供程序工厂。Dao 按 OLE DB 连接字符串的 providerName 向
 // DbProviderFactories 取工厂：Web.config 把这里的工厂登记为 OleDbStandIn（Mono 自己占着 System.Data.OleDb 这个名字），建出本替身的连接与命令。
 namespace System.Data.OleDb
 {

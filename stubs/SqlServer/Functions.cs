@@ -49,10 +49,15 @@ namespace SqlServer
             }
         }
 
+        // datetime 精确到 1/300 秒（取值同 datetime 参数到达时的，见 Tds.cs）
         [SqliteFunction(Name = "getdate", Arguments = 0, FuncType = FunctionType.Scalar)]
         private class GetDate : SqliteFunction
         {
-            public override object Invoke(object[] args) { return Text(DateTime.Now); }
+            public override object Invoke(object[] args)
+            {
+                DateTime now = DateTime.Now;
+                return Text(now.Date.AddMilliseconds(Math.Round(Math.Round(now.TimeOfDay.TotalMilliseconds * 0.3) * 10 / 3.0)));
+            }
         }
 
         [SqliteFunction(Name = "newid", Arguments = 0, FuncType = FunctionType.Scalar)]

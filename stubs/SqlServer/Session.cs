@@ -279,9 +279,6 @@ namespace SqlServer
                                 Done(doneToken, DoneMore | DoneCount, 0, Math.Max(reader.RecordsAffected, 0));
                         }
                     }
-                    string verb = sql.TrimStart().Split(' ')[0].ToUpperInvariant();
-                    if (verb == "BEGIN") _inTran = true;
-                    else if (verb == "COMMIT" || verb == "ROLLBACK" || verb == "END") _inTran = false;
                 }
                 catch (Exception ex)
                 {

@@ -80,7 +80,7 @@ public class PublicFunction
                 }
             }
 
-            str.Append("共" + RecordCount.ToString() + "条记录&nbsp;&nbsp;第页" + PageSize.ToString() + "条&nbsp;&nbsp;");
+            str.Append("共" + RecordCount.ToString() + "条记录&nbsp;&nbsp;每页" + PageSize.ToString() + "条&nbsp;&nbsp;");
             str.Append("页次&nbsp;<font color='red'><b>" + PageNumber.ToString() + "</b></font>/" + PageCount.ToString() + "&nbsp;&nbsp;");
             str.Append("<a href='" + Url + "?PageNumber=1" + Parameters + "'>最前页</a>&nbsp&nbsp;<a href='" + Url + "?PageNumber=" + Convert.ToString(PageNumber - 1) + Parameters + "'>上一页</a>&nbsp;&nbsp;<a href='" + Url + "?PageNumber=" + Convert.ToString(PageNumber + 1) + Parameters + "'>下一页</a>&nbsp;&nbsp;<a href='" + Url + "?PageNumber=" + PageCount + Parameters + "'>最后页</a>&nbsp;&nbsp;");
             str.Append("转到&nbsp;<select name='PageNumber' onchange=\"window.location='" + Url + "?PageNumber='+this.value+'" + Parameters + "'\">" + ddl.ToString() + "</select>&nbsp;页");

@@ -28,18 +28,37 @@ public class Parameter1
         {
             return id;
         }
+        OleDbDataReader DataReader = new GetData().GetDataReader("select id from app_assets_parameter where parentid=" + parentId);
         Text.Append(id);
-        GetSubParameterId1(parentId.ToString(), ref Text);
+        if (!DataReader.HasRows)
+        {
+            return Text.ToString();
+        }
+        while (DataReader.Read())
+        {
+            Text.Append("," + DataReader["id"].ToString());
+            GetSubParameterId1(DataReader["id"].ToString(), ref Text);
+        }
+        DataReader.Close();
+        DataReader.Dispose();
+        Conn.Close();
         return Text.ToString();
     }
-    //递归函数（下级节点先全部读出，连接关闭后再递归：Conn.conn 为共用的同一个连接）
+    //递归函数
     private void GetSubParameterId1(string id, ref StringBuilder Text)
     {
-        foreach (System.Data.DataRow Row in new GetData().GetDataTable("select id from app_assets_parameter where parentid=" + id).Rows)
+        OleDbDataReader DataReader = new GetData().GetDataReader("select id from app_assets_parameter where parentid=" + id);
+        if (!DataReader.HasRows)
         {
-            Text.Append("," + Row["id"].ToString());
-            GetSubParameterId1(Row["id"].ToString(), ref Text);
+            return;
         }
+        while (DataReader.Read())
+        {
+            Text.Append("," + DataReader["id"].ToString());
+            GetSubParameterId1(DataReader["id"].ToString(), ref Text);
+        }
+        DataReader.Close();
+        DataReader.Dispose();
     }
 
     /// <summary>
