@@ -175,7 +175,7 @@ public class DatasheetTests : IDisposable
 }
 
 /// <summary>
-/// 经站点的开始页面（DatasheetManage/Create_Project.aspx）生成的数据表项目，并运行其保存处理程序
+/// 经站点的开始页面（DatasheetManage/Create_Project.aspx）生成的数据表项目，并运行其保存处理程序与页面
 /// </summary>
 public class DatasheetSiteTests : IClassFixture<OrgSite>
 {
@@ -199,7 +199,7 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
     }
 
     [Fact]
-    public void H1_a_project_generated_through_the_start_page_saves_through_its_handlers_and_its_pages_declare_what_they_read()
+    public void H1_a_project_generated_through_the_start_page_saves_through_its_handlers_and_its_pages_show_what_they_saved()
     {
         // 示例项目（树形表、多选框字段、主从表），其树形表作为 Orders 的主表，
         // Orders 中一个字典项的多选框，以及客户上的树（CustomerTree，其表在此新建）
@@ -235,10 +235,14 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             Post("Customer_Edit_Save.ashx", "Customer_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID", customer.ToString(),
                 "CustomerTree_ParentID", "0", "Customer_Name", "乙公司", "Customer_Cities", "3", "Customer_back_page", "Customer_Main.aspx");
             Assert.Equal("乙公司,3", Scalar("SELECT Name + ',' + Cities FROM dbo.Customer WHERE CustomerID = " + customer));
-            // 自行打开 OLE DB 的页面，作为代码读取：所读的变量都已声明，script 都已闭合
+            // 自行打开 OLE DB 的页面经站点编译（Web.config 的 compilation）并运行：列表页列出所存的行（修改后省、市为空）及其多选框所选城市之名，联动处理程序列出一个省的城市
+            System.Net.CookieContainer admin = new System.Net.CookieContainer();
+            OrgSiteTests.Post(admin, _Site.Url + "Login.ashx", "UserName", "admin", "Password", "admin");
+            Func<string, string> get = name => OrgSiteTests.Post(admin, _Site.Url + "DatasheetManage/Project/H1/" + name);
+            Assert.Matches(">乙公司</a></td>\\s*<td></td>\\s*<td></td>\\s*<td>南京</td>", get("Customer_List.aspx"));
+            Assert.Contains("<option value=\"3\">南京</option><option value=\"4\">苏州</option></select>", get("Customer_Province_City_Linkage.ashx?linkvalue=2&originalvalue="));
+            // 其余作为代码读取：所读的变量都已声明，script 都已闭合
             Func<string, string> page = name => File.ReadAllText(Path.Combine(folder, name));
-            Assert.Contains("string Customer_Cities_list = \"\";", page("Customer_List.aspx"));
-            Assert.DoesNotMatch(@"rs_\d+\.Close\(\)", page("Customer_List.aspx"));
             Assert.Contains("Value == \"CustomerGrade\")", page("Orders_List.aspx"));
             Assert.Contains("string Customer_Cities_str = \"\";", page("Customer_Province_Cities_Linkage.ashx"));
             Assert.Contains("\"select CityID, CityName from City where ProvinceID in (", page("Customer_Province_Cities_Linkage.ashx"));

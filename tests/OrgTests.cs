@@ -368,7 +368,7 @@ public class OrgSiteTests : IClassFixture<OrgSite>
         _Site = site;
     }
 
-    static string Post(System.Net.CookieContainer session, string url, params string[] form)
+    internal static string Post(System.Net.CookieContainer session, string url, params string[] form)
     {
         System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
         request.CookieContainer = session;
