@@ -20,15 +20,15 @@ public static class TestDatabase
     {
         lock (_lock)
         {
+            // 测试发出请求时 System.Web 接管配置：交还测试自己的配置
+            bool taken;
+            try { taken = ConfigurationManager.AppSettings["FileSavePath"] == null; }
+            catch (Exception) { taken = true; }
+            if (taken)
+                typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
+                    Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             if (_server != null)
             {
-                // 测试发出请求时 System.Web 接管配置：交还测试自己的配置
-                bool taken;
-                try { taken = ConfigurationManager.AppSettings["FileSavePath"] == null; }
-                catch (Exception) { taken = true; }
-                if (taken)
-                    typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
-                        Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
                 // 测试交还的配置若读于数据库指向之前，也在此重新指向
                 Point("JALSALIAApplicationConnectionString", _connection);
                 Point("JALSALIAConnectionString", _connection);
@@ -46,6 +46,9 @@ public static class TestDatabase
             Point("JALSALIAApplicationConnectionString(OleDb)", "Provider=sqloledb;" + connection);
             _server = server;
             _connection = connection;
+            // 读取配置的静态类（文件目录、OLE DB 连接）在 System.Web 接管配置之前初始化：测试的次序每次不同
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Share.IO).TypeHandle);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Conn).TypeHandle);
         }
     }
 
@@ -63,5 +66,19 @@ public static class TestDatabase
         FieldInfo field = typeof(ConfigurationElement).GetField("readOnly", BindingFlags.Instance | BindingFlags.NonPublic)
             ?? typeof(ConfigurationElement).GetField("_bReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
         if (field != null) field.SetValue(element, false);
+    }
+}
+
+/// <summary>
+/// 生成 stubs 下的替代品（stubs/名称/名称.csproj）并载入本进程，取其类型
+/// </summary>
+public static class TestStubs
+{
+    public static Type Load(string name, string type)
+    {
+        string top = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/" + name + "/" + name + ".csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
+        return Assembly.LoadFrom(Path.Combine(top, "stubs/" + name + "/bin/Debug/net48/" + name + ".exe")).GetType(name + "." + type);
     }
 }

@@ -27,10 +27,7 @@ public static class TestSmsGateway
     public static void Start()
     {
         if (_gateway != null) return;
-        string top = Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        Process.Start(new ProcessStartInfo("dotnet", "build -nologo -v q stubs/SmsGateway/SmsGateway.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
-        Type gateway = Assembly.LoadFrom(Path.Combine(top, "stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe")).GetType("SmsGateway.Gateway");
+        Type gateway = TestStubs.Load("SmsGateway", "Gateway");
         _gateway = Activator.CreateInstance(gateway, 14331);
         gateway.GetMethod("Start").Invoke(_gateway, null);
         // tests/App.config 的代理，之前的测试留下了 System.Web 的配置时也是

@@ -492,13 +492,7 @@ public static class TestTaskServiceEngine
     public static void Start()
     {
         if (_engine != null) return;
-        if (_type == null)
-        {
-            string top = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/TaskServiceEngine/TaskServiceEngine.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
-            _type = System.Reflection.Assembly.LoadFrom(Path.Combine(top, "stubs/TaskServiceEngine/bin/Debug/net48/TaskServiceEngine.exe")).GetType("TaskServiceEngine.Engine");
-        }
+        if (_type == null) _type = TestStubs.Load("TaskServiceEngine", "Engine");
         _engine = Activator.CreateInstance(_type, 8011);
         _type.GetMethod("Start").Invoke(_engine, null);
     }
