@@ -70,15 +70,27 @@ public static class TestDatabase
 }
 
 /// <summary>
-/// 生成 stubs 下的替代品（stubs/名称/名称.csproj）并载入本进程，取其类型
+/// 生成 stubs 下的替代品（stubs/名称/名称.csproj）；进程内运行的载入本进程，取其类型
 /// </summary>
 public static class TestStubs
 {
-    public static Type Load(string name, string type)
+    /// <summary>项目的根目录（start.sh 所在）</summary>
+    public static string Top()
     {
         string top = Directory.GetCurrentDirectory();
         while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/" + name + "/" + name + ".csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
-        return Assembly.LoadFrom(Path.Combine(top, "stubs/" + name + "/bin/Debug/net48/" + name + ".exe")).GetType(name + "." + type);
+        return top;
+    }
+
+    /// <summary>生成替代品，返回其程序的路径</summary>
+    public static string Build(string name)
+    {
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/" + name + "/" + name + ".csproj") { WorkingDirectory = Top(), UseShellExecute = false }).WaitForExit();
+        return Path.Combine(Top(), "stubs/" + name + "/bin/Debug/net48/" + name + ".exe");
+    }
+
+    public static Type Load(string name, string type)
+    {
+        return Assembly.LoadFrom(Build(name)).GetType(name + "." + type);
     }
 }

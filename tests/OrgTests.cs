@@ -187,18 +187,29 @@ public class OrgTests
         Assert.Null(ContactGroup.GetGroupByID(group.ID));
     }
 
-    [Fact]
-    public void B10_A_contact_at_two_stations_is_taken_once_from_the_organisation()
+    // 部门（加入组织）的两个岗位，一人兼任两岗
+    static Personnel AtTwoStations(string deptName, string first, string second, string name, out Dept dept, out Station a, out Station b)
     {
-        Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept() { Name = "客服部" };
+        Dept root = JALSALIA.Members.Instance.GetRootDept();
+        dept = new Dept() { Name = deptName };
         root.InsertDept(dept);
-        Station a = new Station() { Name = "坐席" }, b = new Station() { Name = "质检" };
+        a = new Station() { Name = first };
+        b = new Station() { Name = second };
         dept.InsertStation(a);
         dept.InsertStation(b);
-        Personnel p = new Personnel() { Name = "孙八", UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
+        Personnel p = new Personnel() { Name = name, UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
         a.InsertPersonnel(p);
         b.InsertPersonnel(p);
         Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        return p;
+    }
+
+    [Fact]
+    public void B10_A_contact_at_two_stations_is_taken_once_from_the_organisation()
+    {
+        Dept dept;
+        Station a, b;
+        Personnel p = AtTwoStations("客服部", "坐席", "质检", "孙八", out dept, out a, out b);
         Guid member = Guid.NewGuid();
         RecentContact[] made = RecentContact.CreateNewContact(member, new[] { p.ID }, ContactGroup.CreateNewGroup(member, "同事").ID);
         Assert.Equal("孙八", Assert.Single(made).ContactName);
@@ -267,15 +278,9 @@ public class OrgTests
     [Fact]
     public void B3_Parse_reads_the_events_of_a_stations_users_a_users_station_order_and_a_departments_governors()
     {
-        Dept root = JALSALIA.Members.Instance.GetRootDept(), dept = new Dept() { Name = "审计部" };
-        root.InsertDept(dept);
-        Station a = new Station() { Name = "审计员" }, b = new Station() { Name = "复核员" };
-        dept.InsertStation(a);
-        dept.InsertStation(b);
-        Personnel p = new Personnel() { Name = "钱九", UserName = "c" + Guid.NewGuid().ToString("N").Substring(0, 8), Password = "1" };
-        a.InsertPersonnel(p);
-        b.InsertPersonnel(p);
-        Member.OnInsertEventHandler(new Member.InsertEventArgs(dept, root));
+        Dept dept;
+        Station a, b;
+        Personnel p = AtTwoStations("审计部", "审计员", "复核员", "钱九", out dept, out a, out b);
         // 管理员的请求（保留测试的配置）：每次变更都连同其地址与用户记入日志
         FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
         object testConfig = configSystem.GetValue(null);
@@ -324,9 +329,8 @@ public class OrgSite : IDisposable
 
     public OrgSite()
     {
-        string top = Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(top, "start.sh"))) top = Path.GetDirectoryName(top);
-        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "build -nologo -v q stubs/WebHost/WebHost.csproj") { WorkingDirectory = top, UseShellExecute = false }).WaitForExit();
+        string top = TestStubs.Top();
+        TestStubs.Build("WebHost");
         // 端口可能仍被上一个站点的数据库占用片刻
         for (int i = 0; ; i++)
         {

@@ -605,21 +605,27 @@ public class WfSiteTests : IClassFixture<OrgSite>
         Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
     }
 
+    // 归档的流程（archive/type=1，归入 point）：其主表新建一行（名称 title）及正文文件，由管理员提交
+    void SubmitForArchiving(string flow, string title, string point, string body)
+    {
+        Guid[] steps;
+        string param = Flow(flow, "audt_fee.name", "", out steps, "id:guid")
+            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>" + point + "</param></param></param><param name='user'>")
+            .Replace("</params>", "<param name='documentbody'>" + body + "</param></params>");
+        Guid id = Guid.NewGuid();
+        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '" + title + "')", _Site.Db).ExecuteNonQuery();
+        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/" + flow + "/" + id + "/files/";
+        Directory.CreateDirectory(files);
+        File.WriteAllText(files + "正文.txt", "公文");
+        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
+        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+    }
+
     [Fact]
     public void C7_A_form_submitted_for_archiving_is_uploaded_to_the_archive_server_with_its_files()
     {
-        Guid[] steps;
-        string param = Flow("归档", "audt_fee.name", "", out steps, "id:guid")
-            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>公文/2026</param></param></param><param name='user'>")
-            .Replace("</params>", "<param name='documentbody'>&lt;img src='http://localhost/a.png'/&gt;</param></params>");
-        Guid id = Guid.NewGuid();
-        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '年检')", _Site.Db).ExecuteNonQuery();
-        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/归档/" + id + "/files/";
-        Directory.CreateDirectory(files);
-        File.WriteAllText(files + "正文.txt", "公文");
         TestTaskServiceEngine.Start();
-        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
-        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        SubmitForArchiving("归档", "年检", "公文/2026", "&lt;img src='http://localhost/a.png'/&gt;");
         // 站点的档案服务器（ArchiveExternalDocument）：任务服务引擎
         XElement upload = TestTaskServiceEngine.Received("dircode", "公文/2026", 20);
         Assert.Equal("/ArchiveExternalDocument", (string)upload.Attribute("path"));
@@ -631,18 +637,9 @@ public class WfSiteTests : IClassFixture<OrgSite>
     [Fact]
     public void D8_An_archive_upload_failed_while_the_engine_is_down_is_queued_and_replayed_by_the_site_s_job_once_it_listens()
     {
-        Guid[] steps;
-        string param = Flow("重发", "audt_fee.name", "", out steps, "id:guid")
-            .Replace("</param></param><param name='user'>", "</param><param name='archive'><param name='type'>1</param><param name='point'>公文/重发</param></param></param><param name='user'>")
-            .Replace("</params>", "<param name='documentbody'>重发</param></params>");
-        Guid id = Guid.NewGuid();
-        new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '重发')", _Site.Db).ExecuteNonQuery();
-        string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/重发/" + id + "/files/", queue = "/tmp/JALSALIA/Files/Database/WebClient/";
-        Directory.CreateDirectory(files);
-        File.WriteAllText(files + "正文.txt", "公文");
+        string queue = "/tmp/JALSALIA/Files/Database/WebClient/";
         TestTaskServiceEngine.Stop();
-        Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
-        Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
+        SubmitForArchiving("重发", "重发", "公文/重发", "重发");
         // 引擎未监听：上传连同其异常与文件排入 WebClientJob 的队列
         string queued = null;
         for (int i = 0; i < 200 && queued == null; i++, System.Threading.Thread.Sleep(100))
