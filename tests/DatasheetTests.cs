@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.SessionState;
@@ -12,13 +11,8 @@ using Xunit;
 
 public class DatasheetTests : IDisposable
 {
-    // 首次发出请求时 System.Web 接管配置：其后的测试重新用测试自己的配置
-    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    static readonly object testConfig;
-
-    static DatasheetTests()
+    public DatasheetTests()
     {
-        testConfig = configSystem.GetValue(null);
         // 数据库先于测试方法启动：Mono 编译引用 Conn.conn 的方法时即初始化 Conn，读取连接字符串
         TestDatabase.Start();
     }
@@ -26,7 +20,6 @@ public class DatasheetTests : IDisposable
     public void Dispose()
     {
         HttpContext.Current = null;
-        configSystem.SetValue(null, testConfig);
     }
 
     // 生成器将其状态保存在当前请求的会话中
@@ -232,13 +225,13 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             object customer = Scalar("SELECT CustomerID FROM dbo.CustomerTree WHERE ParentID = 0");
             Assert.Contains("location.href=\"Customer_Main.aspx?Customer_CustomerID=" + customer + "&CustomerTree_CustomerID=" + customer + "&", added);
             Post("Customer_Edit_Save.ashx", "Customer_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID_old", customer.ToString(), "CustomerTree_CustomerID", customer.ToString(),
-                "CustomerTree_ParentID", "0", "Customer_Name", "乙公司", "Customer_Cities", "3", "Customer_back_page", "Customer_Main.aspx");
-            Assert.Equal("乙公司,3", Scalar("SELECT Name + ',' + Cities FROM dbo.Customer WHERE CustomerID = " + customer));
+                "CustomerTree_ParentID", "0", "Customer_Name", "乙公司", "Customer_Cities", "3,4", "Customer_back_page", "Customer_Main.aspx");
+            Assert.Equal("乙公司,3,4", Scalar("SELECT Name + ',' + Cities FROM dbo.Customer WHERE CustomerID = " + customer));
             // 自行打开 OLE DB 的页面经站点编译（Web.config 的 compilation）并运行：列表页列出所存的行（修改后省、市为空）及其多选框所选城市之名，联动处理程序列出一个省的城市
             System.Net.CookieContainer admin = new System.Net.CookieContainer();
             OrgSiteTests.Post(admin, _Site.Url + "Login.ashx", "UserName", "admin", "Password", "admin");
             Func<string, string> get = name => OrgSiteTests.Post(admin, _Site.Url + "DatasheetManage/Project/H1/" + name);
-            Assert.Matches(">乙公司</a></td>\\s*<td></td>\\s*<td></td>\\s*<td>南京</td>", get("Customer_List.aspx"));
+            Assert.Matches(">乙公司</a></td>\\s*<td></td>\\s*<td></td>\\s*<td>南京,苏州</td>", get("Customer_List.aspx"));
             Assert.Contains("<option value=\"3\">南京</option><option value=\"4\">苏州</option></select>", get("Customer_Province_City_Linkage.ashx?linkvalue=2&originalvalue="));
             // 其余作为代码读取：所读的变量都已声明，script 都已闭合
             Func<string, string> page = name => File.ReadAllText(Path.Combine(folder, name));

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using System.Xml.Linq;
@@ -18,26 +17,7 @@ using Document = Applications.InfoCenter.Document;
 
 public class InfoTests : IDisposable
 {
-    // 发出请求时 System.Web 接管配置：立即放回测试自己的配置
-    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    static readonly object testConfig;
     static readonly Guid InfoRoot = new Guid("00000000-0000-0000-0000-0000000000a1"), ArchivesRoot = new Guid("00000000-0000-0000-0000-0000000000a2");
-
-    static InfoTests()
-    {
-        TestDatabase.Start();
-        testConfig = configSystem.GetValue(null);
-        if (testConfig.GetType().Name == "ClientConfigurationSystem") return;
-        // 之前的测试留下了 System.Web 的配置：重新读取测试自己的配置，带上数据库的连接字符串
-        ConnectionStringSettings[] database = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
-        testConfig = Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
-        configSystem.SetValue(null, testConfig);
-        foreach (ConnectionStringSettings c in database.Where(c => ConfigurationManager.ConnectionStrings[c.Name] != null))
-        {
-            typeof(ConfigurationElement).GetField("readOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ConfigurationManager.ConnectionStrings[c.Name], false);
-            ConfigurationManager.ConnectionStrings[c.Name].ConnectionString = c.ConnectionString;
-        }
-    }
 
     public InfoTests()
     {
@@ -48,14 +28,14 @@ public class InfoTests : IDisposable
     public void Dispose()
     {
         HttpContext.Current = null;
-        configSystem.SetValue(null, testConfig);
     }
 
     // 本测试自己的请求，来自本机，给出用户时以其登录
     static void Request(Personnel user)
     {
         HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("/", Path.GetTempPath(), "", "", TextWriter.Null));
-        configSystem.SetValue(null, testConfig);
+        // 发出请求时 System.Web 接管配置：立即放回测试自己的配置
+        TestDatabase.Start();
         SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         if (user != null) JALSALIA.OnLineUsers.Instance.UserIn(new OnLineUser(user));
@@ -313,6 +293,11 @@ public class InfoTests : IDisposable
         Func<string, long, long> add = (name, parent) => { parameters.AddNew(name, 1, "米", 0, "", parent, 1); return Convert.ToInt64(Scalar("SELECT MAX(id) FROM app_assets_parameter")); };
         long size = add("尺寸", 0), length = add("长", size), inner = add("内长", length), weight = add("重量", size);
         Assert.Equal(string.Join(",", size, length, inner, weight), new Parameter1().GetSubParameterId(size.ToString()));
+        // 同 OLE DB，展开末尾的 Conn.Close() 一并关闭经该连接打开而未关闭的读取器（各叶的，在另开的连接上）：站点的连接不致耗尽
+        new GetData().GetDataReader("select id from app_assets_parameter");
+        var leaf = new GetData().GetDataReader("select id from app_assets_parameter where parentid=" + inner);
+        new Parameter1().GetSubParameterId(size.ToString());
+        Assert.Throws<InvalidOperationException>(() => leaf.Read());
         Assert.Equal(1, parameters.Modiyf("长", 1, "厘米", 0, "", 0, length.ToString()));
         Assert.Equal("厘米", Scalar("SELECT parameterunit FROM app_assets_parameter WHERE id = " + length));
         Assert.Equal(2, parameters.Delete(length.ToString()));

@@ -356,8 +356,6 @@ public class PlanTests
         Handler(seen, user.ID);
         hidden.Update();
         ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
-        System.Reflection.FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-        object testConfig = configSystem.GetValue(null);
         AppDomain.CurrentDomain.SetData(".appVPath", "/");
         AppDomain.CurrentDomain.SetData(".appPath", System.IO.Path.GetTempPath());
         HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(System.IO.TextWriter.Null));
@@ -381,7 +379,6 @@ public class PlanTests
         finally
         {
             HttpContext.Current = null;
-            configSystem.SetValue(null, testConfig);
         }
     }
 }

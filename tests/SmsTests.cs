@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
@@ -221,17 +220,8 @@ public class SmsSiteTests : IClassFixture<OrgSite>
     }
 }
 
-public class SmsWorkflowTests : IDisposable
+public class SmsWorkflowTests
 {
-    // 工作流的处理程序加载 System.Web，后者接管配置：交还测试自己的配置
-    static readonly FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    readonly object testConfig = configSystem.GetValue(null);
-
-    public void Dispose()
-    {
-        configSystem.SetValue(null, testConfig);
-    }
-
     public SmsWorkflowTests()
     {
         TestDatabase.Start();

@@ -17,22 +17,14 @@ using FormParam = JALSALIA.Extensions.Workflow.FrameworkUtility.FormParam;
 
 public class WfTests : IDisposable
 {
-    // 发出请求时 System.Web 接管配置：交还测试自己的配置
-    static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-    readonly object testConfig;
-
     public WfTests()
     {
         TestDatabase.Start();
-        // 发出过请求的测试可能留下了 Web 配置：由 OrgTests 重新取测试自己的配置
-        if (System.Configuration.ConfigurationManager.AppSettings["FileSavePath"] == null) new OrgTests();
-        testConfig = configSystem.GetValue(null);
     }
 
     public void Dispose()
     {
         HttpContext.Current = null;
-        configSystem.SetValue(null, testConfig);
     }
 
     // 两个手工步骤的流程，各一个成员
@@ -63,7 +55,8 @@ public class WfTests : IDisposable
         SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wf", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         context.Session["memid"] = memid.ToString();
         HttpContext.Current = context;
-        configSystem.SetValue(null, testConfig);
+        // 发出请求时 System.Web 接管配置：交还测试自己的配置
+        TestDatabase.Start();
         return output;
     }
 
@@ -605,7 +598,7 @@ public class WfSiteTests : IClassFixture<OrgSite>
         Assert.Equal(new[] { "流程实例保存", "流程实例开始", "流程实例提交" }, Rows("select Opcode from JALSALIA_EventLog where Data like N'%季报]的[报表审批%' order by Opcode"));
     }
 
-    // 归档的流程（archive/type=1，归入 point）：其主表新建一行（名称 title）及正文文件，由管理员提交
+    // 归档的流程（archive/type=1，归入 point）：其主表新建一行（名称 title）及两个上传字段中同名的正文文件，由管理员提交
     void SubmitForArchiving(string flow, string title, string point, string body)
     {
         Guid[] steps;
@@ -615,8 +608,11 @@ public class WfSiteTests : IClassFixture<OrgSite>
         Guid id = Guid.NewGuid();
         new SqlCommand("insert into audt_fee (id, itemId, name) values ('" + id + "', '" + Guid.NewGuid() + "', '" + title + "')", _Site.Db).ExecuteNonQuery();
         string files = "/tmp/JALSALIA/Files/Accessories/" + DateTime.Now.ToString("yyyyMMdd") + "/" + flow + "/" + id + "/files/";
-        Directory.CreateDirectory(files);
-        File.WriteAllText(files + "正文.txt", "公文");
+        foreach (string field in new[] { "memo/", "accessories/" })
+        {
+            Directory.CreateDirectory(files + field);
+            File.WriteAllText(files + field + "正文.txt", "公文");
+        }
         Assert.Equal("系统管理员", Post("Login.ashx", "UserName=admin&Password=admin"));
         Post("FlowSave.aspx", "sys_params=" + HttpUtility.UrlEncode(param) + "&id=" + id);
     }
@@ -638,6 +634,8 @@ public class WfSiteTests : IClassFixture<OrgSite>
     public void D8_An_archive_upload_failed_while_the_engine_is_down_is_queued_and_replayed_by_the_site_s_job_once_it_listens()
     {
         string queue = "/tmp/JALSALIA/Files/Database/WebClient/";
+        // 站点的调度器在整分运行该作业：离整分 20 秒以上时才停下引擎，排队的上传在引擎重新监听后才重发
+        while (DateTime.Now.Second > 40) System.Threading.Thread.Sleep(1000);
         TestTaskServiceEngine.Stop();
         SubmitForArchiving("重发", "重发", "公文/重发", "重发");
         // 引擎未监听：上传连同其异常与文件排入 WebClientJob 的队列
@@ -645,10 +643,10 @@ public class WfSiteTests : IClassFixture<OrgSite>
         for (int i = 0; i < 200 && queued == null; i++, System.Threading.Thread.Sleep(100))
             queued = Directory.Exists(queue) ? Directory.GetFiles(queue, "1_*.xml").FirstOrDefault(p => File.ReadAllText(p).Contains("公文/重发")) : null;
         Assert.NotNull(XElement.Load(queued).Element("Exceptions").Element("Exception"));
-        Assert.True(File.Exists(queued.Replace(".xml", "/正文.txt")));
+        Assert.Equal(2, Directory.GetFiles(queued.Replace(".xml", ""), "正文.txt", SearchOption.AllDirectories).Length);
         // 站点的调度器每分钟运行该作业（失败过一次的每两分钟）：重发后队列为空，作业失效
         TestTaskServiceEngine.Start();
-        Assert.Equal("正文.txt:6", TestTaskServiceEngine.Received("dircode", "公文/重发", 150).Elements("file").Select(p => p.Attribute("name").Value + ":" + p.Attribute("size").Value).Single());
+        Assert.Equal(new[] { "正文.txt:6", "正文.txt:6" }, TestTaskServiceEngine.Received("dircode", "公文/重发", 150).Elements("file").Select(p => p.Attribute("name").Value + ":" + p.Attribute("size").Value));
         for (int i = 0; i < 50 && Rows("select Valid from Basic_JobSchedulers where Code = 'WebClientJob'")[0] == "True"; i++) System.Threading.Thread.Sleep(100);
         Assert.False(File.Exists(queued));
         Assert.Equal(new[] { "False" }, Rows("select Valid from Basic_JobSchedulers where Code = 'WebClientJob'"));

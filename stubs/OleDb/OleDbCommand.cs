@@ -43,11 +43,18 @@ namespace System.Data.OleDb
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             SqlCommand command = SqlCommand();
+            SqlDataReader reader;
             if (command.Connection != Connection._SqlConnection)
             {
-                return command.ExecuteReader(behavior | CommandBehavior.CloseConnection);
+                reader = command.ExecuteReader(behavior | CommandBehavior.CloseConnection);
             }
-            return Connection._Reader = command.ExecuteReader(behavior);
+            else
+            {
+                reader = Connection._Reader = command.ExecuteReader(behavior);
+            }
+            Connection._Readers.RemoveAll(r => r.IsClosed);
+            Connection._Readers.Add(reader);
+            return reader;
         }
 
         /// <summary>

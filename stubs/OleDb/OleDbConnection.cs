@@ -3,6 +3,7 @@
 // 这些文件编译进站点的程序集（src/Site.csproj），其类型优先于 System.Data 中的同名类型。
 namespace System.Data.OleDb
 {
+    using System.Collections.Generic;
     using System.Data.Common;
     using System.Data.SqlClient;
     using System.Text.RegularExpressions;
@@ -11,6 +12,7 @@ namespace System.Data.OleDb
     {
         internal SqlConnection _SqlConnection = new SqlConnection();
         internal SqlDataReader _Reader; // 本连接上最近打开的读取器
+        internal List<SqlDataReader> _Readers = new List<SqlDataReader>(); // 经本连接打开的读取器，另开连接上的也在内
 
         public OleDbConnection()
         {
@@ -41,7 +43,15 @@ namespace System.Data.OleDb
         public override ConnectionState State { get { return _SqlConnection.State; } }
         public override void ChangeDatabase(string databaseName) { _SqlConnection.ChangeDatabase(databaseName); }
         public override void Open() { _SqlConnection.Open(); }
-        public override void Close() { _SqlConnection.Close(); }
+        /// <summary>
+        /// 同 OLE DB：关闭连接时一并关闭经它打开而未关闭的读取器（另开的连接随之关闭）
+        /// </summary>
+        public override void Close()
+        {
+            _Readers.ForEach(r => r.Close());
+            _Readers.Clear();
+            _SqlConnection.Close();
+        }
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { return _SqlConnection.BeginTransaction(isolationLevel); }
         protected override DbCommand CreateDbCommand() { return new OleDbCommand(null, this); }
     }

@@ -65,16 +65,18 @@ namespace JALSALIA.Net
         }
 
         /// <summary>
-        /// 将提交写入队列：数据库目录 WebClient 下的 1_{guid}.xml 及存放其文件的目录 1_{guid}，并使 WebClientJob 作业重新有效。
+        /// 将提交写入队列：数据库目录 WebClient 下的 1_{guid}.xml 及存放其文件的目录 1_{guid}（第 i 个文件在其子目录 i 中），并使 WebClientJob 作业重新有效。
         /// </summary>
         private void Queue(Uri url, Exception ex)
         {
             string path = global::Share.IO.GetAbsolutePath(global::Share.IO.GetDatabaseRelativePath("WebClient"));
             string strName = "1_" + Guid.NewGuid().ToString();
             Directory.CreateDirectory(path + strName);
-            foreach (FileInfo file in Files)
+            for (int i = 0; i < Files.Count; i++)
             {
-                file.CopyTo(Path.Combine(path + strName, file.Name));
+                // 每个文件放在以序号命名的子目录中，同名的文件各自保留原名
+                Directory.CreateDirectory(Path.Combine(path + strName, i.ToString()));
+                Files[i].CopyTo(Path.Combine(Path.Combine(path + strName, i.ToString()), Files[i].Name));
             }
             new XElement("WebClient",
                 new XElement("Url", url.ToString()),

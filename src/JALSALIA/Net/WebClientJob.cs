@@ -35,7 +35,7 @@ namespace JALSALIA.Net
                             {
                                 webClient.Values.Add(element.Element("Name").Value, element.Element("Value").Value);
                             }
-                            foreach (string f in Directory.GetFiles(path + guid))
+                            foreach (string f in Directory.GetFiles(path + guid, "*", SearchOption.AllDirectories))
                             {
                                 webClient.Files.Add(new FileInfo(f));
                             }

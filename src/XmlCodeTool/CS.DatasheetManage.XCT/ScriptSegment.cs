@@ -31,7 +31,7 @@ namespace DatasheetManage
                     sb.Append(tabStr + "\tif (RootDictElement == null)\r\n");
                     sb.Append(tabStr + "\t\tRootDictElement = JALSALIA.Extensions.Dictionary.Items;\r\n");
                     sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == \"" + controlNode.Attributes["DictCode"].Value + "\").FirstOrDefault();\r\n");
-                    sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))\r\n");
+                    sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\",\".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))\r\n");
                     sb.Append(tabStr + "\t{\r\n");
                     sb.Append(tabStr + "\t\tbool f = false;\r\n");
                     sb.Append(tabStr + "\t\tif (DictParent" + tempNumber + " != null)\r\n");
@@ -65,7 +65,7 @@ namespace DatasheetManage
                     sb.Append(tabStr + "\tif (RootDictElement == null)\r\n");
                     sb.Append(tabStr + "\t\tRootDictElement = JALSALIA.Extensions.Dictionary.Items;\r\n");
                     sb.Append(tabStr + "\tvar DictParent" + tempNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == \"" + controlNode.Attributes["DictCode"].Value + "\").FirstOrDefault();\r\n");
-                    sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
+                    sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\",\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
                     sb.Append(tabStr + "\t{\r\n");
                     sb.Append(tabStr + "\t\tbool f = false;\r\n");
                     sb.Append(tabStr + "\t\tif (DictParent" + tempNumber + " != null)\r\n");
@@ -111,7 +111,7 @@ namespace DatasheetManage
                 sb.Append(tabStr + "{\r\n");
                 //组合查询列表
                 sb.Append(tabStr + "\tstring " + TableName + "_" + FieldName + "_list = \"\";\r\n");
-                sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\";\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
+                sb.Append(tabStr + "\tforeach (string _item in drCurr[\"" + FieldName + "\"].ToString().Split(\",\".ToCharArray(),StringSplitOptions.RemoveEmptyEntries))\r\n");
                 sb.Append(tabStr + "\t{\r\n");
                 sb.Append(tabStr + "\t\tif (string.IsNullOrEmpty(" + TableName + "_" + FieldName + "_list))\r\n");
                 sb.Append(tabStr + "\t\t\t" + TableName + "_" + FieldName + "_list = \"'\" + _item.Replace(\"'\", \"''\") + \"'\";\r\n");
