@@ -75,8 +75,9 @@ namespace JALSALIA.Net
             for (int i = 0; i < Files.Count; i++)
             {
                 // 每个文件放在以序号命名的子目录中，同名的文件各自保留原名
-                Directory.CreateDirectory(Path.Combine(path + strName, i.ToString()));
-                Files[i].CopyTo(Path.Combine(Path.Combine(path + strName, i.ToString()), Files[i].Name));
+                string folder = Path.Combine(path + strName, i.ToString());
+                Directory.CreateDirectory(folder);
+                Files[i].CopyTo(Path.Combine(folder, Files[i].Name));
             }
             new XElement("WebClient",
                 new XElement("Url", url.ToString()),
