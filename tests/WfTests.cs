@@ -634,8 +634,8 @@ public class WfSiteTests : IClassFixture<OrgSite>
     public void D8_An_archive_upload_failed_while_the_engine_is_down_is_queued_and_replayed_by_the_site_s_job_once_it_listens()
     {
         string queue = "/tmp/JALSALIA/Files/Database/WebClient/";
-        // 站点的调度器在整分运行该作业：离整分 20 秒以上时才停下引擎，排队的上传在引擎重新监听后才重发
-        while (DateTime.Now.Second > 40) System.Threading.Thread.Sleep(1000);
+        // 站点的调度器在整分运行该作业（在整分那一秒重新有效的，当即运行）：离整分前后 5 秒以上时才停下引擎，排队的上传在引擎重新监听后才重发
+        while (DateTime.Now.Second < 5 || DateTime.Now.Second > 40) System.Threading.Thread.Sleep(1000);
         TestTaskServiceEngine.Stop();
         SubmitForArchiving("重发", "重发", "公文/重发", "重发");
         // 引擎未监听：上传连同其异常与文件排入 WebClientJob 的队列
