@@ -41,11 +41,12 @@ public static class TestDatabase
             server.Start(0, Path.Combine(root, "db", "schema.sql"), null);
             AppDomain.CurrentDomain.ProcessExit += delegate { server.Stop(); };
             string connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=JALSALIA;User ID=sa;Password=sa;Encrypt=false";
-            // 本进程不是站点：与站点共用的文件目录中 WebClientJob 的队列只由站点的调度器重发，本进程的调度器不同时重发
+            // 本进程不是站点：初始数据中的短信作业（取走网关的来信）与 WebClientJob（重发与站点共用的文件目录中的队列）
+            // 只由站点的调度器运行，本进程的调度器不同时运行；短信的测试自己运行该作业
             using (System.Data.SqlClient.SqlConnection db = new System.Data.SqlClient.SqlConnection(connection))
             {
                 db.Open();
-                new System.Data.SqlClient.SqlCommand("update Basic_JobSchedulers set Valid = 0 where Code = 'WebClientJob'", db).ExecuteNonQuery();
+                new System.Data.SqlClient.SqlCommand("update Basic_JobSchedulers set Valid = 0 where Code in ('SMS', 'WebClientJob')", db).ExecuteNonQuery();
             }
             Point("JALSALIAApplicationConnectionString", connection);
             Point("JALSALIAConnectionString", connection);

@@ -56,8 +56,6 @@ public class SmsTests
     {
         TestDatabase.Start();
         TestSmsGateway.Start();
-        // 初始数据中的短信作业在任何加载作业注册表的进程中运行：此处由测试运行该作业
-        Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
         // 测试用过 System.Web 后，本进程读取 ASP.NET 的配置，其中没有 tests/App.config 的
         // 节：此时通道由站点的处理程序按同一节构建
         if (Manage.channelInterface == null)
@@ -181,9 +179,8 @@ public class SmsSiteTests : IClassFixture<OrgSite>
     {
         _site = site;
         TestSmsGateway.Start();
-        // 测试自己的调度器不得取走站点作业所等待的来信
+        // 测试自己的调度器不得取走站点作业所等待的来信（见 TestDatabase.Start）
         TestDatabase.Start();
-        Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
     }
 
     object Scalar(string sql)
@@ -226,7 +223,6 @@ public class SmsWorkflowTests
     {
         TestDatabase.Start();
         TestSmsGateway.Start();
-        Basic_JobSchedulers.JobSchedulers.DeleteJob("SMS");
     }
 
     [Fact]
