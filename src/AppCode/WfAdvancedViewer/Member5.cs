@@ -29,7 +29,8 @@ namespace Applications.Examine
             switch (Member.Type)
             {
                 case MemberType.Dept:
-                    Personnel[] ps = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                    var st1 = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 1));
+                    Personnel[] ps = st1 != null ? st1.GetPersonnels() : new Personnel[0];
 
                     for (int i = 0; i < ps.Length; i++)
                     {
@@ -44,7 +45,8 @@ namespace Applications.Examine
                 case MemberType.Station:
                     Dept dep = Member.GetParentDepts().FirstOrDefault();
                     
-                    ps = dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                    var st2 = dep != null ? dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)) : null;
+                    ps = st2 != null ? st2.GetPersonnels() : new Personnel[0];
 
                     for (int i = 0; i < ps.Length; i++)
                     {
@@ -63,7 +65,8 @@ namespace Applications.Examine
                     {
                         Dept d = deps[j];
 
-                        ps = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                        var st3 = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 1));
+                        ps = st3 != null ? st3.GetPersonnels() : new Personnel[0];
 
                         for (int i = 0; i < ps.Length; i++)
                         {
