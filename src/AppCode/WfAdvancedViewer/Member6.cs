@@ -46,7 +46,7 @@ namespace Applications.Examine
 
                         if (dp.ID != MemberId)
                         {
-                            ps = dp.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                            ps = dp.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                             foreach (Personnel ps1 in ps)
                             {
@@ -73,9 +73,9 @@ namespace Applications.Examine
                     {
                         dp = d1;
 
-                        if (dp.ID != dp1.ID)
+                        if (dp1 == null || dp.ID != dp1.ID)
                         {
-                            ps = dp.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                            ps = dp.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                             for (int i = 0; i < ps.Length; i++)
                             {
@@ -119,7 +119,7 @@ namespace Applications.Examine
 
                         if (flg)
                         {
-                            ps = dp.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)).GetPersonnels();
+                            ps = dp.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                             foreach (Personnel ps1 in ps)
                             {
