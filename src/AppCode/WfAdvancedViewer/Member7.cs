@@ -66,7 +66,14 @@ namespace Applications.Examine
                     {
                         Dept d = deps[j];
 
-                        ps = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();
+                        var st = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0));
+
+                        if (st == null)
+                        {
+                            continue;
+                        }
+
+                        ps = st.GetPersonnels();
 
                         for (int i = 0; i < ps.Length; i++)
                         {
