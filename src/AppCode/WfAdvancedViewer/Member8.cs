@@ -22,7 +22,12 @@ namespace Applications.Examine
 
             foreach (Dept d in dept.GetChildDepts())
             {
-                Personnel[] ps = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();
+                var station = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0));
+                if (station == null)
+                {
+                    continue;
+                }
+                Personnel[] ps = station.GetPersonnels();
                         
                 foreach(Personnel p in ps)
                 {
