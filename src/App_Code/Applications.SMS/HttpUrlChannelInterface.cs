@@ -395,6 +395,17 @@ namespace Applications.SMS
             requestStream.Close();
             System.Net.WebResponse res = req.GetResponse();
             System.IO.Stream res_stream = res.GetResponseStream();
+            if (res.ContentLength < 0)
+            {
+                System.IO.MemoryStream ms = new System.IO.MemoryStream();
+                byte[] buf = new byte[4096];
+                int n;
+                while ((n = res_stream.Read(buf, 0, buf.Length)) > 0)
+                    ms.Write(buf, 0, n);
+                res_stream.Close();
+                res.Close();
+                return ms.ToArray();
+            }
             byte[] res_bin = new byte[res.ContentLength];
             int res_len = (int)res.ContentLength;
             int tmp_len;
