@@ -146,6 +146,12 @@ namespace JALSALIA.Extensions.Workflow
             catch (Exception er)
             {
                 LogUtility.AddNewErrorLog(er);
+                return new TaskResult()
+                {
+                    Receiver = task.SendUser.Id,
+                    State = false,
+                    Sender = task.ReceiveUser.Id
+                };
             }
 
             return new TaskResult()
