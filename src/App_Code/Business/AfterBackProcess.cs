@@ -159,19 +159,25 @@ public class AfterBackProcess
                 "' and (endTime is null) and (itemInsId in (select id from flow_audt_item where ownerId=" + rowCurData["id"].ToString() + ")) order by sortIndex,enterTime desc");
         }
         //对应父案卷的审批进度
-        drParent = dbc.GetResultViewBySql("select top 1 * from flow_audt_item where id=" + drProcess[0]["itemInsId"].ToString());
-        if (drParent.Count > 0)
+        if (drProcess.Count > 0)
         {
-            drCurrent = drParent.Table.Rows[0];
+            drParent = dbc.GetResultViewBySql("select top 1 * from flow_audt_item where id=" + drProcess[0]["itemInsId"].ToString());
+            if (drParent.Count > 0)
+            {
+                drCurrent = drParent.Table.Rows[0];
+            }
         }
         double timeUsedstepTwo = 0;
-        if (status == 1 || special)
+        if (drProcess.Count > 0 && (status == 1 || special))
         {
             timeUsedstepTwo = Math.Round(cale.GetWorkTimeSpan(System.Convert.ToDateTime(drProcess[0]["enterTime"]), dtExitTime, IntervalType.HourAndMinute), 2);
         }
-        sbdExec.AppendFormat("Update flow_audt_process Set stepName='{0}',receiveUser='{1}',receiveUserName='{2}',receiveDept='{3}',receiveDeptName='{4}',usedDayCount={5},endTime='{6}',timeStatus={7},result='{8}',comment='{9}',aheadCmpl=3,yellowCompl=3,redCompl=3 where id={10} and (endTime is null)\n",
-            SqlText(curStep.Name), person.ID.ToString(), SqlText(person.Name), dept.ID.ToString(), SqlText(dept.Name.ToString()), timeUsedstepTwo, 
-            dtExitTime.ToString("yyyy-MM-dd HH:mm:ss"), status, SqlText(paramContent), SqlText(paramMemo), drProcess[0]["id"].ToString());
+        if (drProcess.Count > 0)
+        {
+            sbdExec.AppendFormat("Update flow_audt_process Set stepName='{0}',receiveUser='{1}',receiveUserName='{2}',receiveDept='{3}',receiveDeptName='{4}',usedDayCount={5},endTime='{6}',timeStatus={7},result='{8}',comment='{9}',aheadCmpl=3,yellowCompl=3,redCompl=3 where id={10} and (endTime is null)\n",
+                SqlText(curStep.Name), person.ID.ToString(), SqlText(person.Name), dept.ID.ToString(), SqlText(dept.Name.ToString()), timeUsedstepTwo, 
+                dtExitTime.ToString("yyyy-MM-dd HH:mm:ss"), status, SqlText(paramContent), SqlText(paramMemo), drProcess[0]["id"].ToString());
+        }
         if (sbdExec.Length > 0)
         {
             dbc.exeSQL(sbdExec.ToString());
