@@ -29,9 +29,12 @@ namespace JALSALIA.Applications.Evaluation
         /// <returns></returns>
         public static void ClearComputeModelAssembly(Guid computeModelID)
         {
+            lock (_assemblyCacheList)
+            {
             if (_assemblyCacheList.ContainsKey(computeModelID))
             {
                 _assemblyCacheList.Remove(computeModelID);
+            }
             }
         }
 
@@ -44,6 +47,8 @@ namespace JALSALIA.Applications.Evaluation
         public static double Compute(Guid computeModelID, Dictionary<string, object> envParams)
         {
             Assembly accemblyTemp = null;
+            lock (_assemblyCacheList)
+            {
             if ((!_assemblyCacheList.ContainsKey(computeModelID)) || (_assemblyCacheList[computeModelID] == null))
             {
                 CalculatorCompiler computeCompiler = CalculatorCompiler.Instance();
@@ -72,6 +77,7 @@ namespace JALSALIA.Applications.Evaluation
                 return 0;
             }
             accemblyTemp = _assemblyCacheList[computeModelID];
+            }
             foreach (Type item in accemblyTemp.GetTypes().Where(p => p.BaseType != null && p.BaseType.ToString() == "JALSALIA.Applications.Evaluation.Calculator"))
             {
                 foreach (MethodInfo item1 in item.GetMethods().Where(p => p.Name == "Compute"))
@@ -152,7 +158,7 @@ namespace JALSALIA.Applications.Evaluation
                                   "{\n" +
                                   "    public override double Compute(Dictionary<string, object> envParams)\n" +
                                   "    {\n" +
-                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(count(*),0) as recCount from ExamineRecord Where ValidFlag=1 and Member='\" + (string)envParams[\"examineObject\"] + \"' and (Model_ID in (Select ItemID From E_ModelItem tt Where tt.ItemID='\" + (string)envParams[\"examineModelID\"] + \"' or tt.Code=(Select top 1 Code From E_ModelItem Where ItemID='\" + (string)envParams[\"examineModelID\"] + \"' and ((Code is not null) and (ltrim(rtrim(Code))<>''))))) and (datediff(day,'\" + (string)envParams[\"startDate\"] + \"',TakeDateTime)>=0 and datediff(day,TakeDateTime,'\" + (string)envParams[\"endDate\"] + \"')>=0)\");\n" +
+                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(count(*),0) as recCount from ExamineRecord Where ValidFlag=1 and Member='\" + ((string)envParams[\"examineObject\"]).Replace(\"'\", \"''\") + \"' and (Model_ID in (Select ItemID From E_ModelItem tt Where tt.ItemID='\" + ((string)envParams[\"examineModelID\"]).Replace(\"'\", \"''\") + \"' or tt.Code=(Select top 1 Code From E_ModelItem Where ItemID='\" + ((string)envParams[\"examineModelID\"]).Replace(\"'\", \"''\") + \"' and ((Code is not null) and (ltrim(rtrim(Code))<>''))))) and (datediff(day,'\" + ((string)envParams[\"startDate\"]).Replace(\"'\", \"''\") + \"',TakeDateTime)>=0 and datediff(day,TakeDateTime,'\" + ((string)envParams[\"endDate\"]).Replace(\"'\", \"''\") + \"')>=0)\");\n" +
                                   "        return (0 - (int.Parse(dvTemp[0][0].ToString()) * " + element.Element("fValue").Value + "));\n" +
                                   "    }\n" +
                                   "}\n";
@@ -173,7 +179,7 @@ namespace JALSALIA.Applications.Evaluation
                                   "{\n" +
                                   "    public override double Compute(Dictionary<string, object> envParams)\n" +
                                   "    {\n" +
-                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(count(*),0) as recCount from ExamineRecord Where ValidFlag=1 and Member='\" + (string)envParams[\"examineObject\"] + \"' and (Model_ID in (Select ItemID From E_ModelItem tt Where tt.ItemID='\" + (string)envParams[\"examineModelID\"] + \"' or tt.Code=(Select top 1 Code From E_ModelItem Where ItemID='\" + (string)envParams[\"examineModelID\"] + \"' and ((Code is not null) and (ltrim(rtrim(Code))<>''))))) and (datediff(day,'\" + (string)envParams[\"startDate\"] + \"',TakeDateTime)>=0 and datediff(day,TakeDateTime,'\" + (string)envParams[\"endDate\"] + \"')>=0)\");\n" +
+                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(count(*),0) as recCount from ExamineRecord Where ValidFlag=1 and Member='\" + ((string)envParams[\"examineObject\"]).Replace(\"'\", \"''\") + \"' and (Model_ID in (Select ItemID From E_ModelItem tt Where tt.ItemID='\" + ((string)envParams[\"examineModelID\"]).Replace(\"'\", \"''\") + \"' or tt.Code=(Select top 1 Code From E_ModelItem Where ItemID='\" + ((string)envParams[\"examineModelID\"]).Replace(\"'\", \"''\") + \"' and ((Code is not null) and (ltrim(rtrim(Code))<>''))))) and (datediff(day,'\" + ((string)envParams[\"startDate\"]).Replace(\"'\", \"''\") + \"',TakeDateTime)>=0 and datediff(day,TakeDateTime,'\" + ((string)envParams[\"endDate\"]).Replace(\"'\", \"''\") + \"')>=0)\");\n" +
                                   "        return (int.Parse(dvTemp[0][0].ToString()) * " + element.Element("fValue").Value + ");\n" +
                                   "    }\n" +
                                   "}\n";
@@ -333,7 +339,7 @@ namespace JALSALIA.Applications.Evaluation
                                   "        }\n" +
                                   "        string strMinDateValue = strStartDate.Substring(0, 4) + strStartDate.Substring(5, 2);\n" +
                                   "        string strMaxDateValue = strEndDate.Substring(0, 4) + strEndDate.Substring(5, 2);\n" +
-                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(sum(RowValue),0) as TotalValue,count(*) as YfNum from (select R_Value as RowValue from E_Task Where (substring(number,1,4)='1_0_') and ((substring(number,5,6)>='\" + strMinDateValue + \"') and (substring(number,5,6)<='\" + strMaxDateValue + \"')) and (Model_ID in (select ItemID from E_ModelItem where lower(Code)='\" + strCode + \"')) union select [Value] as RowValue from E_Task_Details where (Task_ID in (select ID from E_Task where (substring(number,1,4)='1_0_') and ((substring(number,5,6)>='\" + strMinDateValue + \"') and (substring(number,5,6)<='\" + strMaxDateValue + \"')))) and  (Child_Model_ID in (select ItemID from E_ModelItem where lower(Code)='\" + strCode + \"'))) aa\");\n" +
+                                  "        DataView dvTemp = JALSALIA.Extensions.DBCommon.Instance.GetResultViewBySql(\"select isnull(sum(RowValue),0) as TotalValue,count(*) as YfNum from (select R_Value as RowValue from E_Task Where (substring(number,1,4)='1_0_') and ((substring(number,5,6)>='\" + strMinDateValue.Replace(\"'\", \"''\") + \"') and (substring(number,5,6)<='\" + strMaxDateValue.Replace(\"'\", \"''\") + \"')) and (Model_ID in (select ItemID from E_ModelItem where lower(Code)='\" + strCode.Replace(\"'\", \"''\") + \"')) union select [Value] as RowValue from E_Task_Details where (Task_ID in (select ID from E_Task where (substring(number,1,4)='1_0_') and ((substring(number,5,6)>='\" + strMinDateValue.Replace(\"'\", \"''\") + \"') and (substring(number,5,6)<='\" + strMaxDateValue.Replace(\"'\", \"''\") + \"')))) and  (Child_Model_ID in (select ItemID from E_ModelItem where lower(Code)='\" + strCode.Replace(\"'\", \"''\") + \"'))) aa\");\n" +
                                   "        double dTotalValue = 0;\n" +
                                   "        if (int.Parse(dvTemp[0][\"YfNum\"].ToString()) > 0)\n" +
                                   "        {\n" +
