@@ -116,7 +116,7 @@ public class DatasheetTests : IDisposable
         Assert.Equal(code.Count(c => c == '{'), code.Count(c => c == '}'));
         ((XmlElement)table).SetAttribute("TblKey", "CustomerID,Name");
         Assert.Equal("CustomerID asc, Name asc", ScriptSegment.CreateDefaultOrderby(table));
-        Assert.Equal("(CustomerID = '\" + Customer_CustomerID + \"') and (Name = '\" + Customer_Name + \"')\"", ScriptSegment.CreateKeyWhereString(table));
+        Assert.Equal("(CustomerID = '\" + (\"\" + Customer_CustomerID).Replace(\"'\", \"''\") + \"') and (Name = '\" + (\"\" + Customer_Name).Replace(\"'\", \"''\") + \"')\"", ScriptSegment.CreateKeyWhereString(table));
     }
 
     [Fact]

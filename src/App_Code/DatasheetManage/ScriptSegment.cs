@@ -294,8 +294,8 @@ namespace DatasheetManage
             //生成SQL中的主键部分
             foreach (string strFldName in strTemps)
             {
-                if (string.IsNullOrEmpty(strTemp)) strTemp = "(" + strFldName + " = '\" + " + xml_table.Attributes["TblName"].Value + "_" + strFldName + postfix + " + \"')";
-                else strTemp += " and (" + strFldName + " = '\" + " + xml_table.Attributes["TblName"].Value + "_" + strFldName + postfix + " + \"')";
+                if (string.IsNullOrEmpty(strTemp)) strTemp = "(" + strFldName + " = '\" + (\"\" + " + xml_table.Attributes["TblName"].Value + "_" + strFldName + postfix + ").Replace(\"'\", \"''\") + \"')";
+                else strTemp += " and (" + strFldName + " = '\" + (\"\" + " + xml_table.Attributes["TblName"].Value + "_" + strFldName + postfix + ").Replace(\"'\", \"''\") + \"')";
             }
             if(!string.IsNullOrEmpty(strTemp))strTemp +="\"";
             return strTemp;
@@ -394,7 +394,7 @@ namespace DatasheetManage
 
         public static string CreateBeginFldEnter(XmlNode xml_table)
         {
-            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_View.aspx?" + xml_table.Attributes["TblName"].Value + "_back_page=\" + back_page + \"&amp;" + xml_table.Attributes["TblName"].Value + "_pagesize=\" + pagesize + \"&amp;" + xml_table.Attributes["TblName"].Value + "_absolutepage=\" + absolutepage+ \"&amp;" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + xml_table.Attributes["TblName"].Value + "_backpage," + xml_table.Attributes["TblName"].Value + "_pagesize," + xml_table.Attributes["TblName"].Value + "_absolutepage," + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
+            return "\"<a href=\\\"" + xml_table.Attributes["TblName"].Value + "_View.aspx?" + xml_table.Attributes["TblName"].Value + "_back_page=\" + back_page + \"&amp;" + xml_table.Attributes["TblName"].Value + "_pagesize=\" + pagesize + \"&amp;" + xml_table.Attributes["TblName"].Value + "_absolutepage=\" + absolutepage+ \"&amp;" + CreateKeyQueryString1(xml_table) + "&amp;\" + Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + xml_table.Attributes["TblName"].Value + "_back_page," + xml_table.Attributes["TblName"].Value + "_pagesize," + xml_table.Attributes["TblName"].Value + "_absolutepage," + CreateKeyException(xml_table) + "\")) + \"\\\">\" + ";
         }
         public static string AppendFldEnterForTreeExpand(XmlNode xml_table, XmlNode xml_fild, string content)
         {
