@@ -393,9 +393,9 @@ public static class Share
 
         result = System.Text.RegularExpressions.Regex.Replace(result, @"(<head>).*(</head>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         result = System.Text.RegularExpressions.Regex.Replace(result, @"<( )*script([^>])*>", "<script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        result = System.Text.RegularExpressions.Regex.Replace(result, @"(<script>).*(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        result = System.Text.RegularExpressions.Regex.Replace(result, @"(<script>).*?(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         result = System.Text.RegularExpressions.Regex.Replace(result, @"<( )*style([^>])*>", "<style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        result = System.Text.RegularExpressions.Regex.Replace(result, @"(<style>).*(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        result = System.Text.RegularExpressions.Regex.Replace(result, @"(<style>).*?(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
         result = System.Text.RegularExpressions.Regex.Replace(result, @"<( )*td([^>])*>", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         result = System.Text.RegularExpressions.Regex.Replace(result, @"<( )*br( )*>", "\r", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
@@ -494,7 +494,13 @@ public static class Share
                 return AbsolutePath;
             }
             else
+            {
+                if (RelativePath.Trim() != "" && !System.IO.Path.GetFullPath(RelativePath).StartsWith(System.IO.Path.GetFullPath(RootPath), StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new ArgumentException("路径超出文件保存目录！", "RelativePath");
+                }
                 return RelativePath;
+            }
         }
 
         /// <summary>
@@ -613,8 +619,8 @@ public static class Share
 
             foreach (string d in ds)
             {
-                string AbsoluteOldFile = GetAbsolutePath(d);
-                if (AbsoluteOldFile.StartsWith(AbsoluteTargetPath, StringComparison.CurrentCultureIgnoreCase))
+                string AbsoluteOldFile = System.IO.Path.GetFullPath(GetAbsolutePath(d));
+                if (AbsoluteOldFile.StartsWith(System.IO.Path.GetFullPath(AbsoluteTargetPath), StringComparison.CurrentCultureIgnoreCase))
                 {
                     FileInfo f = new FileInfo(AbsoluteOldFile);
                     if (f.Exists)
@@ -708,7 +714,7 @@ public static class Share
                             {
                                 HasTargetDirectory = Directory.CreateDirectory(AbsoluteTargetPath).Exists;
                             }
-                            HTML = Regex.Replace(HTML, Regex.Escape(RelativePath), DisplayUrl + GetRelativePath(file.CopyTo(AbsoluteTargetPath + file.Name).FullName), RegexOptions.IgnoreCase);
+                            HTML = Regex.Replace(HTML, Regex.Escape(RelativePath), DisplayUrl + GetRelativePath(file.CopyTo(AbsoluteTargetPath + file.Name, true).FullName), RegexOptions.IgnoreCase);
                         }
                     }
                 }
