@@ -92,11 +92,11 @@ namespace DatasheetManage
                         {
                             if (string.IsNullOrEmpty(strResult))
                             {
-                                strResult = strName + "=" + HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[strName]);
+                                strResult = strName + "=" + HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[strName] , Encoding.Default);
                             }
                             else
                             {
-                                strResult += "&" + strName + "=" + HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[strName]);
+                                strResult += "&" + strName + "=" + HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[strName] , Encoding.Default);
                             }
                         }
                     }
