@@ -30,7 +30,7 @@ namespace DatasheetManage
             sb.Append(strTabNumber + "//" + tableName + "_" + fieldName + "\r\n");
             if (strMode.ToLower().Equals("addnew"))
             {
-                if (!String.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+                if (!String.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
                 {
                     if (BaseFuncLib.GetAttributeValue(fieldNode, "FldViewTag").Equals("text"))
                     {
@@ -97,7 +97,7 @@ namespace DatasheetManage
             }
             else if (strMode.ToLower().Equals("edit"))
             {
-                if (!String.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+                if (!String.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
                 {
                     if (BaseFuncLib.GetAttributeValue(fieldNode, "FldViewTag").Equals("text"))
                     {
