@@ -34,7 +34,7 @@ namespace DatasheetManage
                 varGroupViewDef.Append("\t\t\tif (item.ToLower().Equals(\"" + fldName + "\".ToLower()))\r\n\t\t\t{\r\n");
                 varGroupViewDef.Append("\t\t\t\tif\t(\"" + strTableCollectTypeList + "\".IndexOf(\",\" + " + strTableName + "_" + fldName + "_type_str + \",\") < 0)");
                 varGroupViewDef.Append("\r\n\t\t\t\t{\r\n");
-                varGroupViewDef.Append("                  Response.Write(\"<script>alert('汇总方式[\" + " + strTableName + "_CollectModeExplain + \"]需要选中的汇总项都为数字型！');location.href='\" + Request[\"" + strTableName + "_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTableName + "_back_page\") + \"';</script>\");\r\n");
+                varGroupViewDef.Append("                  Response.Write(\"<script>alert('汇总方式[\" + HttpUtility.JavaScriptStringEncode(" + strTableName + "_CollectModeExplain) + \"]需要选中的汇总项都为数字型！');location.href='\" + HttpUtility.JavaScriptStringEncode(Request[\"" + strTableName + "_back_page\"]) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTableName + "_back_page\") + \"';</script>\");\r\n");
                 varGroupViewDef.Append("                  Response.End();\r\n");
                 varGroupViewDef.Append("\t\t\t\t}\r\n");
                 varGroupViewDef.Append("\t\t\t}\r\n");
@@ -83,6 +83,8 @@ namespace DatasheetManage
             sbScriptOut.Append("      {\r\n");
             sbScriptOut.Append(varGroupViewDef.ToString());
             sbScriptOut.Append("      }\r\n");
+            sbScriptOut.Append("      if (!System.Text.RegularExpressions.Regex.IsMatch(" + strTableName + "_CollectMode, \"^[A-Za-z]+$\") || !System.Text.RegularExpressions.Regex.IsMatch(item, \"^\\\\w+$\"))\r\n");
+            sbScriptOut.Append("          Response.End();\r\n");
             sbScriptOut.Append("      if (string.IsNullOrEmpty(sSql_collect))\r\n");
             sbScriptOut.Append("          sSql_collect = " + strTableName + "_CollectMode + \"(\" + item + \") as collect_\" + item;\r\n");
             sbScriptOut.Append("      else\r\n");
@@ -97,6 +99,8 @@ namespace DatasheetManage
             sbScriptOut.Append("  }\r\n");
             sbScriptOut.Append("  else\r\n");
             sbScriptOut.Append("  {\r\n");
+            sbScriptOut.Append("      if (!System.Text.RegularExpressions.Regex.IsMatch(" + strTableName + "_ClassField, \"^\\\\w+$\"))\r\n");
+            sbScriptOut.Append("          Response.End();\r\n");
             sbScriptOut.Append("      if (string.IsNullOrEmpty(sSql_where))\r\n");
             sbScriptOut.Append("          strSQL = \"select \" + " + strTableName + "_ClassField + \", \" + sSql_collect + \" from " + strTableName + " group by \" + " + strTableName + "_ClassField;\r\n");
             sbScriptOut.Append("      else\r\n");
@@ -232,8 +236,8 @@ namespace DatasheetManage
             sbScriptOut.Append("{%>\r\n");
             sbScriptOut.Append(tableRowDef.ToString());
             sbScriptOut.Append("\t\t\t<tr class=\"List\" onmouseover=\"MoveClass(this,'Move');\" onmouseout=\"MoveClass(this,'List');\">\r\n");
-            sbScriptOut.Append("\t\t\t\t<td nowrap width=\"20\" align=\"center\"><img src=\"../images/collapse.gif\" border=\"0\" onclick=\"expand(this,'expand_groupby=<%=" + strTableName + "_ClassField%>&expand_groupby_value=<%=collect_class_field%>')\" title=\"单击展开详细信息\" style=\"cursor: hand;\"></td>\r\n");
-            sbScriptOut.Append("\t\t\t\t<td nowrap><b><%=collect_class_field_display%>（<%=" + strTableName + "_CollectModeExplain%>）</b></td>\r\n");
+            sbScriptOut.Append("\t\t\t\t<td nowrap width=\"20\" align=\"center\"><img src=\"../images/collapse.gif\" border=\"0\" onclick=\"expand(this,'expand_groupby=<%=Server.UrlEncode(" + strTableName + "_ClassField)%>&expand_groupby_value=<%=collect_class_field%>')\" title=\"单击展开详细信息\" style=\"cursor: hand;\"></td>\r\n");
+            sbScriptOut.Append("\t\t\t\t<td nowrap><b><%=collect_class_field_display%>（<%=Server.HtmlEncode(" + strTableName + "_CollectModeExplain)%>）</b></td>\r\n");
             sbScriptOut.Append(varSumDef.ToString());
             sbScriptOut.Append("\t\t\t</tr>\r\n");
             sbScriptOut.Append("<%\r\n");
@@ -248,7 +252,7 @@ namespace DatasheetManage
             sbScriptOut.Append("  DataRow drCurr = rs_" + strTableName + ".Rows[0];%>\r\n");
             sbScriptOut.Append("\t\t\t<tr class=\"List\" onmouseover=\"MoveClass(this,'Move');\" onmouseout=\"MoveClass(this,'List');\">\r\n");
             sbScriptOut.Append("\t\t\t\t<td nowrap width=\"20\">&nbsp;</td>\r\n");
-            sbScriptOut.Append("\t\t\t\t<td nowrap><b>总（<%=" + strTableName + "_CollectModeExplain%>）</b></td>\r\n");
+            sbScriptOut.Append("\t\t\t\t<td nowrap><b>总（<%=Server.HtmlEncode(" + strTableName + "_CollectModeExplain)%>）</b></td>\r\n");
             sbScriptOut.Append(varSumDef.ToString());
             sbScriptOut.Append("\t\t\t</tr>\r\n");
             sbScriptOut.Append("<%\r\n");
@@ -259,7 +263,7 @@ namespace DatasheetManage
             sbScriptOut.Append("\t</div>\r\n");
             sbScriptOut.Append("<br />\r\n");
             sbScriptOut.Append("<center>\r\n");
-            sbScriptOut.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=Request[\"" + strTableName + "_back_page\"]%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTableName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
+            sbScriptOut.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Request[\"" + strTableName + "_back_page\"]))%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTableName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
             sbScriptOut.Append("</center>\r\n");
             sbScriptOut.Append("<br />\r\n");
             sbScriptOut.Append("<br />\r\n");
@@ -308,6 +312,8 @@ namespace DatasheetManage
             sbScriptOut.Append("  string expand_groupby = context.Request[\"expand_groupby\"];\r\n");
             sbScriptOut.Append("  string expand_groupby_value = context.Request[\"expand_groupby_value\"];\r\n");
             sbScriptOut.Append("  string strSQL = \"\";\r\n");
+            sbScriptOut.Append("  if (!string.IsNullOrEmpty(expand_groupby) && !System.Text.RegularExpressions.Regex.IsMatch(expand_groupby, \"^\\\\w+$\"))\r\n");
+            sbScriptOut.Append("      expand_groupby = null;\r\n");
             sbScriptOut.Append("  if (string.IsNullOrEmpty(expand_groupby) || string.IsNullOrEmpty(expand_groupby_value))\r\n");
             sbScriptOut.Append("      strSQL = \"select * from " + strTableName + "\";\r\n");
             sbScriptOut.Append("  else\r\n");
