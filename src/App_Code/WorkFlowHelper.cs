@@ -486,7 +486,7 @@ namespace JALSALIA.Extensions.Workflow
         {
             Log log = new JALSALIA.EventLog.Log()
             {
-                UserName = new SimpleMemberInfo(System.Web.HttpContext.Current.Session["memid"].ToString()).Name,
+                UserName = System.Web.HttpContext.Current.Session["memid"] != null ? new SimpleMemberInfo(System.Web.HttpContext.Current.Session["memid"].ToString()).Name : System.Web.HttpContext.Current.Request.ServerVariables["REMOTE_HOST"],
                 Title = Title,
                 Computer = System.Web.HttpContext.Current.Request.ServerVariables["REMOTE_HOST"],
                 Data = Info,
