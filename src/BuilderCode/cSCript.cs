@@ -44,9 +44,9 @@ namespace DatasheetManage
 					strSqlString.Append("if (!string.IsNullOrEmpty(" + sTable + "_" + MFKeys[iLoop] + "))\r\n");
 					strSqlString.Append("{\r\n");
 					strSqlString.Append("\tif (string.IsNullOrEmpty(sSql_where))\r\n");
-					strSqlString.Append("\t\tsSql_where = \" where (" + DFKeys[iLoop] + " = '\" + " + sTable + "_" + MFKeys[iLoop] + " + \"')\";\r\n");					
+					strSqlString.Append("\t\tsSql_where = \" where (" + DFKeys[iLoop] + " = '\" + " + sTable + "_" + MFKeys[iLoop] + ".Replace(\"'\", \"''\") + \"')\";\r\n");					
 					strSqlString.Append("\telse\r\n");
-					strSqlString.Append("\t\tsSql_where += \" and (" + DFKeys[iLoop] + " = '\" + " + sTable + "_" + MFKeys[iLoop] + " + \"')\";\r\n");
+					strSqlString.Append("\t\tsSql_where += \" and (" + DFKeys[iLoop] + " = '\" + " + sTable + "_" + MFKeys[iLoop] + ".Replace(\"'\", \"''\") + \"')\";\r\n");
 					strSqlString.Append("}\r\n");
 				}
 
@@ -57,9 +57,9 @@ namespace DatasheetManage
 					strSqlString_m.Append("if (!string.IsNullOrEmpty(" + sTable + "_" + xml_fieldNode.Attributes["FldName"].Value + "))\r\n");
 					strSqlString_m.Append("{\r\n");
 					strSqlString_m.Append("\tif (string.IsNullOrEmpty(sSql_where))\r\n");
-					strSqlString_m.Append("\t\tsSql_where = \" where (" + xml_fieldNode.Attributes["FldName"].Value + " = '\" + " + sTable + "_" + xml_fieldNode.Attributes["FldName"].Value + " + \"')\";\r\n");					
+					strSqlString_m.Append("\t\tsSql_where = \" where (" + xml_fieldNode.Attributes["FldName"].Value + " = '\" + " + sTable + "_" + xml_fieldNode.Attributes["FldName"].Value + ".Replace(\"'\", \"''\") + \"')\";\r\n");					
 					strSqlString_m.Append("\telse\r\n");
-					strSqlString_m.Append("\t\tsSql_where += \" and (" + xml_fieldNode.Attributes["FldName"].Value + " = '\" + " + sTable + "_" + xml_fieldNode.Attributes["FldName"].Value + " + \"')\";\r\n");
+					strSqlString_m.Append("\t\tsSql_where += \" and (" + xml_fieldNode.Attributes["FldName"].Value + " = '\" + " + sTable + "_" + xml_fieldNode.Attributes["FldName"].Value + ".Replace(\"'\", \"''\") + \"')\";\r\n");
 					strSqlString_m.Append("}\r\n");
 				}				
 				
