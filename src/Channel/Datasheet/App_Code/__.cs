@@ -130,7 +130,7 @@ namespace DatasheetManage
             jsStr.Append("{0}var controls = {1}_{2}_parentElement.all.tags(\"input\");\r\n");
             jsStr.Append("{0}for (var i = 0;i < controls.length;i++)\r\n");
             jsStr.Append("{0}{{\r\n");
-            jsStr.Append("{0}    if (controls[i].type.toLowerCase() == \"checkbox\")\r\n");
+            jsStr.Append("{0}    if (controls[i].type.toLowerCase() == \"checkbox\" && controls[i].checked)\r\n");
             jsStr.Append("{0}    {{\r\n");
             jsStr.Append("{0}        values.push(controls[i].value);\r\n");
             jsStr.Append("{0}    }}\r\n");
