@@ -538,7 +538,7 @@ namespace Applications.InfoCenter
                 throw new Exception("拒绝的权限！");
             }
 
-            if (!this.getXElement(ids[0]).Parent.Equals(xelement))
+            if (ids.Any(c => this.getXElement(c) == null || !xelement.Equals(this.getXElement(c).Parent)))
             {
                 throw new Exception("子目录与父目录不匹配！");
             }
