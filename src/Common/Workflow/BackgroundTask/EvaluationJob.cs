@@ -32,7 +32,9 @@ namespace JALSALIA.Applications.Evaluation
                         sql.AppendFormat("insert into flow_audt_watch(number,itemInsId,type,feeInsId,deptId,userId,createTime,reference,content,comment) values('{0}',{1},'{2}',{3},'{4}','{5}',getdate(),'','','')\n", "700" + DateTime.Now.ToString("yyyyMMddHHmmss") + DateTime.Now.Millisecond.ToString(), item.itemInsId.ToString(), "1", "0", (item.receiveDept ?? "").Replace("'", "''"), (item.receiveUser ?? "").Replace("'", "''"));
 
                         //给用户发送快到期提醒
-                        Send.Append(Guid.Empty, new Guid(item.receiveUser), "[" + item.title + "]等待你处理的环节[" + item.stepName + "]快到期，请尽快处理！");
+                        Guid receiveUserId;
+                        if (Guid.TryParse(item.receiveUser, out receiveUserId))
+                            Send.Append(Guid.Empty, receiveUserId, "[" + item.title + "]等待你处理的环节[" + item.stepName + "]快到期，请尽快处理！");
                     }
 
                     if (item.yellowCompl.Equals(1) && item.yellowDateTime < now)
