@@ -153,15 +153,15 @@ namespace DatasheetManage
             sbWriter.Append(ScriptSegment.CreateTreeBaseClientScript(tableNode.Attributes["TblName"].Value + "_Expand.ashx", tableNode, 0));
             sbWriter.Append("function window_onload()\r\n");
             sbWriter.Append("{\r\n");
-            NavigatorTool.CreateNavigatorBarControlClientScript(1);
+            sbWriter.Append(NavigatorTool.CreateNavigatorBarControlClientScript(1));
             sbWriter.Append("}\r\n");
-            NavigatorTool.CreateNavigatorBarClientScript(0);
+            sbWriter.Append(NavigatorTool.CreateNavigatorBarClientScript(0));
             sbWriter.Append("-->\r\n");
             sbWriter.Append("</script>\r\n");
             sbWriter.Append("</head>\r\n");
             sbWriter.Append("<body leftMargin=\"0\" topMargin=\"0\" marginheight=\"0\" marginwidth=\"0\" onload=\"window_onload();\">\r\n");
             sbWriter.Append("\t<%=Share.strGetHeadbox(\"" + ProjectNode.Attributes["ProjName"].Value + "\")%>\r\n");
-            NavigatorTool.CreateTblNavigatorData(tablesNodeList, 1);
+            sbWriter.Append(NavigatorTool.CreateTblNavigatorData(tablesNodeList, 1));
             sbWriter.Append("\t<%=DatasheetManage.ProgRunLib.CreateTblNavigatorBody(\"" + tableNode.Attributes["TblCaption"].Value + "\",\"列表\")%>\r\n");
             sbWriter.Append("\t<br />\r\n");
             sbWriter.Append("\t<div class=\"DataGrid\">\r\n");
@@ -344,6 +344,8 @@ namespace DatasheetManage
             sbWriter.Append("      expand_level_images += \"<img src=\\\"../images/blankdots.gif\\\" border=\\\"0\\\" align=\\\"absmiddle\\\" />\";\r\n");
             sbWriter.Append("}\r\n");
             string strRandNumber = BaseFuncLib.GetTempNumber();
+            sbWriter.Append("if (!System.Text.RegularExpressions.Regex.IsMatch(expand_id ?? \"\", @\"^('[^']*'|[\\w.\\-]+)$\"))\r\n");
+            sbWriter.Append("    expand_id = \"null\";\r\n");
             sbWriter.Append("string strSQL = \"select a.*, b."+BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusChildTextFld")+" as display from " + tableName + " a, "+BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl")+" b where a."+BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld")+" = b."+tableNode.Attributes["TblTreeNexusChildFld"].Value+" and a."+BaseFuncLib.GetAttributeValue(tableNode, "TblTreeParentFld")+" = \" + expand_id;\r\n");
             sbWriter.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL);\r\n", tableName));
             sbWriter.Append(string.Format("foreach (DataRow drCurr in rs_{0}.Rows)\r\n", tableName));
