@@ -32,6 +32,8 @@ public class Parameter1
         Text.Append(id);
         if (!DataReader.HasRows)
         {
+            DataReader.Close();
+            DataReader.Dispose();
             return Text.ToString();
         }
         while (DataReader.Read())
@@ -50,6 +52,8 @@ public class Parameter1
         OleDbDataReader DataReader = new GetData().GetDataReader("select id from app_assets_parameter where parentid=" + id);
         if (!DataReader.HasRows)
         {
+            DataReader.Close();
+            DataReader.Dispose();
             return;
         }
         while (DataReader.Read())
