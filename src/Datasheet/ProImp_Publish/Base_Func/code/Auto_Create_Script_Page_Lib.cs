@@ -251,7 +251,7 @@ namespace DatasheetManage
             strBuildContent.Append("<center>\r\n");
             strBuildContent.Append(ScriptSegment.CreateEditButton(tableNode,1));
             strBuildContent.Append(ScriptSegment.CreateDeleteButton(tableNode, 1));
-            strBuildContent.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=Request[\"" + strName + "_back_page\"]%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
+            strBuildContent.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Request[\"" + strName + "_back_page\"]))%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
             strBuildContent.Append("</center>\r\n");
             strBuildContent.Append("<br/>\r\n");
             strBuildContent.Append("<br/>\r\n");
@@ -339,7 +339,7 @@ namespace DatasheetManage
             strBuildContent.Append("<br/>\r\n");
             strBuildContent.Append("<center>\r\n");
             strBuildContent.Append(string.Format("  <button id=\"{0}_save_btn\" name=\"{0}_save_btn\" onclick=\"this.disabled = true;form_{0}_addnew.submit();\">&nbsp;&nbsp;保存&nbsp;&nbsp;</button>&nbsp;\r\n", strName));
-            strBuildContent.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=Request[\"" + strName + "_back_page\"]%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
+            strBuildContent.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Request[\"" + strName + "_back_page\"]))%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strName + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
             strBuildContent.Append("</center>\r\n");
             strBuildContent.Append("</form>\r\n");
             strBuildContent.Append("</div>\r\n");
@@ -404,7 +404,7 @@ namespace DatasheetManage
                             strSave_Addnew_Script += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add({0}_{1});\r\n}}\r\n",  layPreName, FldNode.Attributes["FldName"].Value);
                             break;
                         case 72:          //guid
-                            strSave_Addnew_Script += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add(\"{{{2}}}\");\r\n}}\r\n", layPreName, FldNode.Attributes["FldName"].Value, Guid.NewGuid().ToString());
+                            strSave_Addnew_Script += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add(\"{{\" + System.Guid.NewGuid().ToString() + \"}}\");\r\n}}\r\n", layPreName, FldNode.Attributes["FldName"].Value);
                             break;
                         default:
                             strSave_Addnew_Script += string.Format("Fields.Add(\"{0}\");\r\nFieldValues.Add({1}_{0});\r\n", FldNode.Attributes["FldName"].Value, layPreName);
@@ -439,7 +439,7 @@ namespace DatasheetManage
             strCreateContent.Append("if (Fields.Count > 0)\r\n");
             strCreateContent.Append("  rs.Update(Fields.ToArray(), FieldValues.ToArray());\r\n");
             strCreateContent.Append("rs.Close();\r\n");
-            strCreateContent.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"增加成功\\\");location.href=\\\"\" + context.Request[\"" + layPreName + "_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + layPreName + "_back_page,"+strTransferField+"\") + \"\\\";</script>\");\r\n");
+            strCreateContent.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"增加成功\\\");location.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"" + layPreName + "_back_page\"]) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + layPreName + "_back_page,"+strTransferField+"\") + \"\\\";</script>\");\r\n");
             strCreateContent.Append(ScriptSegment.CreateAshxFileFooter());
             BaseFuncLib.CreateFile(ProjectPath + "\\" + layPreName + "_AddNew_Save.ashx", strCreateContent.ToString());
             OutBuilder.Append("生成文件:" + ProjectPath + "\\" + layPreName + "_AddNew_Save.ashx\r\n");
