@@ -123,7 +123,7 @@ namespace DatasheetManage
             sb.Append("<br/>\r\n");
             sb.Append("<center>\r\n");
             sb.Append(string.Format("\t<button id=\"{0}_save_btn\" name=\"{0}_save_btn\" onclick=\"this.disabled = true;form_{0}_edit.submit();\">&nbsp;&nbsp;保存&nbsp;&nbsp;</button>&nbsp;\r\n", strTable));
-            sb.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=Request[\"" + strTable + "_back_page\"]%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
+            sb.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(Request[\"" + strTable + "_back_page\"]))%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
             sb.Append("</center>\r\n");
             sb.Append("</form>\r\n");
 
@@ -159,7 +159,7 @@ namespace DatasheetManage
 
             foreach (XmlNode fieldNode in fieldsNodeList)
             {
-                System.Xml.XmlNode ctl = fieldNode.SelectSingleNode("./Control[@type='" + fieldNode.Attributes["FldName"].Value + "']");
+                System.Xml.XmlNode ctl = fieldNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(fieldNode, "FldHtmlTag").ToLower() + "']");
                 if (fieldNode.Attributes["FldAutoIncrement"].Value.Equals("0"))
                 {
                     if (BaseFuncLib.GetAttributeValue(ctl, "type").ToLower().Equals("file"))
@@ -171,7 +171,7 @@ namespace DatasheetManage
                     else if (BaseFuncLib.GetAttributeValue(ctl, "type").ToLower().Equals("editor") && (ctl.Attributes["Mode"].Value.ToLower().Equals("office") || ctl.Attributes["Mode"].Value.ToLower().Equals("excel")))
                     {
                         allowFields += string.Format("Fields.Add(\"{0}\");\r\n" +
-                                                     "FieldValues.Add(ProgRunLib.ClearUpAccessories(strSave_Path + {1},{2}_{0},rs.Fields[\"{0}\"].Value.ToString()));\r\n"
+                                                     "FieldValues.Add(DatasheetManage.ProgRunLib.ClearUpAccessories(strSave_Path + {1},{2}_{0},rs.Fields[\"{0}\"].Value.ToString()));\r\n"
                                                      , fieldNode.Attributes["FldName"].Value, keyCombs, strTable);
                     }
                     else
@@ -228,7 +228,7 @@ namespace DatasheetManage
             sb.Append("  rs.Update(Fields.ToArray(), FieldValues.ToArray());\r\n");
             sb.Append("}\r\n");
             sb.Append("rs.Close();\r\n");
-            sb.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"修改成功\\\");location.href=\\\"\" + context.Request[\"" + tableNode.Attributes["TblName"].Value + "_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + tableNode.Attributes["TblName"].Value + "_back_page," + strException + "," + strKeyException + "\") + \"\\\";</script>\");\r\n");
+            sb.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"修改成功\\\");location.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"" + tableNode.Attributes["TblName"].Value + "_back_page\"]) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + tableNode.Attributes["TblName"].Value + "_back_page," + strException + "," + strKeyException + "\") + \"\\\";</script>\");\r\n");
             sb.Append(ScriptSegment.CreateAshxFileFooter());
 
             BaseFuncLib.CreateFile(ProjectPath + "\\" + tableNode.Attributes["TblName"].Value + "_Edit_Save.ashx", sb.ToString());       //创建输出文件
@@ -258,7 +258,7 @@ namespace DatasheetManage
             sb.Append("  rs.Delete(ADODB.AffectEnum.adAffectCurrent);\r\n");
             sb.Append("}\r\n");
             sb.Append("rs.Close();\r\n");
-            sb.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"删除成功\\\");location.href=\\\"\" + context.Request[\"" + strTable + "_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\") + \"\\\";</script>\");\r\n");
+            sb.Append("context.Response.Write(\"<script lanauage=\\\"jscript\\\">alert(\\\"删除成功\\\");location.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"" + strTable + "_back_page\"]) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\") + \"\\\";</script>\");\r\n");
             sb.Append(ScriptSegment.CreateAshxFileFooter());
 
             BaseFuncLib.CreateFile(ProjectPath + "\\" + tableNode.Attributes["TblName"].Value + "_Delete.ashx", sb.ToString());      //创建输出文件
@@ -443,7 +443,7 @@ namespace DatasheetManage
             sb.Append("<br/>\r\n");
             sb.Append("<center>\r\n");
             sb.Append("  <button id=\"submit_btn\" name=\"submit_btn\" onclick=\"this.disabled = true;button1_onclick();\">&nbsp;&nbsp;确定&nbsp;&nbsp;</button>&nbsp;\r\n");
-            sb.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=Request[\"" + strTable + "_back_page\"]%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
+            sb.Append("\t<button id=\"back_btn\" name=\"back_btn\" onclick=\"this.disabled = true;location.href='<%=System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(Request[\"" + strTable + "_back_page\"]))%>?<%=Share.ShowDocToWrite(DatasheetManage.ProgRunLib.CreateTransferString(\"" + strTable + "_back_page\"))%>';\">&nbsp;&nbsp;返回&nbsp;&nbsp;</button>\r\n");
             sb.Append("</center>\r\n");
 
             sb.Append("<br/>\r\n");
