@@ -372,7 +372,9 @@ namespace DatasheetManage
             fileString.Append("              rs.Update(Fields.ToArray(), FieldValues.ToArray());\r\n");
             fileString.Append("          }\r\n");
             fileString.Append("          rs.Close();\r\n");
-            fileString.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4},{5},{6}\") + \"\\\";parent.__tree.dynamic_edit('\" + {11}_{7} + \"','{11}_{7}','\" + {11}_{8} + \"','{11}_{8}','\" + {9}_{10} + \"','\" + context.Request[\"{0}_back_page\"] + \"');\\r\\n-->\\r\\n</script>\\r\\n\");",
+            fileString.Append(String.Format("          string strBackPage = (context.Request[\"{0}_back_page\"] ?? \"\").Replace(\"\\\\\", \"/\");\r\n", table_name));
+            fileString.Append("          if (strBackPage.Contains(\":\") || strBackPage.StartsWith(\"//\")) strBackPage = \"\";\r\n");
+            fileString.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(strBackPage) + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4},{5},{6}\") + \"\\\";parent.__tree.dynamic_edit('\" + System.Web.HttpUtility.JavaScriptStringEncode({11}_{7}) + \"','{11}_{7}','\" + System.Web.HttpUtility.JavaScriptStringEncode({11}_{8}) + \"','{11}_{8}','\" + System.Web.HttpUtility.JavaScriptStringEncode({9}_{10}) + \"','\" + System.Web.HttpUtility.JavaScriptStringEncode(strBackPage) + \"');\\r\\n-->\\r\\n</script>\\r\\n\");",
             new object[]{
                         table_name,
                         query,
@@ -426,7 +428,9 @@ namespace DatasheetManage
             content.Append("              rs.Delete(ADODB.AffectEnum.adAffectCurrent);\r\n");
             content.Append("          }\r\n");
             content.Append("          rs.Close();\r\n");
-            content.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"删除成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{1}\") + \"\\\";parent.__tree.dynamic_delete('\" + {0}_{2} + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", table_name, exceptionString, BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld")));
+            content.Append(String.Format("          string strBackPage = (context.Request[\"{0}_back_page\"] ?? \"\").Replace(\"\\\\\", \"/\");\r\n", table_name));
+            content.Append("          if (strBackPage.Contains(\":\") || strBackPage.StartsWith(\"//\")) strBackPage = \"\";\r\n");
+            content.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"删除成功\\\");\\r\\nlocation.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(strBackPage) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{1}\") + \"\\\";parent.__tree.dynamic_delete('\" + System.Web.HttpUtility.JavaScriptStringEncode({0}_{2}) + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", table_name, exceptionString, BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld")));
             content.Append(ScriptSegment.CreateAshxFileFooter());
             //生成
             BaseFuncLib.CreateFile(ProjectPath + "\\" + table_name + "_Delete.ashx", content.ToString());
