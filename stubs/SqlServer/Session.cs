@@ -177,7 +177,7 @@ namespace SqlServer
         private void Error(string message)
         {
             Tds e = new Tds();
-            e.Int(50000); e.Byte(1); e.Byte(16);
+            e.Int(message.Contains("UNIQUE constraint failed") ? 2627 : 50000); e.Byte(1); e.Byte(16);  // 主键、唯一约束重复时同 SQL Server 报 2627
             e.UShort(message.Length); e.Bytes(Encoding.Unicode.GetBytes(message));
             e.BVarChar("SqlServer"); e.BVarChar(""); e.Int(1);
             _out.Byte(0xAA); _out.UShort(e.Length); _out.Bytes(e.ToArray());

@@ -115,9 +115,10 @@ namespace Applications.SMS
                         {
                             _DB.SubmitChanges();
                         }
-                        catch (System.Data.SqlClient.SqlException) //若主键存在则重新生成
+                        catch (System.Data.SqlClient.SqlException ex) //若主键存在则重新生成
                         {
-                            continue;
+                            if (ex.Number == 2627 || ex.Number == 2601) continue;
+                            throw;
                         }
                         break;
                     }
