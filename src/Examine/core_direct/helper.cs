@@ -62,7 +62,8 @@ namespace Applications.Examine
                 }
                 else if (member.Type == Members.MemberType.Personnel)
                 {
-                    parent = member.GetStations().FirstOrDefault().GetParentDepts().FirstOrDefault();
+                    var station = member.GetStations().FirstOrDefault();
+                    parent = station != null ? station.GetParentDepts().FirstOrDefault() : rootdept;
                 }
                 else
                 {
