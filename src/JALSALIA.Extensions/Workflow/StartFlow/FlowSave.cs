@@ -7,6 +7,7 @@ namespace JALSALIA.Extensions.Workflow {
     using System.Diagnostics;
     using ADODB;
     using System.Xml.XPath;
+    using System.Text.RegularExpressions;
     using System.Configuration;
     using System.Collections.Generic;
     using System.Data.OleDb;
@@ -170,6 +171,9 @@ namespace JALSALIA.Extensions.Workflow {
                 string sysAccessories = context.Request["sys_accessories"];
                 foreach (string accessories in sysAccessories.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries))
                 {
+                    if (accessories.Contains("..")) {
+                        continue;
+                    }
                     Share.IO.GetCleanAccessories(sys_files_path + "/" + accessories, context.Request[accessories]);
                 }
             }
@@ -295,6 +299,8 @@ namespace JALSALIA.Extensions.Workflow {
             }
             catch (Exception ex) {
                 LogUtility.AddNewErrorLog(ex);
+                context.Response.Write("<script>alert(\"信息：\\n流程执行出错，流程执行过程终止。\\n如果有疑问，请与系统管理员联系。\");parent.parent.showSending(\"\");</script>");
+                return string.Empty;
             }
 
             return task.Id.ToString();
@@ -357,6 +363,9 @@ namespace JALSALIA.Extensions.Workflow {
                 return;
             }
             string tableFileName = GetFieldName(tableElem.Value).ToUpper();
+            if (!Regex.IsMatch(tableName, @"^\w+(\.\w+)*$") || !Regex.IsMatch(tablePrime, @"^\w+$")) {
+                return;
+            }
             foreach (XElement node in dgElem.XPathSelectElements("//Row"))
             {
                 XElement rElem = node.XPathSelectElement("./" + tablePrime);
