@@ -40,9 +40,9 @@ namespace JALSALIA.Dictionary
         {
             return new XElement("Item",
                 new XAttribute("ID", ID),
-                new XAttribute("Code", Code),
-                new XAttribute("Title", Title),
-                new XAttribute("Value", Value),
+                new XAttribute("Code", Code ?? string.Empty),
+                new XAttribute("Title", Title ?? string.Empty),
+                new XAttribute("Value", Value ?? string.Empty),
                 items.Where(p => p.ParentID == ID).OrderBy(p => p.Sort).Select(p => p.ToXElement(items)));
         }
     }
