@@ -60,7 +60,15 @@ namespace JALSALIA.Net
             }
             catch (Exception ex)
             {
-                Queue(url, ex);
+                try
+                {
+                    Queue(url, ex);
+                }
+                catch (Exception queueEx)
+                {
+                    // 后台线程上的异常不可外抛，否则进程终止
+                    System.Diagnostics.Trace.WriteLine(queueEx);
+                }
             }
         }
 
