@@ -125,7 +125,18 @@ namespace JALSALIA.Workflow
         /// <summary>
         /// 退回到的步骤，为空时退回到上一步骤
         /// </summary>
-        public Step Backer { get; set; }
+        internal Guid _BackerId;
+        private Step _Backer;
+        public Step Backer
+        {
+            get
+            {
+                if (_Backer == null && _BackerId != Guid.Empty)
+                    _Backer = StepBuilderFactory.Instance().Builder.Load(_BackerId);
+                return _Backer;
+            }
+            set { _Backer = value; _BackerId = value != null ? value.Id : Guid.Empty; }
+        }
         public BackPolicyType BackPolicy { get; set; }
         public DisposePolicyType DisposePolicy { get; set; }
         /// <summary>
@@ -183,7 +194,8 @@ namespace JALSALIA.Workflow
             Away = GetSetting<AwayType>(Settings, "away");
             BackDispose = GetSetting<BackDisposeType>(Settings, "backdispose");
             string backer = GetSetting<string>(Settings, "backer");
-            Backer = backer != null ? StepBuilderFactory.Instance().Builder.Load(backer) : null;
+            _Backer = null;
+            _BackerId = backer != null ? new Guid(backer) : Guid.Empty;
             BackPolicy = GetSetting<BackPolicyType>(Settings, "backpolicy");
             DisposePolicy = GetSetting<DisposePolicyType>(Settings, "disposepolicy");
             DisposeScale = GetSetting<int>(Settings, "disposescale");
