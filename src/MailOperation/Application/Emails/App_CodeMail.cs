@@ -652,7 +652,7 @@ namespace Applications.EMail {
                         AccessotyPath = Share.IO.GetAccessoryRelativePath(draft.Date, "MailDraft", draft.ID.ToString());
 
                         draft.Body = Share.IO.GetSaveHTML(AccessotyPath + "Image", accessoryUrl + "Image", draft.Body);
-                        draft.Size = Share.IO.GetSize(AccessotyPath) + draft.Body.Length;
+                        draft.Size = Share.IO.GetSize(accessoryUrl) + draft.Body.Length;
                         database.SubmitChanges();
 
                         AccessoryHandler(accessoryUrl, AccessotyPath);
@@ -736,7 +736,7 @@ namespace Applications.EMail {
                         AccessoryPath = Share.IO.GetAccessoryRelativePath(send.Date, "MailSend", send.ID.ToString());
                         send.Body = Share.IO.GetSaveHTML(AccessoryPath + "Image", ePath + "Image", send.Body);
 
-                        send.Size = Share.IO.GetSize(AccessoryPath) + send.Body.Length;
+                        send.Size = Share.IO.GetSize(ePath) + send.Body.Length;
 
                         database.SubmitChanges();
 
