@@ -52,6 +52,7 @@ namespace System.Data.OleDb
             _Readers.Clear();
             _SqlConnection.Close();
         }
+        protected override void Dispose(bool disposing) { if (disposing) Close(); base.Dispose(disposing); }  // 同 OLE DB：释放即关闭
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { return _SqlConnection.BeginTransaction(isolationLevel); }
         protected override DbCommand CreateDbCommand() { return new OleDbCommand(null, this); }
     }

@@ -60,11 +60,13 @@ public class Conn
     /// <returns>受影响记录数</returns>
     public static int ExecuteSql(string SqlStr)
     {
-        Open();
-        OleDbCommand cmd = new OleDbCommand(SqlStr, conn);
-        int value = cmd.ExecuteNonQuery();
-        Close();
-        return value;
+        using (OleDbConnection c = new OleDbConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString(OleDb)"].ToString()))
+        {
+            c.Open();
+            OleDbCommand cmd = new OleDbCommand(SqlStr, c);
+            int value = cmd.ExecuteNonQuery();
+            return value;
+        }
     }
 
     /// <summary>
@@ -73,10 +75,12 @@ public class Conn
     /// <returns>受影响记录数</returns>
     public static int ExecuteSqlJalsalia(string SqlStr)
     {
-        OpenJalsalia();
-        OleDbCommand cmd = new OleDbCommand(SqlStr, connJalsalia);
-        int value = cmd.ExecuteNonQuery();
-        CloseJalsalia();
-        return value;
+        using (OleDbConnection c = new OleDbConnection("provider=sqloledb;" + ConfigurationManager.ConnectionStrings["JALSALIAConnectionString"].ToString()))
+        {
+            c.Open();
+            OleDbCommand cmd = new OleDbCommand(SqlStr, c);
+            int value = cmd.ExecuteNonQuery();
+            return value;
+        }
     }
 }
