@@ -22,6 +22,8 @@ public class AssetsType
 
         GetData getData = new GetData();
         OleDbDataReader drTreeView = getData.GetDataReader("select id from app_assets_type where parentid=" + parsedId.ToString());
+        try
+        {
 
         str.Append(id);
         if (drTreeView.HasRows)
@@ -39,6 +41,12 @@ public class AssetsType
         else
         {
             return str.ToString();
+        }
+        }
+        finally
+        {
+            drTreeView.Close();
+            Conn.Close();
         }
 
     }
@@ -61,5 +69,6 @@ public class AssetsType
             drTreeView.Dispose();
             
         }
+        drTreeView.Close();
     }
 }
