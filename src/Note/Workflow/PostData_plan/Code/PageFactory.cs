@@ -379,7 +379,7 @@ namespace PlatformApplications.PageDesigner
             string quotedValue = (sValue ?? "").Replace("'", "''");
 
             DataTable table1 = Dao.ExecSelelctQuery(sql, vDatabaseLink, null, null);
-            if (new string[3] { "Decimal", "Double","Int32"}.Contains(table1.Columns[0].DataType.Name))
+            if (new string[7] { "Decimal", "Double","Int32","Int64","Int16","Single","Byte"}.Contains(table1.Columns[0].DataType.Name))
             {
                 decimal number;
                 sql = decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out number)
@@ -526,7 +526,7 @@ namespace PlatformApplications.PageDesigner
             //编译
             System.CodeDom.Compiler.CompilerResults result = provider.CompileAssemblyFromDom(param, unit);
 
-            if (result.Errors.Count > 0)
+            if (result.Errors.HasErrors)
                 return null;
             else
                 return result;
