@@ -44,7 +44,7 @@ namespace PlatformManage.HeadPageMagage
                 row.Add(attribute);
                 attribute = new XAttribute("Date", message.ValidTime);
                 row.Add(attribute);
-                attribute = new XAttribute("Click", "window.open('" + message.URL + "','ReadMessages','fullscreen=0,toolbar=0,location=0,directories=0,status=0,menubar=0,scrollbars=1,resizable=1');");
+                attribute = new XAttribute("Click", "window.open('" + HttpUtility.JavaScriptStringEncode(message.URL) + "','ReadMessages','fullscreen=0,toolbar=0,location=0,directories=0,status=0,menubar=0,scrollbars=1,resizable=1');");
                 row.Add(attribute);
                 attribute = new XAttribute("NewIcon", string.Empty);
                 row.Add(attribute);
