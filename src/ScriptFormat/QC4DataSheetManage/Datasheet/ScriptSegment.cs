@@ -74,7 +74,7 @@ namespace DatasheetManage
                 switch (controlNode.Attributes["Mode"].Value.ToLower())
                 {
                     case "textarea":
-                        tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = drCurr[\"" + fieldName + "\"].ToString();\r\n");
+                        tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = System.Web.HttpUtility.HtmlEncode(drCurr[\"" + fieldName + "\"].ToString());\r\n");
                         break;
                     case "html":
                         tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = drCurr[\"" + fieldName + "\"].ToString();\r\n");
@@ -94,7 +94,7 @@ namespace DatasheetManage
                 switch (controlNode.Attributes["Mode"].Value.ToLower())
                 {
                     case "textarea":
-                        tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = drCurr[\"" + fieldName + "\"].ToString();\r\n");
+                        tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = System.Web.HttpUtility.HtmlEncode(drCurr[\"" + fieldName + "\"].ToString());\r\n");
                         break;
                     case "html":
                         tempSBC.Append(tableTabs + tableName + "_" + fieldName + "_str = drCurr[\"" + fieldName + "\"].ToString();\r\n");
@@ -199,7 +199,7 @@ namespace DatasheetManage
             }
             else if (strMode.ToLower().Equals("edit"))
             {
-                tempList = tableTabs + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "_str = \"<input type=\\\"text\\\" id=\\\"" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "\\\" name=\\\"" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "\\\" value=\\\"\" + " + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + " + \"\\\" style=\\\"width:200px\\\" class=\\\"MyText\\\" valueType=\\\"" + tempType + "\\\" trueBound=\\\"" + BaseFuncLib.GetAttributeValue(controlNode, "trueBound") + "\\\" falseBound=\\\"" + BaseFuncLib.GetAttributeValue(controlNode, "falseBound") + "\\\" />\";\r\n";
+                tempList = tableTabs + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "_str = \"<input type=\\\"text\\\" id=\\\"" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "\\\" name=\\\"" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "\\\" value=\\\"\" + System.Web.HttpUtility.HtmlEncode(" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + ") + \"\\\" style=\\\"width:200px\\\" class=\\\"MyText\\\" valueType=\\\"" + tempType + "\\\" trueBound=\\\"" + BaseFuncLib.GetAttributeValue(controlNode, "trueBound") + "\\\" falseBound=\\\"" + BaseFuncLib.GetAttributeValue(controlNode, "falseBound") + "\\\" />\";\r\n";
             }
 
             string tempStr = tableTabs + "//" + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + "\r\n" + tempList;
