@@ -62,7 +62,7 @@ namespace Applications.ArchivesCenter
         private static void UpdateXML()
         {
             //创建xml
-            tmpDirectoryXElement = new XElement("Directorys");
+            XElement newDirectoryXElement = new XElement("Directorys");
             using (DataClassesDataContext db = new DataClassesDataContext())
             {
                 //取所有记录
@@ -79,19 +79,18 @@ namespace Applications.ArchivesCenter
                                  DocRelease = id.DocRelease,
                                  ParentID = id.ParentID
                              }).ToArray();
+                memberXElement = new XElement("Root", JALSALIA.Extensions.Member.Members, JALSALIA.Extensions.Member.Roles);
+                allMemberID = memberXElement.DescendantsAndSelf().Where(m => m.Attribute("ID") != null).Select(m => m.Attribute("ID").Value).Distinct().ToArray();
                 if (alldir.Count() > 0)
                 {                                                   
-                    memberXElement = new XElement("Root", JALSALIA.Extensions.Member.Members, JALSALIA.Extensions.Member.Roles);
-                    allMemberID = memberXElement.DescendantsAndSelf().Where(m => m.Attribute("ID") != null).Select(m => m.Attribute("ID").Value).Distinct().ToArray();
-
                     string parentId = alldir.First().ParentID;
-                    XElement parentElement = tmpDirectoryXElement;
+                    XElement parentElement = newDirectoryXElement;
 
                     foreach (var item in alldir)
                     {
                         if (!item.ParentID.Equals(parentId))
                         {
-                            parentElement = tmpDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("ID").Value.Equals(Share.ID.GetParentIdByParent(item.ParentID).ToString())).FirstOrDefault();
+                            parentElement = newDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("ID").Value.Equals(Share.ID.GetParentIdByParent(item.ParentID).ToString())).FirstOrDefault();
                             parentId = item.ParentID;
                         }
                         if (parentElement != null)
@@ -111,6 +110,7 @@ namespace Applications.ArchivesCenter
                 }                
 
             }
+            tmpDirectoryXElement = newDirectoryXElement;
             #region 清除用户缓存
             foreach (var item in JALSALIA.OnLineUsers.Instance.GetOnLineUsers().Where(u=>u.Cache.Contains("ArchivesCenter")))
             {
