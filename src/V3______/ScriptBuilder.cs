@@ -145,6 +145,7 @@ namespace DatasheetManage
       build_file_content.Append("\t\tform_condition_set." + tbl_tag + "_Collect_CollectMode.value = CollectMode.options[CollectMode.selectedIndex].value;\r\n");
       build_file_content.Append("\t\tform_condition_set." + tbl_tag + "_Collect_CollectModeExplain.value = CollectMode.options[CollectMode.selectedIndex].innerHTML;\r\n");
       build_file_content.Append("\t}\r\n");
+      build_file_content.Append("\tvar CollectItem = document.getElementsByName(\"CollectItem\");\r\n");
       build_file_content.Append("\tfor(i = 0; i < CollectItem.length; i++)\r\n");
       build_file_content.Append("\t{\r\n");
       build_file_content.Append("\t\tif(CollectItem[i].checked)\r\n");
