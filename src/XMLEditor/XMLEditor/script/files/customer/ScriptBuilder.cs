@@ -60,7 +60,7 @@ namespace DatasheetManage
                             strMainTableVarDef += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add({0}_{1});\r\n}}\r\n", strMainTableName, strFieldName);
                             break;
                         case (int)ADOX.DataTypeEnum.adGUID:
-                            strMainTableVarDef += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add(\"{{{2}}}\");\r\n}}\r\n", strMainTableName, strFieldName, Guid.NewGuid().ToString());
+                            strMainTableVarDef += string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n{{\r\nFields.Add(\"{1}\");\r\nFieldValues.Add(\"{{\" + Guid.NewGuid().ToString() + \"}}\");\r\n}}\r\n", strMainTableName, strFieldName);
                             break;
                         default:
                             strMainTableVarDef += "Fields.Add(\"" + strFieldName + "\");" +
@@ -249,7 +249,7 @@ namespace DatasheetManage
                        "\r\n" +
                        "          rs.Close();" +
                        "\r\n" +
-                       string.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"增加成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4}\") + \"\\\";parent.__tree.dynamic_addnew('\" + {5}_{6} + \"','{5}_{6}','\" + {5}_{7} + \"','{5}_{7}','\" + {8}_{9} + \"','\" + context.Request[\"{0}_back_page\"] + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", strMainTableName, strKeyQueryString, strKeyQueryStringOne, strFiledException, strFiledExceptionOne, strTableNameOne, tableNodeOne.Attributes["TblTreeParentFld"].Value, tableNodeOne.Attributes["TblTreeChildFld"].Value, tableNodeOne.Attributes["TblTreeNexusTbl"].Value, tableNodeOne.Attributes["TblTreeNexusChildTextFld"].Value));
+                       string.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"增加成功\\\");\\r\\nlocation.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"{0}_back_page\"]) + \"?{1}&{2}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{3},{4}\") + \"\\\";parent.__tree.dynamic_addnew('\" + {5}_{6} + \"','{5}_{6}','\" + {5}_{7} + \"','{5}_{7}','\" + {8}_{9} + \"','\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"{0}_back_page\"]) + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", strMainTableName, strKeyQueryString, strKeyQueryStringOne, strFiledException, strFiledExceptionOne, strTableNameOne, tableNodeOne.Attributes["TblTreeParentFld"].Value, tableNodeOne.Attributes["TblTreeChildFld"].Value, tableNodeOne.Attributes["TblTreeNexusTbl"].Value, tableNodeOne.Attributes["TblTreeNexusChildTextFld"].Value));
 
             sbAshxFile.Append(ScriptSegment.CreateAshxFileFooter());
 
@@ -468,7 +468,7 @@ namespace DatasheetManage
                                "\r\n" +
                                "          rs.Close();" +
                                "\r\n" +
-                               string.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?{1}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{2},{3}\") + \"\\\";parent.__tree.dynamic_edit('\" + {0}_{4} + \"','{0}_{4}','\" + {0}_{5} + \"','{0}_{5}','\" + {6}_{7} + \"','\" + context.Request[\"{0}_back_page\"] + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", strTableName, strKeyQueryString, strFiledException, strKeyException, BaseFuncLib.GetAttributeValue(tableNode, "TblTreeParentFld"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusChildTextFld")));
+                               string.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"修改成功\\\");\\r\\nlocation.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"{0}_back_page\"]) + \"?{1}&\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{2},{3}\") + \"\\\";parent.__tree.dynamic_edit('\" + {0}_{4} + \"','{0}_{4}','\" + {0}_{5} + \"','{0}_{5}','\" + {6}_{7} + \"','\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"{0}_back_page\"]) + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", strTableName, strKeyQueryString, strFiledException, strKeyException, BaseFuncLib.GetAttributeValue(tableNode, "TblTreeParentFld"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeChildFld"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusTbl"), BaseFuncLib.GetAttributeValue(tableNode, "TblTreeNexusChildTextFld")));
 
             sbAshxFile.Append(ScriptSegment.CreateAshxFileFooter());
 
