@@ -132,9 +132,9 @@ namespace DatasheetManage
                 sbSqlWhere1.Append(string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n", sTableName, sTableKeys[i]));
                 sbSqlWhere1.Append("{\r\n");
                 sbSqlWhere1.Append("  if (string.IsNullOrEmpty(sSql_where))\r\n");
-                sbSqlWhere1.Append(string.Format("      sSql_where = \" where ({0} = '\" + {1}_{2} + \"')\";\r\n", sTableFKeys[i], sTableName, sTableKeys[i]));
+                sbSqlWhere1.Append(string.Format("      sSql_where = \" where ({0} = '\" + {1}_{2}.Replace(\"'\", \"''\") + \"')\";\r\n", sTableFKeys[i], sTableName, sTableKeys[i]));
                 sbSqlWhere1.Append("  else\r\n");
-                sbSqlWhere1.Append(string.Format("      sSql_where += \" and ({0} = '\" + {1}_{2} + \"')\";\r\n", sTableFKeys[i], sTableName, sTableKeys[i]));
+                sbSqlWhere1.Append(string.Format("      sSql_where += \" and ({0} = '\" + {1}_{2}.Replace(\"'\", \"''\") + \"')\";\r\n", sTableFKeys[i], sTableName, sTableKeys[i]));
                 sbSqlWhere1.Append("}\r\n");
             }
             StringBuilder sbSqlWhere2 = new StringBuilder();
@@ -143,9 +143,9 @@ namespace DatasheetManage
                 sbSqlWhere2.Append(string.Format("if (!string.IsNullOrEmpty({0}_{1}))\r\n", sTableName, fldNode.Attributes["FldName"].Value));
                 sbSqlWhere2.Append("{\r\n");
                 sbSqlWhere2.Append("  if (string.IsNullOrEmpty(sSql_where))\r\n");
-                sbSqlWhere2.Append(string.Format("      sSql_where = \" where ({0} = '\" + {1}_{0} + \"')\";\r\n", fldNode.Attributes["FldName"].Value, sTableName));
+                sbSqlWhere2.Append(string.Format("      sSql_where = \" where ({0} = '\" + {1}_{0}.Replace(\"'\", \"''\") + \"')\";\r\n", fldNode.Attributes["FldName"].Value, sTableName));
                 sbSqlWhere2.Append("  else\r\n");
-                sbSqlWhere2.Append(string.Format("      sSql_where += \" and ({0} = '\" + {1}_{0} + \"')\";\r\n", fldNode.Attributes["FldName"].Value, sTableName));
+                sbSqlWhere2.Append(string.Format("      sSql_where += \" and ({0} = '\" + {1}_{0}.Replace(\"'\", \"''\") + \"')\";\r\n", fldNode.Attributes["FldName"].Value, sTableName));
                 sbSqlWhere2.Append("}\r\n");
             }
             // 增加新记录时传递的变量参数
