@@ -223,7 +223,7 @@ namespace DatasheetManage
                     builder.Append(Tabs + "{\r\n");
                         builder.Append(Tabs + "\tif (RootDictElement == null)\r\n");
                         builder.Append(Tabs + "\t\tRootDictElement = JALSALIA.Extensions.Dictionary.Items;\r\n");
-                        builder.Append(Tabs + "\tvar DictParent" + strNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == " + controlNode.Attributes["DictCode"].Value + ").FirstOrDefault();\r\n");
+                        builder.Append(Tabs + "\tvar DictParent" + strNumber + " = RootDictElement.DescendantsAndSelf(\"Item\").Where(p=>p.Attribute(\"Code\").Value == \"" + controlNode.Attributes["DictCode"].Value + "\").FirstOrDefault();\r\n");
                         builder.Append(Tabs + "\tif (DictParent" + strNumber + " != null)");
                         builder.Append(Tabs + "\t{\r\n");
                             builder.Append(Tabs + "\t\tXElement ChildItem" + strNumber + " = DictParent" + strNumber + ".Elements(\"Item\").Where(p=>p.Attribute(\"ID\").Value == drCurr[\"" + strFldName + "\"].ToString()).FirstOrDefault();\r\n");
