@@ -121,6 +121,7 @@ public class GetData
         }
         catch (Exception)
         {
+            throw;
         }
         finally
         {
