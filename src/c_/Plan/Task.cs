@@ -53,6 +53,11 @@ namespace Applications.Plan
             {
                 if (_ParentTask != value)
                 {
+                    if (_ParentTask != null)
+                    {
+                        _ParentTask.ChildTasks.Remove(this);
+                        _ParentTask.SetDirty();
+                    }
                     _ParentTask = value;
                     SetDirty();
                     if (_ParentTask != null)
