@@ -16,7 +16,29 @@ namespace Applications.Plan
 	public static class Context
 	{
 		#region 数据上下文
-		public static readonly App_PlanDataClassesDataContext DbContext = new App_PlanDataClassesDataContext();
+		private const String DbContextItemKey = "Applications.Plan.Context.DbContext";
+
+		/// <summary>
+		/// 每个请求独立的数据上下文
+		/// </summary>
+		public static App_PlanDataClassesDataContext DbContext
+		{
+			get
+			{
+				System.Web.HttpContext http = System.Web.HttpContext.Current;
+				if (http == null)
+				{
+					return new App_PlanDataClassesDataContext();
+				}
+				App_PlanDataClassesDataContext db = http.Items[DbContextItemKey] as App_PlanDataClassesDataContext;
+				if (db == null)
+				{
+					db = new App_PlanDataClassesDataContext();
+					http.Items[DbContextItemKey] = db;
+				}
+				return db;
+			}
+		}
 		#endregion
 
 		#region 公共方法
