@@ -57,7 +57,7 @@ namespace DatasheetManage
       strScript.Append("  //建立向客户端传送数据的xml对象\r\n");
       strScript.Append("  XmlDocument xmldoc = new XmlDocument();\r\n");
       strScript.Append("  xmldoc.LoadXml(\"<result/>\");\r\n");
-      strScript.Append("  string expand_id = context.Request[\"__id\"];\r\n");
+      strScript.Append("  string expand_id = decimal.Parse(context.Request[\"__id\"], System.Globalization.CultureInfo.InvariantCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);\r\n");
       strScript.Append("  string expand_level = context.Request[\"__level\"];\r\n");
       strScript.Append("  int expand_intRecord = 1;\r\n");
       strScript.Append("  string expand_level_images = \"\";\r\n");
