@@ -67,6 +67,7 @@ namespace JALSALIA.Extensions
 
         private static XElement _Members;
         private static XElement _Roles;
+        private static readonly object _SyncRoot = new object();
 
         public static void OnUpdateEventHandler(UpdateEventArgs e)
         {
@@ -1116,7 +1117,7 @@ namespace JALSALIA.Extensions
             if (e.Member.Type == MemberType.Role)
             {
                 XElement Role = e.Member.ToXElement();
-                _Roles.Add(Role);
+                lock (_SyncRoot) _Roles.Add(Role);
             }
             else UpdateData(new MemberCommon[] { e.NewParent });
         }
@@ -1127,11 +1128,12 @@ namespace JALSALIA.Extensions
             {
                 UpdateData(e.OldParent);
             }
-            _Roles.Descendants().Where(p => p.Attribute("ID").Value.Equals(e.Member.Attribute("ID").Value)).Remove();
+            lock (_SyncRoot) _Roles.Descendants().Where(p => p.Attribute("ID").Value.Equals(e.Member.Attribute("ID").Value)).Remove();
         }
 
         private static void UpdateData(MemberCommon[] tmpMCS)
         {
+            lock (_SyncRoot)
             foreach (MemberCommon tmpMC in tmpMCS)
             {
                 XElement tmpNewData = tmpMC.ToXElement();
@@ -1158,7 +1160,7 @@ namespace JALSALIA.Extensions
         {
             get
             {
-                return XElement.Parse(_Members.ToString());
+                lock (_SyncRoot) return XElement.Parse(_Members.ToString());
             }
         }
         /// <summary>
@@ -1168,7 +1170,7 @@ namespace JALSALIA.Extensions
         {
             get
             {
-                return XElement.Parse(_Roles.ToString());
+                lock (_SyncRoot) return XElement.Parse(_Roles.ToString());
             }
         }
 
@@ -1241,6 +1243,7 @@ namespace JALSALIA.Extensions
                             return tmpMove;
                         }
                     case UpdateAction.SetOrder:
+                        if (Args.Member.Length < 2) return null;
                         switch (Args.Member[1].Type)
                         {
                             case MemberType.Dept:
