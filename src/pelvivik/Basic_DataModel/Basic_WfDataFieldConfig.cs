@@ -205,7 +205,7 @@ namespace JALSALIA.Extensions.Workflow
                 }
             }
 
-            return this.Items.Where(p => p.Step.Id == thisStep.Id).OrderBy(p=>p.Sequence);
+            return this.Items.Where(p => p.Step != null && p.Step.Id == thisStep.Id).OrderBy(p=>p.Sequence);
         }
     }
 }
