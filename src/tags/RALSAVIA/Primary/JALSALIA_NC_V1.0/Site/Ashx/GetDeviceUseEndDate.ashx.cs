@@ -45,7 +45,7 @@ public class Device
     {
         string result = string.Empty;
         GetData GetData = new GetData();
-        object obj = GetData.GetOneData("app_assets_transferlog", "top 1 transferdate", "deviceid=" + DeviceId + " and id>" + RecordId + " order by id");
+        object obj = GetData.GetOneData("app_assets_transferlog", "top 1 transferdate", "deviceid='" + (DeviceId == null ? null : DeviceId.Replace("'", "''")) + "' and id>'" + (RecordId == null ? null : RecordId.Replace("'", "''")) + "' order by id");
         if (obj != null)
         {
             result = obj.ToString();
