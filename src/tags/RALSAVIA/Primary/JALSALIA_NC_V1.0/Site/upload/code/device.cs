@@ -41,7 +41,7 @@ public class device
     /// <returns></returns>
     public int AddNew(string DeviceName, string Number, string Dept, string BuyDate, string UseName, string DeviceType, string MendName, string MendTel, string InvoiceNumber, string MendDate, string BuyMode, string OutDate, string MarkeUnit, string Place, string Model, string Accessories)
     {
-        string sql = "insert into app_assets_device(DeviceName,DeviceNumber,Dept,BuyDate,UseName,DeviceType,MendName,MendTel,InvoiceNumber,MendDate,BuyMode,OutDate,MarkeUnit,Place,Model,Accessories) values('" + Quote(DeviceName) + "','" + Quote(Number) + "','" + Quote(Dept) + "','" + Quote(BuyDate) + "','" + Quote(UseName) + "'," + DeviceType + ",'" + Quote(MendName) + "','" + Quote(MendTel) + "','" + Quote(InvoiceNumber) + "','" + Quote(MendDate) + "','" + Quote(BuyMode) + "','" + Quote(OutDate) + "','" + Quote(MarkeUnit) + "','" + Quote(Place) + "','" + Quote(Model) + "','" + Quote(Accessories) + "')";
+        string sql = "insert into app_assets_device(DeviceName,DeviceNumber,Dept,BuyDate,UseName,DeviceType,MendName,MendTel,InvoiceNumber,MendDate,BuyMode,OutDate,MarkeUnit,Place,Model,Accessories) values('" + Quote(DeviceName) + "','" + Quote(Number) + "','" + Quote(Dept) + "','" + Quote(BuyDate) + "','" + Quote(UseName) + "','" + Quote(DeviceType) + "','" + Quote(MendName) + "','" + Quote(MendTel) + "','" + Quote(InvoiceNumber) + "','" + Quote(MendDate) + "','" + Quote(BuyMode) + "','" + Quote(OutDate) + "','" + Quote(MarkeUnit) + "','" + Quote(Place) + "','" + Quote(Model) + "','" + Quote(Accessories) + "')";
         return Conn.ExecuteSql(sql);
     }
     #endregion
@@ -60,7 +60,7 @@ public class device
         {
             PlanFee = "0";
         }
-        string sql = "insert into app_assets_mendlog(deviceid,applydate,description,menddate,mendfee,planfee,planflag,mendflag,mendcompleted,remark) values(" + Deviceid + ",'" + Quote(ApplyDate) + "','" + Quote(Description) + "','" + Quote(MendDate) + "'," + MendFee + "," + PlanFee + "," + PlanFlag + "," + MendFlag + "," + MendCompleted + ",'" + Quote(Remark) + "')";
+        string sql = "insert into app_assets_mendlog(deviceid,applydate,description,menddate,mendfee,planfee,planflag,mendflag,mendcompleted,remark) values('" + Quote(Deviceid) + "','" + Quote(ApplyDate) + "','" + Quote(Description) + "','" + Quote(MendDate) + "','" + Quote(MendFee) + "','" + Quote(PlanFee) + "','" + Quote(PlanFlag) + "','" + Quote(MendFlag) + "','" + Quote(MendCompleted) + "','" + Quote(Remark) + "')";
         return Conn.ExecuteSql(sql);
     }
     #endregion
@@ -73,7 +73,7 @@ public class device
         {
             PartFee = "0";
         }
-        string sql = "insert into app_assets_changelog(deviceid,changedate,changemode,partname,partcount,partunit,ChangeFee,remark) values(" + DeviceId + ",'" + Quote(ChangeDate) + "','" + Quote(ChangeMode) + "','" + Quote(PartName) + "'," + PartCount + ",'" + Quote(PartUnit) + "'," + PartFee + ",'" + Quote(Remark) + "')";
+        string sql = "insert into app_assets_changelog(deviceid,changedate,changemode,partname,partcount,partunit,ChangeFee,remark) values('" + Quote(DeviceId) + "','" + Quote(ChangeDate) + "','" + Quote(ChangeMode) + "','" + Quote(PartName) + "','" + Quote(PartCount) + "','" + Quote(PartUnit) + "','" + Quote(PartFee) + "','" + Quote(Remark) + "')";
         return Conn.ExecuteSql(sql);
     }
     #endregion
@@ -82,7 +82,7 @@ public class device
 
     public int AddNewTransfer(string DeviceId, string UseDetp, string UseName, string Date, string Remark)
     {
-        string sql = "insert into app_assets_transferlog(deviceid,usedept,usename,transferdate,remark) values(" + DeviceId + ",'" + Quote(UseDetp) + "','" + Quote(UseName) + "','" + Quote(Date) + "','" + Quote(Remark) + "')";
+        string sql = "insert into app_assets_transferlog(deviceid,usedept,usename,transferdate,remark) values('" + Quote(DeviceId) + "','" + Quote(UseDetp) + "','" + Quote(UseName) + "','" + Quote(Date) + "','" + Quote(Remark) + "')";
         return Conn.ExecuteSql(sql);
     }
     #endregion
@@ -91,7 +91,7 @@ public class device
 
     public int AddNewDisposal(string Device_ID, string Disposal_Residuals, string Disposal_Datetime, string Disposal_Reason, string Disposal_Member, string Disposal_Way, string Remark)
     {
-        string sql = "insert into app_assets_Disposal(Device_ID,Disposal_Residuals,Disposal_Datetime,Disposal_Reason,Disposal_Member,Disposal_Way,Remark) values(" + Device_ID + "," + Disposal_Residuals + ",'" + Quote(Disposal_Datetime) + "','" + Quote(Disposal_Reason) + "','" + Quote(Disposal_Member) + "','" + Quote(Disposal_Way) + "','" + Quote(Remark) + "')";
+        string sql = "insert into app_assets_Disposal(Device_ID,Disposal_Residuals,Disposal_Datetime,Disposal_Reason,Disposal_Member,Disposal_Way,Remark) values('" + Quote(Device_ID) + "','" + Quote(Disposal_Residuals) + "','" + Quote(Disposal_Datetime) + "','" + Quote(Disposal_Reason) + "','" + Quote(Disposal_Member) + "','" + Quote(Disposal_Way) + "','" + Quote(Remark) + "')";
         return Conn.ExecuteSql(sql);
     }
     #endregion
@@ -100,7 +100,7 @@ public class device
 
     public int AddNewDeduct(string Device_ID, string Deduct_Money, string Deduct_Datetime, string Deduct_Reason, string Deduct_Member, string Remark)
     {
-        string sql = "insert into App_Assets_Deduct(Device_ID, Deduct_Money, Deduct_Datetime, Deduct_Reason, Deduct_Member, Remark) values(" + Device_ID + "," + Deduct_Money + ",'" + Quote(Deduct_Datetime) + "','" + Quote(Deduct_Reason) + "','" + Quote(Deduct_Member) + "','" + Quote(Remark) + "')";
+        string sql = "insert into App_Assets_Deduct(Device_ID, Deduct_Money, Deduct_Datetime, Deduct_Reason, Deduct_Member, Remark) values('" + Quote(Device_ID) + "','" + Quote(Deduct_Money) + "','" + Quote(Deduct_Datetime) + "','" + Quote(Deduct_Reason) + "','" + Quote(Deduct_Member) + "','" + Quote(Remark) + "')";
         return Conn.ExecuteSql(sql);
     }
 
