@@ -8,6 +8,8 @@ namespace AuditingSystem
 
         private static readonly object _lockobject;
 
+        private static DateTime _lastTime;
+
 
         static Helper()
         {
@@ -19,7 +21,14 @@ namespace AuditingSystem
             string strNumber;
             lock (_lockobject)
             {
-                strNumber = DateTime.Now.ToString("yyyyMMddHHmmssffffff");
+                DateTime now = DateTime.Now;
+                now = new DateTime(now.Ticks - now.Ticks % 10, now.Kind);
+                if (now <= _lastTime)
+                {
+                    now = _lastTime.AddTicks(10);
+                }
+                _lastTime = now;
+                strNumber = now.ToString("yyyyMMddHHmmssffffff");
             }
             return strNumber;
         }
