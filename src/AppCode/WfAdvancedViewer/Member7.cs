@@ -32,7 +32,7 @@ namespace Applications.Examine
             {
                 case MemberType.Dept:
                     //本身是第一级
-                    ps = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();
+                    ps = Member.GetStations().Where(p => (p.GetOrder() == 0)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                     for (int i = 0; i < ps.Length; i++)
                     {
@@ -47,7 +47,7 @@ namespace Applications.Examine
                 case MemberType.Station:
                     Dept dep = Member.GetParentDepts().FirstOrDefault();
 
-                    ps = dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 0)).GetPersonnels();
+                    ps = dep.GetStations().Where(p => (p.GetOrder() == 0)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                     for (int i = 0; i < ps.Length; i++)
                     {
