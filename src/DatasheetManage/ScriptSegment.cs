@@ -33,7 +33,7 @@ namespace DatasheetManage
             sbResult.Append(space + "//" + tblName + "_" + fldName + "\r\n");
             //获取操作符
             string operatorStr = "<select style=\\\"width:50px\\\" id=\\\"_operator\\\" name=\\\"_operator\\\"><option value=\\\"=\\\">等于</option><option value=\\\"<>\\\">不等于</option><option value=\\\"like\\\">包含</option></select>";
-            if (!string.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+            if (!string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
             {
                 if (BaseFuncLib.GetAttributeValue(fieldNode, "FldViewTag").Equals("text"))
                 {//以数据字典值作为查询

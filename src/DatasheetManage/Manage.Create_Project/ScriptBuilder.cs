@@ -44,7 +44,7 @@ namespace DatasheetManage
                     foreach (System.Xml.XmlNode subFldNode in fieldsNodeList)
                     {
                         System.Xml.XmlNode subCtlNode = subFldNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(subFldNode, "FldHtmlTag").ToLower() + "']");
-                        if (BaseFuncLib.GetAttributeValue(subCtlNode, "FldParentFld").Equals(fieldNode.Attributes["FldName"].Value) && string.IsNullOrEmpty(subCtlNode.Attributes["DictCode"].Value))
+                        if (BaseFuncLib.GetAttributeValue(subCtlNode, "FldParentFld").Equals(fieldNode.Attributes["FldName"].Value) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(subCtlNode, "DictCode")))
                         {
                             if (("," + strLoadClient + ",").IndexOf("," + tableNode.Attributes["TblName"].Value + "_" + fieldNode.Attributes["FldName"].Value + ",") < 0)
                             {

@@ -56,7 +56,7 @@ namespace DatasheetManage
                         {
                             XmlNode parentControl = parentNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(parentNode, "FldHtmlTag").ToLower() + "']");
                             //有子加载的字段
-                            if (BaseFuncLib.GetAttributeValue(parentControl, "FldParentFld").Equals(fldName) && string.IsNullOrEmpty(parentControl.Attributes["DictCode"].Value))
+                            if (BaseFuncLib.GetAttributeValue(parentControl, "FldParentFld").Equals(fldName) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(parentControl, "DictCode")))
                             {
                                 string parentAll = "," + clientScript_AutoLoad_DropDown_Part + ",";
                                 //此父字段还没有脚本的生成
@@ -121,7 +121,7 @@ namespace DatasheetManage
                         {
                             XmlNode parentControl = parentNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(parentNode, "FldHtmlTag").ToLower() + "']");
                             //有子加载的字段
-                            if (BaseFuncLib.GetAttributeValue(parentControl, "FldParentFld").Equals(fldName) && string.IsNullOrEmpty(parentControl.Attributes["DictCode"].Value))
+                            if (BaseFuncLib.GetAttributeValue(parentControl, "FldParentFld").Equals(fldName) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(parentControl, "DictCode")))
                             {
                                 string parentAll = "," + clientScript_AutoLoad_DropDown_Tbl + ",";
                                 //此父字段还没有脚本的生成

@@ -22,7 +22,7 @@ namespace DatasheetManage
             sb.Append(tabStr + "//" + TableName + "_" + FieldName + "\r\n");
             sb.Append(tabStr + TableName + "_" + FieldName + " = drCurr[\"" + FieldName + "\"].ToString();\r\n");
             sb.Append(tabStr + TableName + "_" + FieldName + "_str = \"\";\r\n");
-            if (!string.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+            if (!string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
             {
                 if (fieldNode.Attributes["FldViewTag"].Value == "text")
                 {

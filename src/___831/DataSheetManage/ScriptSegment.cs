@@ -195,7 +195,7 @@ namespace DatasheetManage
             builder.Append( Tabs + strTblName + "_" + strFldName + " = drCurr[\"" + strFldName + "\"].ToString();\r\n" );
             builder.Append( Tabs + strTblName + "_" + strFldName + "_str = \"\";\r\n" );
 
-            if (!string.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+            if (!string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
             {
                 //如果设置代码为 存储实际值
                 if (fieldNode.Attributes["FldViewTag"].Value.Equals("text"))

@@ -291,7 +291,7 @@ namespace DatasheetManage
             strContent.Append(tabsString + "//" + tblName + "_" + fldName + "\r\n");
             string opstrContent = "<select style=\\\"width:50px\\\" id=\\\"_operator\\\" name=\\\"_operator\\\"><option value=\\\"=\\\">等于</option><option value=\\\"<>\\\">不等于</option></select>";
             //先判断是不是数据字典
-            if (!string.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+            if (!string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
             {
                 if (BaseFuncLib.GetAttributeValue(fieldNode, Enumerator.BuildParam.FldViewTag.ToString()).Equals("text"))
                 {

@@ -60,11 +60,11 @@ namespace DatasheetManage
                         }
                         break;
                     case "select":
-                        if (string.IsNullOrEmpty(con.Attributes["DictCode"].Value)) f_flds = "select-dataset";
+                        if (string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(con, "DictCode"))) f_flds = "select-dataset";
                         else f_flds = "select-dict";
                         break;
                     case "checkbox":
-                        if (string.IsNullOrEmpty(con.Attributes["DictCode"].Value)) f_flds = "checkbox-dataset";
+                        if (string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(con, "DictCode"))) f_flds = "checkbox-dataset";
                         else f_flds = "checkbox-dict";
                         break;
                     case "calendar": f_flds = "calendar"; break;

@@ -68,7 +68,7 @@ namespace DatasheetManage
                         }
                         break;
                     case "select":
-                        if (string.IsNullOrEmpty(controlField.Attributes["DictCode"].Value))
+                        if (string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlField, "DictCode")))
                         {
                             html_ctrl_type = "select-dataset";
                         }
@@ -78,7 +78,7 @@ namespace DatasheetManage
                         }
                         break;
                     case "checkbox":
-                        if (string.IsNullOrEmpty(controlField.Attributes["DictCode"].Value))
+                        if (string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlField, "DictCode")))
                         {
                             html_ctrl_type = "checkbox-dataset";
                         }

@@ -283,7 +283,7 @@ namespace DatasheetManage
                     foreach (XmlNode _fldNode in fieldsNodeList)
                     {
                         XmlNode ctlNode = _fldNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(_fldNode, "FldHtmlTag").ToLower() + "']");
-                        if (BaseFuncLib.GetAttributeValue(ctlNode, "FldParentFld").Equals(fldNode.Attributes["FldName"].Value) && string.IsNullOrEmpty(ctlNode.Attributes["DictCode"].Value))
+                        if (BaseFuncLib.GetAttributeValue(ctlNode, "FldParentFld").Equals(fldNode.Attributes["FldName"].Value) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(ctlNode, "DictCode")))
                         {
                             if ((("," + strLoadCtlList + ",").IndexOf(","+tableNode.Attributes["TblName"].Value+"_" + fldNode.Attributes["FldName"].Value + ",")) < 0)
                             {

@@ -24,7 +24,7 @@ namespace DatasheetManage
                     foreach (XmlNode item in fieldsNodeList)
                     {
                         XmlNode controlNode = item.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(item, "FldHtmlTag").ToLower() + "']");
-                        if (BaseFuncLib.GetAttributeValue(controlNode, "FldParentFld").Equals(strTableName) && string.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+                        if (BaseFuncLib.GetAttributeValue(controlNode, "FldParentFld").Equals(strTableName) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
                         {
                             if (("," + strLoadedLinkTable + ",").IndexOf("," + strTableName + "_" + fieldNode.Attributes["FldName"].Value + ",") < 0)
                             {
@@ -214,7 +214,7 @@ namespace DatasheetManage
                     foreach (XmlNode item in fieldsNodeList)
                     {
                         XmlNode xnControl = item.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(item, "FldHtmlTag").ToLower() + "']");
-                        if (BaseFuncLib.GetAttributeValue(xnControl, "FldParentFld").Equals(strTableName) && string.IsNullOrEmpty(xnControl.Attributes["DictCode"].Value))
+                        if (BaseFuncLib.GetAttributeValue(xnControl, "FldParentFld").Equals(strTableName) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(xnControl, "DictCode")))
                         {
                             if (("," + strLoadedLinkTable + ",").IndexOf("," + strTableName + "_" + ndField.Attributes["FldName"].Value + ",") < 0)
                             {
@@ -242,7 +242,7 @@ namespace DatasheetManage
                         foreach (XmlNode field in nlTblackNezusType)
                         {
                             xnControl = field.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(field, "FldHtmlTag") + "']");
-                            if (BaseFuncLib.GetAttributeValue(xnControl, "FldParentFld").Equals(strTempFldName) && !string.IsNullOrEmpty(xnControl.Attributes["DictCode"].Value))
+                            if (BaseFuncLib.GetAttributeValue(xnControl, "FldParentFld").Equals(strTempFldName) && !string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(xnControl, "DictCode")))
                             {
                                 if (("," + strNexusLinkTable + ",").IndexOf("," + xnTblackNezusTable.Attributes["TblName"].Value + "_" + strTempFldName + ",") < 0)
                                 {

@@ -287,7 +287,7 @@ namespace DatasheetManage
                     foreach (XmlNode tmpNode in fieldsNodeList)
                     {
                         XmlNode tmpCtrlNode = tmpNode.SelectSingleNode("./Control[@type='" + BaseFuncLib.GetAttributeValue(tmpNode, "FldHtmlTag").ToLower() + "']");
-                        if (BaseFuncLib.GetAttributeValue(tmpCtrlNode, "FldParentFld").Equals(strFieldName) && string.IsNullOrEmpty(tmpCtrlNode.Attributes["DictCode"].Value))
+                        if (BaseFuncLib.GetAttributeValue(tmpCtrlNode, "FldParentFld").Equals(strFieldName) && string.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(tmpCtrlNode, "DictCode")))
                         {
                             if (("," + strJSFuncCollection + ",").IndexOf("," + strMainTableName + "_" + strFieldName + ",") < 0)
                             {

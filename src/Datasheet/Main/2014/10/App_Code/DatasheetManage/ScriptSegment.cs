@@ -30,7 +30,7 @@ namespace DatasheetManage
             scriptString.Append(strTabs + "//" + strTblName + "_" + strFldName + "\r\n");
             if (strMode.ToLower().Equals("addnew"))
             {
-                if (!String.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+                if (!String.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
                 {
                     if (BaseFuncLib.GetAttributeValue(fieldNode, "FldViewTag").Equals("text"))
                     {
@@ -111,7 +111,7 @@ namespace DatasheetManage
             }
             else if (strMode.ToLower().Equals("edit"))
             {
-                if (!String.IsNullOrEmpty(controlNode.Attributes["DictCode"].Value))
+                if (!String.IsNullOrEmpty(BaseFuncLib.GetAttributeValue(controlNode, "DictCode")))
                 {
                     if (BaseFuncLib.GetAttributeValue(fieldNode, "FldViewTag").Equals("text"))
                     {
