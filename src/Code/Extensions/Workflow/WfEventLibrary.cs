@@ -210,7 +210,7 @@ namespace JALSALIA.Extensions.Workflow
                 LogUtility.AddNewLog("流程实例退回", "将名称为[" + e.Context.CurrentFlowInstance.Name + "]的[" + e.Context.CurrentFlow.Name + "]流程实例退回给[" + task.ReceiveUser.OriginalName + "]进行处理", EventLogEntryType.Information);
                 Message message = new Message() { Caption = task.Name, Code = task.Id.ToString(), Title = "待办任务", URL = "/PlatformApplications/WfPage/Default.aspx?disposetype=submit&memid=" + task.ReceiveUser.Id.ToString() + "&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString(), UserID = task.ReceiveUser.Id };
                 Messages.InsertMessage(message);
-                if (task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
+                if (task.ReceiveUser.Id.ToString() == Convert.ToString(HttpContext.Current.Session["memid"]) && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
                 {
                     appendScript = "<script>top.location.href = \"/PlatformApplications/WfPage/Default.aspx?disposetype=submit&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString() + "&userid=" + task.ReceiveUser.Id.ToString() + "&" + HttpUtility.JavaScriptStringEncode(task.AppParameters) + "\";</script>";
                 }
@@ -274,7 +274,7 @@ namespace JALSALIA.Extensions.Workflow
                 nextTaskUser.Append(task.ReceiveUser.OriginalName + ";");
                 Message message = new Message() { Caption = task.Name, Code = task.Id.ToString(), Title = "待办任务", URL = "/PlatformApplications/WfPage/Default.aspx?disposetype=submit&memid=" + task.ReceiveUser.Id.ToString() + "&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString(), UserID = task.ReceiveUser.Id };
                 Messages.InsertMessage(message);
-                if(task.ReceiveUser.Id.ToString() == HttpContext.Current.Session["memid"].ToString() && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
+                if(task.ReceiveUser.Id.ToString() == Convert.ToString(HttpContext.Current.Session["memid"]) && (task.Status & TaskStatus.BackSubmitting) != TaskStatus.BackSubmitting)
                 {
                     appendScript = "<script>top.location.href = \"/PlatformApplications/WfPage/Default.aspx?disposetype=submit&flowid=" + task.Flow.Id.ToString() + "&stepid=" + task.Step.Id.ToString() + "&instanceid=" + task.FlowInstance.Id.ToString() + "&taskid=" + task.Id.ToString() + "&groupid=" + task.Group.Id.ToString() + "&userid=" + task.ReceiveUser.Id.ToString() + "&" + HttpUtility.JavaScriptStringEncode(task.AppParameters) + "\";</script>";
                 }
