@@ -413,7 +413,7 @@ namespace Applications.ArchivesCenter
             {
                 throw new Exception("拒绝的权限！");
             }
-            if (!getXElement(ids[0]).Parent.Equals(tmpXElements))
+            if (ids.Any(c => getXElement(c) == null || !tmpXElements.Equals(getXElement(c).Parent)))
             {
                 throw new Exception("子目录与父目录不匹配！");
             }
