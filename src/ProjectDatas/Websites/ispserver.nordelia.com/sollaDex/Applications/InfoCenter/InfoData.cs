@@ -55,7 +55,7 @@ namespace Applications.InfoCenter
 
         private static void UpdateXML()
         {
-            tmpDirectoryXElement = new XElement("Directorys");
+            XElement newDirectoryXElement = new XElement("Directorys");
             using (DataClassesDataContext dataBase = new DataClassesDataContext())
             {
                 var dirs = from id in dataBase.App_Info_Directory
@@ -72,18 +72,18 @@ namespace Applications.InfoCenter
                                id.Title,
                            };
                 var tmpDirs = dirs.ToArray();
+                memberXElement = new XElement("Root", JALSALIA.Extensions.Member.Members, JALSALIA.Extensions.Member.Roles);
+                allMemberID = memberXElement.DescendantsAndSelf().Where(m => m.Attribute("ID") != null).Select(m => m.Attribute("ID").Value).Distinct().ToArray();
                 if (tmpDirs.Length > 0)
                 {
-                    memberXElement = new XElement("Root", JALSALIA.Extensions.Member.Members, JALSALIA.Extensions.Member.Roles);
-                    allMemberID = memberXElement.DescendantsAndSelf().Where(m => m.Attribute("ID") != null).Select(m => m.Attribute("ID").Value).Distinct().ToArray();
 
                     var parentID = tmpDirs[0].ParentID;
-                    var parentElement = tmpDirectoryXElement;
+                    var parentElement = newDirectoryXElement;
                     foreach (var item in tmpDirs)
                     {
                         if (!item.ParentID.Equals(parentID))
                         {
-                            parentElement = tmpDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("ID").Value.Equals(Share.ID.GetParentIdByParent(item.ParentID).ToString())).FirstOrDefault();
+                            parentElement = newDirectoryXElement.DescendantsAndSelf("Directory").Where(d => d.Attribute("ID").Value.Equals(Share.ID.GetParentIdByParent(item.ParentID).ToString())).FirstOrDefault();
                             parentID = item.ParentID;
                         }
                         if (parentElement != null)
@@ -101,6 +101,7 @@ namespace Applications.InfoCenter
                 }
             }
 
+            tmpDirectoryXElement = newDirectoryXElement;
             foreach (var item in JALSALIA.OnLineUsers.Instance.GetOnLineUsers().Where(u => u.Cache.Contains("InfoCenter")))
             {
                 item.Cache.Remove("InfoCenter");
