@@ -591,7 +591,7 @@ namespace Applications.ArchivesCenter
                             System.IO.Directory.CreateDirectory(tmpAccessoryAbPath);
                             string tmpNewFileName = tmpAccessoryAbPath +System.IO.Path.DirectorySeparatorChar +f.Name;
                             //如果包含则复制文件
-                            f.CopyTo(tmpNewFileName);
+                            f.CopyTo(tmpNewFileName, true);
                             //同时修改正文为相对地址
                             content = System.Text.RegularExpressions.Regex.Replace(content, tmpFileName, Share.IO.GetRelativePath(tmpNewFileName), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                         }

@@ -529,7 +529,7 @@ namespace Applications.InfoCenter
                             {
                                 System.IO.Directory.CreateDirectory(tmpfoldurl);
                                 String tmppathVir = System.IO.Path.Combine(tmpfoldurl, tmpfil.Name);
-                                tmpfil.CopyTo(tmppathVir);
+                                tmpfil.CopyTo(tmppathVir, true);
                                 content = Regex.Replace(content, tmppatvir, IO.GetRelativePath(tmppathVir), RegexOptions.IgnoreCase);
                             }
                         }
