@@ -33,7 +33,7 @@ namespace Applications.Examine
             cp.GenerateExecutable = false;
             cp.GenerateInMemory = true;
             CompilerResults cr = csProvider.CompileAssemblyFromDom(cp, snippet);
-            if (cr.Errors.Count != 0) { return null; }
+            if (cr.Errors.HasErrors) { return null; }
             Assembly tempAssem = cr.CompiledAssembly;
             Type[] types = tempAssem.GetTypes();
             foreach (Type t in types)
