@@ -72,7 +72,7 @@ namespace JALSALIA.Extensions.Workflow
                     this.Items.Add(item);
                 }
             }
-            return this.Items.Where(p => p.Flow.Id == thisFlow.Id);
+            return this.Items.Where(p => p.Flow != null && p.Flow.Id == thisFlow.Id);
         }
 
     }
