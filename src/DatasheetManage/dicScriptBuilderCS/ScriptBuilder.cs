@@ -480,7 +480,7 @@ namespace DatasheetManage
             content.Append("              rs.Delete(ADODB.AffectEnum.adAffectCurrent);\r\n");
             content.Append("          }\r\n");
             content.Append("          rs.Close();\r\n");
-            content.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"删除成功\\\");\\r\\nlocation.href=\\\"\" + context.Request[\"{0}_back_page\"] + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{1},{2}\") + \"\\\";parent.__tree.dynamic_delete('\" + {3}_{4} + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", table_name, exceptionString, exceptionString_Tree, tree_table_name, treeNode.Attributes["TblTreeChildFld"].Value));
+            content.Append(String.Format("          context.Response.Write(\"<script>\\r\\n<!--\\r\\nalert(\\\"删除成功\\\");\\r\\nlocation.href=\\\"\" + System.Web.HttpUtility.JavaScriptStringEncode(context.Request[\"{0}_back_page\"]) + \"?\" + DatasheetManage.ProgRunLib.CreateTransferString(\"{0}_back_page,{1},{2}\") + \"\\\";parent.__tree.dynamic_delete('\" + {3}_{4} + \"');\\r\\n-->\\r\\n</script>\\r\\n\");", table_name, exceptionString, exceptionString_Tree, tree_table_name, treeNode.Attributes["TblTreeChildFld"].Value));
             content.Append(ScriptSegment.CreateAshxFileFooter());
             //生成
             BaseFuncLib.CreateFile(ProjectPath + "\\" + table_name + "_Delete.ashx", content.ToString());
