@@ -146,7 +146,7 @@ namespace DatasheetManage
                         case 72:
                             strFieldToInit += "if (!string.IsNullOrEmpty(" + strTableName + "_" + ndField.Attributes["FldName"].Value + "))\r\n{\r\n";
                             strFieldToInit += "Fields.Add(\"" + ndField.Attributes["FldName"].Value + "\");\r\n";
-                            strFieldToInit += "FieldValues.Add(\"{" + Guid.NewGuid().ToString() + "}\");\r\n";
+                            strFieldToInit += "FieldValues.Add(\"{\" + System.Guid.NewGuid().ToString() + \"}\");\r\n";
                             strFieldToInit += "}\r\n";
                             break;
                         default:
