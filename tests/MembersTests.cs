@@ -167,6 +167,10 @@ public class MembersTests
         Assert.Equal(new[] { h.ID }, new Applications.Examine.Member5().GetUsers(s.ID));
         Assert.Equal(new[] { h.ID }, new Applications.Examine.Member5().GetUsers(staff.ID));
         Assert.Equal(new[] { l.ID }, new Applications.Examine.Member7().GetUsers(dept.ID));
-        foreach (MemberCommon m in new MemberCommon[] { dept, h, l, s }) m.Delete();
+        Dept bare = Add(Instance.GetRootDept(), new Dept(), "后勤部");
+        Personnel c = Add(Add(bare, new Station(), "文员"), Person(u + "4"), "周四");
+        Assert.Empty(new Applications.Examine.Member5().GetUsers(c.ID));
+        Assert.Empty(new Applications.Examine.Member7().GetUsers(c.ID));
+        foreach (MemberCommon m in new MemberCommon[] { dept, h, l, s, bare, c }) m.Delete();
     }
 }
