@@ -207,6 +207,7 @@ public class MailSiteTests : IClassFixture<MailSite>
         string stored = site.Files + "/Accessories/" + DateTime.Today.ToString("yyyyMMdd") + "/MailReceive/" + id + "/plan.txt";
         Assert.Equal("第一季度计划", File.ReadAllText(stored));
         Assert.Equal("见附件".Length + new FileInfo(stored).Length, Convert.ToInt64(site.Sql("SELECT Size FROM dbo.App_Mail_Receive WHERE ID = '" + id + "'")));
+        Assert.Equal("见附件".Length + new FileInfo(stored).Length, Convert.ToInt64(site.Sql("SELECT Size FROM dbo.App_Mail_Send WHERE ReceiveID = '" + id + "'")));
     }
 
     [Fact]
