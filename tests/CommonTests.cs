@@ -69,12 +69,12 @@ public class CommonTests
     [Fact]
     public void B13_Cryptography_round_trips_and_needs_the_same_key()
     {
-        string key = Guid.NewGuid().ToString();
+        string key = "6f1c2a9e-3b7d-4e58-9a0c-1d2e3f405162";
         string hex = Cryptography.GetStringByByte(Convert.FromBase64String(Cryptography.Encrypto("/files/报告.doc", key)));
         Assert.Matches("^[0-9A-F]+$", hex);
         Assert.Equal("/files/报告.doc", Cryptography.Decrypto(Convert.ToBase64String(Cryptography.GetByteByString(hex)), key));
         Assert.Throws<System.Security.Cryptography.CryptographicException>(() =>
-            Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), Guid.NewGuid().ToString()));
+            Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), "0b8e7d6c-5a4f-4321-8fed-cba987654321"));
     }
 
     [Fact]
