@@ -29,8 +29,7 @@ namespace Applications.Examine
             switch (Member.Type)
             {
                 case MemberType.Dept:
-                    var st1 = Member.GetStations().FirstOrDefault(p => (p.GetOrder() == 1));
-                    Personnel[] ps = st1 != null ? st1.GetPersonnels() : new Personnel[0];
+                    Personnel[] ps = Member.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                     for (int i = 0; i < ps.Length; i++)
                     {
@@ -45,8 +44,7 @@ namespace Applications.Examine
                 case MemberType.Station:
                     Dept dep = Member.GetParentDepts().FirstOrDefault();
                     
-                    var st2 = dep != null ? dep.GetStations().FirstOrDefault(p => (p.GetOrder() == 1)) : null;
-                    ps = st2 != null ? st2.GetPersonnels() : new Personnel[0];
+                    ps = dep != null ? dep.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray() : new Personnel[0];
 
                     for (int i = 0; i < ps.Length; i++)
                     {
@@ -65,8 +63,7 @@ namespace Applications.Examine
                     {
                         Dept d = deps[j];
 
-                        var st3 = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 1));
-                        ps = st3 != null ? st3.GetPersonnels() : new Personnel[0];
+                        ps = d.GetStations().Where(p => (p.GetOrder() == 1)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                         for (int i = 0; i < ps.Length; i++)
                         {

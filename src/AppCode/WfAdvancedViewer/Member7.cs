@@ -66,14 +66,7 @@ namespace Applications.Examine
                     {
                         Dept d = deps[j];
 
-                        var st = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0));
-
-                        if (st == null)
-                        {
-                            continue;
-                        }
-
-                        ps = st.GetPersonnels();
+                        ps = d.GetStations().Where(p => (p.GetOrder() == 0)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
 
                         for (int i = 0; i < ps.Length; i++)
                         {

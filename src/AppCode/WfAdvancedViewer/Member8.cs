@@ -22,12 +22,7 @@ namespace Applications.Examine
 
             foreach (Dept d in dept.GetChildDepts())
             {
-                var station = d.GetStations().FirstOrDefault(p => (p.GetOrder() == 0));
-                if (station == null)
-                {
-                    continue;
-                }
-                Personnel[] ps = station.GetPersonnels();
+                Personnel[] ps = d.GetStations().Where(p => (p.GetOrder() == 0)).Take(1).SelectMany(p => p.GetPersonnels()).ToArray();
                         
                 foreach(Personnel p in ps)
                 {
