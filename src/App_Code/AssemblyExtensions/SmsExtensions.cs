@@ -139,6 +139,7 @@ namespace JALSALIA.Extensions.Workflow
             }
             #endregion
 
+            bool state = true;
             try
             {
                 task.Execute(context);
@@ -146,18 +147,13 @@ namespace JALSALIA.Extensions.Workflow
             catch (Exception er)
             {
                 LogUtility.AddNewErrorLog(er);
-                return new TaskResult()
-                {
-                    Receiver = task.SendUser.Id,
-                    State = false,
-                    Sender = task.ReceiveUser.Id
-                };
+                state = false;
             }
 
             return new TaskResult()
             {
                 Receiver = task.SendUser.Id,
-                State = true,
+                State = state,
                 Sender = task.ReceiveUser.Id
             };
         }
