@@ -125,7 +125,7 @@ namespace JALSALIA.Workflow
         /// <summary>
         /// 退回到的步骤，为空时退回到上一步骤
         /// </summary>
-        internal Guid _BackerId;
+        private Guid _BackerId;
         private Step _Backer;
         public Step Backer
         {
