@@ -232,6 +232,11 @@ public class DatasheetSiteTests : IClassFixture<OrgSite>
             OrgSiteTests.Post(admin, _Site.Url + "Login.ashx", "UserName", "admin", "Password", "admin");
             Func<string, string> get = name => OrgSiteTests.Post(admin, _Site.Url + "DatasheetManage/Project/H1/" + name);
             Assert.Matches(">乙公司</a></td>\\s*<td></td>\\s*<td></td>\\s*<td>南京,苏州</td>", get("Customer_List.aspx"));
+            // 查询页构造的条件（其中的字符串作为参数）与列头的排序
+            Assert.Contains(">乙公司</a>", get("Customer_List.aspx?Customer_where=" + Uri.EscapeDataString("(Customer.Name like '%乙%') and (',' + Customer.Cities + ',' like '%,3,%')") + "&Customer_orderby=Name%20desc"));
+            string none = get("Customer_List.aspx?Customer_where=" + Uri.EscapeDataString("Customer.Name = '乙''公司'"));
+            Assert.Contains("业务城市", none);
+            Assert.DoesNotContain(">乙公司</a>", none);
             Assert.Contains("<option value=\"3\">南京</option><option value=\"4\">苏州</option></select>", get("Customer_Province_City_Linkage.ashx?linkvalue=2&originalvalue="));
             // 其余作为代码读取：所读的变量都已声明，script 都已闭合
             Func<string, string> page = name => File.ReadAllText(Path.Combine(folder, name));

@@ -6,6 +6,8 @@ using JALSALIA.Users;
 using System.Text;
 using System.Data.SqlClient;
 using System.IO;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace DatasheetManage
 {
@@ -213,14 +215,49 @@ namespace DatasheetManage
         /// </summary>
         /// <param name="conn"></param>
         /// <param name="strcmdText"></param>
+        /// <param name="values">语句中参数（?）的值，依次</param>
         /// <returns></returns>
-        public static DataTable GetTable(OleDbConnection conn, string strcmdText)
+        public static DataTable GetTable(OleDbConnection conn, string strcmdText, params object[] values)
         {
             DataSet Ds = new DataSet();
             OleDbDataAdapter da = new OleDbDataAdapter(strcmdText, conn);
+            foreach (object value in values) da.SelectCommand.Parameters.AddWithValue("?", value);
             da.Fill(Ds);
             return (Ds.Tables[0]);
         }
+        /// <summary>
+        /// 查询页构造的条件：只能由字段（表名.字段名）、数、字符串、比较符、and、or、not、like 与括号组成，
+        /// 其中的字符串改为参数（?），其值依次放入 values；有其余内容的条件不予执行
+        /// </summary>
+        /// <param name="strWhere">查询页提交的条件</param>
+        /// <param name="values">参数的值</param>
+        /// <returns>带参数的条件</returns>
+        public static string CreateWhereString(string strWhere, out object[] values)
+        {
+            List<object> list = new List<object>();
+            string result = Regex.Replace(strWhere, @"'((?:[^']|'')*)'|-?\d+(?:\.\d+)?\b|\w+\.\w+\b(?!\s*\()|\b(?:and|or|not|like)\b|<>|<=|>=|[=<>+()]|\s+|(.)", m =>
+            {
+                if (m.Groups[2].Success) throw new ArgumentException("查询条件中不能有“" + m.Value + "”");
+                if (!m.Groups[1].Success) return m.Value;
+                list.Add(m.Groups[1].Value.Replace("''", "'"));
+                return "?";
+            }, RegexOptions.IgnoreCase);
+            values = list.ToArray();
+            return result;
+        }
+
+        /// <summary>
+        /// 列表页的排序：只能是以逗号分隔的字段名，各带 asc 或 desc，否则不予执行
+        /// </summary>
+        /// <param name="strOrderBy">列表页提交的排序</param>
+        /// <returns>排序</returns>
+        public static string CreateOrderByString(string strOrderBy)
+        {
+            if (!Regex.IsMatch(strOrderBy, @"^\s*[\w\.]+(\s+(asc|desc))?(\s*,\s*[\w\.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("排序中不能有“" + strOrderBy + "”");
+            return strOrderBy;
+        }
+
         /// <summary>
         /// 执行SQL语句
         /// </summary>

@@ -107,20 +107,21 @@ namespace DatasheetManage
             {
                 strBuildContent.Append("string strSql_Where = \"" + strSQL_Where + "\";\r\n");
             }
+            strBuildContent.Append("object[] where_values = new object[0];\r\n");
             strBuildContent.Append("if (!string.IsNullOrEmpty(Request[\"" + strName + "_where\"]))\r\n");
             strBuildContent.Append("{\r\n");
             strBuildContent.Append("\tif (string.IsNullOrEmpty(strSql_Where.Trim()))\r\n");
-            strBuildContent.Append("\t\tstrSql_Where = \" where (\" + Request[\"" + strName + "_where\"] + \")\";\r\n");
+            strBuildContent.Append("\t\tstrSql_Where = \" where (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + strName + "_where\"], out where_values) + \")\";\r\n");
             strBuildContent.Append("\telse\r\n");
-            strBuildContent.Append("\tstrSql_Where += \" and (\" + Request[\"" + strName + "_where\"] + \")\";\r\n");
+            strBuildContent.Append("\tstrSql_Where += \" and (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + strName + "_where\"], out where_values) + \")\";\r\n");
             strBuildContent.Append("}\r\n");
             strBuildContent.Append("strSQL += \" \" + strSql_Where;\r\n");
             strBuildContent.Append("if (!string.IsNullOrEmpty(Request[\"" + strName + "_orderby\"]))\r\n");
-            strBuildContent.Append("\tstrSQL += \" order by \" + Request[\"" + strName + "_orderby\"];\r\n");
+            strBuildContent.Append("\tstrSQL += \" order by \" + DatasheetManage.ProgRunLib.CreateOrderByString(Request[\"" + strName + "_orderby\"]);\r\n");
             strBuildContent.Append("else if (!string.IsNullOrEmpty(s_default_orderby))\r\n");
             strBuildContent.Append("\tstrSQL += \" order by \" + s_default_orderby;\r\n");
             strBuildContent.Append("//构造记录集\r\n");
-            strBuildContent.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn,strSQL);\r\n", strName));
+            strBuildContent.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn,strSQL, where_values);\r\n", strName));
             strBuildContent.Append("%>\r\n");
             strBuildContent.Append("<html>\r\n");
             strBuildContent.Append("<head>\r\n");

@@ -80,21 +80,22 @@ namespace DatasheetManage
 			sb.Append("string strSQL = \"select * from " + tblName + "\";\r\n");
 			sb.Append("string sSql_where = \"" + sSql_where + "\";\r\n");
 			//根据是否有查询条件处理
+			sb.Append("object[] where_values = new object[0];\r\n");
 			sb.Append("if (!string.IsNullOrEmpty(Request[\"" + tblName + "_where\"]))\r\n");
 			sb.Append("{\r\n");
 			sb.Append("  if (string.IsNullOrEmpty(sSql_where))\r\n");
-			sb.Append("      sSql_where = \" where (\" + Request[\"" + tblName + "_where\"] + \")\";\r\n");
+			sb.Append("      sSql_where = \" where (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + tblName + "_where\"], out where_values) + \")\";\r\n");
 			sb.Append("  else\r\n");
-			sb.Append("      sSql_where += \" and (\" + Request[\"" + tblName + "_where\"] + \")\";\r\n");
+			sb.Append("      sSql_where += \" and (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + tblName + "_where\"], out where_values) + \")\";\r\n");
 			sb.Append("}\r\n");
 			sb.Append("strSQL += \" \" + sSql_where;\r\n");
 			//根据排序参数进行处理
 			sb.Append("if (!string.IsNullOrEmpty(Request[\"" + tblName + "_orderby\"]))\r\n");
-			sb.Append("  strSQL += \" order by \" + Request[\"" + tblName + "_orderby\"];\r\n");
+			sb.Append("  strSQL += \" order by \" + DatasheetManage.ProgRunLib.CreateOrderByString(Request[\"" + tblName + "_orderby\"]);\r\n");
 			sb.Append("else\r\n");
 			sb.Append("  strSQL += \" order by " + order_by + "\";\r\n");
 			sb.Append("//构造记录集\r\n");
-			sb.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL);\r\n",tblName));
+			sb.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL, where_values);\r\n",tblName));
 			sb.Append("%>\r\n");
 			sb.Append("<html>\r\n");//HTML文件头部开始
 			sb.Append("<head>\r\n");

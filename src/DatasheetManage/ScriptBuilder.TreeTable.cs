@@ -124,20 +124,21 @@ namespace DatasheetManage
             {
                 sbWriter.Append("string strSql_Where = \"" + strSqlWhere + "\";\r\n");
             }
+            sbWriter.Append("object[] where_values = new object[0];\r\n");
             sbWriter.Append("if (!string.IsNullOrEmpty(Request[\"" + tableName + "_where\"]))\r\n");
             sbWriter.Append("{\r\n");
             sbWriter.Append("  if (string.IsNullOrEmpty(strSql_Where.Trim()))\r\n");
-            sbWriter.Append("      strSql_Where = \" where (\" + Request[\"" + tableName + "_where\"] + \")\";\r\n");
+            sbWriter.Append("      strSql_Where = \" where (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + tableName + "_where\"], out where_values) + \")\";\r\n");
             sbWriter.Append("  else\r\n");
-            sbWriter.Append("      strSql_Where += \" and (\" + Request[\"" + tableName + "_where\"] + \")\";\r\n");
+            sbWriter.Append("      strSql_Where += \" and (\" + DatasheetManage.ProgRunLib.CreateWhereString(Request[\"" + tableName + "_where\"], out where_values) + \")\";\r\n");
             sbWriter.Append("}\r\n");
             sbWriter.Append("strSQL += \" \" + strSql_Where;\r\n");
             sbWriter.Append("if (!string.IsNullOrEmpty(Request[\"" + tableName + "_orderby\"]))\r\n");
-            sbWriter.Append("  strSQL += \" order by \" + Request[\"" + tableName + "_orderby\"];\r\n");
+            sbWriter.Append("  strSQL += \" order by \" + DatasheetManage.ProgRunLib.CreateOrderByString(Request[\"" + tableName + "_orderby\"]);\r\n");
             sbWriter.Append("else\r\n");
             sbWriter.Append("  strSQL += \" order by " + strDefaultOrderby + "\";\r\n");
             sbWriter.Append("//构造记录集\r\n");
-            sbWriter.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL);\r\n", tableName));
+            sbWriter.Append(string.Format("DataTable rs_{0} = DatasheetManage.ProgRunLib.GetTable(objConn, strSQL, where_values);\r\n", tableName));
             sbWriter.Append("%>\r\n");
             sbWriter.Append("<html>\r\n");
             sbWriter.Append("<head>\r\n");

@@ -135,13 +135,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -188,12 +188,12 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
             js.Append(TTT + "\t\t\t\tcase \"select-dict\":\r\n");
@@ -205,12 +205,12 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
             js.Append(TTT + "\t\t\t\tcase \"checkbox-dataset\":\r\n");
@@ -222,13 +222,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -241,13 +241,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -260,12 +260,12 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"')\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"')\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
             js.Append(TTT + "\t\t\t\tcase \"dict\":\r\n");
@@ -277,13 +277,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -296,13 +296,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = \"',' + \" + " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value + \",%'\"\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" + ',' like '%,\" + _param.value.replace(/'/g, \"''\") + \",%'\"\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t    \t\tbreak;\r\n");
@@ -315,13 +315,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -334,13 +334,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
@@ -353,13 +353,13 @@ namespace DatasheetManage
             js.Append(TTT + "\t\t\t\t\tif (segment == \"\")\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment = \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\telse\r\n");
             js.Append(TTT + "\t\t\t\t\t{\r\n");
             js.Append(TTT + "\t\t\t\t\t\tt = " + xml_table.Attributes["TblName"].Value + "_flds[key][0] + \".\" + " +
-                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value + \"'\";\r\n");
+                xml_table.Attributes["TblName"].Value + "_flds[key][1] + \" = '\" + _param.value.replace(/'/g, \"''\") + \"'\";\r\n");
             js.Append(TTT + "\t\t\t\t\t\tsegment += \" (\" + t + \")\";\r\n");
             js.Append(TTT + "\t\t\t\t\t}\r\n");
             js.Append(TTT + "\t\t\t\t\tbreak;\r\n");
