@@ -73,8 +73,12 @@ public class CommonTests
         string hex = Cryptography.GetStringByByte(Convert.FromBase64String(Cryptography.Encrypto("/files/报告.doc", key)));
         Assert.Matches("^[0-9A-F]+$", hex);
         Assert.Equal("/files/报告.doc", Cryptography.Decrypto(Convert.ToBase64String(Cryptography.GetByteByString(hex)), key));
-        Assert.Throws<System.Security.Cryptography.CryptographicException>(() =>
-            Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), "0b8e7d6c-5a4f-4321-8fed-cba987654321"));
+        // 同一文本每次加密都不同（随机的初始向量），换一个密钥读不出原文
+        Assert.NotEqual(Cryptography.Encrypto("/files/报告.doc", key), Cryptography.Encrypto("/files/报告.doc", key));
+        string other = null;
+        try { other = Cryptography.Decrypto(Cryptography.Encrypto("/files/a.doc", key), "0b8e7d6c-5a4f-4321-8fed-cba987654321"); }
+        catch (System.Security.Cryptography.CryptographicException) { }
+        Assert.NotEqual("/files/a.doc", other);
     }
 
     [Fact]

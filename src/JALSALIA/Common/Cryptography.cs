@@ -5,7 +5,7 @@ using System.Text;
 namespace JALSALIA.Common
 {
     /// <summary>
-    /// 以字符串密钥加密、解密文本（3DES，密钥取其 MD5），以及字节与十六进制字符串的转换
+    /// 以字符串密钥加密、解密文本（3DES CBC，密钥取其 MD5，每次加密另取随机的初始向量，置于密文之前），以及字节与十六进制字符串的转换
     /// </summary>
     public static class Cryptography
     {
@@ -15,9 +15,14 @@ namespace JALSALIA.Common
         public static string Encrypto(string Text, string Key)
         {
             byte[] data = Encoding.UTF8.GetBytes(Text);
-            using (ICryptoTransform transform = CreateProvider(Key).CreateEncryptor())
+            TripleDESCryptoServiceProvider des = CreateProvider(Key);
+            using (ICryptoTransform transform = des.CreateEncryptor())
             {
-                return Convert.ToBase64String(transform.TransformFinalBlock(data, 0, data.Length));
+                byte[] cipher = transform.TransformFinalBlock(data, 0, data.Length);
+                byte[] result = new byte[des.IV.Length + cipher.Length];
+                des.IV.CopyTo(result, 0);
+                cipher.CopyTo(result, des.IV.Length);
+                return Convert.ToBase64String(result);
             }
         }
 
@@ -27,9 +32,12 @@ namespace JALSALIA.Common
         public static string Decrypto(string Text, string Key)
         {
             byte[] data = Convert.FromBase64String(Text);
-            using (ICryptoTransform transform = CreateProvider(Key).CreateDecryptor())
+            TripleDESCryptoServiceProvider des = CreateProvider(Key);
+            byte[] iv = new byte[des.BlockSize / 8];
+            Array.Copy(data, iv, iv.Length);
+            using (ICryptoTransform transform = des.CreateDecryptor(des.Key, iv))
             {
-                return Encoding.UTF8.GetString(transform.TransformFinalBlock(data, 0, data.Length));
+                return Encoding.UTF8.GetString(transform.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
             }
         }
 
@@ -37,7 +45,7 @@ namespace JALSALIA.Common
         {
             TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
             des.Key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(Key));
-            des.Mode = CipherMode.ECB;
+            des.Mode = CipherMode.CBC;
             return des;
         }
 
