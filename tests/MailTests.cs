@@ -228,6 +228,13 @@ public class MailSiteTests : IClassFixture<MailSite>
         Assert.EndsWith(";0;True", Mail(site.SecondSession, "action", "MailBoxSize"));
     }
 
+    [Fact]
+    public void D7_A_mail_that_cannot_be_stored_is_not_reported_as_sent()
+    {
+        // 同一收件人列了两次：邮件索引的键重复，邮件没有存入收件箱；发送报错，而不是答复没有失败的收件人（空）
+        Assert.NotEqual("", Mail(site.SenderSession, "action", "SendInnerMail", "to", site.First + ";" + site.First, "title", "重复", "body", "两次"));
+    }
+
     const string Admin = "00000000-0000-0000-0000-000000000003";
 
     [Fact]

@@ -866,6 +866,7 @@ namespace Applications.EMail {
                     log.UserName = (JALSALIA.Members.Instance.GetMember(mailreceive.SendMember)) == null ? "系统" : JALSALIA.Members.Instance.GetMember(mailreceive.SendMember).Name;
 
                     JALSALIA.Extensions.EventLog.InsertLog(log);
+                    throw;
                 }
                 return mailreceive;
             }
