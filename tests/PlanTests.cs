@@ -131,7 +131,7 @@ public class PlanTests
         Guid model = StoreModel(0, "codeContent", "public class NoCalculator { public double Compute(System.Collections.Generic.Dictionary<string, object> envParams) { return 1; } }");
         Assert.Equal(0, CalculatorHelper.Compute(model, null));
         Assert.Equal(0, CalculatorHelper.Compute(StoreModel(6, "fValue", "x"), null)); // 不能编译
-        Assert.Equal(0, CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>())); // 抛出异常：没有 examineObject
+        Assert.Throws<KeyNotFoundException>(() => CalculatorHelper.Compute(StoreModel(1, "fValue", "1"), new Dictionary<string, object>())); // 没有 examineObject：计算器的异常交给调用者，不算作 0 分
 
         Guid constant = StoreModel(6, "fValue", "1");
         Assert.Equal(1, CalculatorHelper.Compute(constant, null));

@@ -89,9 +89,9 @@ namespace JALSALIA.Applications.Evaluation
                         {
                             return (double)item1.Invoke(accemblyTemp.CreateInstance(item.ToString()), new object[]{ envParams });
                         }
-                        catch
+                        catch (TargetInvocationException ex)
                         {
-                            return 0;
+                            throw ex.InnerException;
                         }
                     }
                 }
