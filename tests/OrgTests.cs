@@ -1,8 +1,6 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using Applications.MemberSystem;
 using Basic_Shortcut;
@@ -15,16 +13,8 @@ public class OrgTests
 {
     public OrgTests()
     {
+        // 发出过请求的测试留下了 Web 配置：TestDatabase.Start 交还测试自己的配置
         TestDatabase.Start();
-        if (ConfigurationManager.AppSettings["PersonnelMemberApplication"] == null)
-        {
-            // 发出过请求的测试留下了 Web 配置：重新取测试自己的配置，带上数据库的连接字符串
-            ConnectionStringSettings[] site = ConfigurationManager.ConnectionStrings.Cast<ConnectionStringSettings>().ToArray();
-            typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-            MethodInfo point = typeof(TestDatabase).GetMethod("Point", BindingFlags.Static | BindingFlags.NonPublic);
-            foreach (ConnectionStringSettings c in site.Where(c => c.Name.StartsWith("JALSALIA"))) point.Invoke(null, new object[] { c.Name, c.ConnectionString });
-        }
         // 成员与成员应用的缓存，同站点启动时所建
         JALSALIA.Extensions.MemberApplication.Initialize = true;
     }
@@ -281,11 +271,9 @@ public class OrgTests
         Dept dept;
         Station a, b;
         Personnel p = AtTwoStations("审计部", "审计员", "复核员", "钱九", out dept, out a, out b);
-        // 管理员的请求（保留测试的配置）：每次变更都连同其地址与用户记入日志
-        FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-        object testConfig = configSystem.GetValue(null);
+        // 管理员的请求（放回测试的配置）：每次变更都连同其地址与用户记入日志
         System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://localhost/", ""), new System.Web.HttpResponse(TextWriter.Null));
-        configSystem.SetValue(null, testConfig);
+        TestDatabase.Start();
         System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("b3", new System.Web.SessionState.SessionStateItemCollection(),
             new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
         JALSALIA.OnLineUsers.Instance.UserIn(new JALSALIA.OnLineUser((Personnel)JALSALIA.Members.Instance.GetMember(new Guid("00000000-0000-0000-0000-000000000003"))));
